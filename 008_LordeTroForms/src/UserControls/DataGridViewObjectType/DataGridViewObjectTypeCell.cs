@@ -1,0 +1,72 @@
+namespace LordeTro.Forms.UserControls.DataGridViewObjectType
+{
+    using System.ComponentModel;
+
+    using LordeTro.Shared.Domain;
+
+    public class DataGridViewObjectTypeCell : System.Windows.Forms.DataGridViewImageCell
+    {
+        public DataGridViewObjectTypeCell()
+        {
+            this.ImageLayout = System.Windows.Forms.DataGridViewImageCellLayout.Zoom;
+        }
+
+        protected override object GetFormattedValue(
+                        object value,
+                        int rowIndex,
+                        ref System.Windows.Forms.DataGridViewCellStyle cellStyle,
+                        TypeConverter valueTypeConverter,
+                        TypeConverter formattedValueTypeConverter,
+                        System.Windows.Forms.DataGridViewDataErrorContexts context)
+        {
+
+            // Unknown applies only when the cell has no owning DataGridViewObjectTypeColumn and
+            // the value gives no kind.
+            ObjectClasses oClass = ObjectClasses.Unkown;
+
+            DataGridViewObjectTypeColumn column = this.OwningColumn as DataGridViewObjectTypeColumn;
+            if (column != null)
+            {
+                oClass = column.DefaultObjectClass;
+            }
+            // A row value always overrides the column default. An int is cast directly, so a
+            // number with no matching case falls through to the Unknown icon.
+            if (value is ObjectClasses || value is int)
+            {
+                oClass = (ObjectClasses)value;
+            }
+            else if (value is RecipientType)
+            {
+                oClass = ((RecipientType)value).ToObjectClass();
+            }
+            // The image is centred regardless of any alignment set on the column or row style.
+            cellStyle.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleCenter;
+            // Several source kinds share one icon. Any kind not listed here, including Unkown,
+            // shows the Unknown image.
+            switch (oClass)
+            {
+                case ObjectClasses.logicalSetObject:
+                case ObjectClasses.classStandardObject:
+                case ObjectClasses.Standard:
+                    return Image.Standard;
+                case ObjectClasses.objectPropertiesObject:
+                case ObjectClasses.Personal:
+                    return Image.Personal;
+                case ObjectClasses.globalStandardObject:
+                case ObjectClasses.Global:
+                case ObjectClasses.Named:
+                    return Image.Global;
+                case ObjectClasses.groupObject:
+                    return Image.Group;
+                case ObjectClasses.Resource:
+                case ObjectClasses.personObject:
+                    return Image.Resource;
+                case ObjectClasses.organizationalRoleObject:
+                case ObjectClasses.Role:
+                    return Image.Role;
+                default:
+                    return Image.Unknown;
+            }
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using System.Runtime.Serialization;
+using LordeTro.XtraBanner.Common.Models.Campaigns;
+
+namespace LordeTro.XtraBanner.Common.Models.Rules
+{
+    /// <summary>
+    /// A rule holding at most one campaign, typed as a signature rule.
+    /// </summary>
+    class SignatureRule : Rule
+    {
+        public SignatureRule()
+        {
+            this.Name = "New Signature Rule";
+            this.ConditionsAndExceptions = new List<BaseCondition>();
+            this.Campaigns = new List<Campaign>(1);
+            this.Priority = 1;
+            this.Enabled = false;
+            this.RuleId = Guid.NewGuid();
+            this.RuleType = RuleType.SignatureRule;
+        }
+
+        private List<Campaign> _campaigns;
+
+        /// <summary>
+        /// Hides Rule.Campaigns, so code holding this object as a Rule reads the base list, not
+        /// this one.
+        /// </summary>
+        [DataMember]
+        public new List<Campaign> Campaigns 
+        {
+            get
+            {
+                return this._campaigns;
+            }
+            set
+            {
+                // When more than one campaign is given, only the first is kept and the rest are
+                // dropped.
+                if (value != null && value.Count > 1)
+                {
+                    this._campaigns.Clear();
+                    this._campaigns.Add(value[0]);
+                }
+                else
+                {
+                    this._campaigns = value;
+                }
+            }
+        }
+    }
+}

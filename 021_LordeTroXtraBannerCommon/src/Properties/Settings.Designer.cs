@@ -1,0 +1,25 @@
+namespace LordeTro.XtraBanner.Common.Properties {
+    
+    
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "14.0.0.0")]
+    internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
+        
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+        
+        public static Settings Default {
+            get {
+                return defaultInstance;
+            }
+        }
+
+        [global::System.Configuration.DefaultSettingValueAttribute("1")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        public short PatternDetectionRuleVersion {
+            get {
+                return ((short)(this["PatternDetectionRuleVersion"]));
+            }
+        }
+    }
+}

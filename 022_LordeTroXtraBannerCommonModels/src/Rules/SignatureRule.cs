@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using LordeTro.XtraBanner.Common.Models.Campaigns;
+using System.Runtime.Serialization;
+
+namespace LordeTro.XtraBanner.Common.Models.Rules
+{
+    /// <summary>
+    /// Signature rules keep at most one campaign.
+    /// </summary>
+    internal class SignatureRule : Rule
+    {
+        #region fields
+
+        private List<Campaign> _campaigns;
+
+        #endregion
+
+        #region Constructors
+
+        public SignatureRule()
+        {
+            Name = "New Signature Rule";
+            ConditionsAndExceptions = new List<BaseCondition>();
+            Campaigns = new List<Campaign>(1);
+            Priority = 1;
+            Enabled = false;
+            RuleId = Guid.NewGuid();
+            RuleType = RuleType.SignatureRule;
+        }
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// This hides Rule.Campaigns, so code holding the object as a Rule reads and writes the
+        /// base list instead.
+        /// </summary>
+        [DataMember]
+        public new List<Campaign> Campaigns {
+            get { return _campaigns; }
+            set {
+                // With more than one campaign, only the first is kept, and it goes into the
+                // existing list.
+                if (value != null && value.Count > 1) {
+                    // _campaigns must already be non-null here or this throws.
+                    _campaigns.Clear();
+                    _campaigns.Add(value[0]);
+                }
+                else {
+                    _campaigns = value;
+                }
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+
+namespace LordeTro.XtraBanner.CpServiceLib.Models.SqlStatsCountStore
+{
+    /// <summary>
+    /// A recipient is identified by its numeric id, and nothing makes the address unique.
+    /// </summary>
+    public class Recipient
+    {
+        [Key]
+        public int Id { get; set; }
+        /// <summary>
+        /// Addresses are limited to 240 characters.
+        /// </summary>
+        [StringLength(240)]
+        public string Address { get; set; }
+        public virtual ICollection<RecipientCounter> RecipientCounters { get; set; }
+    }
+}

@@ -1,0 +1,146 @@
+using App;
+using System;
+using System.Windows.Forms;
+using LordeTro.Shared.Infrastructure;
+
+namespace App
+{
+    internal sealed class BannerTransportHelper
+    {
+        public const string EndPointAddressFormat = "{0}://{1}:{2}/BannerTransportServiceLib";
+        private static string endPointAddress;
+
+        internal static string EndPointAddress
+        {
+            get
+            {
+                return BannerTransportHelper.endPointAddress;
+            }
+            set
+            {
+                BannerTransportHelper.endPointAddress = value;
+            }
+        }
+
+        internal static bool ContainsDuplicateItem(ListView listView, ListViewItem itemToCheck)
+        {
+            try
+            {
+                bool flag = false;
+                // A null item to check returns false without reading the list.
+                if (itemToCheck != null)
+                {
+                    if (listView.Items.Count > 0)
+                    {
+                        foreach (ListViewItem listViewItem in listView.Items)
+                        {
+                            // Text match ignores case, so "Item" and "item" count as the same
+                            // name.
+                            if (string.Compare(listViewItem.Text, itemToCheck.Text, true) == 0)
+                            {
+                                // Flags a duplicate only when the matching item has a different
+                                // ImageIndex; an item with the same text and the same image is not
+                                // reported.
+                                if (listViewItem.ImageIndex != itemToCheck.ImageIndex)
+                                {
+                                    flag = true;
+                                    break;
+                                }
+                            }
+                        }
+                    }
+                }
+                return flag;
+            }
+            catch (Exception ex)
+            {
+                Logger logger = ULog.Logger;
+                string[] array = new string[6];
+                array[0] = "ListHelper.";
+                array[1] = ex.Message;
+                array[2] = "  ";
+                array[3] = ex.StackTrace;
+                array[4] = "  ";
+                array[5] = ex.Source;
+                logger.Log(ULog.FormatLog(array), EventSeverity.Error);
+                // Any exception during the scan is logged and reported as "no duplicate", so a
+                // failed check never blocks the caller.
+                return false;
+            }
+        }
+
+        internal static bool Initialize()
+        {
+            try
+            {
+                CryptHelper.GuardFileIntegrity(ULog.Logger, "  ", EventSeverity.Information);
+                new Registry().Load();
+                if (string.IsNullOrEmpty(new Registry().CheckIntegrity()))
+                {
+                    HelperMethods.Log(Formatter.SetMemoryInfo("IsImagesEnough", "Registry integrity checking", "HashStr Value", "  "));
+                }
+                else
+                {
+                    HelperMethods.Log(Formatter.SetMemoryInfo("IsImagesEnough", "Registry integrity checking", new Registry().CheckIntegrity(), (object)new Registry().Port));
+                }
+                CryptHelper.GuardFileIntegrity(ULog.Logger, string.Concat("About to check registry", BannerTransportHelper.EndPointAddress), EventSeverity.Information);
+                // The form is shown only when no address is set; the check below still runs with
+                // whatever EndPointAddress holds afterwards.
+                if (string.IsNullOrEmpty(BannerTransportHelper.EndPointAddress))
+                {
+                    new ConfigurationPointForm();
+                }
+                string serverName = string.Empty;
+                // A failed ServerName lookup is swallowed, leaving serverName empty rather than
+                // aborting initialization.
+                try
+                {
+                    serverName = HelperMethods.GetSetting("ServerName");
+                }
+                catch
+                {
+                }
+                // Returns true only when SignHelper returns null; any non-null result counts as
+                // failure. Without UseCredentials the machine and server names are passed as null.
+                return (new Registry().UseCredentials ? ApplicationHelper.SignHelper(BannerTransportHelper.EndPointAddress, new Registry().MachineName, serverName) : ApplicationHelper.SignHelper(BannerTransportHelper.EndPointAddress, null, null)) == null;
+            }
+            catch (Exception ex)
+            {
+                Logger logger = ULog.Logger;
+                string[] array = new string[6];
+                array[0] = "ApplicationException.";
+                array[1] = ex.Message;
+                array[2] = "  ";
+                array[3] = ex.StackTrace;
+                array[4] = "  ";
+                array[5] = ex.Source;
+                logger.Log(ULog.FormatLog(array), EventSeverity.Error);
+                return false;
+            }
+        }
+
+        internal static string ProcessRequest(string hashStr, string machineName, string serverName)
+        {
+            try
+            {
+                HelperMethods.Log(hashStr);
+                return ApplicationHelper.SignHelper(hashStr, machineName, serverName);
+            }
+            catch (Exception ex)
+            {
+                Logger logger = ULog.Logger;
+                string[] array = new string[6];
+                array[0] = "ApplicationException.";
+                array[1] = ex.Message;
+                array[2] = "  ";
+                array[3] = ex.StackTrace;
+                array[4] = "  ";
+                array[5] = ex.Source;
+                logger.Log(ULog.FormatLog(array), EventSeverity.Error);
+                // On failure the stack trace is returned in place of the SignHelper result, so
+                // callers cannot tell the two apart by type.
+                return ex.StackTrace;
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace App
+{
+    internal sealed partial class RecipientEditorForm
+    {
+    }
+}
