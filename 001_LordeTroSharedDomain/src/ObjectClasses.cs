@@ -18,6 +18,10 @@ namespace LordeTro.Shared.Domain
         Container,
         Domain,
         BuiltIn,
-        Policy
+        Policy,
+        Team,
+        Site,
+        Channel,
+        Plan
     }
 }

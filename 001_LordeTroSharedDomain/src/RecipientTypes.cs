@@ -18,7 +18,8 @@ namespace LordeTro.Shared.Domain
         DynamicDistributionGroup,
         NonExchangeUser,
         NonExchangeContact,
-        NonExchangeGroup
+        NonExchangeGroup,
+        MailNonUniversalGroup
     }
 
     /// <summary>
@@ -49,6 +50,16 @@ namespace LordeTro.Shared.Domain
         LegacyMailbox,
         NonExchangeUser,
         NonExchangeContact,
-        NonExchangeGroup
+        NonExchangeGroup,
+        LinkedMailbox,
+        DisabledUser,
+        LinkedUser,
+        SystemMailbox,
+        SystemAttendantMailbox,
+        PublicFolder,
+        TeamMailbox,
+        GroupMailbox,
+        RoomList,
+        SchedulingMailbox
     }
 }

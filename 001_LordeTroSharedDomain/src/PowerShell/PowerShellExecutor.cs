@@ -875,7 +875,7 @@ namespace LordeTro.Shared.Domain.PowerShell
             string cmdletLogEntry = psCommand.CmdletText;
 
             //  skip command if trying to use Ex2007 console snap-in, when is not connected to 2007
-            if ((psCommand.ObjectServerVersion < ExchangeVersions.ExchangeServerOriginal) &&
+            if ((psCommand.ObjectServerVersion < ExchangeVersions.ExchangeServer2010Sp1) &&
                 psCommand.RequiresSnapin &&
                 ((_connectionTypes & ConnectionTypes.Exchange2007Snapin) != ConnectionTypes.Exchange2007Snapin))
             {
@@ -902,9 +902,9 @@ namespace LordeTro.Shared.Domain.PowerShell
 
             //  if both objectserver and cmdletexecutionservobjectserverver are 2007 and connect is done via
             //  csp, then we have to add snap-in
-            if ((psCommand.ObjectServerVersion < ExchangeVersions.ExchangeServerOriginal) ||
+            if ((psCommand.ObjectServerVersion < ExchangeVersions.ExchangeServer2010Sp1) ||
                 ((ExchangeVersions)psCommand.CmdletParameters["ExchangeTasksServerVersion"].CmdletParameterValue <
-                 ExchangeVersions.ExchangeServerOriginal))
+                 ExchangeVersions.ExchangeServer2010Sp1))
             {
                 // Scripts are never prefixed with the snap-in name. Only plain cmdlets are, and
                 // only when the 2007 snap-in is loaded and the command requires it.

@@ -452,7 +452,7 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                                 objectSearchResult.Type = ObjectClasses.Computer;
                                 break;
                             }
-                            if (objectSearchResult.Type == ObjectClasses.All)
+                            if (objectSearchResult.Type == ObjectClasses.Unknown)
                                 objectSearchResult.Type = objectType.ToObjectClass();
                         }
                         // The canonical name is shown when present, otherwise the ADsPath.
