@@ -643,7 +643,7 @@ namespace LordeTro.Signatures.Common.Classes
                             string.Format(
                                 "{0}:  Detected a user that was already added with the same primary key.  DistinguishedName: {1} Primary Key: {2}. Skipping...",
                                 "GetAllUsers", searchResultEntry.DistinguishedName, searchResultEntry.Attributes[primaryKey][0]),
-                            EventSeverity.Verbose);
+                            EventSeverity.Debug);
                         continue;
                     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.Linq;
@@ -26,7 +27,7 @@ namespace LordeTro.Signatures.Common.Classes
             /// <summary>
             /// The sql connection object.
             /// </summary>
-            private SqlConnection _sqlConnection;
+            private DbConnection _sqlConnection;
 
             /// <summary>
             /// This constructor leaves every command text null. UserExists, GetUserProperty and
@@ -87,6 +88,11 @@ namespace LordeTro.Signatures.Common.Classes
             /// SQL Connection String
             /// </summary>
             public string SqlConnectionString { get; set; }
+
+            /// <summary>
+            /// Invariant name of the ADO.NET provider (DbProviderFactories) that opens the connection
+            /// </summary>
+            public string ProviderInvariantName { get; set; } = "System.Data.SqlClient";
 
             /// <summary>
             /// SQL User Exists Command Text
@@ -154,10 +160,11 @@ namespace LordeTro.Signatures.Common.Classes
                     ProviderCredentials.Password = password;
                     // The credentials are stored for ReconnectSql, but the connection itself uses
                     // only the connection string.
-                    _sqlConnection = new SqlConnection { ConnectionString = SqlConnectionString };
+                    _sqlConnection = DbProviderFactories.GetFactory(ProviderInvariantName).CreateConnection();
+                    _sqlConnection.ConnectionString = SqlConnectionString;
                     // The password is removed from a copy of the connection string before logging,
                     // so it is kept out of the log file.
-                    var logConnectionString = new SqlConnectionStringBuilder(SqlConnectionString);
+                    var logConnectionString = new DbConnectionStringBuilder { ConnectionString = SqlConnectionString };
                     logConnectionString.Remove("Password");
                     Logger.Instance.WriteToLogFile($"Connecting to SQL using the following connection string:{logConnectionString.ConnectionString}", LordeTro.Shared.Infrastructure.EventSeverity.Information);
                     _sqlConnection.Open();
@@ -231,7 +238,7 @@ namespace LordeTro.Signatures.Common.Classes
                     // The template is filled with string.Format. A literal brace in the command
                     // text must therefore be doubled, and single quotes in the identifier are
                     // doubled by EscapeSqlValue.
-                    using (var sqlCommand = new SqlCommand(string.Format(SqlCommandTextUserExists, EscapeSqlValue(userIdentifier))))
+                    using (var sqlCommand = CreateSqlCommand(string.Format(SqlCommandTextUserExists, EscapeSqlValue(userIdentifier))))
                     {
                         sqlCommand.Connection = _sqlConnection;
                         using (var reader = sqlCommand.ExecuteReader())
@@ -294,7 +301,7 @@ namespace LordeTro.Signatures.Common.Classes
                         throw new DataSourceProviderNotConnectedException();
                     }
 
-                    using (var sqlCommand = new SqlCommand(string.Format(SqlCommandTextUserDisabled, EscapeSqlValue(userIdentifier))))
+                    using (var sqlCommand = CreateSqlCommand(string.Format(SqlCommandTextUserDisabled, EscapeSqlValue(userIdentifier))))
                     {
                         sqlCommand.Connection = _sqlConnection;
                         using (var reader = sqlCommand.ExecuteReader())
@@ -355,7 +362,7 @@ namespace LordeTro.Signatures.Common.Classes
                         throw new DataSourceProviderNotConnectedException();
                     }
 
-                    using (var sqlCommand = new SqlCommand(string.Format(SqlCommandTextAccountLocked, EscapeSqlValue(userIdentifier))))
+                    using (var sqlCommand = CreateSqlCommand(string.Format(SqlCommandTextAccountLocked, EscapeSqlValue(userIdentifier))))
                     {
                         sqlCommand.Connection = _sqlConnection;
                         using (var reader = sqlCommand.ExecuteReader())
@@ -416,7 +423,7 @@ namespace LordeTro.Signatures.Common.Classes
                         throw new DataSourceProviderNotConnectedException();
                     }
 
-                    using (var sqlCommand = new SqlCommand(string.Format(SqlCommandTextAccountExpired, EscapeSqlValue(userIdentifier))))
+                    using (var sqlCommand = CreateSqlCommand(string.Format(SqlCommandTextAccountExpired, EscapeSqlValue(userIdentifier))))
                     {
                         sqlCommand.Connection = _sqlConnection;
                         using (var reader = sqlCommand.ExecuteReader())
@@ -511,7 +518,7 @@ namespace LordeTro.Signatures.Common.Classes
 
                     // {0} receives the user identifier and {1} the property name, both with single
                     // quotes doubled.
-                    using (var sqlCommand = new SqlCommand(string.Format(SqlCommandTextGetUserProperty, EscapeSqlValue(userIdentifier), EscapeSqlValue(propertyName))))
+                    using (var sqlCommand = CreateSqlCommand(string.Format(SqlCommandTextGetUserProperty, EscapeSqlValue(userIdentifier), EscapeSqlValue(propertyName))))
                     {
                         sqlCommand.Connection = _sqlConnection;
                         using (var reader = sqlCommand.ExecuteReader())
@@ -590,7 +597,7 @@ namespace LordeTro.Signatures.Common.Classes
                     var primaryKey = UserAttributes.ExtractPrimaryKey().Value;
                     var dataSet = new DataTable();
 
-                    using (var sqlCommand = new SqlCommand(fselect))
+                    using (var sqlCommand = CreateSqlCommand(fselect))
                     {
                         sqlCommand.Connection = _sqlConnection;
                         using (var sqlDataReader = sqlCommand.ExecuteReader())
@@ -781,6 +788,16 @@ namespace LordeTro.Signatures.Common.Classes
                     Logger.Instance.WriteException(ex, "ReconnectSql: ");
                     throw;
                 }
+            }
+
+            /// <summary>
+            /// A command of the configured provider with the given text
+            /// </summary>
+            private DbCommand CreateSqlCommand(string commandText)
+            {
+                var sqlCommand = DbProviderFactories.GetFactory(ProviderInvariantName).CreateCommand();
+                sqlCommand.CommandText = commandText;
+                return sqlCommand;
             }
 
             /// <summary>

@@ -8,7 +8,6 @@ using System.Text;
 using Microsoft.Exchange.WebServices.Autodiscover;
 using Microsoft.Exchange.WebServices.Data;
 
-using LordeTro.Shared.Domain.Machine;
 using LordeTro.Shared.Domain.PowerShell;
 using LordeTro.Shared.Infrastructure;
 

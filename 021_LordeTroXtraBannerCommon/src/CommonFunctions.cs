@@ -24,7 +24,7 @@ namespace LordeTro.XtraBanner.Common
         /// Tries the unquoted class form before the double-quoted one. A single-quoted class or
         /// another attribute before class is not matched and gives -1.
         /// </summary>
-        public static int FindHtmlTagStart(string source, string tag, string className = null)
+        public static int FindHtmlTagStart(this string source, string tag, string className = null)
         {
             var pos = -1;
             if (className != null)

@@ -253,6 +253,13 @@ namespace LordeTro.UnifiedSignature.Common.Classes
 
         [Description("Email Signature Html File")]
         HtmlFile,
+
+        /// <summary>
+        /// Added at the end, so the values above keep their numbers: a file whose type was not
+        /// set to one of the kinds above, which EMailSignatureFile.IsValid rejects.
+        /// </summary>
+        [Description("Undefined")]
+        Undefined,
     }
 
     #endregion Base Enums

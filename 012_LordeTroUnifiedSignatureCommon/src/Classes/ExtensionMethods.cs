@@ -48,61 +48,61 @@ namespace LordeTro.UnifiedSignature.Common.Classes
                     // searchResults.Count. Index order is kept for the entries that are present.
                     if (searchResults[index] != null)
                     {
-                        Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_SEARCHRESULTSCOUNT, methodName, index), EventSeverity.Verbose);
+                        Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_SEARCHRESULTSCOUNT, methodName, index), EventSeverity.Debug);
                         var newItem = new EMailSignatureGroup();
                         // An attribute that is missing or has more than one value becomes an empty
                         // string. Later code relies on never seeing null here, not on the value
                         // being present.
-                        newItem.CanonicalName = searchResults[index].Properties[Resources.AD_CN] != null &&
+                        newItem.EMailSignatureGroupCn = searchResults[index].Properties[Resources.AD_CN] != null &&
                                                 searchResults[index].Properties[Resources.AD_CN].Count == 1 ?
                             searchResults[index].Properties[Resources.AD_CN][0].ToString() :
                             string.Empty;
 
-                        Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_ADGROUPCANCONICALNAMEVALUE, methodName, newItem.CanonicalName), EventSeverity.Verbose);
+                        Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_ADGROUPCANCONICALNAMEVALUE, methodName, newItem.EMailSignatureGroupCn), EventSeverity.Debug);
 
-                        newItem.Name = searchResults[index].Properties[Resources.AD_NAME] != null &&
+                        newItem.EMailSignatureGroupName = searchResults[index].Properties[Resources.AD_NAME] != null &&
                                        searchResults[index].Properties[Resources.AD_NAME].Count == 1 ?
                             searchResults[index].Properties[Resources.AD_NAME][0].ToString() :
                             string.Empty;
 
-                        Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_ADGROUPNAMECNVALUE, methodName, newItem.Name), EventSeverity.Verbose);
+                        Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_ADGROUPNAMECNVALUE, methodName, newItem.EMailSignatureGroupName), EventSeverity.Debug);
 
-                        newItem.DistinguishedName = searchResults[index].Properties[Resources.AD_DISTINGUISHEDNAME] != null &&
+                        newItem.EMailSignatureGroupDistinguishedName = searchResults[index].Properties[Resources.AD_DISTINGUISHEDNAME] != null &&
                                                     searchResults[index].Properties[Resources.AD_DISTINGUISHEDNAME].Count == 1 ?
                             searchResults[index].Properties[Resources.AD_DISTINGUISHEDNAME][0].ToString() : 
                             string.Empty;
 
-                        Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_ADGROUPDISTINGUISHEDNAMEVALUE, methodName, newItem.DistinguishedName), EventSeverity.Verbose);
+                        Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_ADGROUPDISTINGUISHEDNAMEVALUE, methodName, newItem.EMailSignatureGroupDistinguishedName), EventSeverity.Debug);
 
-                        newItem.GroupObjectGuid = searchResults[index].Properties[Resources.AD_OBJECTGUID] != null &&
+                        newItem.EMailSignatureGroupObjectGuid = searchResults[index].Properties[Resources.AD_OBJECTGUID] != null &&
                                                   searchResults[index].Properties[Resources.AD_OBJECTGUID].Count == 1 ?
                             searchResults[index].Properties[Resources.AD_OBJECTGUID][0].ToString() :
                             string.Empty;
 
-                        Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_ADGROUPOBJECTGUIDVALUE, methodName, newItem.GroupObjectGuid), EventSeverity.Verbose);
+                        Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_ADGROUPOBJECTGUIDVALUE, methodName, newItem.EMailSignatureGroupObjectGuid), EventSeverity.Debug);
 
-                        newItem.SamAccountName = searchResults[index].Properties[Resources.AD_SAMACCOUNTNAME] != null &&
+                        newItem.EMailSignatureGroupSamAccountName = searchResults[index].Properties[Resources.AD_SAMACCOUNTNAME] != null &&
                                                  searchResults[index].Properties[Resources.AD_SAMACCOUNTNAME].Count == 1 ?
                             searchResults[index].Properties[Resources.AD_SAMACCOUNTNAME][0].ToString() :
                             string.Empty;
 
-                        Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_ADGROUPSAMVALUE, methodName, newItem.SamAccountName), EventSeverity.Verbose);
+                        Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_ADGROUPSAMVALUE, methodName, newItem.EMailSignatureGroupSamAccountName), EventSeverity.Debug);
 
-                        newItem.EMailAddress = searchResults[index].Properties[Resources.AD_EMAILADDRESS] != null &&
+                        newItem.EMailSignatureGroupEmailAddress = searchResults[index].Properties[Resources.AD_EMAILADDRESS] != null &&
                                                searchResults[index].Properties[Resources.AD_EMAILADDRESS].Count == 1 ?
                             searchResults[index].Properties[Resources.AD_EMAILADDRESS][0].ToString() :
                             string.Empty;
 
-                        Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_ADGROUPEMAILADDRESSVALUE, methodName, newItem.EMailAddress), EventSeverity.Verbose);
+                        Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_ADGROUPEMAILADDRESSVALUE, methodName, newItem.EMailSignatureGroupEmailAddress), EventSeverity.Debug);
 
                         // CanonicalName is preferred and Name is the fallback. For example, a cn
                         // of "Sales" with a name of "Sales-EU" gives "Sales", while an empty or
                         // blank cn with a name of "Sales-EU" gives "Sales-EU".
-                        newItem.GroupName = !string.IsNullOrWhiteSpace(newItem.CanonicalName) ?
-                            newItem.CanonicalName :
-                            newItem.Name;
+                        newItem.EMailSignatureGroupName = !string.IsNullOrWhiteSpace(newItem.EMailSignatureGroupCn) ?
+                            newItem.EMailSignatureGroupCn :
+                            newItem.EMailSignatureGroupName;
 
-                        Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_ADGROUPGROUPNAMEVALUE, methodName, newItem.GroupName), EventSeverity.Verbose);
+                        Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_ADGROUPGROUPNAMEVALUE, methodName, newItem.EMailSignatureGroupName), EventSeverity.Debug);
 
                         // Description, ManagedBy and Members are filled only when objectClass has
                         // exactly one value and it equals GROUPCLASS. Otherwise they keep their
@@ -111,46 +111,46 @@ namespace LordeTro.UnifiedSignature.Common.Classes
                             searchResults[index].Properties[Resources.AD_OBJECTCLASS].Count == 1 &&
                             searchResults[index].Properties[Resources.AD_OBJECTCLASS][0].ToString() == Resources.GROUPCLASS)
                         {
-                            newItem.Description = searchResults[index].Properties[Resources.AD_DESCRIPTION] != null &&
+                            newItem.EMailSignatureGroupDescription = searchResults[index].Properties[Resources.AD_DESCRIPTION] != null &&
                                                   searchResults[index].Properties[Resources.AD_DESCRIPTION].Count == 1 ?
                                 searchResults[index].Properties[Resources.AD_DESCRIPTION][0].ToString() :
                                 string.Empty;
 
-                            Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_ADGROUPDESCRIPTIONVALUE, methodName, newItem.Description), EventSeverity.Verbose);
+                            Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_ADGROUPDESCRIPTIONVALUE, methodName, newItem.EMailSignatureGroupDescription), EventSeverity.Debug);
 
-                            newItem.ManagedBy = searchResults[index].Properties[Resources.AD_MANAGEDBY] != null &&
+                            newItem.EMailSignatureGroupManager = searchResults[index].Properties[Resources.AD_MANAGEDBY] != null &&
                                                 searchResults[index].Properties[Resources.AD_MANAGEDBY].Count == 1 ?
                                 searchResults[index].Properties[Resources.AD_MANAGEDBY][0].ToString() :
                                 string.Empty;
 
-                            Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_ADGROUPMANAGEDBYVALUE, methodName, newItem.ManagedBy), EventSeverity.Verbose);
+                            Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_ADGROUPMANAGEDBYVALUE, methodName, newItem.EMailSignatureGroupManager), EventSeverity.Debug);
 
                             if (searchResults[index].Properties[Resources.AD_MEMBER] != null &&
                                 searchResults[index].Properties[Resources.AD_MEMBER].Count > 0)
                             {
-                                Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_GROUPMEMBERSCOUNT, methodName, searchResults[index].Properties[Resources.AD_MEMBER].Count), EventSeverity.Verbose);
+                                Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_GROUPMEMBERSCOUNT, methodName, searchResults[index].Properties[Resources.AD_MEMBER].Count), EventSeverity.Debug);
                                 // Each value is a member's distinguished name. Every one costs a
                                 // separate directory bind in ToEMailSignatureGroupMember, so a
                                 // group with 500 members makes 500 lookups.
                                 foreach (string item in searchResults[index].Properties[Resources.AD_MEMBER])
                                 {
-                                    Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_GROUPMEMBERSVALUE, methodName, newItem.CanonicalName, item), EventSeverity.Verbose); 
+                                    Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_GROUPMEMBERSVALUE, methodName, newItem.EMailSignatureGroupCn, item), EventSeverity.Debug); 
                                     // The group's own distinguished name is passed along so that
                                     // each member record can point back to its parent group.
-                                    EMailSignatureGroupMember newMemberItem = item.ToEMailSignatureGroupMember(newItem.DistinguishedName);
+                                    EMailSignatureGroupMember newMemberItem = item.ToEMailSignatureGroupMember(newItem.EMailSignatureGroupDistinguishedName);
                                     // A null means the member lookup failed and was logged there.
                                     // That member is skipped and the rest of the group is still
                                     // built.
                                     if (newMemberItem != null)
                                     {
-                                        Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_GROUPMEMBERITEMADDINGNEW, methodName, newItem.CanonicalName, item), EventSeverity.Verbose); 
-                                        newItem.Members.Add(newMemberItem);
+                                        Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_GROUPMEMBERITEMADDINGNEW, methodName, newItem.EMailSignatureGroupCn, item), EventSeverity.Debug); 
+                                        newItem.EMailSignatureGroupMembers.Add(newMemberItem);
                                     }
                                 }
                             }
                             else
                             {
-                                Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_GROUPMEMBERSVALUE_NONE, methodName), EventSeverity.Verbose);
+                                Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_GROUPMEMBERSVALUE_NONE, methodName), EventSeverity.Debug);
                             }
                         }
 
@@ -161,7 +161,7 @@ namespace LordeTro.UnifiedSignature.Common.Classes
             }
             catch (Exception ex)
             {
-                Logger.LogException(SectionName.GeneralSection, ex, methodName);
+                Logger.Instance.WriteException(ex, methodName);
             }
             finally
             {
@@ -206,50 +206,50 @@ namespace LordeTro.UnifiedSignature.Common.Classes
                 // ends in the null return.
                 using (DirectoryEntry directoryObject = new DirectoryEntry(string.Format(Resources.LDAP_PATH_FORMAT, distinguishedName)))
                 {
-                    Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_GROUPMEMBERSVALUE, methodName, groupDistinguishedName, distinguishedName), EventSeverity.Verbose);
-                    result.CanonicalName = directoryObject.Properties[Resources.AD_CN] != null && directoryObject.Properties[Resources.AD_CN].Count == 1 ?
+                    Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_GROUPMEMBERSVALUE, methodName, groupDistinguishedName, distinguishedName), EventSeverity.Debug);
+                    result.EMailSignatureGroupMemberCn = directoryObject.Properties[Resources.AD_CN] != null && directoryObject.Properties[Resources.AD_CN].Count == 1 ?
                         directoryObject.Properties[Resources.AD_CN][0].ToString() :
                         string.Empty;
 
-                    Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_MEMBERCANONICALNAMEVALUE, methodName, groupDistinguishedName, result.CanonicalName), EventSeverity.Verbose);
+                    Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_MEMBERCANONICALNAMEVALUE, methodName, groupDistinguishedName, result.EMailSignatureGroupMemberCn), EventSeverity.Debug);
 
-                    result.Name = directoryObject.Properties[Resources.AD_NAME] != null && directoryObject.Properties[Resources.AD_NAME].Count == 1 ?
+                    result.EMailSignatureGroupMemberName = directoryObject.Properties[Resources.AD_NAME] != null && directoryObject.Properties[Resources.AD_NAME].Count == 1 ?
                         directoryObject.Properties[Resources.AD_NAME][0].ToString() :
                         string.Empty;
 
-                    Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_MEMBERNAMEVALUE, methodName, groupDistinguishedName, result.Name), EventSeverity.Verbose);
+                    Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_MEMBERNAMEVALUE, methodName, groupDistinguishedName, result.EMailSignatureGroupMemberName), EventSeverity.Debug);
 
-                    result.DistinguishedName = directoryObject.Properties[Resources.AD_DISTINGUISHEDNAME] != null && directoryObject.Properties[Resources.AD_DISTINGUISHEDNAME].Count == 1 ?
+                    result.EMailSignatureGroupMemberDistinguishedName = directoryObject.Properties[Resources.AD_DISTINGUISHEDNAME] != null && directoryObject.Properties[Resources.AD_DISTINGUISHEDNAME].Count == 1 ?
                         directoryObject.Properties[Resources.AD_DISTINGUISHEDNAME][0].ToString() :
                         string.Empty;
 
-                    Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_MEMBERDISTINGUISHEDNAMEVALUE, methodName, groupDistinguishedName, result.DistinguishedName), EventSeverity.Verbose);
+                    Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_MEMBERDISTINGUISHEDNAMEVALUE, methodName, groupDistinguishedName, result.EMailSignatureGroupMemberDistinguishedName), EventSeverity.Debug);
                     // This is copied from the argument, not read from the directory, so it always
                     // matches the group that listed this member.
-                    result.GroupDistinguishedName = groupDistinguishedName;
-                    Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_MEMBERGROUPDISTINGUISHEDNAMEVALUE, methodName, groupDistinguishedName, result.GroupDistinguishedName), EventSeverity.Verbose);
+                    result.EMailSignatureGroupMemberParentDistinguishedName = groupDistinguishedName;
+                    Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_MEMBERGROUPDISTINGUISHEDNAMEVALUE, methodName, groupDistinguishedName, result.EMailSignatureGroupMemberParentDistinguishedName), EventSeverity.Debug);
 
-                    result.MemberObjectGuid = directoryObject.Properties[Resources.AD_OBJECTGUID] != null && directoryObject.Properties[Resources.AD_OBJECTGUID].Count == 1 ?
+                    result.EMailSignatureGroupMemberObjectGuid = directoryObject.Properties[Resources.AD_OBJECTGUID] != null && directoryObject.Properties[Resources.AD_OBJECTGUID].Count == 1 ?
                         directoryObject.Properties[Resources.AD_OBJECTGUID][0].ToString() :
                         string.Empty;
 
-                    Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_MEMBEROBJECTGUIDVALUE, methodName, groupDistinguishedName, result.MemberObjectGuid), EventSeverity.Verbose);
+                    Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_MEMBEROBJECTGUIDVALUE, methodName, groupDistinguishedName, result.EMailSignatureGroupMemberObjectGuid), EventSeverity.Debug);
 
-                    result.SamAccountName = directoryObject.Properties[Resources.AD_SAMACCOUNTNAME] != null && directoryObject.Properties[Resources.AD_SAMACCOUNTNAME].Count == 1 ?
+                    result.EMailSignatureGroupMemberSamAccountName = directoryObject.Properties[Resources.AD_SAMACCOUNTNAME] != null && directoryObject.Properties[Resources.AD_SAMACCOUNTNAME].Count == 1 ?
                         directoryObject.Properties[Resources.AD_SAMACCOUNTNAME][0].ToString() :
                         string.Empty;
 
-                    Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_MEMBERSAMVALUE, methodName, groupDistinguishedName, result.SamAccountName), EventSeverity.Verbose);
+                    Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_MEMBERSAMVALUE, methodName, groupDistinguishedName, result.EMailSignatureGroupMemberSamAccountName), EventSeverity.Debug);
 
                     // The same e-mail attribute used for the group address is stored here as the
                     // mailbox name. As above, it is empty when the attribute is missing or has
                     // more than one value.
-                    result.ExchangeMailboxName = ((directoryObject.Properties[Resources.AD_EMAILADDRESS] != null) &&
+                    result.EMailSignatureGroupMemberEmailAddress = ((directoryObject.Properties[Resources.AD_EMAILADDRESS] != null) &&
                                                   (directoryObject.Properties[Resources.AD_EMAILADDRESS].Count == 1)) ?
                         directoryObject.Properties[Resources.AD_EMAILADDRESS][0].ToString() :
                         string.Empty;
 
-                    Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_USERCONTAINEREXCHANGEMAILBOXNAME, methodName, groupDistinguishedName, result.ExchangeMailboxName), EventSeverity.Verbose);
+                    Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_USERCONTAINEREXCHANGEMAILBOXNAME, methodName, groupDistinguishedName, result.EMailSignatureGroupMemberEmailAddress), EventSeverity.Debug);
 
                     // When the schema class name is blank, ADDirectoryObjectType keeps its default
                     // and no type is logged.
@@ -260,24 +260,24 @@ namespace LordeTro.UnifiedSignature.Common.Classes
                         // example a contact, becomes Unknown rather than failing.
                         if (schemaClassName == Resources.GROUPCLASS)
                         {
-                            result.ADDirectoryObjectType = ActiveDirectoryObjectType.Group;
+                            result.EMailSignatureGroupMemberObjectType = ActiveDirectoryObjectType.Group;
                         }
                         else if (schemaClassName == Resources.INETORGPERSON)
                         {
-                            result.ADDirectoryObjectType = ActiveDirectoryObjectType.User;
+                            result.EMailSignatureGroupMemberObjectType = ActiveDirectoryObjectType.User;
                         }
                         else
                         {
-                            result.ADDirectoryObjectType = ActiveDirectoryObjectType.Unknown;
+                            result.EMailSignatureGroupMemberObjectType = ActiveDirectoryObjectType.Other;
                         }
 
-                        Logger.LogMessage(SectionName.GeneralSection, string.Format(Resources.TRACEMESSAGE_USERGROUPMEMBERTYPE, methodName, groupDistinguishedName, result.ADDirectoryObjectType), EventSeverity.Verbose);
+                        Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_USERGROUPMEMBERTYPE, methodName, groupDistinguishedName, result.EMailSignatureGroupMemberObjectType), EventSeverity.Debug);
                     }
                 }
             }
             catch (Exception ex)
             {
-                Logger.LogException(SectionName.GeneralSection, ex, methodName);
+                Logger.Instance.WriteException(ex, methodName);
                 // Null signals to the caller that this member is to be left out of the group.
                 return null;
             }

@@ -193,7 +193,7 @@ namespace LordeTro.UnifiedSignature.Common.Models.Client
             // whose size equals that value is rejected too.
             if (null == unifiedSignatureServiceClientIpAddresses || unifiedSignatureServiceClientIpAddresses.Count <= Interop.BinaryBlobReader.ReadInt32(336))
                 throw new InvalidUnifiedSignatureServiceClientException();
-            if (!unifiedSignatureServiceClientVersion.IsValid())
+            if (!UnifiedSignatureServiceClientVersion.IsValid(unifiedSignatureServiceClientVersion))
                 throw new InvalidUnifiedSignatureServiceClientVersionException();
             // Empty and whitespace-only operating system strings are rejected as well as null.
             if (String.IsNullOrWhiteSpace(unifiedSignatureServiceClientOperatingSystem))
@@ -202,7 +202,7 @@ namespace LordeTro.UnifiedSignature.Common.Models.Client
             // failing entry rejects the whole client, and no instance is returned.
             foreach (var unifiedSignatureServiceClientIpAddress in unifiedSignatureServiceClientIpAddresses)
             {
-                if (!unifiedSignatureServiceClientIpAddress.Validate())
+                if (!UnifiedSignatureServiceClientIpAddress.IsValid(unifiedSignatureServiceClientIpAddress))
                     throw new InvalidUnifiedSignatureServiceClientIpAddressException();
             }
             // A fresh identifier is generated on each construction, so two clients built from

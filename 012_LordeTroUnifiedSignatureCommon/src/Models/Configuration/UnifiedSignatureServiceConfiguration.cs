@@ -218,10 +218,9 @@ namespace LordeTro.UnifiedSignature.Common.Models.Configuration
             // providers may stay empty without failing validation.
             switch (unifiedSignatureServiceConfiguration.DataSourceProviderType)
             {
-                    // ExchangeOnline is checked against the directory settings, not the online
-                    // ones, so it needs a domain name, domain DN, server FQDN and port here.
+                    // The directory types need a domain name, domain DN, server FQDN and port here.
                     case DataSourceProviderType.ActiveDirectory:
-                    case DataSourceProviderType.ExchangeOnline:
+                    case DataSourceProviderType.ActiveDirectoryPreloaded:
                     if (string.IsNullOrWhiteSpace(unifiedSignatureServiceConfiguration.ActiveDirectoryDomainName))
                     {
                         return false;
@@ -246,10 +245,8 @@ namespace LordeTro.UnifiedSignature.Common.Models.Configuration
                     }
 
                     break;
-                    // Reserved4 shares the database checks here, while SetPrimaryKey maps it to
-                    // the directory dictionary, so the two methods group the reserved types
-                    // differently.
-                    case DataSourceProviderType.Reserved4:
+                    // Both database types share the database checks.
+                    case DataSourceProviderType.DatabasePreloaded:
                     case DataSourceProviderType.Database:
                     // All six database values must be present, and the order of the checks does
                     // not matter because any missing one returns false.
@@ -286,11 +283,11 @@ namespace LordeTro.UnifiedSignature.Common.Models.Configuration
                     break;
                     // These types need no further settings, so only the shared credentials and
                     // download limit decide their validity.
-                    case DataSourceProviderType.Custom:
-                    case DataSourceProviderType.Reserved3:
-                    case DataSourceProviderType.Dictionary:
+                    case DataSourceProviderType.CustomDictionary:
+                    case DataSourceProviderType.MicrosoftOnline:
+                    case DataSourceProviderType.MicrosoftOnlinePreloaded:
                     break;
-                    // Any value not listed above, including AzureActiveDirectory and values cast
+                    // Any value not listed above, including Invalid, InMemory and values cast
                     // from unknown integers, is treated as invalid.
                     default:
                     return false;
@@ -310,26 +307,25 @@ namespace LordeTro.UnifiedSignature.Common.Models.Configuration
             DataSourceUserAttributes defaultProviderValues;
             var allConfigurationSet = false;
 
-            // Reserved3 is grouped with Database here, while IsValid groups it with the types that
-            // need no settings.
+            // Each provider type and its preloaded variant share one dictionary.
             switch (DataSourceProviderType)
             {
                 case DataSourceProviderType.Database:
-                case DataSourceProviderType.Reserved3:
+                case DataSourceProviderType.DatabasePreloaded:
                     defaultProviderValues = DatabaseDefaultDictionary;
                     break;
                     case DataSourceProviderType.ActiveDirectory:
-                    case DataSourceProviderType.Reserved4:
+                    case DataSourceProviderType.ActiveDirectoryPreloaded:
                     defaultProviderValues = ActiveDirectoryDefaultDictionary;
                     break;
-                    case DataSourceProviderType.ExchangeOnline:
-                    case DataSourceProviderType.AzureActiveDirectory:
+                    case DataSourceProviderType.MicrosoftOnline:
+                    case DataSourceProviderType.MicrosoftOnlinePreloaded:
                     defaultProviderValues = MicrosoftOnlineDefaultDictionary;
                     break;
-                // Provider types without a dictionary, such as Custom and Dictionary, publish an
-                // event and return without setting any key and without throwing.
+                // Provider types without a dictionary, such as CustomDictionary, log and return
+                // without setting any key and without throwing.
                 default:
-                    Event.Publish(Event.Create("37AA79B5-4634-4A18-B1DF-1557FC111E15"), DatabaseDefaultDictionary);
+                    Logger.Instance.WriteToLogFile(string.Concat("SetPrimaryKey: ", DataSourceProviderType, " has no default dictionary."));
                     return;
             }
 
@@ -341,15 +337,15 @@ namespace LordeTro.UnifiedSignature.Common.Models.Configuration
                 // only in case does not match.
                 if (0 == string.Compare(defaultProviderValue.Key, settingsPrimaryKey))
                 {
-                    defaultProviderValue.Value.IsSelectedForSettings = true;
-                    Event.Publish(Event.Create("0ABD72EC-859F-425E-B70A-BB6FAAAA006C"), string.Concat("Primary key, '", defaultProviderValue.Key, "', was set (to ", DataSourceProviderType, ")."), settingsPrimaryKey, defaultProviderValue.Value.ToString(), EventSeverity.Informational);
+                    defaultProviderValue.Value.PlaceHolderIsPrimary = true;
+                    Logger.Instance.WriteToLogFile(string.Concat("Primary key, '", defaultProviderValue.Key, "', was set (to ", DataSourceProviderType, ")."), EventSeverity.Information);
                     allConfigurationSet = true;
                 }
                 else
                 {
                     // Clearing non-matching entries keeps at most one key marked as selected when
                     // the keys in the dictionary are unique.
-                    defaultProviderValue.Value.IsSelectedForSettings = false;
+                    defaultProviderValue.Value.PlaceHolderIsPrimary = false;
                 }
             }
 
@@ -357,7 +353,7 @@ namespace LordeTro.UnifiedSignature.Common.Models.Configuration
             // dictionary is left with no primary key before the exception is thrown.
             if (!allConfigurationSet)
             {
-                Event.Publish(Event.Create("6018A205-1956-43A7-B45F-BEC8FC7A0279"), "Primary key designation failed (to " + DataSourceProviderType + "), and was reset. The operation was aborted.", settingsPrimaryKey, EventSeverity.Error);
+                Logger.Instance.WriteToLogFile("Primary key designation failed (to " + DataSourceProviderType + "), and was reset. The operation was aborted.", EventSeverity.Error);
                 throw new ApplicationException("Failed to set the primary key \"" + settingsPrimaryKey + "\" in settings, as the key could not be found in the data source provider (" + DataSourceProviderType + ".");
             }
         }

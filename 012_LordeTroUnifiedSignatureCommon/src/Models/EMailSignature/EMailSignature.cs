@@ -86,7 +86,7 @@ namespace LordeTro.UnifiedSignature.Common.Models.EMailSignature
             foreach (var eMailSignatureFile in this.EMailSignatureFiles)
             {
                 // Ensure that it's valid
-                if(!eMailSignatureFile.IsValid(true))
+                if(!EMailSignatureFile.IsValid(eMailSignatureFile, true))
 
                     throw new InvalidEMailSignatureFileException();
 
@@ -237,7 +237,7 @@ namespace LordeTro.UnifiedSignature.Common.Models.EMailSignature
             {
                 // Each failed check writes a warning and returns at once, so only the first
                 // problem found is logged.
-                Log.Write(eMailSignature == null, EventSeverity.Warning, "Instance Object Is Null");
+                Logger.Instance.WriteToLogFile("Instance Object Is Null", EventSeverity.Warning);
 
                 return false;   // Empty
             }
@@ -247,7 +247,7 @@ namespace LordeTro.UnifiedSignature.Common.Models.EMailSignature
             // assigns a fresh one.
             if (eMailSignature.EMailSignatureItemId == Guid.Empty)  // Stop
             {
-                Log.Write(eMailSignature.EMailSignatureItemId == Guid.Empty, EventSeverity.Warning, "Instance Object EMailSignatureItemId == Guid.Empty");
+                Logger.Instance.WriteToLogFile("Instance Object EMailSignatureItemId == Guid.Empty", EventSeverity.Warning);
 
                 return false;
             }
@@ -257,7 +257,7 @@ namespace LordeTro.UnifiedSignature.Common.Models.EMailSignature
             // throwing.
             if (string.IsNullOrWhiteSpace(eMailSignature.EMailSignatureName))  // Stop
             {
-                Log.Write(string.IsNullOrWhiteSpace(eMailSignature.EMailSignatureName), EventSeverity.Warning, "Instance Object EMailSignatureName is NullOrWhiteSpace");
+                Logger.Instance.WriteToLogFile("Instance Object EMailSignatureName is NullOrWhiteSpace", EventSeverity.Warning);
 
                 return false;
             }
@@ -265,7 +265,7 @@ namespace LordeTro.UnifiedSignature.Common.Models.EMailSignature
 
             if (eMailSignature.EMailSignatureLanguage == null)  // Stop
             {
-                Log.Write(eMailSignature.EMailSignatureLanguage == null, EventSeverity.Warning, "Instance Object EMailSignatureLanguage == null");
+                Logger.Instance.WriteToLogFile("Instance Object EMailSignatureLanguage == null", EventSeverity.Warning);
 
                 return false;
             }
@@ -321,7 +321,7 @@ namespace LordeTro.UnifiedSignature.Common.Models.EMailSignature
             foreach (EMailSignatureFile htmlFile in htmlFiles)
             {
                 // Ensure that it's valid
-                if (!htmlFile.IsValid(true))
+                if (!EMailSignatureFile.IsValid(htmlFile, true))
                 {
                     throw new InvalidEMailSignatureFileException();
                 }
@@ -350,7 +350,7 @@ namespace LordeTro.UnifiedSignature.Common.Models.EMailSignature
                 foreach (EMailSignatureFile inpFile in htmlFiles)
                 {
                     // Ensure that it's valid
-                    if (!inpFile.IsValid(true))
+                    if (!EMailSignatureFile.IsValid(inpFile, true))
                     {
                         throw new InvalidEMailSignatureFileException();
                     }

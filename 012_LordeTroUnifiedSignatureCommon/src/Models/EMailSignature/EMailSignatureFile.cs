@@ -1,6 +1,7 @@
 namespace LordeTro.UnifiedSignature.Common.Models.EMailSignature
 {
     using System;
+    using System.Collections.Generic;
     using System.ComponentModel.DataAnnotations;
     using System.ComponentModel.DataAnnotations.Schema;
     using System.Runtime.Serialization;
@@ -80,6 +81,36 @@ namespace LordeTro.UnifiedSignature.Common.Models.EMailSignature
         public string EMailSignatureFileMd5Hash { get; set; }
 
         /// <summary>
+        /// Asset id given by EMailSignature.NormalizeFileNames (publish time and a counter).
+        /// </summary>
+        [NotMapped, DataMember]
+        public string EMailSignatureFileExternalId { get; set; } = string.Empty;
+
+        /// <summary>
+        /// The file's path relative to the signature folder on the server.
+        /// </summary>
+        [NotMapped, DataMember]
+        public string EMailSignatureFileRelativeServerPath { get; set; }
+
+        /// <summary>
+        /// The file's name as stored on the server.
+        /// </summary>
+        [NotMapped, DataMember]
+        public string EMailSignatureFilePathAbsoluteServer { get; set; }
+
+        /// <summary>
+        /// Paths inside the HTML that refer to this file and are to be replaced by its name.
+        /// </summary>
+        [NotMapped, DataMember]
+        public List<string> EMailSignatureFileFontReplaceFiles { get; set; } = new List<string>();
+
+        /// <summary>
+        /// The extension of the file name, with its dot (".htm").
+        /// </summary>
+        [NotMapped]
+        public string EMailSignatureFileExtension => System.IO.Path.GetExtension(EMailSignatureFileName);
+
+        /// <summary>
         /// With isNew true, the data source provider, user identity and file name may still be
         /// empty; id, language code, name, type and length are always required.
         /// </summary>
@@ -104,11 +135,8 @@ namespace LordeTro.UnifiedSignature.Common.Models.EMailSignature
             if (eMailSignatureFile.EMailSignatureFileLength <= 200 + 8)
                 return false;
 
-            if (eMailSignatureFile.EMailSignatureDataSourceProvider == Guid.Empty && !isNew)
-                return false;
-
-            if (String.IsNullOrEmpty(eMailSignatureFile.EMailSignatureUserIdentity) && !isNew)
-               return false;
+            // (The data source provider and user identity that were checked here are not part of
+            // the file model.)
 
             if(String.IsNullOrEmpty(eMailSignatureFile.EMailSignatureFileName) && !isNew)
                 return false;

@@ -106,6 +106,20 @@ namespace LordeTro.UnifiedSignature.Common.Models.EMailSignature
 
 
         /// <summary>
+        /// Description from retrieved object
+        /// </summary>
+        [NotMapped]
+        public string EMailSignatureGroupDescription { get; set; }
+
+
+        /// <summary>
+        /// objectGUID from retrieved object
+        /// </summary>
+        [NotMapped]
+        public string EMailSignatureGroupObjectGuid { get; set; }
+
+
+        /// <summary>
         /// Any "Member" teams that are part of this group
         /// </summary>
         [NotMapped]

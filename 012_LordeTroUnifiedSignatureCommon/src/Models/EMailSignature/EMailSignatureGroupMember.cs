@@ -69,6 +69,13 @@ namespace LordeTro.UnifiedSignature.Common.Models.EMailSignature
 
 
         /// <summary>
+        /// objectGUID from retrieved object
+        /// </summary>
+        [NotMapped]
+        public string EMailSignatureGroupMemberObjectGuid { get; set; }
+
+
+        /// <summary>
         /// Object Type, indiciative of ActiveDirectoryObject.ActiveDirectoryObjectType
         /// </summary>
         [NotMapped]

@@ -41,7 +41,7 @@ namespace LordeTro.XtraBanner.Common.Models.Directory
             // DateUpdated and UniqueId are XmlIgnore, so XML serialisation does not keep them.
             // After XML deserialisation DateUpdated holds the load time.
             DateUpdated = DateTime.Now;
-            RecipientType = RecipientType.User;
+            RecipientType = RecipientType.UserMailbox;
         }
 
         [DataMember, XmlAttribute("Addr")]
@@ -71,12 +71,11 @@ namespace LordeTro.XtraBanner.Common.Models.Directory
         {
             get 
             {
-                // Shared mailboxes and sync contacts are treated as groups here, so they can hold
-                // members.
-                return (this.RecipientType == RecipientType.Group ||
-                        this.RecipientType == RecipientType.DynamicGroup ||
-                        this.RecipientType == RecipientType.SharedMailbox ||
-                        this.RecipientType == RecipientType.SyncContacts);
+                // Distribution, security and dynamic groups can hold members (Shared.Domain's
+                // RecipientType has no shared-mailbox or sync-contact kind).
+                return (this.RecipientType == RecipientType.MailUniversalDistributionGroup ||
+                        this.RecipientType == RecipientType.MailUniversalSecurityGroup ||
+                        this.RecipientType == RecipientType.DynamicDistributionGroup);
             }
         }
 

@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.IO;
+using System.Linq;
+using LordeTro.Signatures.Common.Classes;
+using LordeTro.Signatures.Common.Models;
+using Xunit;
+
+namespace UnifiedSignature.Tests
+{
+    internal static class Placeholders
+    {
+        /// <summary>A placeholder read from the given source attribute, laid out without direction.</summary>
+        public static PlaceHolderDictionaryValue Attribute(int order, string source, bool primary = false, bool mandatory = false)
+        {
+            return new PlaceHolderDictionaryValue(order, source, TextDirection.NoDirection, false, "", TextDirection.NoDirection,
+                "", TextDirection.NoDirection, "", PlaceHolderType.StringWithNumbers, mandatory, primary);
+        }
+    }
+
+    public class DirectoryDataSourceProviderTests : IClassFixture<SlapdDirectory>
+    {
+        private readonly SlapdDirectory _directory;
+
+        public DirectoryDataSourceProviderTests(SlapdDirectory directory)
+        {
+            _directory = directory;
+        }
+
+        private ActiveDirectoryDataSourceProvider Connect(string password = SlapdDirectory.Password)
+        {
+            var attributes = new DataSourceUserAttributes
+            {
+                { "Email", Placeholders.Attribute(1, "mail", primary: true) },
+                { "Title", Placeholders.Attribute(2, "title", mandatory: true) },
+                { "Phone", Placeholders.Attribute(3, "telephoneNumber") }
+            };
+            // A domain context on a plain LDAP server is named by host:port.
+            var provider = new ActiveDirectoryDataSourceProvider(_directory.Host + ":" + _directory.Port, SlapdDirectory.DomainDn,
+                _directory.Host, _directory.Port, false, attributes);
+            provider.Connect(SlapdDirectory.AdminName, password);
+            return provider;
+        }
+
+        [Fact]
+        public void DirectoryProvider_AnswersUserChecksAndPropertiesFromTheDirectory()
+        {
+            var provider = Connect();
+
+            Assert.True(provider.UserExists("ann.smith"));
+            Assert.False(provider.UserExists("nobody"));
+            Assert.Equal("Sales Manager", provider.GetUserProperty("ann.smith@lordetro.local", "title"));
+            Assert.Null(provider.GetUserProperty("bob.jones", "title"));
+            Assert.False(provider.IsUserDisabled("ann.smith"));
+            Assert.True(provider.IsUserDisabled("bob.jones"));
+            Assert.False(provider.IsAccountLocked("ann.smith"));
+            Assert.True(provider.IsAccountLocked("carl.brown"));
+            Assert.False(provider.IsAccountExpired("ann.smith"));
+            Assert.True(provider.IsAccountExpired("dana.white"));
+        }
+
+        [Fact]
+        public void DirectoryProvider_IsMemberOf_FollowsGroupMembership()
+        {
+            var provider = Connect();
+
+            Assert.True(provider.IsMemberOf("ann.smith", "Sales"));
+            Assert.False(provider.IsMemberOf("ann.smith", "Marketing"));
+            Assert.False(provider.IsMemberOf("carl.brown", "Sales"));
+        }
+
+        [Fact]
+        public void DirectoryProvider_GetAllUsers_KeysByPrimaryAndSkipsIncompleteUsers()
+        {
+            // Administrator has no mail (no key) and Bob no title (a mandatory field).
+            var users = Connect().GetAllUsers();
+
+            Assert.Equal(new[] { "ann.smith@lordetro.local", "carl.brown@lordetro.local", "dana.white@lordetro.local" }, users.Keys.OrderBy(k => k));
+            Assert.Equal("+44 20 7946 0001", users["ann.smith@lordetro.local"]["Phone"].PlaceHolderDefaultValue);
+        }
+
+        [Fact]
+        public void DirectoryProvider_WrongPassword_FailsTheQuery()
+        {
+            Assert.ThrowsAny<Exception>(() => Connect("wrong").UserExists("ann.smith"));
+        }
+    }
+
+    public class DataSourceProviderTests
+    {
+        private static void Execute(DbConnection connection, string sql, params object[] values)
+        {
+            using (var command = connection.CreateCommand())
+            {
+                command.CommandText = sql;
+                for (var i = 0; i < values.Length; i++)
+                {
+                    var parameter = command.CreateParameter();
+                    parameter.ParameterName = "@p" + i;
+                    parameter.Value = values[i];
+                    command.Parameters.Add(parameter);
+                }
+                command.ExecuteNonQuery();
+            }
+        }
+
+        [Fact]
+        public void DatabaseProvider_AnswersFromItsSqlTemplatesThroughDbProviderFactories()
+        {
+            var connectionString = "Data Source=" + Path.Combine(Path.GetTempPath(), "Users" + Guid.NewGuid().ToString("N") + ".sqlite");
+            using (var connection = DbProviderFactories.GetFactory("Mono.Data.Sqlite").CreateConnection())
+            {
+                connection.ConnectionString = connectionString;
+                connection.Open();
+                Execute(connection, "create table Users (UserName text, Mail text, Title text, Disabled integer)");
+                Execute(connection, "insert into Users values (@p0, @p1, @p2, @p3)", "ann", "ann@lordetro.local", "Sales Manager", 0);
+                Execute(connection, "insert into Users values (@p0, @p1, @p2, @p3)", "o'brien", "dan@lordetro.local", "", 1);
+            }
+
+            var provider = new DatabaseDataSourceProvider(connectionString,
+                "select * from Users where UserName = '{0}'",
+                null,
+                null,
+                "select * from Users where UserName = '{0}' and Disabled = 1",
+                "select * from Users where UserName = '{0}'",
+                new DataSourceUserAttributes
+                {
+                    { "Email", Placeholders.Attribute(1, "Mail", primary: true) },
+                    { "Title", Placeholders.Attribute(2, "Title", mandatory: true) }
+                })
+            {
+                ProviderInvariantName = "Mono.Data.Sqlite"
+            };
+            provider.Connect("reader", "");
+
+            Assert.True(provider.UserExists("ann"));
+            Assert.False(provider.UserExists("bob"));
+            Assert.True(provider.UserExists("o'brien"));
+            Assert.True(provider.IsUserDisabled("o'brien"));
+            Assert.False(provider.IsUserDisabled("ann"));
+            Assert.False(provider.IsAccountLocked("ann"));
+            Assert.Equal("Sales Manager", provider.GetUserProperty("ann", "title"));
+            // o'brien has no title, a mandatory field.
+            Assert.Equal(new[] { "ann@lordetro.local" }, provider.GetAllUsers().Keys);
+            provider.Disconnect();
+            Assert.False(provider.ProviderConnected);
+        }
+
+        [Fact]
+        public void CustomDictionaryProvider_AnswersFromItsDictionary()
+        {
+            var provider = new CustomDictionaryDataSourceProvider(new Dictionary<string, string> { { "title", "Engineer" } });
+
+            Assert.Throws<DataSourceProviderNotConnectedException>(() => provider.GetUserProperty("anyone", "title"));
+            provider.Connect("anyone", null);
+            Assert.Equal("Engineer", provider.GetUserProperty("anyone", "title"));
+            Assert.Throws<Exception>(() => provider.GetUserProperty("anyone", "mobile"));
+            Assert.Throws<DataSourceProviderCustomDictionaryException>(() => new CustomDictionaryDataSourceProvider(new Dictionary<string, string>()));
+        }
+
+        [Fact]
+        public void InMemoryProvider_AnswersFromItsUserTable()
+        {
+            var ann = new DataSourceUserAttributes { { "Title", Placeholders.Attribute(1, "title") } };
+            ann["Title"].PlaceHolderDefaultValue = "Sales Manager";
+            var provider = new InMemoryDataSourceProvider(new Dictionary<string, DataSourceUserAttributes> { { "ann", ann } });
+            provider.Connect(null, null);
+
+            Assert.True(provider.UserExists("ann"));
+            Assert.False(provider.UserExists("bob"));
+            Assert.Equal("Sales Manager", provider.GetUserProperty("ann", "title"));
+            Assert.Equal(1, provider.CountActiveUsers());
+        }
+    }
+}
