@@ -22,7 +22,7 @@ namespace LordeTro.Forms.Forms
             // OK serves as both Accept and Cancel, so Enter and Esc each close the dialog.
             AcceptButton = control.ButtonOK;
             CancelButton = control.ButtonOK;
-            Text = $"关于{productInfo.Title}";
+            Text = $"关于{productInfo.Name}";
             Icon = SystemIcons.Application;
             Controls.Add(control);
             // Focus starts on OK so a single key press closes the dialog.

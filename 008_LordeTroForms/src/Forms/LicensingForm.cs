@@ -49,13 +49,13 @@ namespace LordeTro.Forms.Forms
         {
             // The license is re-read on every call, so returning via Back reflects a key entered
             // or activated in the meantime.
-            var licenseInfo = _licenseManager.ReadLicense();
+            var licenseInfo = _licenseManager.GetLicenseInfo();
             // A missing user name becomes an empty string so the formatted label still renders
             // with the company name.
-            var userName = _productInfo.UserName != null ? _productInfo.UserName.ToString() : "";
+            var userName = licenseInfo != null && licenseInfo.UserData != null ? licenseInfo.UserData : "";
 
-            lblLevel.Text = _productInfo.AppName;
-            lblUser.Text = string.Format(Resources.UserLabelText, userName, _productInfo.CompanyName);
+            lblLevel.Text = _productInfo.Edition;
+            lblUser.Text = string.Format(Resources.UserLabelText, userName);
             // Clearing first keeps exactly one child view in the panel; Back and each button
             // switch replace rather than stack views.
             pnlCommand.Controls.Clear();
@@ -68,18 +68,18 @@ namespace LordeTro.Forms.Forms
             {
                 initialControl = new EvaluationControl(_productInfo, licenseInfo, _userInteraction, _licenseManager, _readOnly);
                 initialControl.Dock = DockStyle.Fill;
-                ((EvaluationControl)initialControl).ButtonClickEvent += UserControl_ButtonClicked;
+                ((EvaluationControl)initialControl).ButtonClicked += UserControl_ButtonClicked;
                 pnlCommand.Controls.Add(initialControl);
                 return;
             }
 
             initialControl = new LicenseInfoControl(_productInfo, _licenseManager, _readOnly);
             initialControl.Dock = DockStyle.Fill;
-            ((LicenseInfoControl)initialControl).ButtonClickEvent += UserControl_ButtonClicked;
+            ((LicenseInfoControl)initialControl).ButtonClicked += UserControl_ButtonClicked;
             pnlCommand.Controls.Add(initialControl);
         }
 
-        private void UserControl_ButtonClicked(ButtonType button)
+        private void UserControl_ButtonClicked(object sender, ButtonType button)
         {
             switch (button)
             {
@@ -89,7 +89,7 @@ namespace LordeTro.Forms.Forms
                     enterLicenseControl.Dock = DockStyle.Fill;
                     // Each new child view routes its buttons back here, so navigation always stays
                     // within this one handler.
-                    enterLicenseControl.ButtonClickEvent += UserControl_ButtonClicked;
+                    enterLicenseControl.ButtonClicked += UserControl_ButtonClicked;
                     pnlCommand.Controls.Add(enterLicenseControl);
                     break;
 
@@ -97,7 +97,7 @@ namespace LordeTro.Forms.Forms
                     pnlCommand.Controls.Clear();
                     var offlineActivationControl = new OfflineActivationControl(_licenseManager, _userInteraction, _productInfo);
                     offlineActivationControl.Dock = DockStyle.Fill;
-                    offlineActivationControl.ButtonClickEvent += UserControl_ButtonClicked;
+                    offlineActivationControl.ButtonClicked += UserControl_ButtonClicked;
                     pnlCommand.Controls.Add(offlineActivationControl);
                     break;
 
@@ -149,8 +149,8 @@ namespace LordeTro.Forms.Forms
 
             // picLogo
             picLogo.BackColor = Color.Transparent;
-            picLogo.BackgroundImage = Resources.LogoBackground;
-            picLogo.Image = Resources.Logo;
+            picLogo.BackgroundImage = Resources.TopBanner;
+            picLogo.Image = Resources.Banner;
             picLogo.Location = new Point(ConstantTable.GetInt(4256), ConstantTable.GetInt(4260));
             picLogo.Name = EnumValues.GetEnumValue(1681);
             picLogo.Size = new Size(ConstantTable.GetInt(4264), ConstantTable.GetInt(4268));

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using LordeTro.Forms.UserControls.DataGridViewObjectType;
 using LordeTro.Shared.Domain;
-using LordeTro.Shared.Utils;
 
 namespace LordeTro.Forms.Forms
 {
@@ -159,7 +158,7 @@ namespace LordeTro.Forms.Forms
             this.tsStart.Name = "tsStart";
             this.tsStart.Overflow = ToolStripItemOverflow.Never;
             this.tsStart.Size = new Size(51, 22);
-            this.tsStart.Text = StringsResources.OBJECTSEARCH_START;
+            this.tsStart.Text = Properties.Resources.SEARCHER_FIND_BUTTON;
             this.tsStart.Click += new System.EventHandler(this.tsStart_Click);
             // 
             // tsSeparator3
@@ -238,7 +237,7 @@ namespace LordeTro.Forms.Forms
             // lblSearching
             // 
             this.lblSearching.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
-            this.lblSearching.Image = Properties.Resources.searching;
+            this.lblSearching.Image = Properties.Resources.ProgressIndicator;
             this.lblSearching.ImageAlign = ContentAlignment.MiddleLeft;
             this.lblSearching.Location = new Point(12, 24);
             this.lblSearching.Name = "lblSearching";
@@ -333,7 +332,7 @@ namespace LordeTro.Forms.Forms
             // colObjectType
             // 
             this.colObjectType.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
-            this.colObjectType.DataPropertyName = "ObjectClass";
+            this.colObjectType.DataPropertyName = "Type";
             this.colObjectType.DefaultObjectClass = ObjectClasses.Unknown;
             this.colObjectType.Frozen = true;
             this.colObjectType.HeaderText = "";
@@ -345,14 +344,14 @@ namespace LordeTro.Forms.Forms
             // 
             // colName
             // 
-            this.colName.DataPropertyName = "Name";
+            this.colName.DataPropertyName = "DisplayName";
             this.colName.HeaderText = "Name";
             this.colName.Name = "colName";
             this.colName.ReadOnly = true;
             // 
             // colPath
             // 
-            this.colPath.DataPropertyName = "Path";
+            this.colPath.DataPropertyName = "AdditionalDisplayInfo";
             this.colPath.HeaderText = "Path";
             this.colPath.Name = "colPath";
             this.colPath.ReadOnly = true;

@@ -7,8 +7,6 @@ using LordeTro.Forms.Models;
 using LordeTro.Forms.UserControls.DataGridViewObjectType;
 using LordeTro.Shared.Domain;
 using LordeTro.Shared.Domain.Interfaces;
-using LordeTro.Shared.Utils;
-using LordeTro.Shared.Wrappers;
 
 namespace LordeTro.Forms.Forms
 {
@@ -32,7 +30,7 @@ namespace LordeTro.Forms.Forms
             _bindingList = new SortableBindingList<IObjectSearchResult>();
             _selectedResults = new List<IObjectSearchResult>();
 
-            Icon = Properties.Resources.search;
+            Icon = Properties.Resources.LordeTroIcon;
             InitializeComponent();
             dgResults.AutoGenerateColumns = false;
             dgResults.DataSource = _bindingList;
@@ -60,20 +58,21 @@ namespace LordeTro.Forms.Forms
                 // Picks the first scope so that SelectedItem is never null. UpdateWithSearchParams
                 // reads it whenever _preferSelectedScopes is set.
                 tscbSearchScope.SelectedIndex = 0;
-                _searcher.SearchScope = tscbSearchScope.SelectedItem.ToString();
+                _searcher.Scope = tscbSearchScope.SelectedItem.ToString();
                 _preferSelectedScopes = true;
             }
-            tstbDepth.Text = _searcher.CurrentDepth.ToString();
+            tstbDepth.Text = _searcher.MaxResults.ToString();
 
             AllowMultiSelect = allowMultiSelect;
             AutoStartSearch = autostartSearch;
 
             tscbSearchScope.Focus();
 
-            // The search starts before the dialog is shown. It uses the searcher's current text
-            // and depth, plus the first scope if there is one.
+            // The search starts as the dialog loads, once the grid has a window to post results
+            // to. It uses the searcher's current text and depth, plus the first scope if there is
+            // one.
             if (autostartSearch)
-                StartSearch();
+                Load += (sender, e) => StartSearch();
         }
 
 
@@ -126,7 +125,7 @@ namespace LordeTro.Forms.Forms
         public static IObjectSearchResult GetObject(
             IWin32Window sender,
             IObjectSearcher searcher,
-            bool autostartSearch,
+            bool autostartSearch = false,
             IEnumerable<string> scopesList = null
             )
         {
@@ -144,11 +143,11 @@ namespace LordeTro.Forms.Forms
             // If the depth text is not a number, the searcher keeps its previous depth rather than
             // getting zero. The box allows at most 3 characters.
             if (int.TryParse(tstbDepth.Text, out depth))
-                _searcher.CurrentDepth = depth;
+                _searcher.MaxResults = depth;
             // The searcher is given an empty string, never null, when the text box is empty.
-            _searcher.CurrentTextToSearch = (string.IsNullOrEmpty(txtSearchString.Text) ? "" : txtSearchString.Text);
+            _searcher.Filter = (string.IsNullOrEmpty(txtSearchString.Text) ? "" : txtSearchString.Text);
             if (_preferSelectedScopes)
-                _searcher.SearchScope = tscbSearchScope.SelectedItem.ToString();
+                _searcher.Scope = tscbSearchScope.SelectedItem.ToString();
         }
 
         private void StartSearch()
@@ -157,7 +156,7 @@ namespace LordeTro.Forms.Forms
             // the user cannot clear the list while the worker is still adding to it.
             tsbClear_Click(this, null);
 
-            tsStart.Text = StringsResources.OBJECTSEARCH_STOP;
+            tsStart.Text = Properties.Resources.SEARCHER_STOP_BUTTON;
             txtSearchString.Enabled = false;
             tsbClear.Enabled = false;
             tstbDepth.Enabled = false;
@@ -177,7 +176,9 @@ namespace LordeTro.Forms.Forms
             if (dgResults.InvokeRequired)
                 dgResults.BeginInvoke(
                     new AddSearchResultsDelegate(AddSearchResults),
-                    results);
+                    // A searcher may reuse its batch list once the call returns, so the batch is
+                    // copied before it waits for the UI thread.
+                    results.ToList());
             else
             {
                 foreach (IObjectSearchResult result in results)
@@ -196,7 +197,7 @@ namespace LordeTro.Forms.Forms
         {
             // This blocks the worker thread until the searcher finishes or is aborted. Results
             // reach the grid only through the callback.
-            _searcher.DoSearch(new AddSearchResultsDelegate(AddSearchResults));
+            _searcher.StartSearch(new AddSearchResultsDelegate(AddSearchResults));
         }
 
         private void bgwObjSearch_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -209,14 +210,14 @@ namespace LordeTro.Forms.Forms
             tsbClear.Enabled = true;
             tstbDepth.Enabled = true;
             tscbSearchScope.Enabled = true;
-            tsStart.Text = StringsResources.OBJECTSEARCH_START;
+            tsStart.Text = Properties.Resources.SEARCHER_FIND_BUTTON;
             lblSearching.Visible = false;
         }
 
         private void tsbClear_Click(object sender, EventArgs e)
         {
             _bindingList.Clear();
-            lblStatus.Text = string.Format(StringsResources.OBJECTSEARCH_SPLITFORMATSELECTED, string.Empty);
+            lblStatus.Text = string.Format(Properties.Resources.SEARCHER_SELECTED_OBJECTS, string.Empty);
             tslFoundCount.Text = string.Empty;
             btnOk.Enabled = false;
         }
@@ -226,16 +227,16 @@ namespace LordeTro.Forms.Forms
             // The button's caption holds the search state. "Stop" means a search is running and
             // "Start" means it is idle, so the caption must always be set to one of these two
             // resource strings.
-            if (tsStart.Text == StringsResources.OBJECTSEARCH_STOP)
+            if (tsStart.Text == Properties.Resources.SEARCHER_STOP_BUTTON)
             {
                 // CancelAsync only raises a flag the worker would have to poll. DoWork never
                 // checks it, so stopping relies on the searcher's AbortSearch making DoSearch
                 // return.
-                _searcher.AbortSearch();
+                _searcher.StopSearch();
                 bgwObjSearch.CancelAsync();
                 return;
             }
-            if (tsStart.Text != StringsResources.OBJECTSEARCH_START)
+            if (tsStart.Text != Properties.Resources.SEARCHER_FIND_BUTTON)
                 return;
 
             UpdateWithSearchParams();
@@ -299,25 +300,25 @@ namespace LordeTro.Forms.Forms
         {
             // Closing by any route stops the search, so the worker does not keep calling back into
             // a form that is being disposed.
-            _searcher.AbortSearch();
+            _searcher.StopSearch();
             bgwObjSearch.CancelAsync();
         }
 
         private void btnCancel_Click(object sender, EventArgs e)
         {
-            _searcher.AbortSearch();
+            _searcher.StopSearch();
             bgwObjSearch.CancelAsync();
         }
 
         private void dgResults_SelectionChanged(object sender, EventArgs e)
         {
             btnOk.Enabled = (dgResults.SelectedRows.Count > 0);
-            lblStatus.Text = string.Format(StringsResources.OBJECTSEARCH_SPLITFORMATSELECTED, dgResults.SelectedRows.Count);
+            lblStatus.Text = string.Format(Properties.Resources.SEARCHER_SELECTED_OBJECTS, dgResults.SelectedRows.Count);
         }
 
         private void btnOk_Click(object sender, EventArgs e)
         {
-            _searcher.AbortSearch();
+            _searcher.StopSearch();
             bgwObjSearch.CancelAsync();
 
             // Having no selected rows turns OK into a cancel, so the caller gets an empty
@@ -346,7 +347,7 @@ namespace LordeTro.Forms.Forms
             if ((e.RowIndex < 0) || (e.ColumnIndex < 0))
                 return;
 
-            _searcher.AbortSearch();
+            _searcher.StopSearch();
             bgwObjSearch.CancelAsync();
 
 

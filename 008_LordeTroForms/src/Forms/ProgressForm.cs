@@ -117,7 +117,7 @@ namespace LordeTro.Forms.Forms
             // 
             // curricumVeltaTor
             // 
-            curricumVeltaTor.BackgroundImage = Properties.Resources.LordeTro_Logo_small_1_;
+            curricumVeltaTor.BackgroundImage = Properties.Resources.UBLogoAnimation;
             curricumVeltaTor.Location = new Point(19, 13);
             curricumVeltaTor.Name = "curricumVeltaTor";
             curricumVeltaTor.Size = new Size(128, 54);

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using LordeTro.Forms.Forms;
 using LordeTro.Shared.Infrastructure;
 using LordeTro.Shared.Infrastructure.Interfaces;
-using LordeTro.Shared.Infrastructure.Utils.Logs;
 
 namespace LordeTro.Forms.Models
 {
@@ -69,7 +68,7 @@ namespace LordeTro.Forms.Models
             // Only null falls back to the default title; an empty title is kept.
             var displayTitle = title ?? _defaultTitle;
             CloseProgressBarIfOpen();
-            LogManager.WriteLog(LogLevel.Trace, LogCategory.UserInteraction,
+            Logger.Instance.WriteToLogFile(
                 String.Format(CultureInfo.InvariantCulture, "{0}", question), questionSeverity);
             DialogResult answer;
             using (var customMessage = new CustomMessage(displayTitle, question, GetMessageBoxIconBySeverity(questionSeverity, true),
@@ -79,22 +78,22 @@ namespace LordeTro.Forms.Models
                 answer = customMessage.ShowDialog();
             }
 
-            LogManager.WriteLog(LogLevel.Trace, LogCategory.UserInteraction,
+            Logger.Instance.WriteToLogFile(
                 String.Format(CultureInfo.InvariantCulture, "{0}", answer), questionSeverity);
             // Any result other than Yes, including closing the dialog, counts as no.
             return (answer == DialogResult.Yes);
         }
 
         public void ShowProgress(string activity, string status, string currentOperation,
-            bool showProgress, int percentComplete, int secondsRemaining, bool toShow = true)
+            bool showProgress, int percentComplete, int secondsRemaining = 0, bool toShow = true)
         {
             // A disposed form cannot be shown again, so a new one is created in that case.
             if (_progressForm == null || _progressForm.IsDisposed)
-                _progressForm = new ProgressForm(_defaultTitle, FormsSR.CancelOperation);
+                _progressForm = new ProgressForm(_defaultTitle, null);
             else
                 _progressForm.Text = FormsSR.CancelOperation;
 
-            _progressForm.UpdateProgress(activity, status, currentOperation,
+            _progressForm.ShowProgress(activity, status, currentOperation,
                 showProgress, percentComplete, secondsRemaining, toShow);
         }
 
@@ -107,14 +106,12 @@ namespace LordeTro.Forms.Models
                 // The logged text is the exception text, then FormsSR.OccurredLogPart, then the
                 // caller in parentheses, e.g. "...(Save)".
                 exceptionMsg = String.Format(CultureInfo.InvariantCulture, "{0}{2}({1})", exceptionMsg, callerName, FormsSR.OccurredLogPart);
-                LogManager.WriteLog(LogLevel.Error, LogCategory.Exception,
-                    exceptionMsg, messageSeverity);
+                Logger.Instance.WriteToLogFile(exceptionMsg, messageSeverity);
             }
             else
             {
                 exceptionMsg = String.Format(CultureInfo.InvariantCulture, "{0}{1}", exceptionMsg, FormsSR.AnErrorOccurred);
-                LogManager.WriteLog(LogLevel.Error, LogCategory.Exception,
-                    exceptionMsg, messageSeverity);
+                Logger.Instance.WriteToLogFile(exceptionMsg, messageSeverity);
             }
 
             // Only the displayed text repeats exception.Message after a blank line; the log entry
@@ -129,7 +126,7 @@ namespace LordeTro.Forms.Models
         public void ShowUrl(string url)
         {
             if (String.IsNullOrEmpty(url)) return;
-            bool isOk = ShowMessage(null, "FormsSR.OpenRed", EventSeverity.Info,
+            bool isOk = ShowMessage(null, "FormsSR.OpenRed", EventSeverity.Information,
                 allowYesNo: true, neverShowAgainOption: false);
         }
 
@@ -151,7 +148,7 @@ namespace LordeTro.Forms.Models
         {
             if (_progressForm != null && !_progressForm.IsDisposed)
             {
-                _progressForm.UpdateProgress("", "", "",
+                _progressForm.ShowProgress("", "", "",
                     false, 0, 0, false);
             }
         }
@@ -162,7 +159,7 @@ namespace LordeTro.Forms.Models
             // Only yes/no messages are written to the trace log.
             if (allowYesNo)
             {
-                LogManager.WriteLog(LogLevel.Trace, LogCategory.UserInteraction,
+                Logger.Instance.WriteToLogFile(
                     String.Format(CultureInfo.InvariantCulture, "{0}", message), messageSeverity);
             }
 

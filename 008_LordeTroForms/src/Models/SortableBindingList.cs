@@ -77,12 +77,12 @@ namespace Activation
             // Only one side can be null here, since both-null already returned 0.
             if (valueX == null)
             {
-                return -1;
+                return sortDirection == ListSortDirection.Ascending ? -1 : 1;
             }
 
             if (valueY == null)
             {
-                return 1;
+                return sortDirection == ListSortDirection.Ascending ? 1 : -1;
             }
 
             var result = 0;

@@ -1,5 +1,5 @@
 using System;
-using Infrastructure;
+using LordeTro.Shared.Infrastructure;
 
 namespace LordeTro.Forms.UserControls
 {
@@ -40,17 +40,17 @@ namespace LordeTro.Forms.UserControls
                 catch (ArgumentNullException ex)
                 {
                     //不显示文字提示
-                    LogHelper.GetLogger().Error(ex, "数值转换");
+                    Logger.Instance.WriteException(ex, "数值转换");
                 }
                 catch (FormatException ex)
                 {
                     //不显示文字提示
-                    LogHelper.GetLogger().Error(ex, "数值转换");
+                    Logger.Instance.WriteException(ex, "数值转换");
                 }
                 catch (OverflowException ex)
                 {
                     //不显示文字提示
-                    LogHelper.GetLogger().Error(ex, "数值转换");
+                    Logger.Instance.WriteException(ex, "数值转换");
                 }
                 return returnVal;
             }
@@ -68,20 +68,20 @@ namespace LordeTro.Forms.UserControls
                 catch (ArgumentNullException ex)
                 {
                     //不显示文字提示
-                    LogHelper.GetLogger().Error(ex, "数值转换");
+                    Logger.Instance.WriteException(ex, "数值转换");
                     // Empty text reaches FormatException, not ArgumentNullException, so empty
                     // input returns 0 and logs once through the later handler.
-                    LogHelper.GetLogger().Error(ex, "数值转换");
+                    Logger.Instance.WriteException(ex, "数值转换");
                 }
                 catch (FormatException ex)
                 {
                     //不显示文字提示
-                    LogHelper.GetLogger().Error(ex, "数值转换");
+                    Logger.Instance.WriteException(ex, "数值转换");
                 }
                 catch (OverflowException ex)
                 {
                     //不显示文字提示
-                    LogHelper.GetLogger().Error(ex, "数值转换");
+                    Logger.Instance.WriteException(ex, "数值转换");
                 }
                 return returnVal;
             }

@@ -7,7 +7,7 @@ namespace LordeTro.Forms.ViewModels
     using System.Linq;
     using System.Windows.Forms;
     using LordeTro.Forms.Interfaces;
-    using LordeTro.Infrastructure;
+    using LordeTro.Forms.Properties;
 
     [Serializable]
     public class RuleElementViewModel : INotifyPropertyChanged
@@ -48,7 +48,7 @@ namespace LordeTro.Forms.ViewModels
                 var format = TextFormat;
                 if (IsException)
                 {
-                    format = Messages.ExceptionDescription + " " + format;
+                    format = Resources.RULESEDITOR_EXCEPTIF + " " + format;
                 }
 
                 return string.Format(format, DataElementName);
@@ -65,7 +65,7 @@ namespace LordeTro.Forms.ViewModels
             string format = TextFormat;
             if (IsException)
             {
-                format = Messages.ExceptionDescription + " " + format;
+                format = Resources.RULESEDITOR_EXCEPTIF + " " + format;
             }
 
             // Strings are caught here too, so a string value goes down the joined-items path, one
@@ -88,7 +88,7 @@ namespace LordeTro.Forms.ViewModels
                 {
                     // Items are joined with the localized separator; with separator "or", the
                     // values 1 and 2 read "1 or 2".
-                    summary = string.Join(" " + Messages.ListSeparator + " ", (DataObject as IEnumerable).Cast<object>().Select(o => string.Format("{0}", o)).ToArray());
+                    summary = string.Join(" " + Resources.RULESEDITOR_OR + " ", (DataObject as IEnumerable).Cast<object>().Select(o => string.Format("{0}", o)).ToArray());
                 }
                 else
                 {
@@ -108,7 +108,7 @@ namespace LordeTro.Forms.ViewModels
                     }
 
                     // The dialog key is the element name with an "ExceptionType" or "Edit" prefix.
-                    var tempObject = Editor.ShowEditDialog(DataObject, (IsException ? "ExceptionType" : "Edit") + DataElementName, readOnly);
+                    var tempObject = Editor.Edit(DataObject, (IsException ? "ExceptionType" : "Edit") + DataElementName, readOnly);
 
                     // This compares references, so an editor that returns an equal but new object
                     // still raises the change.

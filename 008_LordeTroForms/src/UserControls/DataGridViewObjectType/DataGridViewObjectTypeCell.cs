@@ -22,7 +22,7 @@ namespace LordeTro.Forms.UserControls.DataGridViewObjectType
 
             // Unknown applies only when the cell has no owning DataGridViewObjectTypeColumn and
             // the value gives no kind.
-            ObjectClasses oClass = ObjectClasses.Unkown;
+            ObjectClasses oClass = ObjectClasses.Unknown;
 
             DataGridViewObjectTypeColumn column = this.OwningColumn as DataGridViewObjectTypeColumn;
             if (column != null)
@@ -41,32 +41,9 @@ namespace LordeTro.Forms.UserControls.DataGridViewObjectType
             }
             // The image is centred regardless of any alignment set on the column or row style.
             cellStyle.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleCenter;
-            // Several source kinds share one icon. Any kind not listed here, including Unkown,
-            // shows the Unknown image.
-            switch (oClass)
-            {
-                case ObjectClasses.logicalSetObject:
-                case ObjectClasses.classStandardObject:
-                case ObjectClasses.Standard:
-                    return Image.Standard;
-                case ObjectClasses.objectPropertiesObject:
-                case ObjectClasses.Personal:
-                    return Image.Personal;
-                case ObjectClasses.globalStandardObject:
-                case ObjectClasses.Global:
-                case ObjectClasses.Named:
-                    return Image.Global;
-                case ObjectClasses.groupObject:
-                    return Image.Group;
-                case ObjectClasses.Resource:
-                case ObjectClasses.personObject:
-                    return Image.Resource;
-                case ObjectClasses.organizationalRoleObject:
-                case ObjectClasses.Role:
-                    return Image.Role;
-                default:
-                    return Image.Unknown;
-            }
+            // Several source kinds share one icon. Any kind not listed there, including Unknown,
+            // shows the plain object image.
+            return ObjectClassImageList.GetImage(oClass);
         }
     }
 }

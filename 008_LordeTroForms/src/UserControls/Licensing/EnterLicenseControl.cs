@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows.Forms;
 using LordeTro.Shared.Common;
 using LordeTro.Shared.Infrastructure;
-using LordeTro.Shared.Infrastructure.Exceptions;
 using LordeTro.Shared.Infrastructure.Interfaces;
 using LordeTro.Shared.Infrastructure.Models;
 
@@ -118,11 +117,11 @@ namespace LordeTro.Forms.UserControls.Licensing
 			// meantime.
 			Application.DoEvents();
 			
-			LicenseInfo licenseInfo = mLicenseManager.RegisterLicenseKey(licenseKey);
+			LicenseInfo licenseInfo = mLicenseManager.ReplaceLicense(licenseKey);
 			
 			if(licenseInfo != null)
 			{
-				if(licenseInfo.LicenseState == LicenseInfo.Status.Valid)
+				if(licenseInfo.LicenseStatusCode == LicenseInfo.Status.Valid)
 				{
 					// Only a Valid state reaches the host; any other state, or a null result,
 					// falls through and is shown in the information label.
@@ -139,8 +138,8 @@ namespace LordeTro.Forms.UserControls.Licensing
 					= String.Format(
 						Resources.Locale.LabelLicenseKeyStatus,
 						Environment.NewLine,
-						licenseInfo.LicenseState,
-						String.IsNullOrEmpty(licenseInfo.StatusMessage) ? String.Empty : String.Format(" ({0})", licenseInfo.StatusMessage));
+						licenseInfo.LicenseStatusCode,
+						String.IsNullOrEmpty(licenseInfo.LicenseStatusMessage) ? String.Empty : String.Format(" ({0})", licenseInfo.LicenseStatusMessage));
 			}
 			else
 				mLblInformation.Text = Resources.Locale.ExInvalidLicenseKey;

@@ -48,57 +48,60 @@ namespace LordeTro.Forms.UserControls.Licensing {
 
             // The designer text is the format template, so this must run after InitializeComponent
             // and only once.
-            lblTitle.Text = string.Format(lblTitle.Text, productInfo.ProductName);
-            if (licenseInfo.HasInstanceLimit) {
-                int remainingInstances = licenseInfo.InstanceCount-licenseInfo.UsedInstanceCount;
+            lblTitle.Text = string.Format(lblTitle.Text, productInfo.Name);
+            if (licenseInfo.HasMaxExecutions) {
+                int remainingInstances = licenseInfo.MaxExecutions-licenseInfo.CurrentExecutions;
                 // Keeps the remaining count from falling below a floor from the constant table,
                 // such as when more are used than allowed.
                 if (remainingInstances < ConstantTable.GetInt(2204)) remainingInstances = ConstantTable.GetInt(2208);
-                lblInstances.Text = string.Format(lblInstances.Text, licenseInfo.UsedInstanceCount, licenseInfo.InstanceCount);
-                pbInstances.Maximum = licenseInfo.InstanceCount;
+                lblInstances.Text = string.Format(lblInstances.Text, licenseInfo.CurrentExecutions, licenseInfo.MaxExecutions);
+                pbInstances.Maximum = licenseInfo.MaxExecutions;
                 // ProgressBar throws if Value lies outside Minimum..Maximum, so the value is
                 // capped at the total. The bar shows what remains, not what is used: with 10
                 // instances and 3 used, the label reads the 3 and 10 while the bar sits at 7.
-                pbInstances.Value = Math.Min(remainingInstances, licenseInfo.InstanceCount);
+                pbInstances.Value = Math.Min(remainingInstances, licenseInfo.MaxExecutions);
                 pnlInstances.Visible = ConstantTable.GetInt(2212) != 0;
             }
             else {
                 pnlInstances.Visible = ConstantTable.GetInt(2216) != 0;
             }
-            if (licenseInfo.HasLicenseLimit) {
-                int remainingLicenses = licenseInfo.LicenseCount-licenseInfo.UsedLicenseCount;
+            // The licensed units, summed, are the licences used of those bought.
+            var licenseCount = licenseInfo.LicenseUnits.Sum(unit => unit.QuantityLicensed);
+            var usedLicenseCount = licenseInfo.LicenseUnits.Sum(unit => unit.QuantityCounted);
+            if (licenseInfo.LicenseUnits.Any()) {
+                int remainingLicenses = licenseCount-usedLicenseCount;
                 if (remainingLicenses < ConstantTable.GetInt(2220)) remainingLicenses = ConstantTable.GetInt(2224);
-                lblLicenses.Text = string.Format(lblLicenses.Text, licenseInfo.UsedLicenseCount, licenseInfo.LicenseCount);
-                pbLicenses.Maximum = licenseInfo.LicenseCount;
-                pbLicenses.Value = Math.Min(remainingLicenses, licenseInfo.LicenseCount);
+                lblLicenses.Text = string.Format(lblLicenses.Text, usedLicenseCount, licenseCount);
+                pbLicenses.Maximum = licenseCount;
+                pbLicenses.Value = Math.Min(remainingLicenses, licenseCount);
                 pnlLicenses.Visible = ConstantTable.GetInt(2228) != 0;
             }
             else {
                 pnlLicenses.Visible = ConstantTable.GetInt(2232) != 0;
             }
-            if (licenseInfo.HasExpiration) {
-                var timeSpan = licenseInfo.ExpirationDate-DateTime.Now;
+            if (licenseInfo.HasDateExpires) {
+                var timeSpan = licenseInfo.DateExpires-DateTime.Now;
                 // TimeSpan.Days truncates toward zero: 1 day 23 hours gives 1, and a date already
                 // passed gives zero or a negative count.
                 int days = timeSpan.Days;
                 if (days >= ConstantTable.GetInt(2236))
-                    lblWarning.Text = string.Format(lblWarning.Text, licenseInfo.ExpirationDate.ToString(EnumValues.GetEnumValue(3850)), days);
+                    lblWarning.Text = string.Format(lblWarning.Text, licenseInfo.DateExpires.ToString(EnumValues.GetEnumValue(3850)), days);
                 else
-                    lblWarning.Text = string.Format(Properties.Resources.EvaluationExpired, licenseInfo.ExpirationDate.ToString(EnumValues.GetEnumValue(3850)));
+                    lblWarning.Text = string.Format(Properties.Resources.MESSAGE_LICENSE_EVALUATION_EXPIRED, licenseInfo.DateExpires.ToString(EnumValues.GetEnumValue(3850)));
                 pnlWarning.Visible = ConstantTable.GetInt(2240) != 0;
             }
             else {
                 pnlWarning.Visible = ConstantTable.GetInt(2244) != 0;
             }
             // Buy is enabled only when the activation flag, as 0 or 1, equals the table value.
-            btnBuy.Enabled = (licenseInfo.Activated ? 1 : 0) == ConstantTable.GetInt(2248);
-            lblStates.Visible = licenseInfo.Activated;
-            var modules = licenseManager.GetModules("");
+            btnBuy.Enabled = (!licenseInfo.IsEvaluationLicense ? 1 : 0) == ConstantTable.GetInt(2248);
+            lblStates.Visible = !licenseInfo.IsEvaluationLicense;
+            var modules = licenseManager.GetAllLicensesInfo();
             if (modules.Any()) {
                 var moduleNames = "License modules:";
                 foreach (var module in modules) {
                     // Each module adds one formatted line after the heading.
-                    moduleNames = moduleNames+string.Format(EnumValues.GetEnumValue(3853)+Environment.NewLine, module.Name, module.ModuleID);
+                    moduleNames = moduleNames+string.Format(EnumValues.GetEnumValue(3853)+Environment.NewLine, module.Key, module.Value.LicenseStatusCode);
                 }
                 lblLicenseModules.Visible = ConstantTable.GetInt(2252) != 0;
                 lblLicenseModules.Text = moduleNames;
@@ -140,17 +143,17 @@ namespace LordeTro.Forms.UserControls.Licensing {
         /// here.
         /// </summary>
         private void btnActivate_Click(object sender, EventArgs e) {
-            _buttonClickedEventHandler?.Invoke(ButtonType.Closing);
+            _buttonClickedEventHandler?.Invoke(this, ButtonType.Closing);
         }
         private void btnBuy_Click(object sender, EventArgs e) {
-            _buttonClickedEventHandler?.Invoke(ButtonType.Custom2);
+            _buttonClickedEventHandler?.Invoke(this, ButtonType.Custom2);
         }
         /// <summary>
         /// Unlike the other two buttons, this one raises no ButtonClicked event; it only opens the
         /// product's user page for the AppKey.
         /// </summary>
         private void btnOk_Click(object sender, EventArgs e) {
-            _userInteraction.OpenUrl(_productInfo.GetUserOperateUrl(_productInfo.AppKey));
+            _userInteraction.ShowUrl(_productInfo.GetAnalyticsEnabledUrl(_productInfo.ProductWebPage));
         }
 
         protected override void Dispose(bool disposing) {
@@ -285,7 +288,7 @@ namespace LordeTro.Forms.UserControls.Licensing {
             // btnActivate
             // 
             btnActivate.Anchor = AnchorStyles.Bottom|AnchorStyles.Left;
-            btnActivate.Image = Properties.Resources.ActivateImage;
+            btnActivate.Image = Properties.Resources.License;
             btnActivate.Location = new System.Drawing.Point(10, 362);
             btnActivate.Name = EnumValues.GetEnumValue(3348);
             btnActivate.Size = new System.Drawing.Size(76, 23);

@@ -47,19 +47,19 @@ namespace LordeTro.Forms.UserControls.Licensing
 
         private void OpenWebsiteForOfflineActivation(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            this._userInteraction.LaunchUrl(LordeTro.Forms.Resources.LicensingStrings.EmailActivationRequestUrl);
+            this._userInteraction.ShowUrl(LordeTro.Forms.Resources.LicensingStrings.EmailActivationRequestUrl);
         }
 
         private void EmailActivationRequest(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // The mailto link is built by the product info from the support string, so its
             // recipient and content come from there.
-            this._userInteraction.LaunchUrl(this._productInfo.BuildMailToString(LordeTro.Forms.Resources.LicensingStrings.Technicalsupport));
+            this._userInteraction.ShowUrl(LordeTro.Forms.Properties.Resources.URL_SUPPORT_MAIL);
         }
 
         private void OpenWebsiteForActivation(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            this._userInteraction.LaunchUrl(LordeTro.Forms.Resources.LicensingStrings.UrlForActivation);
+            this._userInteraction.ShowUrl(LordeTro.Forms.Resources.LicensingStrings.UrlForActivation);
         }
 
         private void CopyActivationCode_LinkClick(object sender, EventArgs e)
@@ -82,7 +82,7 @@ namespace LordeTro.Forms.UserControls.Licensing
         {
             // The code is read once, when the control first loads, and is not refreshed
             // afterwards. Until then the label is empty, so copying before Load copies nothing.
-            this._lblRequestActivationCode.Text = this._licenseManager.GetActivationCode();
+            this._lblRequestActivationCode.Text = this._licenseManager.GetMachineCode();
         }
 
         /// <summary>
