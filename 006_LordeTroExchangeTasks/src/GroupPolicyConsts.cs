@@ -1,4 +1,3 @@
-using LordeTro.Shared.Infrastructure.Diagnostics;
 
 #if CMO
     using LordeTro.CommandOverview.Properties;

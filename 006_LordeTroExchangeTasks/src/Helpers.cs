@@ -9,6 +9,7 @@ using System.Xml.Serialization;
 using LordeTro.ExchangeTasks.Models;
 using LordeTro.ExchangeTasks.Models.RulesWizard;
 using LordeTro.ExchangeTasks.Properties;
+using LordeTro.Shared.Domain.ActiveDirectory;
 
 namespace LordeTro.ExchangeTasks
 {
@@ -69,7 +70,7 @@ namespace LordeTro.ExchangeTasks
         /// Compares headers case-insensitively, so "Sales" and "SALES" clash. A null list or header
         /// gives false, never true, so a caller can't add a group on bad input.
         /// </summary>
-        public static bool IsGroupUnique(ListView listViewObject, string groupHeader)
+        public static bool IsGroupUnique(this ListView listViewObject, string groupHeader)
         {
             if (listViewObject == null || groupHeader == null)
                 return false;
@@ -279,6 +280,52 @@ namespace LordeTro.ExchangeTasks
 
 
             return filters;
+        }
+        /// <summary>
+        /// Adds an item whose Tag is the object's id, unless an item with that id (compared
+        /// without case) is already listed.
+        /// </summary>
+        public static void AddIfNotExists(this ListView.ListViewItemCollection items, string text, string id, int imageIndex)
+        {
+            foreach (ListViewItem item in items)
+            {
+                if (item.Tag != null && string.Equals(item.Tag.ToString(), id, StringComparison.OrdinalIgnoreCase))
+                    return;
+            }
+
+            items.Add(new ListViewItem { Text = text, Tag = id, ImageIndex = imageIndex });
+        }
+
+        /// <summary>
+        /// True when no other item of the named group has the same text (compared without case);
+        /// the item at index itself is not counted.
+        /// </summary>
+        public static bool IsUniqueInList(this ListView listViewObject, string text, int index, string groupName)
+        {
+            foreach (ListViewItem item in listViewObject.Items)
+            {
+                if (item.Index != index && item.Group != null && item.Group.Name == groupName && string.Equals(item.Text, text, StringComparison.OrdinalIgnoreCase))
+                    return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// "True"/"False" (any case) as a bool; anything else, null included, as null.
+        /// </summary>
+        public static bool? ToNullableBool(this string value)
+        {
+            bool result;
+            return bool.TryParse(value, out result) ? result : (bool?)null;
+        }
+
+        /// <summary>
+        /// The last part of a path-like object name, as AdFunctions.GetShortObjectName gives it.
+        /// </summary>
+        public static string GetShortObjectName(this string longName, char seperator)
+        {
+            return AdFunctions.GetShortObjectName(longName, seperator);
         }
     }
 }

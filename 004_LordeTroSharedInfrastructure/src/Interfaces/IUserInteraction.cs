@@ -8,13 +8,13 @@ namespace LordeTro.Shared.Infrastructure.Interfaces
     /// </summary>
     public interface IUserInteraction
     {
-        bool ShowMessage(string title, string message, EventSeverity messageSeverity, bool neverShowAgainOption = false);
+        bool ShowMessage(string title, string message, EventSeverity messageSeverity = EventSeverity.Information, bool neverShowAgainOption = false);
 
-        bool GetYesNo(string title, string question, EventSeverity questionSeverity);
+        bool GetYesNo(string title, string question, EventSeverity questionSeverity = EventSeverity.Information);
 
-        void ShowProgress(string activity, string status, string currentOperation, bool showProgress, int percentComplete, int secondsRemaining, bool toShow);
+        void ShowProgress(string activity, string status, string currentOperation, bool showProgress = true, int percentComplete = 0, int secondsRemaining = 0, bool toShow = true);
 
-        void ShowException(string callerName, Exception exception, EventSeverity messageSeverity);
+        void ShowException(string callerName, Exception exception, EventSeverity messageSeverity = EventSeverity.Error);
 
         void ShowUrl(string url);
 

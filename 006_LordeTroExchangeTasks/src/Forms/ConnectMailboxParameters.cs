@@ -81,22 +81,22 @@ namespace LordeTro.ExchangeTasks.Forms
                 // it; any other setting disables it. Mandatory does not pre-check the box.
                 form.checkBoxRoom.Enabled = (GroupPolicy.CheckPolicySetting(isGpoLicensed,
                         "\\MailboxType",
-                        "Room Mailbox") == GroupPolicySettings.Mandatory) ||
+                        "Room Mailbox") == GroupPolicySettings.Enabled) ||
                     (GroupPolicy.CheckPolicySetting(isGpoLicensed,
                         "\\MailboxType",
-                        "Room Mailbox") == GroupPolicySettings.Optional);
+                        "Room Mailbox") == GroupPolicySettings.NotConfigured);
                 form.checkBoxEquipment.Enabled = (GroupPolicy.CheckPolicySetting(isGpoLicensed,
                         "\\MailboxType",
-                        "Equipment Mailbox") == GroupPolicySettings.Mandatory) ||
+                        "Equipment Mailbox") == GroupPolicySettings.Enabled) ||
                     (GroupPolicy.CheckPolicySetting(isGpoLicensed,
                         "\\MailboxType",
-                        "Equipment Mailbox") == GroupPolicySettings.Optional);
+                        "Equipment Mailbox") == GroupPolicySettings.NotConfigured);
                 form.checkBoxShared.Enabled = (GroupPolicy.CheckPolicySetting(isGpoLicensed,
                         "\\MailboxType",
-                        "Shared Mailbox") == GroupPolicySettings.Mandatory) ||
+                        "Shared Mailbox") == GroupPolicySettings.Enabled) ||
                     (GroupPolicy.CheckPolicySetting(isGpoLicensed,
                         "\\MailboxType",
-                        "Shared Mailbox") == GroupPolicySettings.Optional);
+                        "Shared Mailbox") == GroupPolicySettings.NotConfigured);
 
                 // The controls are read after ShowDialog returns but before the using block
                 // disposes the form.

@@ -122,19 +122,19 @@ namespace LordeTro.ExchangeTasks.Forms
                 // visibility, the type image and the auto-connect box.
                 switch (connectionSettings.ConnectionType)
                 {
-                    case LordeTro.ExchangeTasks.Models.ConnectionType.Online:
+                    case LordeTro.ExchangeTasks.ConnectionType.Online:
                         radioButtonOnline.Checked = true;
                         break;
-                    case LordeTro.ExchangeTasks.Models.ConnectionType.OnPremise:
+                    case LordeTro.ExchangeTasks.ConnectionType.OnPremise:
                         radioButtonOnPremise.Checked = true;
                         break;
-                    case LordeTro.ExchangeTasks.Models.ConnectionType.Hybrid:
+                    case LordeTro.ExchangeTasks.ConnectionType.Hybrid:
                         radioButtonHybrid.Checked = true;
                         break;
-                    case LordeTro.ExchangeTasks.Models.ConnectionType.DirSyncNativeSchema:
+                    case LordeTro.ExchangeTasks.ConnectionType.DirSyncNativeSchema:
                         radioButtonDirSyncNoSchema.Checked = true;
                         break;
-                    case LordeTro.ExchangeTasks.Models.ConnectionType.DirSyncExtendedSchema:
+                    case LordeTro.ExchangeTasks.ConnectionType.DirSyncExtendedSchema:
                         radioButtonDirSync.Checked = true;
                         break;
                 }
@@ -145,9 +145,9 @@ namespace LordeTro.ExchangeTasks.Forms
 
                 switch (connectionSettings.ConnectionType)
                 {
-                    case LordeTro.ExchangeTasks.Models.ConnectionType.Online:
-                    case LordeTro.ExchangeTasks.Models.ConnectionType.DirSyncNativeSchema:
-                    case LordeTro.ExchangeTasks.Models.ConnectionType.DirSyncExtendedSchema:
+                    case LordeTro.ExchangeTasks.ConnectionType.Online:
+                    case LordeTro.ExchangeTasks.ConnectionType.DirSyncNativeSchema:
+                    case LordeTro.ExchangeTasks.ConnectionType.DirSyncExtendedSchema:
                         textBoxUserName.Text = connectionSettings.UserName;
                         // Stored passwords are encrypted. An empty stored value stays empty and is
                         // not passed to DecryptBytes.
@@ -155,7 +155,7 @@ namespace LordeTro.ExchangeTasks.Forms
                         checkBoxSavePassword.Checked = connectionSettings.SavePassword && checkBoxSavePassword.Enabled;
                         checkBoxAutoConnect.Checked = connectionSettings.AutoConnection;
                         break;
-                    case LordeTro.ExchangeTasks.Models.ConnectionType.OnPremise:
+                    case LordeTro.ExchangeTasks.ConnectionType.OnPremise:
                         // Alternate credentials count as in use exactly when a user name was
                         // stored.
                         checkBoxAltCredentials.Checked = !string.IsNullOrEmpty(connectionSettings.UserName);
@@ -167,7 +167,7 @@ namespace LordeTro.ExchangeTasks.Forms
                         checkBoxAutoConnect.Enabled = false;
                         checkBoxAutoConnect.Checked = true;
                         break;
-                    case LordeTro.ExchangeTasks.Models.ConnectionType.Hybrid:
+                    case LordeTro.ExchangeTasks.ConnectionType.Hybrid:
                         // For hybrid, the on-premise credentials come from the Secondary fields
                         // and the Office 365 credentials come from the primary ones.
                         checkBoxAltCredentials.Checked = !string.IsNullOrEmpty(connectionSettings.SecondaryUserName);

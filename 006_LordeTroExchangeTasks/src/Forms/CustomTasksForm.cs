@@ -213,7 +213,7 @@ namespace LordeTro.ExchangeTasks.Forms
                 {
                     // With no object list, a single Organization row stands for the whole run and
                     // the grid gets no data source.
-                    _taskResults.Add(new TaskResult(TaskScope.Organization.ToString(), RecipientTypeDetails.None));
+                    _taskResults.Add(new TaskResult(TaskScope.Organization.ToString(), RecipientTypeDetails.Unknown));
                 }
                 else
                 {

@@ -137,9 +137,9 @@ namespace LordeTro.ExchangeTasks.Forms
          // is re-enabled at the end even when nothing was found.
          buttonAddUser.Enabled = false;
 
-         var objTypes = new List<RecipientType>{RecipientType.Mailbox, 
-                                                RecipientType.Group, 
-                                                RecipientType.User};
+         var objTypes = new List<RecipientType>{RecipientType.UserMailbox, 
+                                                RecipientType.NonExchangeGroup, 
+                                                RecipientType.NonExchangeUser};
 
          var searcher = _exchangeConnection.GetSearcherExchangeObjectTypes(objTypes);
 

@@ -20,7 +20,6 @@ using LordeTro.Shared.Domain;
 using LordeTro.Shared.Domain.Models;
 using LordeTro.Shared.Domain.PowerShell;
 using LordeTro.Shared.Infrastructure;
-using LordeTro.Shared.Infrastructure.Configuration;
 using Resources = LordeTro.ExchangeTasks.Properties.Resources;
 
 namespace LordeTro.ExchangeTasks.Models.CustomTasks
@@ -289,7 +288,7 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks
                 foreach (string error in errorList)
                 {
                     errorsMsg = errorsMsg + error + Environment.NewLine;
-                    Logger.Instance.WriteToLogFile(error, EventSeverity.Verbose);
+                    Logger.Instance.WriteToLogFile(error, EventSeverity.Debug);
                 }
 
                 return errorsMsg;
@@ -362,7 +361,7 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks
                 foreach (string error in _exchangeConnection.GetErrors(null))
                 {
                     errorsMsg = errorsMsg + error + Environment.NewLine;
-                    Logger.Instance.WriteToLogFile(error, EventSeverity.Verbose);
+                    Logger.Instance.WriteToLogFile(error, EventSeverity.Debug);
                 }
 
                 result.Errors = result.Errors + errorsMsg;
@@ -697,7 +696,7 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks
                     commonScript += string.Format("$UB_DistinguishedName = '{0}'; {1}", PsHelpers.PowerShellEscape(exObj.OriginalDistinguishedName), Environment.NewLine);
                 }
 
-                if (Logger.Instance.MinimumSeverity == EventSeverity.Verbose)
+                if (Logger.Instance.MinimumSeverity == EventSeverity.Debug)
                 {
                     commonScript += string.Format("set-variable VerbosePreference -value Continue;{0}", Environment.NewLine);
                 }

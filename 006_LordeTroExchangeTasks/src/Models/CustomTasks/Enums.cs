@@ -96,7 +96,13 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks
         /// <summary>
         /// Tasks executed in global scope - forest, org and cas settings
         /// </summary>
-        Global
+        Global,
+
+        /// <summary>
+        /// Tasks that create new objects in the selected container; they run once, as
+        /// organization tasks do, with the container as their object
+        /// </summary>
+        New
     }
 
     /// <summary>

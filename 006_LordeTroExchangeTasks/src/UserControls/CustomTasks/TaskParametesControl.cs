@@ -8,6 +8,7 @@ using LordeTro.ExchangeTasks.Interfaces;
 using LordeTro.ExchangeTasks.Models.CustomTasks;
 using LordeTro.ExchangeTasks.Properties;
 using LordeTro.ExchangeTasks.ViewModels.CustomTasks;
+using LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls;
 using LordeTro.Forms.UserControls;
 using LordeTro.Shared.Infrastructure;
 using LordeTro.Shared.Infrastructure.Interfaces;
@@ -205,9 +206,11 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks
                 // the host theme.
                 page.BackColor = Application.RenderWithVisualStyles ? SystemColors.Window : SystemColors.Control;
                 page.Padding = new Padding(3, 15, 3, 10);
-                page.Controls.Add(controlGroup.Value);
-
+                // The page joins the tab control before it gets its fields: Mono's WinForms hands
+                // the binding context only to controls added to a page already in place.
                 tabControl.TabPages.Add(page);
+
+                page.Controls.Add(controlGroup.Value);
             }
             tabControl.ResumeLayout(true);
         }

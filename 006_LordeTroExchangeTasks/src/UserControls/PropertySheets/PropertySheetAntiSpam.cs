@@ -97,10 +97,10 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 						this.HelpRequested -= this.OnHelpRequested;
 						this.HelpRequested += this.OnHelpRequested;
 						return (GroupPolicy.CheckPolicySetting(
-							isE14OrNewer, @"\Property Pages", @"Anti-Spam Property Page") == GroupPolicySettings.READWRITE
+							isE14OrNewer, @"\Property Pages", @"Anti-Spam Property Page") == GroupPolicySettings.Enabled
 							||
 							GroupPolicy.CheckPolicySetting(
-							isE14OrNewer, @"\Property Pages", @"Anti-Spam Property Page") == GroupPolicySettings.READONLY
+							isE14OrNewer, @"\Property Pages", @"Anti-Spam Property Page") == GroupPolicySettings.NotConfigured
 							);
 					}
 					else

@@ -80,7 +80,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 
             // Mailboxes on servers older than Exchange 2010 SP1 are turned away before any command
             // objects are built.
-            if (selectedObjects.First().ServerVersion < ServerVersion.Exchange2010SP1)
+            if (selectedObjects.First().ServerVersion < ExchangeVersions.ExchangeServer2010Sp1)
                 return false;//stop load when right click on exchange 2007 mailboxes.
 
             // Both commands are built once and reused for every refresh and apply. Their parameter
@@ -114,9 +114,9 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 
             // Both Enable and Hide let the page load. Any other policy result rejects the page.
             return GroupPolicy.CheckPolicySetting(canModifyGroupPolicy,
-                "\\Property Pages", "Auto Reply Property Page") == GroupPolicySettings.Enable ||
+                "\\Property Pages", "Auto Reply Property Page") == GroupPolicySettings.Enabled ||
             GroupPolicy.CheckPolicySetting(canModifyGroupPolicy,
-                "\\Property Pages", "Auto Reply Property Page") == GroupPolicySettings.Hide;
+                "\\Property Pages", "Auto Reply Property Page") == GroupPolicySettings.NotConfigured;
 
         }
 

@@ -135,8 +135,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 this.HelpRequested += new HelpEventHandler(this.OnHelpRequested);
                 // The page shows for either RestIsVisible or ForcedOnIfVisible. Any other policy
                 // result hides it.
-                return ((GroupPolicy.CheckPolicySetting(isAdminConsole, @"\Property Pages", "Custom Attributes Property Page") == GroupPolicySettings.RestIsVisible)
-                        || (GroupPolicy.CheckPolicySetting(isAdminConsole, @"\Property Pages", "Custom Attributes Property Page") == GroupPolicySettings.ForcedOnIfVisible));
+                return ((GroupPolicy.CheckPolicySetting(isAdminConsole, @"\Property Pages", "Custom Attributes Property Page") == GroupPolicySettings.Enabled)
+                        || (GroupPolicy.CheckPolicySetting(isAdminConsole, @"\Property Pages", "Custom Attributes Property Page") == GroupPolicySettings.NotConfigured));
             }
             return false;
         }
@@ -176,7 +176,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 || (_exSheetObject.RecipientDisplayType == RecipientType.DynamicDistributionGroup)
                 || (string.IsNullOrEmpty(_exSheetObject.RecipientDisplayType.ToRecipientTypeString()))))
             {
-                if ((int)_exSheetObject.ServerVersion < (int)ExchangeVersion.Exchange2007)
+                if ((int)_exSheetObject.ServerVersion < (int)ExchangeVersions.ExchangeServer2007)
                 {
                     string message = string.Format(Resources.MESSAGE_FORCE_UPGRADE, _exSheetObject.ExObjectName);
                     if (_ui.GetYesNo(null, message, EventSeverity.Warning))
@@ -330,14 +330,14 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             {
                 if (_exchangeConnection != null)
                 {
-                    _ui.ShowProgress(runningCmdlet.ActionName, runningCmdlet.CmdletName, runningCmdlet.CmdletText, true);
+                    _ui.ShowProgress(runningCmdlet.ActionName, runningCmdlet.CmdletName, runningCmdlet.CmdletText, true, 0, 0, true);
                     _exchangeConnection.RunCmdlet(runningCmdlet, true);
                     PowershellExecutor_OnDataReady();
                 }
             }
             catch (System.SystemException ex)
             {
-                _ui.ShowException(@"PropertySheetCustomAttributes.RunCmdlet", ex);
+                _ui.ShowException(@"PropertySheetCustomAttributes.RunCmdlet", ex, EventSeverity.Error);
             }
             finally
             {

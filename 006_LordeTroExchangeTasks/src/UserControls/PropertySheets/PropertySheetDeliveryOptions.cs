@@ -99,7 +99,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 				// The page is shown when the policy is either Enabled or Visible; any other
 				// setting hides it.
 				return GroupPolicy.CheckPolicySetting(isConsoleView, "\\Property Pages", "Delivery Options Property Page") == GroupPolicySettings.Enabled ||
-					   GroupPolicy.CheckPolicySetting(isConsoleView, "\\Property Pages", "Delivery Options Property Page") == GroupPolicySettings.Visible;
+					   GroupPolicy.CheckPolicySetting(isConsoleView, "\\Property Pages", "Delivery Options Property Page") == GroupPolicySettings.NotConfigured;
 			}
 
 			return false;
@@ -404,7 +404,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 				{
 					// The progress display opened here is always closed in the finally block
 					// below, even when RunCmdlet throws.
-					_ui.ShowProgress(runningCmdlet.ActionName, runningCmdlet.CmdletName, runningCmdlet.CmdletText, true, 0, 0);
+					_ui.ShowProgress(runningCmdlet.ActionName, runningCmdlet.CmdletName, runningCmdlet.CmdletText, true, 0, 0, true);
 					_exchangeConnection.RunCmdlet(runningCmdlet);
 					PowershellExecutor_OnDataReady();
 				}

@@ -101,10 +101,10 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 // Only these recipient display types get the page. All others return false before
                 // any handlers are attached.
                 if (_exSheetObject.RecipientDisplayType != RecipientType.MailContact &&
-                    _exSheetObject.RecipientDisplayType != RecipientType.Mailbox &&
-                    _exSheetObject.RecipientDisplayType != RecipientType.UniversalDistributionGroup &&
-                    _exSheetObject.RecipientDisplayType != RecipientType.UniversalSecurityGroup &&
-                    _exSheetObject.RecipientDisplayType != RecipientType.DynamicGroup &&
+                    _exSheetObject.RecipientDisplayType != RecipientType.UserMailbox &&
+                    _exSheetObject.RecipientDisplayType != RecipientType.MailUniversalDistributionGroup &&
+                    _exSheetObject.RecipientDisplayType != RecipientType.MailUniversalSecurityGroup &&
+                    _exSheetObject.RecipientDisplayType != RecipientType.DynamicDistributionGroup &&
                     _exSheetObject.RecipientDisplayType != RecipientType.MailUser)
                     return false;
 
@@ -120,8 +120,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 // The page is shown when the group policy setting for this page is Visible or
                 // ReadOnly. Any other result hides it, even after every type check above has
                 // passed.
-                return (GroupPolicy.CheckPolicySetting(pageSettingOverride, @"\Property Pages", "Delivery Restrictions Property Page") == GroupPolicySettings.Visible ||
-                        GroupPolicy.CheckPolicySetting(pageSettingOverride, @"\Property Pages", "Delivery Restrictions Property Page") == GroupPolicySettings.ReadOnly);
+                return (GroupPolicy.CheckPolicySetting(pageSettingOverride, @"\Property Pages", "Delivery Restrictions Property Page") == GroupPolicySettings.Enabled ||
+                        GroupPolicy.CheckPolicySetting(pageSettingOverride, @"\Property Pages", "Delivery Restrictions Property Page") == GroupPolicySettings.NotConfigured);
 
 
         }
@@ -184,9 +184,9 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             // is sent.
             if (!_exSheetObject.ForceUpgrade)
             {
-                if (_exSheetObject.RecipientDisplayType == RecipientType.UniversalDistributionGroup || _exSheetObject.RecipientDisplayType == RecipientType.UniversalSecurityGroup || string.IsNullOrEmpty(EnumExtensions.ToRecipientTypeString(_exSheetObject.RecipientDisplayType)))
+                if (_exSheetObject.RecipientDisplayType == RecipientType.MailUniversalDistributionGroup || _exSheetObject.RecipientDisplayType == RecipientType.MailUniversalSecurityGroup || string.IsNullOrEmpty(EnumExtensions.ToRecipientTypeString(_exSheetObject.RecipientDisplayType)))
                 {
-                    if (_exSheetObject.ServerVersion < ServerType.ExchangeServer2003)
+                    if (_exSheetObject.ServerVersion < ExchangeVersions.ExchangeServer2003)
                     {
                         string message = string.Format(Resources.MESSAGE_FORCE_UPGRADE, _exSheetObject.ExObjectName);
                         if (_ui.GetYesNo(null, message, EventSeverity.Warning))

@@ -157,7 +157,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 // result, or any recipient type not listed above, makes Initialize return false
                 // and the page is not offered.
                 return GroupPolicy.CheckPolicySetting(emailAddressPolicies, @"\Property Pages", "Email Addresses Property Page") == GroupPolicySettings.Enabled
-                       || GroupPolicy.CheckPolicySetting(emailAddressPolicies, @"\Property Pages", "Email Addresses Property Page") == GroupPolicySettings.Hidden;
+                       || GroupPolicy.CheckPolicySetting(emailAddressPolicies, @"\Property Pages", "Email Addresses Property Page") == GroupPolicySettings.NotConfigured;
             }
 
             return false;

@@ -221,8 +221,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 HelpRequested -= OnHelpRequested;
                 HelpRequested += OnHelpRequested;
 
-                return ((GroupPolicy.CheckPolicySetting(enterpriseInstallation, @"\Property Pages", @"Dynamic Group Filter Property Page") == GroupPolicySettings.ForceDisplay) 
-                    || (GroupPolicy.CheckPolicySetting(enterpriseInstallation, @"\Property Pages", @"Dynamic Group Filter Property Page") == GroupPolicySettings.ForceSettings));
+                return ((GroupPolicy.CheckPolicySetting(enterpriseInstallation, @"\Property Pages", @"Dynamic Group Filter Property Page") == GroupPolicySettings.Enabled) 
+                    || (GroupPolicy.CheckPolicySetting(enterpriseInstallation, @"\Property Pages", @"Dynamic Group Filter Property Page") == GroupPolicySettings.NotConfigured));
             }
             return false;
         }
@@ -517,7 +517,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 {
                     _ui.ShowProgress(runningCmdlet.ActionName,
                                      runningCmdlet.CmdletName,
-                                     runningCmdlet.CmdletText, true);
+                                     runningCmdlet.CmdletText, true, 0, 0, true);
 
                     _exchangeConnection.RunCmdlet(runningCmdlet, true);
                     PowershellExecutor_OnDataReady();
@@ -530,7 +530,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             finally
             {
                 // Runs even when the cmdlet throws, so the progress display is always reset.
-                _ui.ShowProgress("Activity", "Status", "Operation", true);//Clear
+                _ui.ShowProgress("Activity", "Status", "Operation", true, 0, 0, false);//Clear
             }
         }
         #endregion

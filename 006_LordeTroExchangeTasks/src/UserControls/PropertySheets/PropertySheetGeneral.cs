@@ -63,12 +63,12 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 checkBoxGAL.Visible = false;
             }
 
-            if (_exObject.RecipientDisplayType == RecipientType.User ||
-                _exObject.RecipientDisplayType == RecipientType.UserRemote ||
+            if (_exObject.RecipientDisplayType == RecipientType.UserMailbox ||
+                _exObject.RecipientDisplayType == RecipientType.MailUser ||
                 _exObject.RecipientDisplayType == RecipientType.MailContact ||
                 _exObject.RecipientDisplayType == RecipientType.MailNonUniversalGroup ||
-                _exObject.RecipientDisplayType == RecipientType.GroupDynamicDistribution ||
-                _exObject.RecipientDisplayType == RecipientType.GroupDynamicDistributionRemote)
+                _exObject.RecipientDisplayType == RecipientType.DynamicDistributionGroup ||
+                _exObject.RecipientDisplayType == RecipientType.DynamicDistributionGroup)
             {
                 // The system attendant mailbox is reported as a User type, so it is rejected here
                 // explicitly.
@@ -87,7 +87,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 if (GroupPolicy.CheckPolicySetting(enterpriseLicense, "\\Property Pages",
                     "Exchange General Property Page") == GroupPolicySettings.Enabled ||
                     GroupPolicy.CheckPolicySetting(enterpriseLicense, "\\Property Pages",
-                        "Exchange General Property Page") == GroupPolicySettings.EnabledReadOnly)
+                        "Exchange General Property Page") == GroupPolicySettings.NotConfigured)
                     return true;
             }
 
@@ -156,7 +156,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                     string.IsNullOrEmpty(_exObject.RecipientDisplayType.ToRecipientTypeString()))
                     //mail contacts and mail group, value is null for many objects, so check null as well
                 {
-                    if (_exObject.ServerVersion < ExchangeVersion.Exchange2010)
+                    if (_exObject.ServerVersion < ExchangeVersions.ExchangeServer2010)
                     {
                         var message = string.Format(Properties.Resources.MESSAGE_FORCE_UPGRADE, _exObject.ExObjectName);
                          if (_ui.GetYesNo(null, message, EventSeverity.Warning))

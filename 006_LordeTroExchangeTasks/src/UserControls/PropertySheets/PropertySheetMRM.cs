@@ -83,7 +83,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 // once does not attach it twice.
                 HelpRequested -= OnHelpRequested;
                 HelpRequested += OnHelpRequested;
-                return GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\Property Pages", "Messaging Records Management Property Page") == GroupPolicySettings.Enable || GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\Property Pages", "Messaging Records Management Property Page") == GroupPolicySettings.NotConfigured;
+                return GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\Property Pages", "Messaging Records Management Property Page") == GroupPolicySettings.Enabled || GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\Property Pages", "Messaging Records Management Property Page") == GroupPolicySettings.NotConfigured;
             }
             return false;
         }
@@ -96,7 +96,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 
             // Below the minimum server level the retention-policy controls are disabled. If there
             // is no archive, the block below can re-enable them based on group policy alone.
-            if (_exSheetObject.ServerVersion < MinLevelExchangeServers.Exchange200720102013)
+            if (_exSheetObject.ServerVersion < ExchangeVersions.ExchangeServer2007)
             {
                 checkBoxRetentionPolicy.Enabled = false;
                 buttonRetentionBrowse.Enabled = false;
@@ -107,8 +107,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 // The group-policy result decides whether these controls are enabled, and it
                 // overrides the state set while loading. For managed folders, an online connection
                 // always disables them.
-                buttonRetentionBrowse.Enabled = checkBoxRetentionPolicy.Enabled = GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General", "Configure Retention Policy") == GroupPolicySettings.Enable || GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General", "Configure Retention Policy") == GroupPolicySettings.NotConfigured;
-                buttonManagedFoldersBrowse.Enabled = checkBoxManagedFolders.Enabled = !_onlineConnection && (GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General", "Configure Managed Folder Policy") == GroupPolicySettings.Enable || GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General", "Configure Managed Folder Policy") == GroupPolicySettings.NotConfigured);
+                buttonRetentionBrowse.Enabled = checkBoxRetentionPolicy.Enabled = GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General", "Configure Retention Policy") == GroupPolicySettings.Enabled || GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General", "Configure Retention Policy") == GroupPolicySettings.NotConfigured;
+                buttonManagedFoldersBrowse.Enabled = checkBoxManagedFolders.Enabled = !_onlineConnection && (GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General", "Configure Managed Folder Policy") == GroupPolicySettings.Enabled || GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General", "Configure Managed Folder Policy") == GroupPolicySettings.NotConfigured);
             }
 
             // _isChanged is cleared after loading, and Changed only records edits once _isLoaded
@@ -138,10 +138,10 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 
             // Only these recipient type details are written. For any other type, ApplyChanges
             // resets the flag and reports success without making any change.
-            if ((_exSheetObject.RecipientTypeDetails == RecipientTypeDetails.ConferenceRoom) ||
+            if ((_exSheetObject.RecipientTypeDetails == RecipientTypeDetails.RoomMailbox) ||
                 (_exSheetObject.RecipientTypeDetails == RecipientTypeDetails.SharedMailbox) ||
                 (_exSheetObject.RecipientTypeDetails == RecipientTypeDetails.TeamMailbox) ||
-                (_exSheetObject.RecipientTypeDetails == RecipientTypeDetails.User))
+                (_exSheetObject.RecipientTypeDetails == RecipientTypeDetails.UserMailbox))
             {
                 if (checkBoxRetentionHoldEnabled.Checked)
                 {
@@ -260,7 +260,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                     errorOutput += error + Environment.NewLine;
                 }
 
-                _ui.ShowMessage(null, Resources.PROPERTY_SHEET_FAILED_APPLY + errorOutput);
+                _ui.ShowMessage(null, Resources.PROPERTY_SHEET_FAILED_APPLY + errorOutput, EventSeverity.Warning);
             }
         }
 
@@ -273,7 +273,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
         {
             try
             {
-                _ui.ShowProgress(runningCmdlet.ActionName, runningCmdlet.CmdletName, runningCmdlet.CmdletText);
+                _ui.ShowProgress(runningCmdlet.ActionName, runningCmdlet.CmdletName, runningCmdlet.CmdletText, true, 0, 0, true);
                 if (_exchangeConnection != null)
                 {
                     _exchangeConnection.RunCmdlet(runningCmdlet, true);
@@ -282,7 +282,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             }
             catch (SystemException ex)
             {
-                _ui.ShowException("PropertySheetMrm.RunCmdlet", ex);
+                _ui.ShowException("PropertySheetMrm.RunCmdlet", ex, EventSeverity.Error);
             }
             finally
             {
@@ -317,7 +317,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             // is left unchanged.
             buttonRetentionBrowse.Enabled = false;
             IObjectSearcher objectSearcher = _exchangeConnection.GetSearcherRetentionPolicies();
-            IObjectSearchResult objectSearchResult = ObjectSearchForm.GetObject(this, objectSearcher);
+            IObjectSearchResult objectSearchResult = ObjectSearchForm.GetObject(this, objectSearcher, true);
             if (objectSearchResult != null)
             {
                 string displayName = objectSearchResult.DisplayName;
@@ -347,7 +347,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
         {
             buttonManagedFoldersBrowse.Enabled = false;
             IObjectSearcher objectSearcher = _exchangeConnection.GetSearcherByCommand("Get-ManagedFolderMailboxPolicy");
-            IObjectSearchResult objectSearchResult = ObjectSearchForm.GetObject(this, objectSearcher);
+            IObjectSearchResult objectSearchResult = ObjectSearchForm.GetObject(this, objectSearcher, true);
             if (objectSearchResult != null)
             {
                 string displayName = objectSearchResult.DisplayName;

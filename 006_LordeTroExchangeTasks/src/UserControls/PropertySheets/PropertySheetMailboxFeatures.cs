@@ -117,10 +117,10 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 HelpRequested += OnHelpRequested;
                 return (GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\Property Pages",
                                                        "Mailbox Features Property Page") ==
-                            GroupPolicySettings.HiddenByPap ||
+                            GroupPolicySettings.Enabled ||
                         GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\Property Pages",
                                                        "Mailbox Features Property Page") ==
-                            GroupPolicySettings.ReadOnlyByPap);
+                            GroupPolicySettings.NotConfigured);
             }
             // An object that is not a user mailbox qualifies only when it is legacy and has a
             // homeMDB value.
@@ -128,10 +128,10 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                     !string.IsNullOrEmpty(_exSheetObject.GetProperty("homeMDB")) &&
                     (GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\Property Pages",
                                                     "Mailbox Features Property Page") ==
-                         GroupPolicySettings.HiddenByPap ||
+                         GroupPolicySettings.Enabled ||
                      GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\Property Pages",
                                                     "Mailbox Features Property Page") ==
-                         GroupPolicySettings.ReadOnlyByPap));
+                         GroupPolicySettings.NotConfigured));
         }
 
         public override void RefreshData()
@@ -156,19 +156,19 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             {
                 buttonPropertiesAS.Enabled = (GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General",
                                                                              "Configure Activesync Policy") ==
-                                                  GroupPolicySettings.HiddenByPap ||
+                                                  GroupPolicySettings.Enabled ||
                                               GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General",
                                                                              "Configure Activesync Policy") ==
-                                                  GroupPolicySettings.ReadOnlyByPap);
+                                                  GroupPolicySettings.NotConfigured);
             }
             if (buttonPropertiesOWA.Enabled)
             {
                 buttonPropertiesOWA.Enabled = (GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General",
                                                                               "Configure OWA Policy") ==
-                                                   GroupPolicySettings.HiddenByPap ||
+                                                   GroupPolicySettings.Enabled ||
                                                GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General",
                                                                               "Configure OWA Policy") ==
-                                                   GroupPolicySettings.ReadOnlyByPap);
+                                                   GroupPolicySettings.NotConfigured);
             }
             // This is reset after loading because handlers fired during GetFeaturesSettings must
             // not count as user edits.
@@ -324,7 +324,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             {
                 if (null != _exchangeConnection)
                 {
-                    _ui.ShowProgress(runningCmdlet.ActionName, runningCmdlet.CmdletName, runningCmdlet.CmdletText);
+                    _ui.ShowProgress(runningCmdlet.ActionName, runningCmdlet.CmdletName, runningCmdlet.CmdletText, true, 0, 0, true);
                     _exchangeConnection.RunCmdlet(runningCmdlet);
                     PowershellExecutor_OnDataReady();
                 }
@@ -336,7 +336,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             finally
             {
                 // The progress display is hidden even when the command throws.
-                _ui.ShowProgress("Activity", "Status", "Operation", show: false);
+                _ui.ShowProgress("Activity", "Status", "Operation", true, 0, 0, false);
             }
         }
 
@@ -361,18 +361,18 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                         // policy setting allows. Turning it off always disables the button.
                         buttonPropertiesOWA.Enabled = (GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General",
                                                                                       "Configure OWA Policy") ==
-                                                           GroupPolicySettings.HiddenByPap ||
+                                                           GroupPolicySettings.Enabled ||
                                                        GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General",
                                                                                       "Configure OWA Policy") ==
-                                                           GroupPolicySettings.ReadOnlyByPap);
+                                                           GroupPolicySettings.NotConfigured);
                         break;
                     case "checkBoxAS":
                         buttonPropertiesAS.Enabled = (GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General",
                                                                                      "Configure Activesync Policy") ==
-                                                          GroupPolicySettings.HiddenByPap ||
+                                                          GroupPolicySettings.Enabled ||
                                                       GroupPolicy.CheckPolicySetting(_isGpoLicensed, @"\General",
                                                                                      "Configure Activesync Policy") ==
-                                                          GroupPolicySettings.ReadOnlyByPap);
+                                                          GroupPolicySettings.NotConfigured);
                         break;
                     case "checkBoxBlockVersions":
                         comboBoxBlockVersions.Enabled = true;

@@ -132,7 +132,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                     if (isRoomOrEquipmentOrShared)
                         commandName = "Set-RemoteMailbox";
                     break;
-                case RecipientType.Mailbox:
+                case RecipientType.UserMailbox:
                     commandName = "Set-MailBox";
                     break;
                 case RecipientType.MailContact:
@@ -141,7 +141,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 case RecipientType.DynamicDistributionGroup:
                     commandName = "Set-DynamicDistributionGroup";
                     break;
-                case RecipientType.DistributionGroup:
+                case RecipientType.MailUniversalSecurityGroup:
                 case RecipientType.MailUniversalDistributionGroup:
                     commandName = "Set-DistributionGroup";
                     break;

@@ -63,9 +63,9 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             _exchangeConnection = exchangeConnection;
             // Only these recipient types get the page, and a UserMailbox among them is excluded
             // below.
-            if (_exSheetObject.RecipientDisplayType == RecipientType.Mailbox ||
+            if (_exSheetObject.RecipientDisplayType == RecipientType.UserMailbox ||
                 _exSheetObject.RecipientDisplayType == RecipientType.MailUser ||
-                _exSheetObject.RecipientDisplayType == RecipientType.DistributionGroup ||
+                _exSheetObject.RecipientDisplayType == RecipientType.MailUniversalSecurityGroup ||
                 _exSheetObject.RecipientDisplayType == RecipientType.MailUniversalDistributionGroup ||
                 _exSheetObject.RecipientDisplayType == RecipientType.DynamicDistributionGroup ||
                 _exSheetObject.RecipientDisplayType == RecipientType.MailContact)
@@ -199,7 +199,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             }
             catch (SystemException ex)
             {
-                _ui.ShowException("PropertySheetMembers.RunCmdlet", ex);
+                _ui.ShowException("PropertySheetMembers.RunCmdlet", ex, EventSeverity.Error);
             }
             finally
             {

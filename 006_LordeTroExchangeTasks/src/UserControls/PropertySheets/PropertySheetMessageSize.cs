@@ -82,11 +82,11 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             // is true only for an Online connection. When true, the check boxes are disabled and
             // ApplyChanges runs no command.
             _onlineConnection = _exchangeConnection.ConnectionType == ConnectionType.Online || _exchangeConnection.ConnectionType == ConnectionType.DirSyncNativeSchema || _exchangeConnection.ConnectionType == ConnectionType.DirSyncExtendedSchema;
-            if (_exSheetObject.RecipientDisplayType == RecipientType.GroupMailbox || _exSheetObject.RecipientDisplayType == RecipientType.MailForestContact || _exSheetObject.RecipientDisplayType == RecipientType.MailNonUniversalGroup || _exSheetObject.RecipientDisplayType == RecipientType.MailUniversalDistributionGroup || _exSheetObject.RecipientDisplayType == RecipientType.MailUniversalSecurityGroup || _exSheetObject.RecipientDisplayType == RecipientType.MailContact)
+            if (_exSheetObject.RecipientDisplayType == RecipientType.MailUniversalDistributionGroup || _exSheetObject.RecipientDisplayType == RecipientType.MailContact || _exSheetObject.RecipientDisplayType == RecipientType.MailNonUniversalGroup || _exSheetObject.RecipientDisplayType == RecipientType.MailUniversalDistributionGroup || _exSheetObject.RecipientDisplayType == RecipientType.MailUniversalSecurityGroup || _exSheetObject.RecipientDisplayType == RecipientType.MailContact)
             {
                 // Group mailboxes and the group-backed variants listed here are excluded even
                 // though their display type passed the check above.
-                if (_exSheetObject.RecipientTypeDetails == RecipientTypeDetails.GroupMailbox || _exSheetObject.RecipientTypeDetails == RecipientTypeDetails.GroupMailboxSecurityGroup || _exSheetObject.RecipientTypeDetails == RecipientTypeDetails.GroupMailboxDistributionGroup || _exSheetObject.RecipientTypeDetails == RecipientTypeDetails.RemoteRoomMailboxSecurityGroup)
+                if (_exSheetObject.RecipientTypeDetails == RecipientTypeDetails.GroupMailbox || _exSheetObject.RecipientTypeDetails == RecipientTypeDetails.GroupMailbox || _exSheetObject.RecipientTypeDetails == RecipientTypeDetails.GroupMailbox || _exSheetObject.RecipientTypeDetails == RecipientTypeDetails.RoomList)
                 {
                     return false;
                 }
@@ -99,7 +99,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 // The page appears only when the policy setting is Enabled or DelegatedAccess.
                 // Without the "GPO" license, the result depends on how CheckPolicySetting treats
                 // isLicensed = false.
-                return (GroupPolicy.CheckPolicySetting(isLicensed, "\\Property Pages", "Message Size Restrictions Property Page") == GroupPolicySettings.Enabled || GroupPolicy.CheckPolicySetting(isLicensed, "\\Property Pages", "Message Size Restrictions Property Page") == GroupPolicySettings.DelegatedAccess);
+                return (GroupPolicy.CheckPolicySetting(isLicensed, "\\Property Pages", "Message Size Restrictions Property Page") == GroupPolicySettings.Enabled || GroupPolicy.CheckPolicySetting(isLicensed, "\\Property Pages", "Message Size Restrictions Property Page") == GroupPolicySettings.NotConfigured);
             }
 
             return false;
@@ -152,7 +152,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                     // The upgrade prompt appears only for servers older than Exchange2012.
                     // Declining returns Invalid and leaves _isChanged set, so the user can apply
                     // again later.
-                    if (_exSheetObject.ServerVersion < ServerVersion.Exchange2012)
+                    if (_exSheetObject.ServerVersion < ExchangeVersions.ExchangeServer2013)
                     {
                         var msg = string.Format(Resources.MESSAGE_FORCE_UPGRADE, _exSheetObject.ExObjectName);
                         if (_ui.GetYesNo(null, msg, EventSeverity.Warning))
@@ -195,7 +195,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             }
             // These ifs are not else-branches, so they override any command chosen above. A legacy
             // object always gets Set-DistributionGroup, whatever its mailbox type.
-            if (_exSheetObject.RecipientTypeDetails == RecipientTypeDetails.RemoteRoomMailbox || _exSheetObject.RecipientTypeDetails == RecipientTypeDetails.DistributionGroup || _exSheetObject.IsLegacyExchange)
+            if (_exSheetObject.RecipientTypeDetails == RecipientTypeDetails.RemoteRoomMailbox || _exSheetObject.RecipientTypeDetails == RecipientTypeDetails.MailUniversalDistributionGroup || _exSheetObject.IsLegacyExchange)
             {
                 runningCmdlet = new CmdletCommand(_exSheetObject.Id, "Message Size Restrictions", "Set-DistributionGroup", _exSheetObject.ServerVersion);
                 if (_exSheetObject.ForceUpgrade)

@@ -70,7 +70,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                     if (_exSheetObject.RecipientTypeDetails == RecipientTypeDetails.LinkedUser)
                         return false;
                     if (GroupPolicy.CheckPolicySetting(gpoValidated, "\\Property Pages", "Mailbox Permissions Property Page")
-                        == GroupPolicySettings.Removed
+                        == GroupPolicySettings.Disabled
                         || GroupPolicy.CheckPolicySetting(gpoValidated, "\\Property Pages", "Mailbox Permissions Property Page")
                         == GroupPolicySettings.Disabled)
                         return true;
@@ -85,7 +85,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                             gpoValidated,
                             "\\Property Pages",
                             "Mailbox Permissions Property Page")
-                        != GroupPolicySettings.Removed)
+                        != GroupPolicySettings.Disabled)
                             GroupPolicy.CheckPolicySetting(gpoValidated, "\\Property Pages", "Mailbox Permissions Property Page");
 
                     return false;
@@ -297,7 +297,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             {
                 // Only SystemException is caught and shown; other exceptions propagate to the
                 // caller.
-                _ui.ShowException("PropertySheetPermissions.RunCmdlet", exc);
+                _ui.ShowException("PropertySheetPermissions.RunCmdlet", exc, EventSeverity.Error);
             }
             finally
             {
@@ -417,7 +417,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             }
             catch (SystemException exc)
             {
-                _ui.ShowException("PropertySheetPermissions.buttonCSV_Click", exc);
+                _ui.ShowException("PropertySheetPermissions.buttonCSV_Click", exc, EventSeverity.Error);
             }
             finally
             {

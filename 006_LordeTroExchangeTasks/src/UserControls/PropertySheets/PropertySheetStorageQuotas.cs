@@ -90,8 +90,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                     return false;
 
                 // The page appears only when the group policy setting is Mandatory or Recommended.
-                return GroupPolicy.CheckPolicySetting(gpoLicense, @"\Property Pages", "Storage Quotas Property Page") == GroupPolicySettings.Mandatory ||
-                       GroupPolicy.CheckPolicySetting(gpoLicense, @"\Property Pages", "Storage Quotas Property Page") == GroupPolicySettings.Recommended;
+                return GroupPolicy.CheckPolicySetting(gpoLicense, @"\Property Pages", "Storage Quotas Property Page") == GroupPolicySettings.Enabled ||
+                       GroupPolicy.CheckPolicySetting(gpoLicense, @"\Property Pages", "Storage Quotas Property Page") == GroupPolicySettings.NotConfigured;
             }
 
             // Other recipients qualify only as legacy objects that have a home database.
@@ -101,8 +101,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 
             _isChanged = false;
 
-            return GroupPolicy.CheckPolicySetting(gpoLicense, @"\Property Pages", "Storage Quotas Property Page") == GroupPolicySettings.Mandatory ||
-                   GroupPolicy.CheckPolicySetting(gpoLicense, @"\Property Pages", "Storage Quotas Property Page") == GroupPolicySettings.Recommended;
+            return GroupPolicy.CheckPolicySetting(gpoLicense, @"\Property Pages", "Storage Quotas Property Page") == GroupPolicySettings.Enabled ||
+                   GroupPolicy.CheckPolicySetting(gpoLicense, @"\Property Pages", "Storage Quotas Property Page") == GroupPolicySettings.NotConfigured;
         }
 
         /// <summary>

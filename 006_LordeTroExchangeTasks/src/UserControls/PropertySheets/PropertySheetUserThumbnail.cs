@@ -83,7 +83,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             if (exchangeConnection.ConnectionType == ConnectionType.Online)
 				return false;
 
-			if (((exObject.Type != ObjectClasses.User) && (exObject.Type != ObjectClasses.MailContact))) {
+			if (((exObject.Type != ObjectClasses.User) && (exObject.Type != ObjectClasses.Contact))) {
 				return false;
 			}
 
@@ -107,7 +107,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             HelpRequested += OnHelpRequested;
             // The page is shown when the policy is enabled or not configured; any other setting
             // hides it.
-            return ((GroupPolicy.CheckPolicySetting(isLicenseValid, "\\Property Pages", "User Thumbnail Property Page") == GroupPolicySettings.Enable)
+            return ((GroupPolicy.CheckPolicySetting(isLicenseValid, "\\Property Pages", "User Thumbnail Property Page") == GroupPolicySettings.Enabled)
                     || (GroupPolicy.CheckPolicySetting(isLicenseValid, "\\Property Pages", "User Thumbnail Property Page") == GroupPolicySettings.NotConfigured));
 		}
 

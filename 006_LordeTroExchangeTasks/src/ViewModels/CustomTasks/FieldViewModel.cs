@@ -163,16 +163,16 @@ namespace LordeTro.ExchangeTasks.ViewModels.CustomTasks
                 //if custom width for inner text is set then our button uses this text
                 string yes = "Yes";
                 string no = "No";
-                var field = _field as BooleanField;
-                if (field != null)
+                var @field = _field as BooleanField;
+                if (@field != null)
                 {
                     // Empty custom strings fall back to the defaults, so a field may override only
                     // one side.
-                    if (!string.IsNullOrEmpty(field.StringForTrue))
-                        yes = field.StringForTrue;
+                    if (!string.IsNullOrEmpty(@field.StringForTrue))
+                        yes = @field.StringForTrue;
 
-                    if (!string.IsNullOrEmpty(field.StringForFalse))
-                        no = field.StringForFalse;
+                    if (!string.IsNullOrEmpty(@field.StringForFalse))
+                        no = @field.StringForFalse;
                 }
 
                 return value ? yes : no;
@@ -282,7 +282,7 @@ namespace LordeTro.ExchangeTasks.ViewModels.CustomTasks
 			// Order matters: read-only and explicit selection types win before any parent rule is
 			// looked at, and a field without a parent is always enabled unless an earlier rule
 			// applied.
-			if (_field.ReadOnly || _field.SelectionType == UserSelectionType.Unselectable) // same as unselectable field without a checkbox being displayed
+			if (_field.ReadOnly || _field.SelectionType == UserSelectionType.None) // same as unselectable field without a checkbox being displayed
 			{
 				IsEnabled = false;
 			}

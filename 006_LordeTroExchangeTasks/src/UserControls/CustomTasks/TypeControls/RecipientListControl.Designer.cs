@@ -69,7 +69,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
             // 
             this.AcceptObjectTypeColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.None;
             this.AcceptObjectTypeColumn.DataPropertyName = "Type";
-            this.AcceptObjectTypeColumn.DefaultObjectClass = LordeTro.Shared.Domain.ObjectClasses.None;
+            this.AcceptObjectTypeColumn.DefaultObjectClass = LordeTro.Shared.Domain.ObjectClasses.Unknown;
             this.AcceptObjectTypeColumn.HeaderText = Resources.PROPERTYSHEET_ERROR_UPDATE_THUMBNAIL;
             this.AcceptObjectTypeColumn.MinimumWidth = 20;
             this.AcceptObjectTypeColumn.Name = "AcceptObjectTypeColumn";

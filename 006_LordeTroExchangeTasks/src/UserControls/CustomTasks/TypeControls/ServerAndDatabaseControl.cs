@@ -144,7 +144,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
             }
 
             // This condition is true for every key except the Exchange2013 one.
-            if ((strKey == ExchangeVersions.Exchange2010.ToString()) || (strKey != ExchangeVersions.Exchange2013.ToString()))
+            if ((strKey == ExchangeVersions.ExchangeServer2010.ToString()) || (strKey != ExchangeVersions.ExchangeServer2013.ToString()))
             {
                 comboBoxDatabase.Enabled = false;
             }

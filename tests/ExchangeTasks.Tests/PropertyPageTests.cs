@@ -1,0 +1,76 @@
+using System.Linq;
+using System.Windows.Forms;
+using LordeTro.ExchangeTasks;
+using LordeTro.ExchangeTasks.UserControls.PropertySheets;
+using Xunit;
+
+namespace ExchangeTasks.Tests
+{
+    [Collection("WinForms")]
+    public class PropertyPageTests
+    {
+        [Fact]
+        public void GeneralPage_RefreshDataThenApplyChanges_SetsTheNewAliasOnTheMailbox()
+        {
+            Ui.Run(() =>
+            {
+                var connection = new StoreConnection();
+                var host = new TestHost();
+                var parent = new TestPage();
+                var page = new PropertySheetGeneral();
+                Assert.True(page.Initialize(new[] { connection.Read("contoso.local/Sales/Sales Desk") }, parent, host, connection));
+                using (Ui.Host(page))
+                {
+                    page.RefreshData();
+                    var alias = Ui.Find<TextBox>(page, "textBoxAliasValue");
+                    Assert.Equal("salesdesk", alias.Text);
+
+                    Ui.Find<CheckBox>(page, "checkBoxAlias").Checked = true;
+                    alias.Text = "sales.desk";
+                    Assert.True(parent.Dirty);
+                    Assert.Equal(NotifyResult.NoError, page.ApplyChanges());
+                }
+
+                Assert.Empty(host.Recorded.Shown);
+                Assert.Equal("sales.desk", connection.Read("contoso.local/Sales/Sales Desk").GetProperty("Alias"));
+            });
+        }
+
+        [Fact]
+        public void EmailAddressesPage_SetAsReplyThenApplyChanges_MakesTheAddressPrimary()
+        {
+            Ui.Run(() =>
+            {
+                var connection = new StoreConnection();
+                var host = new TestHost();
+                var page = new PropertySheetEmailAddresses();
+                Assert.True(page.Initialize(new[] { connection.Read("contoso.local/Users/John Smith") }, new TestPage(), host, connection));
+                using (Ui.Host(page))
+                {
+                    page.RefreshData();
+                    Ui.Find<CheckBox>(page, "checkBoxPolicyUpdate").Checked = false;
+                    var list = Ui.Find<ListView>(page, "listViewAddresses");
+                    var reply = list.Items.Cast<ListViewItem>().Single(i => i.Text == "jsmith@contoso.local");
+                    reply.Selected = true;
+                    Ui.Find<Button>(page, "buttonSetReply").PerformClick();
+                    Assert.Equal(NotifyResult.NoError, page.ApplyChanges());
+                }
+
+                Assert.Empty(host.Recorded.Shown);
+                var addresses = connection.Read("contoso.local/Users/John Smith").GetProperty("EmailAddresses").Split('|');
+                Assert.Equal(new[] { "smtp:john.smith@contoso.com", "SMTP:jsmith@contoso.local" }, addresses);
+            });
+        }
+
+        [Fact]
+        public void GeneralPage_WithoutAValidLicence_IsNotOffered()
+        {
+            Ui.Run(() =>
+            {
+                var connection = new StoreConnection();
+                var page = new PropertySheetGeneral();
+                Assert.False(page.Initialize(new[] { connection.Read("contoso.local/Users/John Smith") }, new TestPage(), new TestHost(false), connection));
+            });
+        }
+    }
+}
