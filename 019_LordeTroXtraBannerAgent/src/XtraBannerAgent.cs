@@ -59,7 +59,7 @@ namespace LordeTro.XtraBanner.Agent
         {
             _server = server;
             var betaStatus = Globals.GetBetaStatus();
-            if (betaStatus == BetaStatus.Message)
+            if (betaStatus == BetaStatus.FunctionalBeta)
             {
                 if (!_betaStatusWarning)
                 {
@@ -67,7 +67,7 @@ namespace LordeTro.XtraBanner.Agent
                     _betaStatusWarning = true;
                 }
             }
-            else if (betaStatus == BetaStatus.Error)
+            else if (betaStatus == BetaStatus.ExpiredBeta)
             {
                 Logger.Instance.WriteToEventViewer(betaStatus.GetMessage(), EventSeverity.Critical, 1);
                 return;
@@ -82,7 +82,7 @@ namespace LordeTro.XtraBanner.Agent
         {
             var eMailItem = e.MailItem;
             var betaStatus = Globals.GetBetaStatus();
-            if (betaStatus == BetaStatus.Error)
+            if (betaStatus == BetaStatus.ExpiredBeta)
             {
                 Logger.Instance.WriteToEventViewer(betaStatus.GetMessage(), EventSeverity.Error, 1);
                 return;
@@ -188,7 +188,7 @@ namespace LordeTro.XtraBanner.Agent
             try
             {
                 var betaStatus = Globals.GetBetaStatus();
-                if (betaStatus == BetaStatus.Error)
+                if (betaStatus == BetaStatus.ExpiredBeta)
                 {
                     Logger.Instance.WriteToEventViewer(betaStatus.GetMessage(), EventSeverity.Error, 1);
                     return;
@@ -276,7 +276,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         "Site status set to 'Ignore', skipping.");
-                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.XtraBanner_Site_Ignore);
+                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.SitePolicy);
                     return;
                 }
                 if (site1.Status == SiteStatus.DropSilently)
@@ -288,7 +288,7 @@ namespace LordeTro.XtraBanner.Agent
                         e.MailItem.Recipients.Remove(recipient);
                     }
                     
-                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.XtraBanner_Site_Ignore);
+                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.SitePolicy);
 
                     return;
                 }
@@ -308,7 +308,7 @@ namespace LordeTro.XtraBanner.Agent
                         }
                     }
 
-                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.XtraBanner_Site_Ignore);
+                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.SitePolicy);
 
                     return;
                 }
@@ -317,7 +317,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         "message was of an unhandled type, it will not be changed.");
-                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.XtraBanner_UnhandledMessage);
+                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.UnhandledType);
                     return;
                 }
 
@@ -340,7 +340,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         $"No enabled rules were found for this site, skip processing.");
-                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.XtraBanner_NoEnabledRules);
+                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.NoRules);
                     return;
                 }
                 if (siteConfig.SignatureServiceEnabled)
@@ -382,10 +382,10 @@ namespace LordeTro.XtraBanner.Agent
 				{
 					GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
 						$"Could not find address: {e.MailItem.Message.Sender.SmtpAddress.ToLower()} in data source.", EventSeverity.Error);
-					AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.CouldNotGetAddressData);
+					AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.NoMatchInDataSource);
 					CanLoadData = false;
 				}
-				foreach (var signatureRule in siteConfig.Rules.Where(b => b.RuleType == RuleType.SignatureString))
+				foreach (var signatureRule in siteConfig.Rules.Where(b => b.RuleType == RuleType.SignatureRule))
                 {
 					if (!CanLoadData)
 						break;
@@ -463,12 +463,12 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         "message is not in HTML format, skip processing.");
-                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.XtraBanner_NotHtmlFormat);
+                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.NotHtmlFormat);
                     return;
                 }
 
                 headerValues = messageHeaders.FindAll(CustomHeaderInspectedBanner).Select(h => h.Value);
-                foreach (var bannerRule in siteConfig.Rules.Where(b => b.RuleType == RuleType.Banner))
+                foreach (var bannerRule in siteConfig.Rules.Where(b => b.RuleType == RuleType.BannerRule))
                 {
                     if (SkipRule(headerValues, $"{bannerRule.RuleId}"))
                     {
@@ -543,7 +543,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         "message does not match any signature or banner rules.");
-                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.XtraBanner_NoMatchingRules);
+                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.NoRuleMatch);
                 }
             }
             catch (Exception ex) when (!Debugger.IsAttached)
@@ -558,7 +558,7 @@ namespace LordeTro.XtraBanner.Agent
             try
             {
                 var betaStatus = Globals.GetBetaStatus();
-                if (betaStatus == BetaStatus.Error)
+                if (betaStatus == BetaStatus.ExpiredBeta)
                 {
                     Logger.Instance.WriteToEventViewer(betaStatus.GetMessage(), EventSeverity.Error, 1);
                     return;
@@ -627,7 +627,7 @@ namespace LordeTro.XtraBanner.Agent
 				{
 					GlobalFunctions.WriteToLogFileDebug(nameof(OnRoutedMessage), e.MailItem.Message.Subject,
 						$"Could not find address: {e.MailItem.Message.Sender.SmtpAddress.ToLower()} in data source.");
-					AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.CouldNotGetAddressData);
+					AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.NoMatchInDataSource);
 					CanLoadData = false;
 				}
 
@@ -637,7 +637,7 @@ namespace LordeTro.XtraBanner.Agent
                     {
                         GlobalFunctions.WriteToLogFileDebug(nameof(OnRoutedMessage), e.MailItem.Message.Subject,
                             "Could not convert email to HTML.");
-                        AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.CouldNotConvertToHtml);
+                        AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.FormatConversionFailed);
                         return;
                     }
                     AddCustomTextHeader(CustomHeaderMessageConvertedFormat, BodyFormat.Html.ToString(), e.MailItem.Message);
@@ -647,12 +647,12 @@ namespace LordeTro.XtraBanner.Agent
 
                 if (CanLoadData)
                 {
-                    var signatureRules = foundRules.Where(x => x.RuleType == RuleType.SignatureString).ToList();
+                    var signatureRules = foundRules.Where(x => x.RuleType == RuleType.SignatureRule).ToList();
                     if (signatureRules.Any())
                         HandleSignatures(e, signatureRules, nameof(OnRoutedMessage), siteConfig, originalBody);
                 }
 
-                var bannerRules = foundRules.Where(x => x.RuleType == RuleType.Banner).ToList();
+                var bannerRules = foundRules.Where(x => x.RuleType == RuleType.BannerRule).ToList();
                 if (bannerRules.Any())
                 {
                     HandleBanners(e, bannerRules, nameof(OnRoutedMessage), siteConfig, originalBody);
@@ -728,14 +728,14 @@ namespace LordeTro.XtraBanner.Agent
             if (messageEncoding == null)
             {
                 GlobalFunctions.WriteToLogFileDebug(methodName, e.MailItem.Message.Subject, "mail could not be decoded");
-                AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.PipelineVulnerabilityExploitAttempt);
+                AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.CannotDecodeBody);
                 return;
             }
             var messageContent = GetMessageContent(e.MailItem, messageEncoding);
             if (string.IsNullOrEmpty(messageContent))
             {
                 GlobalFunctions.WriteToLogFileDebug(methodName, e.MailItem.Message.Subject, "mail content could not be decoded");
-                AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.PipelineVulnerabilityExploitAttempt);
+                AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.CannotDecodeBody);
                 return;
             }
 
@@ -747,7 +747,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(methodName, e.MailItem.Message.Subject,
                         $"perfect match was found: '{signatureRule.Name}', but the signature rule didn't contain any campaigns.");
-                    AddMessageRecords(siteConfig.SiteId, e.MailItem, signatureRule.RuleId, SkipReason.Processed);
+                    AddMessageRecords(siteConfig.SiteId, e.MailItem, signatureRule.RuleId, SkipReason.None);
                     return;
                 }
                 var campaign = signatureRule.Campaigns[0];
@@ -755,7 +755,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(methodName, e.MailItem.Message.Subject,
                         $"perfect match was found: '{signatureRule.Name}', but campaign contains no signature banners. No processing is required.");
-                    AddMessageRecords(siteConfig.SiteId, e.MailItem, signatureRule.RuleId, SkipReason.Processed);
+                    AddMessageRecords(siteConfig.SiteId, e.MailItem, signatureRule.RuleId, SkipReason.None);
                     return;
                 }
 
@@ -766,7 +766,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(methodName, e.MailItem.Message.Subject,
                         $"missing image in campaign '{campaign.Name}', skip processing", EventSeverity.Error);
-                    AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.XtraBanner_CouldNotLoadImageBanner);
+                    AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.MissingImage);
                     return;
                 }
 
@@ -805,13 +805,13 @@ namespace LordeTro.XtraBanner.Agent
                     CreateAttachmentLocator(e, siteConfig, uniqueImageFileNames, newSignaturesFileNameMap, tempTokenStr);
                     GlobalFunctions.WriteToLogFileDebug(methodName, e.MailItem.Message.Subject,
                         "signature attached successfully!");
-                    AddMessageRecords(siteConfig.SiteId, e.MailItem, campaign.Id, SkipReason.Processed);
+                    AddMessageRecords(siteConfig.SiteId, e.MailItem, campaign.Id, SkipReason.None);
                 }
 
                 EditMessageBody(e.MailItem, campaign, newSignaturesFileNameMap, messageContent, messageEncoding, siteConfig.DoNotEnrich, siteConfig.SiteId);
                 GlobalFunctions.WriteToLogFileDebug(methodName, e.MailItem.Message.Subject,
                     "signature attached successfully!");
-                AddMessageRecords(siteConfig.SiteId, e.MailItem, campaign.Id, SkipReason.Processed);
+                AddMessageRecords(siteConfig.SiteId, e.MailItem, campaign.Id, SkipReason.None);
             }
         }
 
@@ -823,7 +823,7 @@ namespace LordeTro.XtraBanner.Agent
             {
                 GlobalFunctions.WriteToLogFileDebug(methodName, e.MailItem.Message.Subject,
                     $"message body format is '{messageBody.BodyFormat}', skip processing.");
-                AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.XtraBanner_NotHtmlFormat);
+                AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.NotHtmlFormat);
                 return;
             }
 
@@ -832,7 +832,7 @@ namespace LordeTro.XtraBanner.Agent
             {
                 GlobalFunctions.WriteToLogFileDebug(methodName, e.MailItem.Message.Subject,
                     "mail could not be decoded");
-                AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.PipelineVulnerabilityExploitAttempt);
+                AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.CannotDecodeBody);
                 return;
             }
             var messageContent = GetMessageContent(e.MailItem, messageEncoding);
@@ -840,7 +840,7 @@ namespace LordeTro.XtraBanner.Agent
             {
                 GlobalFunctions.WriteToLogFileDebug(methodName, e.MailItem.Message.Subject,
                     "mail content could not be decoded");
-                AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.PipelineVulnerabilityExploitAttempt);
+                AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.CannotDecodeBody);
                 return;
             }
 
@@ -853,7 +853,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(methodName, e.MailItem.Message.Subject,
                         $"perfect match was found: '{bannerRule.Name}', but no campaign was selected by rotation algorithm.");
-                    AddMessageRecords(siteConfig.SiteId, e.MailItem, bannerRule.RuleId, SkipReason.Processed);
+                    AddMessageRecords(siteConfig.SiteId, e.MailItem, bannerRule.RuleId, SkipReason.None);
                     return;
                 }
 
@@ -861,7 +861,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(methodName, e.MailItem.Message.Subject,
                         $"perfect match was found: '{bannerRule.Name}', but campaign contains no image or text banners. No processing is required.");
-                    AddMessageRecords(siteConfig.SiteId, e.MailItem, bannerRule.RuleId, SkipReason.Processed);
+                    AddMessageRecords(siteConfig.SiteId, e.MailItem, bannerRule.RuleId, SkipReason.None);
                     return;
                 }
 
@@ -874,7 +874,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(methodName, e.MailItem.Message.Subject,
                         $"missing image in campaign '{campaign.Name}', skip processing", EventSeverity.Error);
-                    AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.XtraBanner_CouldNotLoadImageBanner);
+                    AddMessageRecords(siteConfig.SiteId, e.MailItem, SkipReason.MissingImage);
                     return;
                 }
 
@@ -908,7 +908,7 @@ namespace LordeTro.XtraBanner.Agent
                 EditMessageBody(e.MailItem, campaign, newImageFileNameMap, messageContent, messageEncoding, siteConfig.DoNotEnrich, siteConfig.SiteId);
                 GlobalFunctions.WriteToLogFileDebug(methodName, e.MailItem.Message.Subject,
                     "banner(s) attached successfully!");
-                AddMessageRecords(siteConfig.SiteId, e.MailItem, campaign.Id, SkipReason.Processed);
+                AddMessageRecords(siteConfig.SiteId, e.MailItem, campaign.Id, SkipReason.None);
             }
         }
 
@@ -1711,7 +1711,7 @@ namespace LordeTro.XtraBanner.Agent
                     "Message is not a do-not-enrich removal message.");
                 return;
             }
-            if (config.DoNotEnrich.Mode != DoNotEnrichType.Mailto)
+            if (config.DoNotEnrich.Mode != DoNotEnrichType.MailTo)
             {
                 GlobalFunctions.WriteToLogFileDebug(nameof(HandleDneRemovalMessage), mailItem.Message.Subject,
                     "No mailto-based do-not-enrich processing required.");
@@ -1881,7 +1881,7 @@ namespace LordeTro.XtraBanner.Agent
             AddMessageRecords(siteId, mailItem, Guid.Empty, skipReason);
         }
 
-        private static void AddMessageRecords(string siteId, MailItem mailItem, Guid campaignId, SkipReason skipReason = SkipReason.Processed)
+        private static void AddMessageRecords(string siteId, MailItem mailItem, Guid campaignId, SkipReason skipReason = SkipReason.None)
         {
             var messageId = mailItem.Message.MessageId;
             var senderAddress = mailItem.Message.Sender.SmtpAddress;

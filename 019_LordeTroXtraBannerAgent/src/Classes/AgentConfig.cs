@@ -8,7 +8,6 @@ using LordeTro.XtraBanner.Common;
 using LordeTro.XtraBanner.Common.Models.Campaigns;
 using LordeTro.XtraBanner.Common.Models.Config;
 using LordeTro.XtraBanner.Common.Models.Rules;
-using LordeTro.XtraBanner.Common.Services;
 
 namespace LordeTro.XtraBanner.Agent.Classes
 {
@@ -32,7 +31,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
 
         private AgentConfig()
         {
-            Logger.Instance.WriteToLogFile("AgentConfig: constructor initialize",EventSeverity.Info);
+            Logger.Instance.WriteToLogFile("AgentConfig: constructor initialize",EventSeverity.Information);
             // DateTime.MinValue makes the first Sites read always attempt a download.
             _lastDataUpdate = new DateTime();
             _agentData = new AgentData();
@@ -41,7 +40,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
 
             // xml file name and location
             _xmlFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                                       "Fabrikam Software\\AgentCache\\AgentData.xml");
+                                       "Fabrikam Software", "AgentCache", "AgentData.xml");
 
             // build XmlAttributeOverrdides for polymorphism
             var xmlOr = new XmlAttributeOverrides();
@@ -89,7 +88,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
         {
             get
             {
-                Logger.Instance.WriteToLogFile(string.Format("{0}: data last updated: {1}", "AgentConfig.Sites", _lastDataUpdate == DateTime.MinValue ? "Never" : _lastDataUpdate.ToString()),EventSeverity.Info);
+                Logger.Instance.WriteToLogFile(string.Format("{0}: data last updated: {1}", "AgentConfig.Sites", _lastDataUpdate == DateTime.MinValue ? "Never" : _lastDataUpdate.ToString()),EventSeverity.Information);
      
                 // Only the fetch is under the lock; the staleness check is not, so several callers
                 // may download one after another when the data expires.

@@ -94,18 +94,18 @@ namespace LordeTro.XtraBanner.Agent.Classes
         {
             if (!string.IsNullOrEmpty(_endPointAddress) && !string.IsNullOrEmpty(_endPointBinding)) return;
             var clientSettingsSection = ConfigurationManager.OpenExeConfiguration(Assembly.GetAssembly(typeof(GlobalFunctions)).Location);
-            Logger.Instance.WriteToLogFile("GetEndPoint: Open Configuration file: " + clientSettingsSection, EventSeverity.None);
+            Logger.Instance.WriteToLogFile("GetEndPoint: Open Configuration file: " + clientSettingsSection, EventSeverity.Debug);
             ServiceModelSectionGroup serviceModelSectionGroup = ServiceModelSectionGroup.GetSectionGroup(clientSettingsSection);
             // With no system.serviceModel group the address stays empty, and the EndpointAddress
             // built later from it will fail inside ValidateConnection's catch.
             if (serviceModelSectionGroup == null) return;
             foreach (ChannelEndpointElement endpoint in serviceModelSectionGroup.Client.Endpoints)
             {
-                Logger.Instance.WriteToLogFile("GetEndPoint: Contract is: " + endpoint.Contract, EventSeverity.None);
+                Logger.Instance.WriteToLogFile("GetEndPoint: Contract is: " + endpoint.Contract, EventSeverity.Debug);
                 if (endpoint.Contract != "ConfigurationPoint.ITransportRulesService") continue;
                 _endPointAddress = endpoint.Address.ToString();
                 _endPointBinding = endpoint.Binding;
-                Logger.Instance.WriteToLogFile("GetEndPoint: Endpoint address is: " + _endPointAddress, EventSeverity.None);
+                Logger.Instance.WriteToLogFile("GetEndPoint: Endpoint address is: " + _endPointAddress, EventSeverity.Debug);
             }
         }
 
@@ -119,7 +119,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
             {
                 _userName = GlobalFunctions.GetConfigParam("username");
                 _userPassword = GlobalFunctions.GetConfigParam("userPassword");
-                Logger.Instance.WriteToLogFile("GetUserCredentials: User=" + _userName, EventSeverity.None);
+                Logger.Instance.WriteToLogFile("GetUserCredentials: User=" + _userName, EventSeverity.Debug);
             }
             catch (Exception ex)
             {
@@ -165,7 +165,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
                 {
                     if (_client.State == CommunicationState.Opened)
                     {
-                        Logger.Instance.WriteToLogFile(prefix + "OpenConnection: connection is already open", EventSeverity.None);
+                        Logger.Instance.WriteToLogFile(prefix + "OpenConnection: connection is already open", EventSeverity.Debug);
                         try
                         {
                             // An open channel is trusted only if the service answers TestState. If
@@ -175,20 +175,20 @@ namespace LordeTro.XtraBanner.Agent.Classes
                         }
                         catch (Exception ex)
                         {
-                            Logger.Instance.WriteException(ex, "OpenConnection: aborting faulted connection.", EventSeverity.None);
+                            Logger.Instance.WriteException(ex, "OpenConnection: aborting faulted connection.", EventSeverity.Debug);
                             _client.Abort();
                         }
                     }
                     else
                     {
-                        Logger.Instance.WriteToLogFile(prefix + "OpenConnection: CommunicationState is " + _client.State, EventSeverity.None);
+                        Logger.Instance.WriteToLogFile(prefix + "OpenConnection: CommunicationState is " + _client.State, EventSeverity.Debug);
                     }
 
                     // A faulted channel cannot be closed normally, only aborted. Any non-open
                     // client is then dropped and rebuilt from scratch.
                     if (_client.State == CommunicationState.Faulted)
                     {
-                        Logger.Instance.WriteToLogFile(prefix + "OpenConnection: aborting faulted connection", EventSeverity.None);
+                        Logger.Instance.WriteToLogFile(prefix + "OpenConnection: aborting faulted connection", EventSeverity.Debug);
                         _client.Abort();
                     }
                     _client = null;
@@ -205,8 +205,11 @@ namespace LordeTro.XtraBanner.Agent.Classes
                 // A reliable session with a 10-minute inactivity timeout, inside a 30-minute
                 // receive timeout, keeps the duplex channel alive so the service can push
                 // NotifyUpdate callbacks.
-                m_binding.ReliableSession.Enabled = true;
-                m_binding.ReliableSession.InactivityTimeout = new TimeSpan(0, 10, 0);
+                if (m_binding.ReliableSession != null) // null under Mono, which has no reliable session
+                {
+                    m_binding.ReliableSession.Enabled = true;
+                    m_binding.ReliableSession.InactivityTimeout = new TimeSpan(0, 10, 0);
+                }
 
                 // Passing this as the InstanceContext routes service callbacks to NotifyUpdate on
                 // this same singleton.
@@ -215,17 +218,17 @@ namespace LordeTro.XtraBanner.Agent.Classes
                 if (!string.IsNullOrEmpty(_userName) && !string.IsNullOrEmpty(_userPassword) && _client.ClientCredentials != null)
                 {
                     _client.ClientCredentials.Windows.ClientCredential = new NetworkCredential(_userName, _userPassword);
-                    Logger.Instance.WriteToLogFile("OpenConnection: Set Client Credentials for User " + _userName, EventSeverity.None);
+                    Logger.Instance.WriteToLogFile("OpenConnection: Set Client Credentials for User " + _userName, EventSeverity.Debug);
                 }
 
-                Logger.Instance.WriteToLogFile(prefix + "OpenConnection: openning connection", EventSeverity.None);
+                Logger.Instance.WriteToLogFile(prefix + "OpenConnection: openning connection", EventSeverity.Debug);
                 _client.Open();
 
-                Logger.Instance.WriteToLogFile(prefix + "OpenConnection: testing connection state", EventSeverity.None);
+                Logger.Instance.WriteToLogFile(prefix + "OpenConnection: testing connection state", EventSeverity.Debug);
 
                 _client.TestState();
 
-                Logger.Instance.WriteToLogFile(prefix + "OpenConnection: subscribing", EventSeverity.None);
+                Logger.Instance.WriteToLogFile(prefix + "OpenConnection: subscribing", EventSeverity.Debug);
 
                 // Subscribe must come after Open and TestState. It registers this host for update
                 // notifications; Dispose undoes it with Unsubscribe.
@@ -248,7 +251,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
                 // back-off. _client is left set to the aborted object, and the next attempt
                 // replaces it.
                 _lastConnectionFaulted = DateTime.UtcNow;
-                if (_client != null)
+                if (_client != null && _client.State != CommunicationState.Created) // under Mono a client that never got a channel stays Created, and Abort would connect again
                     _client.Abort();
                 return false;
             }
@@ -256,7 +259,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
             {
                 Logger.Instance.WriteException(ex2, prefix + "OpenConnection: Timeout", EventSeverity.Warning);
                 _lastConnectionFaulted = DateTime.UtcNow;
-                if (_client != null)
+                if (_client != null && _client.State != CommunicationState.Created)
                     _client.Abort();
                 return false;
             }
@@ -264,7 +267,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
             {
                 Logger.Instance.WriteException(ex, prefix + "OpenConnection failure. CurrentState: " + (_client != null ? _client.State.ToString() : "null"));
                 _lastConnectionFaulted = DateTime.UtcNow;
-                if (_client != null)
+                if (_client != null && _client.State != CommunicationState.Created)
                     _client.Abort();
                 return false;
             }
@@ -272,7 +275,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
 
         private void InnerChannelFaulted(object sender, EventArgs e)
         {
-            Logger.Instance.WriteToLogFile("The channel faulted!", EventSeverity.None);
+            Logger.Instance.WriteToLogFile("The channel faulted!", EventSeverity.Debug);
             ValidateConnection("InnerChannelFaulted");
         }
 
@@ -540,21 +543,21 @@ namespace LordeTro.XtraBanner.Agent.Classes
         {
             string siteIdNotification = string.IsNullOrEmpty(siteId) ? string.Empty : (" for site " + siteId);
 
-            Logger.Instance.WriteToLogFile(string.Format("NotifyUpdate({0}) is received{1}", notificationType, siteIdNotification), EventSeverity.None);
+            Logger.Instance.WriteToLogFile(string.Format("NotifyUpdate({0}) is received{1}", notificationType, siteIdNotification), EventSeverity.Debug);
 
             if (_notificationDelegate == null)
             {
-                Logger.Instance.WriteToLogFile("NotifyUpdate: delegate is null, ignoring", EventSeverity.None);
+                Logger.Instance.WriteToLogFile("NotifyUpdate: delegate is null, ignoring", EventSeverity.Debug);
                 return;
             }
 
-            if (notificationType == NotificationType.RemoteEncryptionUpdated)
+            if (notificationType == NotificationType.StatisticsUpdate)
             {
-                Logger.Instance.WriteToLogFile("NotifyUpdate: update type is irrelevant for agents, ignoring", EventSeverity.None);
+                Logger.Instance.WriteToLogFile("NotifyUpdate: update type is irrelevant for agents, ignoring", EventSeverity.Debug);
                 return;
             }
 
-            if (notificationType == NotificationType.DirectoryUpdated)
+            if (notificationType == NotificationType.DataSourceUpdate)
             {
                 // Directory and rule reloads run on their own threads, so the callback returns
                 // without waiting on further service calls. The image pre-download runs inline.
@@ -562,12 +565,12 @@ namespace LordeTro.XtraBanner.Agent.Classes
                 new Thread(() => GetDataSourceContents(siteId)).Start();
             }
 
-            if (notificationType == NotificationType.PatternDetectionUpdated)
+            if (notificationType == NotificationType.PatternRulesUpdate)
             {
                 new Thread(()=>PatternDetectionRuleHandler.Instance.LoadActiveRules(siteId)).Start();
             }
 
-            if (notificationType == NotificationType.ImageUpdated)
+            if (notificationType == NotificationType.EmailSignatureUpdate)
             {
                 AgentConfig.Instance.PreDownloadImageFiles();
             }

@@ -77,7 +77,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
 
                 foreach (Recipient targetRecipient in targetRecipients)
                 {
-                    if (targetRecipient.Type == UserType.RegEx)
+                    if (targetRecipient.Type == UserType.WildCard)
                     {
                         // Each wildcard is turned into a case-insensitive regex for each recipient
                         // it is tested on; nothing is cached.
@@ -172,7 +172,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
 
                 foreach (Recipient ruleSender in senders)
                 {
-                    if (ruleSender.Type == UserType.RegEx)
+                    if (ruleSender.Type == UserType.WildCard)
                     {
                         WriteToLogFileDebug("CheckSenders", eMailMessage.Subject, ruleSender.Address + " is a wildcard pattern.");
 
@@ -324,7 +324,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
             return encUnicode.GetString(bytes, 0, bytes.Length);
         }
 
-        internal static void WriteToLogFileDebug(string source, string emailSubject, string message, EventSeverity severity = EventSeverity.None)
+        internal static void WriteToLogFileDebug(string source, string emailSubject, string message, EventSeverity severity = EventSeverity.Debug)
         {
             var logMsg = string.Format("{0} [Subject={1}]: {2}", source, emailSubject, message);
             Logger.Instance.WriteToLogFile(logMsg, severity);

@@ -11,7 +11,6 @@ namespace LordeTro.XtraBanner.Agent.Classes {
 
     using SautinSoft;
 
-    using LordeTro.Signatures.Common.Legacy;
     using LordeTro.Shared.Infrastructure.HtmlParser;
 
 internal static class MessageConverter 
@@ -153,7 +152,7 @@ internal static class MessageConverter
             var mailContent = emailMessage.GetMessageContent();
             HtmlTag htmlTag = null;
             HtmlParser htmlParser = new HtmlParser(mailContent);
-            while(htmlParser.ParseNext("img", ref htmlTag, true)) 
+            while(htmlParser.ParseNext("img", out htmlTag, true)) 
             {
                 string imageLocation;
                 if ((htmlTag != null) && htmlTag.Attributes.TryGetValue("src", out imageLocation) && !string.IsNullOrEmpty(imageLocation))

@@ -125,23 +125,23 @@ namespace LordeTro.XtraBanner.Agent.Classes
             var responseType = mailItem.Message.GetResponseType();
             if (mailItem.Message.Body.BodyFormat == BodyFormat.Html)
             {
-                if (responseType == EResponseType.Reply)
+                if (responseType == EResponseType.SimpleReply)
                     return _htmlReplyRules;
-                if (responseType == EResponseType.Forward)
+                if (responseType == EResponseType.ForwardedReply)
                     return _htmlForwardRules;
             }
             else if (mailItem.Message.Body.BodyFormat == BodyFormat.Rtf)
             {
-                if (responseType == EResponseType.Reply)
+                if (responseType == EResponseType.SimpleReply)
                     return _rtfReplyRules;
-                if (responseType == EResponseType.Forward)
+                if (responseType == EResponseType.ForwardedReply)
                     return _rtfForwardRules;
             }
             else if (mailItem.Message.Body.BodyFormat == BodyFormat.Text)
             {
-                if (responseType == EResponseType.Reply)
+                if (responseType == EResponseType.SimpleReply)
                     return _txtReplyRules;
-                if (responseType == EResponseType.Forward)
+                if (responseType == EResponseType.ForwardedReply)
                     return _txtForwardRules;
             }
             return Enumerable.Empty<PatternDetectionRule>();

@@ -67,7 +67,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
 
         private static void Initialize()
         {
-            Logger.Instance.WriteToLogFile("MessageRecordCollection: Initializing... ", EventSeverity.Info);
+            Logger.Instance.WriteToLogFile("MessageRecordCollection: Initializing... ", EventSeverity.Information);
 
             _instance.SetUpdateTrigger(UpdateMessageRecords);
 
@@ -168,11 +168,11 @@ namespace LordeTro.XtraBanner.Agent.Classes
                 {
                    if (_instance.Count() > 0)
                    {
-                       Logger.Instance.WriteToLogFile(string.Format("UpdateMessageRecords: Saving {0} records", _instance.Count()), EventSeverity.Info);
+                       Logger.Instance.WriteToLogFile(string.Format("UpdateMessageRecords: Saving {0} records", _instance.Count()), EventSeverity.Information);
 
                        if (ConfigurationPointProxy.Instance.SaveStats(_instance.GetMessageCollection()))
                        {
-                           Logger.Instance.WriteToLogFile(string.Format("UpdateMessageRecords: successfully sent {0} stats records to CP", _instance.Count()), EventSeverity.Info);
+                           Logger.Instance.WriteToLogFile(string.Format("UpdateMessageRecords: successfully sent {0} stats records to CP", _instance.Count()), EventSeverity.Information);
                            // The buffer is cleared only after a successful send; on failure the
                            // records stay and are retried on the next tick.
                            _instance.Clear();

@@ -192,7 +192,7 @@ namespace LordeTro.XtraBanner.Agent.ConfigurationPoint {
         void FetchDirectoryData();
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/ITransportRulesService/FetchEmailSignatures", ReplyAction="http://tempuri.org/ITransportRulesService/FetchEmailSignaturesResponse")]
-        [System.ServiceModel.FaultContractAttribute(typeof(LordeTro.XtraBanner.Agent.ConfigurationPoint.LordeTroFaultException), Action="http://tempuri.org/ITransportRulesService/FetchEmailSignaturesLordeTroFaultExceptionF" +
+        [System.ServiceModel.FaultContractAttribute(typeof(LordeTro.Exceptions.LordeTroFaultException), Action="http://tempuri.org/ITransportRulesService/FetchEmailSignaturesLordeTroFaultExceptionF" +
             "ault", Name="LordeTroFaultException", Namespace="http://schemas.datacontract.org/2004/07/LordeTro.Exceptions")]
         void FetchEmailSignatures(string siteId);
         

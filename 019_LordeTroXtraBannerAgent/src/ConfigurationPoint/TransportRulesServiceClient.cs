@@ -10,7 +10,6 @@ using LordeTro.XtraBanner.Common.Models.Config;
 using LordeTro.XtraBanner.Common.Models.Reporting;
 using LordeTro.XtraBanner.Common.Models.Rules;
 using LordeTro.XtraBanner.Common.Models.Security;
-using LordeTro.Shared.Infrastructure.BAL;
 using LordeTro.Shared.Infrastructure.Models;
 using LordeTro.Shared.Infrastructure;
 using System.Collections.Concurrent;
