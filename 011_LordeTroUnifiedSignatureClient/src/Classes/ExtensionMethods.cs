@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LordeTro.Shared;
 using LordeTro.Shared.Infrastructure;
 using LordeTro.UnifiedSignature.Client.Models;
 using LordeTro.UnifiedSignature.Common.Models.Client;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
-using LordeTro.UnifiedSignature.Common.Models.Main;
-using Html2Rtf=SautinSoft.HtmlToRtf;
 
 namespace LordeTro.UnifiedSignature.Client.Classes
 {
@@ -27,20 +24,20 @@ namespace LordeTro.UnifiedSignature.Client.Classes
             if (!compareToDateTime.HasValue)
                 compareToDateTime = DateTime.MinValue;
 
-            if (!eMailSignature.IsValid())
+            if (!EMailSignature.IsValid(eMailSignature))
                 return false;
 
-            // A null LastModifiedDateTime compares false under lifted nullable comparison, so it
+            // A null EMailSignatureItemLastChanged compares false under lifted nullable comparison, so it
             // never triggers a change by itself.
-            if (eMailSignature.LastModifiedDateTime > compareToDateTime)
+            if (eMailSignature.EMailSignatureItemLastChanged > compareToDateTime)
                 return true;
 
             // The USN check catches server-side updates that did not move the timestamp.
-            if (eMailSignature.Usn > eMailSignatureUsn)
+            if (eMailSignature.EMailSignatureItemUsn > eMailSignatureUsn)
                 return true;
 
-            return eMailSignature.EmailSignatureFiles.Any(eMailSignatureFile => 
-                eMailSignatureFile.LastModifiedDateTime > compareToDateTime);
+            return eMailSignature.EMailSignatureFiles.Any(eMailSignatureFile => 
+                eMailSignatureFile.EMailSignatureItemLastChanged > compareToDateTime);
         }
 
         /// <summary>
@@ -64,13 +61,14 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                     unifiedSignatureClientEMailSignatures)
                 {
                     var serviceEmailSignature = new UnifiedSignatureServiceClientEMailSignature();
-                    // Each summary gets a fresh Guid as its USN, so the value differs on every
+                    // Each summary gets a fresh Guid as its identity, so the value differs on every
                     // call even for unchanged input.
-                    serviceEmailSignature.Usn = Guid.NewGuid();
-                    serviceEmailSignature.Name = unifiedSignatureClientAccountEMail.Name;
-                    serviceEmailSignature.Id = unifiedSignatureClientAccountEMail.Id;
-                    var imageData = unifiedSignatureClientAccountEMail.ImageData;
-                    serviceEmailSignature.ImageData = imageData;
+                    serviceEmailSignature.UnifiedSignatureServiceClientEMailSignatureId = Guid.NewGuid();
+                    serviceEmailSignature.UnifiedSignatureServiceClientEMailSignatureClientId = UnifiedSignatureClient.Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId;
+                    serviceEmailSignature.UnifiedSignatureServiceClientEMailSignatureName = unifiedSignatureClientAccountEMail.EMailSignatureName;
+                    serviceEmailSignature.UnifiedSignatureServiceClientEMailSignatureItemId = unifiedSignatureClientAccountEMail.EMailSignatureItemId;
+                    var imageData = unifiedSignatureClientAccountEMail.EMailSignatureLanguage;
+                    serviceEmailSignature.UnifiedSignatureServiceClientEMailSignatureLanguage = imageData;
                     unifiedSignatureServiceClientEMailSignatures.Add(serviceEmailSignature);
                 }
 
@@ -78,7 +76,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
             }
             catch (Exception e)
             {
-                SystemMonitor.Instance.OperationError(e, "ToUnifiedSignatureServiceClientEMailSignatures: ", EventSeverity.Error);
+                Logger.Instance.WriteException(e, "ToUnifiedSignatureServiceClientEMailSignatures: ", EventSeverity.Error);
                 return null;
             }
         }
@@ -92,57 +90,57 @@ namespace LordeTro.UnifiedSignature.Client.Classes
         {
             var unifiedSignatureClientEMailSignature = new UnifiedSignatureClientEMailSignature();
 
-            if (!eMailSignature.IsValid())
+            if (!EMailSignature.IsValid(eMailSignature))
                 throw new ArgumentNullException();
 
             try
             {
-                unifiedSignatureClientEMailSignature.Id = eMailSignature.Id;
-                unifiedSignatureClientEMailSignature.Name = eMailSignature.Name;
-                unifiedSignatureClientEMailSignature.ImageData = eMailSignature.ImageData;
-                unifiedSignatureClientEMailSignature.Content = eMailSignature.Content;
-                unifiedSignatureClientEMailSignature.EmailSignatureFormat = eMailSignature.EmailSignatureFormat;
-                unifiedSignatureClientEMailSignature.EmailSignatureFont = eMailSignature.EmailSignatureFont;
-                unifiedSignatureClientEMailSignature.EmailAddress = eMailSignature.EmailAddress;
-                unifiedSignatureClientEMailSignature.CreatedDateTime = eMailSignature.CreatedDateTime;
-                unifiedSignatureClientEMailSignature.EmailSignatureFontSize = eMailSignature.EmailSignatureFontSize;
-                unifiedSignatureClientEMailSignature.EmailSignatureFontHexColor = eMailSignature.EmailSignatureFontHexColor;
-                unifiedSignatureClientEMailSignature.DeletedDateTime = eMailSignature.DeletedDateTime;
-                unifiedSignatureClientEMailSignature.Usn = eMailSignature.Usn;
+                unifiedSignatureClientEMailSignature.EMailSignatureItemId = eMailSignature.EMailSignatureItemId;
+                unifiedSignatureClientEMailSignature.EMailSignatureName = eMailSignature.EMailSignatureName;
+                unifiedSignatureClientEMailSignature.EMailSignatureLanguage = eMailSignature.EMailSignatureLanguage;
+                unifiedSignatureClientEMailSignature.EMailSignatureUserHtml = eMailSignature.EMailSignatureUserHtml;
+                unifiedSignatureClientEMailSignature.EMailSignatureIsPublished = eMailSignature.EMailSignatureIsPublished;
+                unifiedSignatureClientEMailSignature.EMailSignatureConfigureForNewEmails = eMailSignature.EMailSignatureConfigureForNewEmails;
+                unifiedSignatureClientEMailSignature.EMailSignatureConfigureForReplyForward = eMailSignature.EMailSignatureConfigureForReplyForward;
+                unifiedSignatureClientEMailSignature.EMailSignatureDatePublished = eMailSignature.EMailSignatureDatePublished;
+                unifiedSignatureClientEMailSignature.EMailSignatureAutomaticallyConfigure = eMailSignature.EMailSignatureAutomaticallyConfigure;
+                unifiedSignatureClientEMailSignature.EMailSignatureEnforcePolicy = eMailSignature.EMailSignatureEnforcePolicy;
+                unifiedSignatureClientEMailSignature.EMailSignatureTotalLength = eMailSignature.EMailSignatureTotalLength;
+                unifiedSignatureClientEMailSignature.EMailSignatureItemUsn = eMailSignature.EMailSignatureItemUsn;
                 // The copy's modification time is the newest of the signature and all its files. A
                 // later sync then sees a file change as a change of the whole signature.
-                unifiedSignatureClientEMailSignature.LastModifiedDateTime = eMailSignature.LatestChange();
-                unifiedSignatureClientEMailSignature.EmailSignatureFiles = new List<EMailSignatureFile>();
+                unifiedSignatureClientEMailSignature.EMailSignatureItemLastChanged = eMailSignature.LatestChange();
+                unifiedSignatureClientEMailSignature.EMailSignatureFiles = new List<EMailSignatureFile>();
 
-                foreach (var eMailSignatureFile in eMailSignature.EmailSignatureFiles)
+                foreach (var eMailSignatureFile in eMailSignature.EMailSignatureFiles)
                 {
                     var signatureFile = new EMailSignatureFile();
-                    // File copies get new Ids, so the source file Ids are not carried over.
-                    signatureFile.Id = Guid.NewGuid();
+                    // File copies keep the service's Ids, so a transfer names the same file there.
+                    signatureFile.EMailSignatureItemId = eMailSignatureFile.EMailSignatureItemId;
                     
-                    signatureFile.ImageData = eMailSignatureFile.ImageData;
-                    signatureFile.FileType = eMailSignatureFile.FileType;
-                    signatureFile.FileSize = eMailSignatureFile.FileSize;
-                    signatureFile.FileName = eMailSignatureFile.FileName;
-                    signatureFile.CreatedDateTime = eMailSignatureFile.CreatedDateTime;
-                    signatureFile.ContentType = eMailSignatureFile.ContentType;
-                    signatureFile.InUse = eMailSignatureFile.InUse;
-                    signatureFile.EmailSignatureUsn = eMailSignatureFile.EmailSignatureUsn;
-                    signatureFile.DeletedDateTime = eMailSignatureFile.DeletedDateTime;
-                    signatureFile.Usn = eMailSignatureFile.Usn;
+                    signatureFile.EMailSignatureId = eMailSignature.EMailSignatureItemId;
+                    signatureFile.EMailSignatureFileType = eMailSignatureFile.EMailSignatureFileType;
+                    signatureFile.EMailSignatureFileLength = eMailSignatureFile.EMailSignatureFileLength;
+                    signatureFile.EMailSignatureFileName = eMailSignatureFile.EMailSignatureFileName;
+                    signatureFile.EMailSignatureName = eMailSignatureFile.EMailSignatureName;
+                    signatureFile.EMailSignatureLanguageCode = eMailSignatureFile.EMailSignatureLanguageCode;
+                    signatureFile.EMailSignatureIsSubFolder = eMailSignatureFile.EMailSignatureIsSubFolder;
+                    signatureFile.EMailSignatureFileMd5Hash = eMailSignatureFile.EMailSignatureFileMd5Hash;
+                    signatureFile.EMailSignatureOriginalFileName = eMailSignatureFile.EMailSignatureOriginalFileName;
+                    signatureFile.EMailSignatureItemUsn = eMailSignatureFile.EMailSignatureItemUsn;
 
                     // Every file copy takes the signature-wide latest change, not its own time.
                     // Example: signature 10:00 and files 09:00 and 11:00 give 11:00 on every copy.
-                    signatureFile.LastModifiedDateTime = eMailSignature.LatestChange();
+                    signatureFile.EMailSignatureItemLastChanged = eMailSignature.LatestChange();
 
-                    unifiedSignatureClientEMailSignature.EmailSignatureFiles.Add(signatureFile);
+                    unifiedSignatureClientEMailSignature.EMailSignatureFiles.Add(signatureFile);
                 }
 
                 return unifiedSignatureClientEMailSignature;
             }
             catch (Exception e)
             {
-                SystemMonitor.Instance.OperationError(e, "ToUnifiedSignatureClientEMailSignature: ", EventSeverity.Error);
+                Logger.Instance.WriteException(e, "ToUnifiedSignatureClientEMailSignature: ", EventSeverity.Error);
                 return null;
             }
         }
@@ -155,16 +153,16 @@ namespace LordeTro.UnifiedSignature.Client.Classes
         {
             DateTime? latestChange = DateTime.MinValue;
 
-            if (!eMailSignature.IsValid())
+            if (!EMailSignature.IsValid(eMailSignature))
                 return latestChange;
 
-            if (eMailSignature.LastModifiedDateTime > latestChange)
-                latestChange = eMailSignature.LastModifiedDateTime;
+            if (eMailSignature.EMailSignatureItemLastChanged > latestChange)
+                latestChange = eMailSignature.EMailSignatureItemLastChanged;
 
-            foreach (var eMailSignatureFile in eMailSignature.EmailSignatureFiles)
+            foreach (var eMailSignatureFile in eMailSignature.EMailSignatureFiles)
             {
-                if (eMailSignatureFile.LastModifiedDateTime > latestChange)
-                    latestChange = eMailSignatureFile.LastModifiedDateTime;
+                if (eMailSignatureFile.EMailSignatureItemLastChanged > latestChange)
+                    latestChange = eMailSignatureFile.EMailSignatureItemLastChanged;
             }
 
             return latestChange;

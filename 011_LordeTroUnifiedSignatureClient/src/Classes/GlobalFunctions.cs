@@ -64,24 +64,24 @@ namespace LordeTro.UnifiedSignature.Client.Classes
         #region Outlook Integration Methods
 
         /// <summary>
-        /// Returns false only when the outer body throws, for example when the employee account is
-        /// missing. Write failures inside the helpers are logged and the method still returns true.
+        /// Returns false only when the outer body throws, for example when the signature is
+        /// invalid. Write failures inside the helpers are logged and the method still returns true.
         /// </summary>
         internal static bool RegisterEmailSignature(EMailSignature eMailSignature)
         {
             try
             {
-                // The account value is not used below, but a signature without one is rejected
-                // before any registry key is touched.
-                if (!eMailSignature.EmployeeEmpAccount.HasValue)
+                // The signature is not used below beyond its name and flags, but an invalid one is
+                // rejected before any registry key is touched.
+                if (!EMailSignature.IsValid(eMailSignature))
                 {
                     throw new ArgumentNullException();
                 }
 
                 // The registered name is "<name>_<language code>", the same folder name the file
                 // store builds. For example "Standard" with code "en" becomes "Standard_en".
-                string eMailSignatureName = string.Format("{0}_{1}", eMailSignature.EmailSignatureName,
-                                                          eMailSignature.EmailSignatureLanguageCode.ToString());
+                string eMailSignatureName = string.Format("{0}_{1}", eMailSignature.EMailSignatureName,
+                                                          eMailSignature.EMailSignatureLanguage.EMailSignatueLanguageCode.ToString());
 
 
                 #region Register With Registry
@@ -108,7 +108,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 
                     // Policy keys are written only on request. Values under Software\Policies take
                     // precedence over the user's own choice in Outlook.
-                    if (eMailSignature.EMailSignatureOverwritePolicy)
+                    if (eMailSignature.EMailSignatureEnforcePolicy)
                     {
                         #region On Office 2010 And Lower (Policy)
 
@@ -168,7 +168,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                 if (eMailSignature.EMailSignatureConfigureForReplyForward)
                 {
 
-                    if (eMailSignature.EMailSignatureOverwritePolicy)
+                    if (eMailSignature.EMailSignatureEnforcePolicy)
                     {
                         #region On Office 2010 And Lower (Policy)
 
@@ -223,20 +223,20 @@ namespace LordeTro.UnifiedSignature.Client.Classes
             }
             catch (Exception ex)
             {
-                EventLogTracer.Instance.TraceEvent(ex, "RegisterEmailSignature: ", EventSeverity.Information);
+                Logger.Instance.WriteException(ex, "RegisterEmailSignature: ", EventSeverity.Information);
                 return false;
             }
         }
 
         /// <summary>
         /// Removes every known signature value for all versions, whatever the signature was
-        /// registered with. The argument is only checked for an account value.
+        /// registered with. The argument is only checked for validity.
         /// </summary>
         internal static bool UnRegisterEmailSignature(EMailSignature eMailSignature)
         {
             try
              {
-                 if (!eMailSignature.EmployeeEmpAccount.HasValue)
+                 if (!EMailSignature.IsValid(eMailSignature))
                  {
                      throw new ArgumentNullException();
                  }
@@ -275,7 +275,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
             }
             catch (Exception ex)
             {
-                EventLogTracer.Instance.TraceEvent(ex, "UnRegisterEmailSignature: ", EventSeverity.Information);
+                Logger.Instance.WriteException(ex, "UnRegisterEmailSignature: ", EventSeverity.Information);
                 return false;
             }
         }
@@ -342,7 +342,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
             }
             catch (Exception ex)
             {
-                EventLogTracer.Instance.TraceEvent(ex, "ConfigureOutlookProfilesAndAccounts: ", EventSeverity.Information);
+                Logger.Instance.WriteException(ex, "ConfigureOutlookProfilesAndAccounts: ", EventSeverity.Information);
             }
         }
 
@@ -391,7 +391,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
             }
             catch (Exception ex)
             {
-                EventLogTracer.Instance.TraceEvent(ex, "UnConfigureOutlookProfilesAndAccounts: ", EventSeverity.Information);
+                Logger.Instance.WriteException(ex, "UnConfigureOutlookProfilesAndAccounts: ", EventSeverity.Information);
             }
         }
 
@@ -421,7 +421,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
             }
             catch (Exception ex)
             {
-                EventLogTracer.Instance.TraceEvent(ex, "GetBytesFromString: ", EventSeverity.Information);
+                Logger.Instance.WriteException(ex, "GetBytesFromString: ", EventSeverity.Information);
                 // A null input lands here and returns null. Passing null to SetValue then throws,
                 // and the caller's catch logs it.
                 return null;
@@ -449,7 +449,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
             }
             catch (Exception ex)
             {
-                EventLogTracer.Instance.TraceEvent(ex, "RegistryWrite: ", EventSeverity.Information);
+                Logger.Instance.WriteException(ex, "RegistryWrite: ", EventSeverity.Information);
                 return false;
             }
         }
@@ -473,7 +473,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
             }
             catch (Exception ex)
             {
-                EventLogTracer.Instance.TraceEvent(ex, "RegistryDelete: ", EventSeverity.Information);
+                Logger.Instance.WriteException(ex, "RegistryDelete: ", EventSeverity.Information);
                 return false;
             }
         }

@@ -30,18 +30,18 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                 // exactly one separator precedes the fixed subfolder.
                 if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("LordeTroSignaturesBasePath")))
                 {
-                    _basePath = Environment.GetEnvironmentVariable("LordeTroSignaturesBasePath").TrimEnd(new[] {'\\'}) +
-                                @"\U-BTech Solutions LTD\";
+                    _basePath = Path.Combine(Environment.GetEnvironmentVariable("LordeTroSignaturesBasePath").TrimEnd(new[] {'\\'}),
+                                "U-BTech Solutions LTD");
                 }
                 else
                 {
-                    _basePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData).TrimEnd(new[] {'\\'}) +
-                                @"\U-BTech Solutions LTD\";
+                    _basePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData).TrimEnd(new[] {'\\'}),
+                                "U-BTech Solutions LTD");
                 }
             }
             catch (Exception ex)
             {
-                EventLogTracer.Instance.TraceEvent(ex, "UnifiedEMailSignatureFileStore: ", EventSeverity.Critical);
+                Logger.Instance.WriteException(ex, "UnifiedEMailSignatureFileStore: ", EventSeverity.Critical);
                 // Rethrown so the Instance getter fails rather than caching a store without a base
                 // path.
                 throw;
@@ -90,7 +90,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
             }
             catch (Exception ex)
             {
-                EventLogTracer.Instance.TraceEvent(ex, "GetXtraBannerInnerHtml: ");
+                Logger.Instance.WriteException(ex, "GetXtraBannerInnerHtml: ");
                 return null;
             }
         }
@@ -99,7 +99,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
         {
             try
             {
-                if (!eMailSignatureFile.ValidateInstance(false))
+                if (!EMailSignatureFile.IsValid(eMailSignatureFile))
                 {
                     throw new InstanceNotFoundException();
                 }
@@ -110,23 +110,23 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 
                     // With the language subfolder option, the file sits one level deeper in a
                     // folder that repeats the "<name>_<language>" folder name.
-                    if (!eMailSignatureFile.UseLanguageSubFolder)
+                    if (!eMailSignatureFile.EMailSignatureIsSubFolder)
                         readFile =
                             new FileInfo(
                                 Path.Combine(
-                                    GetEmailSignatureFilePath(eMailSignatureFile.EmailSignatureName, eMailSignatureFile.EmailSignatureLanguageCode),
-                                    eMailSignatureFile.EmailSignatureFileName));
+                                    GetEmailSignatureFilePath(eMailSignatureFile.EMailSignatureName, eMailSignatureFile.EMailSignatureLanguageCode),
+                                    eMailSignatureFile.EMailSignatureFileName));
                     else
                         readFile =
                             new FileInfo(
                                 Path.Combine(
-                                    GetEmailSignatureFilePath(eMailSignatureFile.EmailSignatureName, eMailSignatureFile.EmailSignatureLanguageCode),
-                                                           string.Format("{0}_{1}", eMailSignatureFile.EmailSignatureName, eMailSignatureFile.EmailSignatureLanguageCode),
-                                                           eMailSignatureFile.EmailSignatureFileName));
+                                    GetEmailSignatureFilePath(eMailSignatureFile.EMailSignatureName, eMailSignatureFile.EMailSignatureLanguageCode),
+                                                           string.Format("{0}_{1}", eMailSignatureFile.EMailSignatureName, eMailSignatureFile.EMailSignatureLanguageCode),
+                                                           eMailSignatureFile.EMailSignatureFileName));
 
                     if (!readFile.Exists)
                     {
-                        throw new FileNotFoundException("Email Signature File not found.", eMailSignatureFile.EmailSignatureFileName);
+                        throw new FileNotFoundException("Email Signature File not found.", eMailSignatureFile.EMailSignatureFileName);
                     }
 
                     return File.ReadAllText(readFile.FullName);
@@ -134,7 +134,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
             }
             catch (Exception ex)
             {
-                EventLogTracer.Instance.TraceEvent(ex, "ReadEmailSignatureFile: ");
+                Logger.Instance.WriteException(ex, "ReadEmailSignatureFile: ");
                 // Unlike the banner method, read failures are logged and then propagated to the
                 // caller.
                 throw;

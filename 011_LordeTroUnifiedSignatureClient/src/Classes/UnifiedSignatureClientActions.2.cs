@@ -3,17 +3,13 @@ namespace LordeTro.UnifiedSignature.Client.Classes
     using System;
     using System.Collections.Generic;
     using System.Reflection;
-    using LordeTro.Shared.Business.Logger.Classes;
-    using LordeTro.Shared.Business.Logger.Helpers;
     using LordeTro.Shared.Infrastructure;
-    using Common.Exceptions;
-    using Common.Helpers;
     using Common.Models.Client;
     using Common.Models.Configuration;
     using Common.Models.Status;
-    using Common.Services.Contracts;
     using Signatures.Common.Classes;
     using Signatures.Common.Models;
+    using LordeTro.UnifiedSignature.Client.Models;
     using LordeTro.UnifiedSignature.Common.Classes;
     #region Classes
 
@@ -25,30 +21,29 @@ namespace LordeTro.UnifiedSignature.Client.Classes
         {
             // The request is logged before the try block, so it is recorded even when the call
             // fails.
-            _log.LogEvent(GetType().FullName,
-                string.Format("{0} Unified Signature Service Client Block requested.", nameof(RemoveUnifiedSignatureServiceClient) + ": "),
-                    EventSeverity.Standard);
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Client Block requested.", nameof(RemoveUnifiedSignatureServiceClient) + ": "),
+                    EventSeverity.Information);
 
             try
             {
                 // Validate runs before the subscription check. A failure in either one reaches the
-                // catch and becomes a Fault response.
-                Validate(nameof(RemoveUnifiedSignatureServiceClient) + ": ");
+                // catch and becomes a Failure response.
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection(nameof(RemoveUnifiedSignatureServiceClient) + ": ");
 
                 // A client that has not subscribed has no ClientId yet, and every service call
                 // needs it to identify the caller.
-                if (_sender?.Client == null || _sender.Client.ClientId == Guid.Empty)
+                if (ClientGuid == Guid.Empty)
                     throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
 
                 // The caller's own ClientId goes first and the client to remove goes second, so
                 // the service can tell who asked for the removal.
-                return _sender.Client.RemoveUnifiedSignatureServiceClient(_sender.Client.ClientId, unifiedSignatureServiceClientGuid);
+                return ServiceClient.RemoveUnifiedSignatureServiceClient(ClientGuid, unifiedSignatureServiceClientGuid);
             }
             catch (Exception ex)
             {
-                _log.LogException(GetType().FullName, ex, nameof(RemoveUnifiedSignatureServiceClient) + ": ");
-                return UnifiedSignatureServiceOperationHelper<UnifiedSignatureServiceOperationResponse>
-                    .Build(UnifiedSignatureServiceOperationStatus.Fault, ex.Message);
+                Logger.Instance.WriteException(ex, nameof(RemoveUnifiedSignatureServiceClient) + ": ");
+                return UnifiedSignatureServiceOperationResponse
+                    .Create(UnifiedSignatureServiceOperationStatus.Failure, ex.Message);
             }
         }
         #endregion
@@ -57,30 +52,30 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 
         public UnifiedSignatureServiceConfiguration GetUnifiedSignatureServiceConfiguration()
         {
-            _log.LogEvent(GetType().FullName,
-                string.Format("{0} Unified Signature Service Configuration requested.", nameof(GetUnifiedSignatureServiceConfiguration) + ": "),
-                    EventSeverity.Standard);
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Configuration requested.", nameof(GetUnifiedSignatureServiceConfiguration) + ": "),
+                    EventSeverity.Information);
 
             try
             {
-                Validate(nameof(GetUnifiedSignatureServiceConfiguration) + ": ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection(nameof(GetUnifiedSignatureServiceConfiguration) + ": ");
 
-                if (_sender?.Client == null || _sender.Client.ClientId == Guid.Empty)
+                if (ClientGuid == Guid.Empty)
                     throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
 
-                // If the service returns null, the CommaReplacer calls below throw. The catch then
+                // If the service returns null, reading its dictionaries below throws. The catch then
                 // turns that into a null result, just as it does for a failed call.
-                UnifiedSignatureServiceConfiguration configuration = _sender.Client.GetUnifiedSignatureServiceConfiguration(_sender.Client.ClientId);
-                // All three collections are decoded on the client, so callers always see real
+                UnifiedSignatureServiceConfiguration configuration = ServiceClient.GetUnifiedSignatureServiceConfiguration(ClientGuid);
+                // Every default dictionary is decoded on the client, so callers always see real
                 // commas rather than "&#44;".
-                CommaReplacer(configuration.DataSourceUserAttributes);
-                CommaReplacer(configuration.PlaceHolders);
-                CommaReplacer(configuration.LogosAndStickers);
+                if (configuration.CustomDictionaryDefaultDictionary != null) CommaReplacer(configuration.CustomDictionaryDefaultDictionary);
+                if (configuration.DatabaseDefaultDictionary != null) CommaReplacer(configuration.DatabaseDefaultDictionary);
+                if (configuration.ActiveDirectoryDefaultDictionary != null) CommaReplacer(configuration.ActiveDirectoryDefaultDictionary);
+                if (configuration.MicrosoftOnlineDefaultDictionary != null) CommaReplacer(configuration.MicrosoftOnlineDefaultDictionary);
                 return configuration;
             }
             catch (Exception ex)
             {
-                _log.LogException(GetType().FullName, ex, nameof(GetUnifiedSignatureServiceConfiguration) + ": ");
+                Logger.Instance.WriteException(ex, nameof(GetUnifiedSignatureServiceConfiguration) + ": ");
                 // Null is the failure default, so callers must check for it before using the
                 // configuration.
                 return null;
@@ -119,166 +114,159 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 
         public UnifiedSignatureServiceOperationResponse SetUnifiedSignatureServiceConfiguration(UnifiedSignatureServiceConfiguration unifiedSignatureServiceConfiguration)
         {
-            _log.LogEvent(GetType().FullName,
-                string.Format("{0} Unified Signature Service Configuration update requested.", nameof(SetUnifiedSignatureServiceConfiguration) + ": "),
-                    EventSeverity.Standard);
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Configuration update requested.", nameof(SetUnifiedSignatureServiceConfiguration) + ": "),
+                    EventSeverity.Information);
 
             try
             {
-                Validate(nameof(SetUnifiedSignatureServiceConfiguration) + ": ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection(nameof(SetUnifiedSignatureServiceConfiguration) + ": ");
 
-                if (_sender?.Client == null || _sender.Client.ClientId == Guid.Empty)
+                if (ClientGuid == Guid.Empty)
                     throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
 
                 // The configuration is checked locally before any service call, so a model that
-                // fails ObjectValidator never reaches the service and comes back as a Fault
+                // fails IsValid never reaches the service and comes back as a Failure
                 // response.
-                if (!ObjectValidator.Validate(unifiedSignatureServiceConfiguration))
-                    throw UnifiedSignatureServiceExceptionHelper.Build();
+                if (!UnifiedSignatureServiceConfiguration.IsValid(unifiedSignatureServiceConfiguration))
+                    throw new ArgumentException();
 
-                return _sender.Client.SetUnifiedSignatureServiceConfiguration(_sender.Client.ClientId, unifiedSignatureServiceConfiguration);
+                return ServiceClient.SetUnifiedSignatureServiceConfiguration(ClientGuid, unifiedSignatureServiceConfiguration);
             }
             catch (Exception ex)
             {
-                _log.LogException(GetType().FullName, ex, nameof(SetUnifiedSignatureServiceConfiguration) + ": ");
-                // The exception message is passed back inside a Fault response instead of being
+                Logger.Instance.WriteException(ex, nameof(SetUnifiedSignatureServiceConfiguration) + ": ");
+                // The exception message is passed back inside a Failure response instead of being
                 // rethrown, so callers must inspect the status.
-                return UnifiedSignatureServiceOperationHelper<UnifiedSignatureServiceOperationResponse>
-                    .Build(UnifiedSignatureServiceOperationStatus.Fault, ex.Message);
+                return UnifiedSignatureServiceOperationResponse
+                    .Create(UnifiedSignatureServiceOperationStatus.Failure, ex.Message);
             }
         }
 
         public UnifiedSignatureServiceClientStatus GetUnifiedSignatureServiceClientStatus(Guid unifiedSignatureServiceClientGuid)
         {
-            _log.LogEvent(GetType().FullName,
-                string.Format("{0} Unified Signature Service Client Status requested.", nameof(GetUnifiedSignatureServiceClientStatus) + ": "),
-                    EventSeverity.Standard);
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Client Status requested.", nameof(GetUnifiedSignatureServiceClientStatus) + ": "),
+                    EventSeverity.Information);
 
             try
             {
-                Validate(nameof(GetUnifiedSignatureServiceClientStatus) + ": ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection(nameof(GetUnifiedSignatureServiceClientStatus) + ": ");
 
-                if (_sender?.Client == null || _sender.Client.ClientId == Guid.Empty)
+                if (ClientGuid == Guid.Empty)
                     throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
 
-                return _sender.Client.GetUnifiedSignatureServiceClientStatus(_sender.Client.ClientId, unifiedSignatureServiceClientGuid);
+                return ServiceClient.GetUnifiedSignatureServiceClientStatus(ClientGuid, unifiedSignatureServiceClientGuid);
             }
             catch (Exception ex)
             {
-                _log.LogException(GetType().FullName, ex, nameof(GetUnifiedSignatureServiceClientStatus) + ": ");
-                // Status.Fault is the failure default, and nothing is thrown to the caller.
-                return UnifiedSignatureServiceClientStatus.Fault;
+                Logger.Instance.WriteException(ex, nameof(GetUnifiedSignatureServiceClientStatus) + ": ");
+                // Status.Error is the failure default, and nothing is thrown to the caller.
+                return UnifiedSignatureServiceClientStatus.Error;
             }
         }
 
         public UnifiedSignatureServiceClientState GetUnifiedSignatureServiceClientState(Guid unifiedSignatureServiceClientGuid)
         {
-            _log.LogEvent(GetType().FullName,
-                string.Format("{0} Unified Signature Service Client State requested.", nameof(GetUnifiedSignatureServiceClientState) + ": "),
-                    EventSeverity.Standard);
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Client State requested.", nameof(GetUnifiedSignatureServiceClientState) + ": "),
+                    EventSeverity.Information);
 
             try
             {
-                Validate(nameof(GetUnifiedSignatureServiceClientState) + ": ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection(nameof(GetUnifiedSignatureServiceClientState) + ": ");
 
-                if (_sender?.Client == null || _sender.Client.ClientId == Guid.Empty)
+                if (ClientGuid == Guid.Empty)
                     throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
 
-                return _sender.Client.GetUnifiedSignatureServiceClientState(_sender.Client.ClientId, unifiedSignatureServiceClientGuid);
+                return ServiceClient.GetUnifiedSignatureServiceClientState(ClientGuid, unifiedSignatureServiceClientGuid);
             }
             catch (Exception ex)
             {
-                _log.LogException(GetType().FullName, ex, nameof(GetUnifiedSignatureServiceClientState) + ": ");
-                return UnifiedSignatureServiceClientState.Exception;
+                Logger.Instance.WriteException(ex, nameof(GetUnifiedSignatureServiceClientState) + ": ");
+                return UnifiedSignatureServiceClientState.Error;
             }
         }
 
         public UnifiedSignatureServiceClientState GetUnifiedSignatureServiceClientState()
         {
-            _log.LogEvent(GetType().FullName,
-                string.Format("{0} Unified Signature Service Client State requested.", nameof(GetUnifiedSignatureServiceClientState) + ": "),
-                    EventSeverity.Standard);
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Client State requested.", nameof(GetUnifiedSignatureServiceClientState) + ": "),
+                    EventSeverity.Information);
 
             try
             {
-                Validate(nameof(GetUnifiedSignatureServiceClientState) + ": ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection(nameof(GetUnifiedSignatureServiceClientState) + ": ");
 
-                if (_sender?.Client == null || _sender.Client.ClientId == Guid.Empty)
+                if (ClientGuid == Guid.Empty)
                     throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
 
                 // The client's own id is passed both as the caller and as the target, so this
                 // overload asks for this client's own state.
-                return _sender.Client.GetUnifiedSignatureServiceClientState(_sender.Client.ClientId, _sender.Client.ClientId);
+                return ServiceClient.GetUnifiedSignatureServiceClientState(ClientGuid, ClientGuid);
             }
             catch (Exception ex)
             {
-                _log.LogException(GetType().FullName, ex, nameof(GetUnifiedSignatureServiceClientState) + ": ");
-                // State.Exception is the failure default. It tells a failed query apart from a
+                Logger.Instance.WriteException(ex, nameof(GetUnifiedSignatureServiceClientState) + ": ");
+                // State.Error is the failure default. It tells a failed query apart from a
                 // state the service actually reported.
-                return UnifiedSignatureServiceClientState.Exception;
+                return UnifiedSignatureServiceClientState.Error;
             }
         }
 
         public void SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus unifiedSignatureServiceClientStatus)
         {
-            _log.LogEvent(GetType().FullName,
-                string.Format("{0} Unified Signature Service Client Status Update requested.", nameof(SendUnifiedSignatureServiceClientStatus) + ": "), EventSeverity.Standard);
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Client Status Update requested.", nameof(SendUnifiedSignatureServiceClientStatus) + ": "), EventSeverity.Information);
 
             try
             {
                 // Unlike the query methods, this has no subscription check. A missing sender or
                 // client shows up as an exception in the catch below.
-                Validate(nameof(SendUnifiedSignatureServiceClientStatus) + ": ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection(nameof(SendUnifiedSignatureServiceClientStatus) + ": ");
 
-                _sender.Client.SendUnifiedSignatureServiceClientStatus(_sender.Client.ClientId, unifiedSignatureServiceClientStatus);
+                ServiceClient.SendUnifiedSignatureServiceClientStatus(ClientGuid, unifiedSignatureServiceClientStatus);
             }
             catch (Exception ex)
             {
                 // Nothing is returned, so the failure is logged as Critical. That log entry is the
                 // only trace of a status update that did not arrive.
-                _log.LogException(GetType().FullName, ex, nameof(SendUnifiedSignatureServiceClientStatus) + ": ", EventSeverity.Critical);
+                Logger.Instance.WriteException(ex, nameof(SendUnifiedSignatureServiceClientStatus) + ": ", EventSeverity.Critical);
             }
         }
 
         public void SendUnifiedSignatureServiceClientState(UnifiedSignatureServiceClientState unifiedSignatureServiceClientState,
             List<UnifiedSignatureServiceClientEMailSignature> unifiedSignatureServiceClientEMailSignatures = null)
         {
-            _log.LogEvent(GetType().FullName,
-                string.Format("{0} Unified Signature Service Client State Update requested.", nameof(SendUnifiedSignatureServiceClientState) + ": "), EventSeverity.Standard);
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Client State Update requested.", nameof(SendUnifiedSignatureServiceClientState) + ": "), EventSeverity.Information);
 
             try
             {
-                Validate(nameof(SendUnifiedSignatureServiceClientState) + ": ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection(nameof(SendUnifiedSignatureServiceClientState) + ": ");
 
-                _sender.Client.SendUnifiedSignatureServiceClientState(_sender.Client.ClientId, unifiedSignatureServiceClientState, unifiedSignatureServiceClientEMailSignatures);
+                ServiceClient.SendUnifiedSignatureServiceClientState(ClientGuid, unifiedSignatureServiceClientState, unifiedSignatureServiceClientEMailSignatures);
             }
             catch (Exception ex)
             {
                 // Logged as Critical for the same reason as the status update: the caller gets no
                 // result to check.
-                _log.LogException(GetType().FullName, ex, nameof(SendUnifiedSignatureServiceClientState) + ": ", EventSeverity.Critical);
+                Logger.Instance.WriteException(ex, nameof(SendUnifiedSignatureServiceClientState) + ": ", EventSeverity.Critical);
             }
         }
 
         public List<UnifiedSignatureServiceClient> GetUnifiedSignatureServiceClients()
         {
-            _log.LogEvent(GetType().FullName,
-                string.Format("{0} Unified Signature Service Client List and Client Signatures requested.", nameof(GetUnifiedSignatureServiceClients) + ": "), EventSeverity.Standard);
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Client List and Client Signatures requested.", nameof(GetUnifiedSignatureServiceClients) + ": "), EventSeverity.Information);
 
             try
             {
-                Validate(nameof(GetUnifiedSignatureServiceClients) + ": ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection(nameof(GetUnifiedSignatureServiceClients) + ": ");
 
-                if (_sender?.Client == null || _sender.Client.ClientId == Guid.Empty)
+                if (ClientGuid == Guid.Empty)
                     throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
 
                 // The service is expected to return each client together with its signatures. Null
                 // is returned only on failure.
-                return _sender.Client.GetUnifiedSignatureServiceClients(_sender.Client.ClientId);
+                return ServiceClient.GetUnifiedSignatureServiceClients(ClientGuid);
             }
             catch (Exception ex)
             {
-                _log.LogException(GetType().FullName, ex, nameof(GetUnifiedSignatureServiceClients) + ": ");
+                Logger.Instance.WriteException(ex, nameof(GetUnifiedSignatureServiceClients) + ": ");
                 // Null means the call failed. An empty list would mean the service reported no
                 // clients.
                 return null;

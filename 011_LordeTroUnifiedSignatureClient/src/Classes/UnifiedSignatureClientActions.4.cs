@@ -1,18 +1,13 @@
 using System;
 using System.Linq;
 using LordeTro.Shared.Infrastructure;
-using LordeTro.Shared.Infrastructure.Common;
+using LordeTro.Shared.Infrastructure.Helpers;
+using LordeTro.UnifiedSignature.Client.Models;
 using LordeTro.UnifiedSignature.Common.Classes;
-using LordeTro.UnifiedSignature.Common.Interfaces.Services;
-using LordeTro.UnifiedSignature.Common.Managers.EMailSignatures;
-using LordeTro.UnifiedSignature.Common.Managers.FileIO;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
 using LordeTro.UnifiedSignature.Common.Models.FileIO;
-using LordeTro.UnifiedSignature.Common.Models.Reports;
 using LordeTro.UnifiedSignature.Common.Models.Status;
-using LordeTro.UnifiedSignature.Common.Models.ThirdPartyAccounts;
-using LordeTro.UnifiedSignature.Common.Service.Client;
-using LordeTro.UnifiedSignature.Common.Services.Clients;
+using LordeTro.Signatures.Common.Classes;
 
 namespace LordeTro.UnifiedSignature.Client.Classes
 {
@@ -25,10 +20,10 @@ namespace LordeTro.UnifiedSignature.Client.Classes
         /// </summary>
         public UnifiedSignatureServiceOperationResponse UpdateEmailSignature(EMailSignature eMailSignature)
         {
-            OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0} Unified Signature Service Email Signature Update requested.", (String)"UpdateEmailSignature: "), EventSeverity.Information);
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Email Signature Update requested.", (String)"UpdateEmailSignature: "), EventSeverity.Information);
             try
             {
-                if (!EMailSignatureValidator.IsValid(eMailSignature))
+                if (!EMailSignature.IsValid(eMailSignature))
                 {
                     // An invalid signature throws with the default ArgumentException message, so
                     // the returned response carries only that generic text.
@@ -37,26 +32,23 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 
                 // Credentials are reloaded from the configuration file before every call. The
                 // subscription check below then sees the current values.
-                CachedUnifiedSignatureClient.SetClientCredentialsFromConfigurationFileIfPresent("UpdateEmailSignature: ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection("UpdateEmailSignature: ");
 
                 // A client without credentials, or with an empty unique id, has not subscribed.
                 // The server call is never made in that case.
-                if (
-                    (CachedUnifiedSignatureClient.ClientCredentials == null)
-                    || (CachedUnifiedSignatureClient.ClientCredentials.UniqueId == Guid.Empty)
-                    )
+                if (ClientGuid == Guid.Empty)
                 {
                     throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
                 }
 
-                OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0}Updating existing email signature with GUID {1}, name {2} and {3} email signature files.", (String)"UpdateEmailSignature: ", eMailSignature.Guid, eMailSignature.Name, eMailSignature.EMailSignatureFiles.Count), EventSeverity.Information);
+                Logger.Instance.WriteToLogFile(string.Format("{0}Updating existing email signature with GUID {1}, name {2} and {3} email signature files.", (String)"UpdateEmailSignature: ", eMailSignature.EMailSignatureItemId, eMailSignature.EMailSignatureName, eMailSignature.EMailSignatureFiles.Count), EventSeverity.Information);
 
-                return UnifiedSignatureService.GetInstance(CachedUnifiedSignatureClient).UpdateEmailSignature(CachedUnifiedSignatureClient.ClientCredentials.UniqueId, eMailSignature);
+                return ServiceClient.UpdateEmailSignature(ClientGuid, eMailSignature);
             }
             catch (Exception updateEmailSignatureException)
             {
-                OSLogger.Log(OSLogger.GetLogFileName(), updateEmailSignatureException, "UpdateEmailSignature: ");
-                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.GeneralError, updateEmailSignatureException.Message);
+                Logger.Instance.WriteException(updateEmailSignatureException, "UpdateEmailSignature: ");
+                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure, updateEmailSignatureException.Message);
             }
         }
 
@@ -67,7 +59,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
         /// </summary>
         public UnifiedSignatureServiceOperationResponse RemoveEmailSignature(Guid eMailSignatureGuid)
         {
-            OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0} Unified Signature Service Email Signature Removal requested.", (String)"RemoveEmailSignature: "), EventSeverity.Information);
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Email Signature Removal requested.", (String)"RemoveEmailSignature: "), EventSeverity.Information);
             try
             {
                 if (eMailSignatureGuid == Guid.Empty)
@@ -75,24 +67,21 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                     throw new Exception("Email Signature GUID cannot be empty.");
                 }
 
-                CachedUnifiedSignatureClient.SetClientCredentialsFromConfigurationFileIfPresent("RemoveEmailSignature: ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection("RemoveEmailSignature: ");
 
-                if (
-                    (CachedUnifiedSignatureClient.ClientCredentials == null)
-                    || (CachedUnifiedSignatureClient.ClientCredentials.UniqueId == Guid.Empty)
-                    )
+                if (ClientGuid == Guid.Empty)
                 {
                     throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
                 }
 
-                OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0}Removing email signature with GUID {1}.", (String)"RemoveEmailSignature: ", eMailSignatureGuid), EventSeverity.Information);
+                Logger.Instance.WriteToLogFile(string.Format("{0}Removing email signature with GUID {1}.", (String)"RemoveEmailSignature: ", eMailSignatureGuid), EventSeverity.Information);
 
-                return UnifiedSignatureService.GetInstance(CachedUnifiedSignatureClient).RemoveEmailSignature(CachedUnifiedSignatureClient.ClientCredentials.UniqueId, eMailSignatureGuid);
+                return ServiceClient.RemoveEmailSignature(ClientGuid, eMailSignatureGuid);
             }
             catch (Exception removeEmailSignatureException)
             {
-                OSLogger.Log(OSLogger.GetLogFileName(), removeEmailSignatureException, "RemoveEmailSignature: ");
-                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.GeneralError, removeEmailSignatureException.Message);
+                Logger.Instance.WriteException(removeEmailSignatureException, "RemoveEmailSignature: ");
+                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure, removeEmailSignatureException.Message);
             }
         }
 
@@ -103,7 +92,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
         /// </summary>
         public UnifiedSignatureServiceOperationResponse PublishEmailSignature(Guid eMailSignatureGuid)
         {
-            OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0} Unified Signature Service Email Signature Publishing requested.", (String)"PublishEmailSignature: "), EventSeverity.Information);
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Email Signature Publishing requested.", (String)"PublishEmailSignature: "), EventSeverity.Information);
             try
             {
                 if (eMailSignatureGuid == Guid.Empty)
@@ -111,24 +100,21 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                     throw new Exception("Email Signature GUID cannot be empty.");
                 }
 
-                CachedUnifiedSignatureClient.SetClientCredentialsFromConfigurationFileIfPresent("PublishEmailSignature: ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection("PublishEmailSignature: ");
 
-                if (
-                    (CachedUnifiedSignatureClient.ClientCredentials == null)
-                    || (CachedUnifiedSignatureClient.ClientCredentials.UniqueId == Guid.Empty)
-                    )
+                if (ClientGuid == Guid.Empty)
                 {
                     throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
                 }
 
-                OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0}Publishing email signature with GUID {1}.", (String)"PublishEmailSignature: ", eMailSignatureGuid), EventSeverity.Information);
+                Logger.Instance.WriteToLogFile(string.Format("{0}Publishing email signature with GUID {1}.", (String)"PublishEmailSignature: ", eMailSignatureGuid), EventSeverity.Information);
 
-                return UnifiedSignatureService.GetInstance(CachedUnifiedSignatureClient).PublishEmailSignature(CachedUnifiedSignatureClient.ClientCredentials.UniqueId, eMailSignatureGuid);
+                return ServiceClient.PublishEmailSignature(ClientGuid, eMailSignatureGuid);
             }
             catch (Exception publishEmailSignatureException)
             {
-                OSLogger.Log(OSLogger.GetLogFileName(), publishEmailSignatureException, "PublishEmailSignature: ");
-                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.GeneralError, publishEmailSignatureException.Message);
+                Logger.Instance.WriteException(publishEmailSignatureException, "PublishEmailSignature: ");
+                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure, publishEmailSignatureException.Message);
             }
         }
 
@@ -139,7 +125,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
         /// </summary>
         public UnifiedSignatureServiceOperationResponse UnPublishEmailSignature(Guid eMailSignatureGuid)
         {
-            OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0} Unified Signature Service Email Signature UnPublishing requested.", (String)"UnPublishEmailSignature: "), EventSeverity.Information);
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Email Signature UnPublishing requested.", (String)"UnPublishEmailSignature: "), EventSeverity.Information);
             try
             {
                 if (eMailSignatureGuid == Guid.Empty)
@@ -147,24 +133,21 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                     throw new Exception("Email Signature GUID cannot be empty.");
                 }
 
-                CachedUnifiedSignatureClient.SetClientCredentialsFromConfigurationFileIfPresent("UnPublishEmailSignature: ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection("UnPublishEmailSignature: ");
 
-                if (
-                    (CachedUnifiedSignatureClient.ClientCredentials == null)
-                    || (CachedUnifiedSignatureClient.ClientCredentials.UniqueId == Guid.Empty)
-                    )
+                if (ClientGuid == Guid.Empty)
                 {
                     throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
                 }
 
-                OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0}UnPublishing email signature with GUID {1}.", (String)"UnPublishEmailSignature: ", eMailSignatureGuid), EventSeverity.Information);
+                Logger.Instance.WriteToLogFile(string.Format("{0}UnPublishing email signature with GUID {1}.", (String)"UnPublishEmailSignature: ", eMailSignatureGuid), EventSeverity.Information);
 
-                return UnifiedSignatureService.GetInstance(CachedUnifiedSignatureClient).UnPublishEmailSignature(CachedUnifiedSignatureClient.ClientCredentials.UniqueId, eMailSignatureGuid);
+                return ServiceClient.UnPublishEmailSignature(ClientGuid, eMailSignatureGuid);
             }
             catch (Exception unPublishEmailSignatureException)
             {
-                OSLogger.Log(OSLogger.GetLogFileName(), unPublishEmailSignatureException, "UnPublishEmailSignature: ");
-                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.GeneralError, unPublishEmailSignatureException.Message);
+                Logger.Instance.WriteException(unPublishEmailSignatureException, "UnPublishEmailSignature: ");
+                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure, unPublishEmailSignatureException.Message);
             }
         }
 
@@ -187,66 +170,63 @@ namespace LordeTro.UnifiedSignature.Client.Classes
             var operationResponse = new EMailSignatureFileTransferOperationResponse();
             // The response starts out as a suspected transfer failure, so any path that returns it
             // without a real upload result reports a failure rather than a success.
-            operationResponse.OperationStatus = UnifiedSignatureServiceOperationStatus.ClientSuspectedTransferFailure.ToString();
+            operationResponse.EMailSignatureFileTransferOperationResponseResult = UnifiedSignatureServiceOperationStatus.Failure.GetEnumDescription();
 
-            OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0} Unified Signature Service Email Signature File Upload requested.", (String)"UploadEmailSignatureFile: "), EventSeverity.Information);
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Email Signature File Upload requested.", (String)"UploadEmailSignatureFile: "), EventSeverity.Information);
             try
             {
-                // The validator is told not to check that the file exists, because a memory stream
-                // may stand in for a file on disk.
-                if (!EMailSignatureFileValidator.IsValid(eMailSignatureFile, checkIfEMailSignatureFileExists: false))
+                // The file is checked as a new one, which need not be stored anywhere yet, because
+                // a memory stream may stand in for a file on disk.
+                if (!EMailSignatureFile.IsValid(eMailSignatureFile, true))
                 {
                     throw new ArgumentException();
                 }
 
                 // At least one source is required. A null stream with an empty path cannot be
                 // hashed or uploaded.
-                if (string.IsNullOrEmpty(eMailSignatureFile.FilePath) && (memoryStream == null))
+                if (string.IsNullOrEmpty(eMailSignatureFile.EMailSignatureOriginalFileName) && (memoryStream == null))
                 {
                     throw new Exception("A valid file path or a full open memory stream must provided.");
                 }
 
-                CachedUnifiedSignatureClient.SetClientCredentialsFromConfigurationFileIfPresent("UploadEmailSignatureFile: ");
-                // The chunk size is reloaded from configuration on every upload, so a
-                // configuration change applies to the next call.
-                CachedUnifiedSignatureClient.SetFileTransferChunkSizeFromConfiguration("UploadEmailSignatureFile: ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection("UploadEmailSignatureFile: ");
+                // The file transfer channel is checked on every upload and reopened if it faulted,
+                // so the transfer below runs on a live channel.
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureFileTransferServiceConnection("UploadEmailSignatureFile: ");
 
                 // The subscription check runs after the configuration has been loaded. A client
                 // with no credentials never reaches the hash or transfer steps.
-                if (
-                    (CachedUnifiedSignatureClient.ClientCredentials == null) 
-                    || (CachedUnifiedSignatureClient.ClientCredentials.UniqueId == Guid.Empty)
-                    )
+                if (ClientGuid == Guid.Empty)
                 {
                     throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
                 }
 
-                OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0}Uploading an email signature file with GUID {1}, Name {2} and Size {3} for Signature ID {4} with Name {5}.", (String)"UploadEmailSignatureFile: ", eMailSignatureFile.Guid, eMailSignatureFile.FullName, eMailSignatureFile.Size, eMailSignatureFile.EMailSignatureGuid, eMailSignatureFile.EMailSignatureName), EventSeverity.Information);
+                Logger.Instance.WriteToLogFile(string.Format("{0}Uploading an email signature file with GUID {1}, Name {2} and Size {3} for Signature ID {4} with Name {5}.", (String)"UploadEmailSignatureFile: ", eMailSignatureFile.EMailSignatureItemId, eMailSignatureFile.EMailSignatureFileName, eMailSignatureFile.EMailSignatureFileLength, eMailSignatureFile.EMailSignatureId, eMailSignatureFile.EMailSignatureName), EventSeverity.Information);
 
                 // The server-side transfer position is read before the stream is built or hashed.
                 // It is only used if the resume conditions below are met.
-                long updateServerFileEMailSignatureTransferPosition = GetEMailSignatureFileTransferSize(eMailSignatureFile);
+                long updateServerFileEMailSignatureTransferPosition = GetServerEmailSignatureFileLength(eMailSignatureFile);
 
                 // A caller-supplied stream takes priority over FilePath. The whole file is
                 // otherwise read into memory, so the file's full size is held at once.
                 if (memoryStream == null)
                 {
-                    memoryStream = new System.IO.MemoryStream(System.IO.File.ReadAllBytes(eMailSignatureFile.FilePath));
+                    memoryStream = new System.IO.MemoryStream(System.IO.File.ReadAllBytes(eMailSignatureFile.EMailSignatureOriginalFileName));
                 }
-                string localFileEMailSignatureHash = LordeTro.Shared.Infrastructure.CryptoAndHash.GetSHA1Hash(memoryStream);
+                string localFileEMailSignatureHash = General.GetFileMd5Hash(memoryStream);
                 // The checksum is set on the file object before the server lookup, so the
                 // existence check and the remote hash comparison both see the local hash.
-                eMailSignatureFile.Checksum = localFileEMailSignatureHash;
+                eMailSignatureFile.EMailSignatureFileMd5Hash = localFileEMailSignatureHash;
 
                 eMailSignatureFileHash = localFileEMailSignatureHash;
 
                 // If the server already holds a matching file, this returns before any transfer.
-                // The status is ClientServerFileMatches, not Success, and the out hash is still
+                // The status is FileExists, not Success, and the out hash is still
                 // set.
-                if (UnifiedSignatureService.GetInstance(CachedUnifiedSignatureClient).IsEMailSignatureFileOnServer(CachedUnifiedSignatureClient.ClientCredentials.UniqueId, eMailSignatureFile))
+                if (ServiceClient.EmailSignatureFileExists(ClientGuid, eMailSignatureFile))
                 {
                     var cachedfileUploadOperationResponse = new EMailSignatureFileTransferOperationResponse();
-                    cachedfileUploadOperationResponse.OperationStatus = UnifiedSignatureServiceOperationStatus.ClientServerFileMatches.ToString();
+                    cachedfileUploadOperationResponse.EMailSignatureFileTransferOperationResponseResult = UnifiedSignatureServiceOperationStatus.FileExists.GetEnumDescription();
                     return cachedfileUploadOperationResponse;
                 }
 
@@ -255,10 +235,23 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                 // resume path then seeks forward from here.
                 long localFileEMailSignaturePosition = memoryStream.Seek(0, System.IO.SeekOrigin.Begin);
 
+                // The service files the upload under the signature's folder (and its sub folder),
+                // the same relative name a download asks for.
+                string eMailSignatureFolderName = string.Format("{0}_{1}", eMailSignatureFile.EMailSignatureName, eMailSignatureFile.EMailSignatureLanguageCode);
+                var eMailSignatureFileTransferParameters = new EMailSignatureFileTransferParameters
+                {
+                    DocumentFullName = eMailSignatureFile.EMailSignatureIsSubFolder
+                        ? System.IO.Path.Combine(eMailSignatureFolderName, eMailSignatureFolderName, eMailSignatureFile.EMailSignatureFileName)
+                        : System.IO.Path.Combine(eMailSignatureFolderName, eMailSignatureFile.EMailSignatureFileName),
+                    RemoteFileLength = memoryStream.Length,
+                    EMailSignatureDocumentWorkspaceGUID = eMailSignatureFile.EMailSignatureId,
+                    EMailSignatureDocumentVersionGUID = eMailSignatureFile.EMailSignatureItemId
+                };
+
                 // If the server's hash for this file differs from the local hash, the upload is
                 // forced to start from offset 0. Since a full overwrite disables the resume branch
                 // below, a resume can only happen when the remote hash equals the local one.
-                if (string.CompareOrdinal(GetRemoteEMailSignatureFileHash(eMailSignatureFile), localFileEMailSignatureHash) != 0)
+                if (string.CompareOrdinal(GetServerEmailSignatureFileHash(eMailSignatureFile), localFileEMailSignatureHash) != 0)
                 {
                     overWriteServerFile = true;
                 }
@@ -275,51 +268,53 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                     && memoryStream.CanSeek
                     )
                 {
-                    OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0}Resuming upload for email signature file with GUID {1}, Name {2} and Size {3} for Signature ID {4} with Name {5}.", (String)"UploadEmailSignatureFile: ", eMailSignatureFile.Guid, eMailSignatureFile.FullName, eMailSignatureFile.Size, eMailSignatureFile.EMailSignatureGuid, eMailSignatureFile.EMailSignatureName), EventSeverity.Information);
+                    Logger.Instance.WriteToLogFile(string.Format("{0}Resuming upload for email signature file with GUID {1}, Name {2} and Size {3} for Signature ID {4} with Name {5}.", (String)"UploadEmailSignatureFile: ", eMailSignatureFile.EMailSignatureItemId, eMailSignatureFile.EMailSignatureFileName, eMailSignatureFile.EMailSignatureFileLength, eMailSignatureFile.EMailSignatureId, eMailSignatureFile.EMailSignatureName), EventSeverity.Information);
 
                     // The stream is moved to the server's position so that the upload sends only
                     // the bytes the server has not yet received.
                     long serverStreamPosition = memoryStream.Seek(updateServerFileEMailSignatureTransferPosition, System.IO.SeekOrigin.Begin);
-                    operationResponse.OperationStatus = (
-                        UnifiedSignatureFileTransferService.GetInstance(CachedUnifiedSignatureClient).UploadEMailSignatureFile(
-                            CachedUnifiedSignatureClient.ClientCredentials,
-                            eMailSignatureFile,
-                            operationResponse,
-                            updateServerFileEMailSignatureTransferPosition,
-                            memoryStream
-                            )
+                    operationResponse.EMailSignatureFileTransferOperationResponseResult = (
+                        UnifiedSignatureClient.Instance.UnifiedSignatureServiceFileTransferClient.UploadFile(new EMailSignatureRemoteFileInfo
+                            {
+                                EMailSignatureRemoteFileInfoParameters = eMailSignatureFileTransferParameters,
+                                EMailSignatureRemoteFileInfoClientInformation = new EMailSignatureFileTransferClientInformation { ClientGUID = ClientGuid },
+                                EMailSignatureRemoteFileInfoStartByte = updateServerFileEMailSignatureTransferPosition,
+                                EMailSignatureRemoteFileInfoFileByteStream = memoryStream
+                            }
+                            ).EMailSignatureFileTransferOperationResponseResult
                         );
                 }
                 else
                 {
-                    OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0}Starting upload of email signature file with GUID {1}, Name {2} and Size {3} for Signature ID {4} with Name {5}.", (String)"UploadEmailSignatureFile: ", eMailSignatureFile.Guid, eMailSignatureFile.FullName, eMailSignatureFile.Size, eMailSignatureFile.EMailSignatureGuid, eMailSignatureFile.EMailSignatureName), EventSeverity.Information);
-                    operationResponse.OperationStatus = (
-                        UnifiedSignatureFileTransferService.GetInstance(CachedUnifiedSignatureClient).UploadEMailSignatureFile(
-                            CachedUnifiedSignatureClient.ClientCredentials,
-                            eMailSignatureFile,
-                            operationResponse,
-                            0,
-                            memoryStream
-                            )
+                    Logger.Instance.WriteToLogFile(string.Format("{0}Starting upload of email signature file with GUID {1}, Name {2} and Size {3} for Signature ID {4} with Name {5}.", (String)"UploadEmailSignatureFile: ", eMailSignatureFile.EMailSignatureItemId, eMailSignatureFile.EMailSignatureFileName, eMailSignatureFile.EMailSignatureFileLength, eMailSignatureFile.EMailSignatureId, eMailSignatureFile.EMailSignatureName), EventSeverity.Information);
+                    operationResponse.EMailSignatureFileTransferOperationResponseResult = (
+                        UnifiedSignatureClient.Instance.UnifiedSignatureServiceFileTransferClient.UploadFile(new EMailSignatureRemoteFileInfo
+                            {
+                                EMailSignatureRemoteFileInfoParameters = eMailSignatureFileTransferParameters,
+                                EMailSignatureRemoteFileInfoClientInformation = new EMailSignatureFileTransferClientInformation { ClientGUID = ClientGuid },
+                                EMailSignatureRemoteFileInfoStartByte = 0,
+                                EMailSignatureRemoteFileInfoFileByteStream = memoryStream
+                            }
+                            ).EMailSignatureFileTransferOperationResponseResult
                         );
                 }
 
                 // Anything other than Success is treated as a failure. It is logged and rethrown
                 // so that the catch block builds the returned response.
-                if (operationResponse.OperationStatus != UnifiedSignatureServiceOperationStatus.Success.ToString())
+                if (operationResponse.EMailSignatureFileTransferOperationResponseResult != UnifiedSignatureServiceOperationStatus.Success.GetEnumDescription())
                 {
-                    OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0}Failed upload of email signature file with GUID {1}, Name {2} and Size {3} for Signature ID {4} with Name {5}.", (String)"UploadEmailSignatureFile: ", eMailSignatureFile.Guid, eMailSignatureFile.FullName, eMailSignatureFile.Size, eMailSignatureFile.EMailSignatureGuid, eMailSignatureFile.EMailSignatureName), EventSeverity.Information);
-                    OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0}{1}", (String)"UploadEmailSignatureFile: ", operationResponse.OperationStatus), EventSeverity.Information);
-                    throw new Exception(operationResponse.OperationStatus); 
+                    Logger.Instance.WriteToLogFile(string.Format("{0}Failed upload of email signature file with GUID {1}, Name {2} and Size {3} for Signature ID {4} with Name {5}.", (String)"UploadEmailSignatureFile: ", eMailSignatureFile.EMailSignatureItemId, eMailSignatureFile.EMailSignatureFileName, eMailSignatureFile.EMailSignatureFileLength, eMailSignatureFile.EMailSignatureId, eMailSignatureFile.EMailSignatureName), EventSeverity.Information);
+                    Logger.Instance.WriteToLogFile(string.Format("{0}{1}", (String)"UploadEmailSignatureFile: ", operationResponse.EMailSignatureFileTransferOperationResponseResult), EventSeverity.Information);
+                    throw new Exception(operationResponse.EMailSignatureFileTransferOperationResponseResult); 
                 }
                 else
                 {
                     // The checksum is set again after a successful upload, so the file object
                     // carries the hash of what was actually sent.
-                    eMailSignatureFile.Checksum = localFileEMailSignatureHash;
+                    eMailSignatureFile.EMailSignatureFileMd5Hash = localFileEMailSignatureHash;
                 }
 
-                OSLogger.Log(OSLogger.GetLogFileName(), string.Format("{0}Completed upload of email signature file with GUID {1}, Name {2} and Size {3} for Signature ID {4} with Name {5}.", (String)"UploadEmailSignatureFile: ", eMailSignatureFile.Guid, eMailSignatureFile.FullName, eMailSignatureFile.Size, eMailSignatureFile.EMailSignatureGuid, eMailSignatureFile.EMailSignatureName), EventSeverity.Information);
+                Logger.Instance.WriteToLogFile(string.Format("{0}Completed upload of email signature file with GUID {1}, Name {2} and Size {3} for Signature ID {4} with Name {5}.", (String)"UploadEmailSignatureFile: ", eMailSignatureFile.EMailSignatureItemId, eMailSignatureFile.EMailSignatureFileName, eMailSignatureFile.EMailSignatureFileLength, eMailSignatureFile.EMailSignatureId, eMailSignatureFile.EMailSignatureName), EventSeverity.Information);
 
                 return operationResponse;
             }
@@ -332,8 +327,8 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                 // The status string becomes the exception message. For a failed transfer this
                 // repeats the status the service returned, because that status was thrown as the
                 // message.
-                operationResponse.OperationStatus = uploadEMailSignatureFileException.Message;
-                OSLogger.Log(OSLogger.GetLogFileName(), uploadEMailSignatureFileException, "UploadEmailSignatureFile: ");
+                operationResponse.EMailSignatureFileTransferOperationResponseResult = uploadEMailSignatureFileException.Message;
+                Logger.Instance.WriteException(uploadEMailSignatureFileException, "UploadEmailSignatureFile: ");
                 return operationResponse;
             }
         }

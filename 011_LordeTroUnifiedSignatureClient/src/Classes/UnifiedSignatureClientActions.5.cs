@@ -1,22 +1,13 @@
 using System;
 using LordeTro.UnifiedSignature.Common.Classes;
-using LordeTro.UnifiedSignature.Common.Extensions;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
 using LordeTro.UnifiedSignature.Common.Models.Status;
-using Infrastructure.Interfaces;
-using Bt = Infrastructure.Utility.v2.Bootstrap;
-using LordeTro.UnifiedSignature.Client.Models.v2;
-using Infrastructure.Utility.v2;
 using LordeTro.UnifiedSignature.Client.Models;
 using System.Linq;
 using System.Data.Entity;
 using System.IO;
-using LordeTro.UnifiedSignature.Common.Models.Http;
-using LordeTro.Exceptions.Models.Log;
 using LordeTro.Shared.Infrastructure;
-using LordeTro.UnifiedSignature.Client.Models.Context;
-using LordeTro.UnifiedSignature.Common.Models.Designer;
-using LordeTro.UnifiedSignature.Common.Classes.v2;
+using LordeTro.Signatures.Common.Classes;
 
 namespace LordeTro.UnifiedSignature.Client.Classes
 {
@@ -41,20 +32,15 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 						{
 							eMailSignature
 						};
-			EventUtility.LogEvent(EventOrigin.ApplicationEvent.ToFriendlyName(), $"{methodName} Unified Signature Service Email Signature File Download requested.", EventSeverity.Information);
+			Logger.Instance.WriteToLogFile($"{methodName} Unified Signature Service Email Signature File Download requested.", EventSeverity.Information);
 
 			try
 			{
-				if (!parms.eMailSignature.IsValidEntity())
-					throw ExceptionBuilder.ThrowInvalidArgumentsException();
-
-				ValidationUtility.ValidateArgument("eMailSignature", parms.eMailSignature);
-				bool validateModel = ValidationUtility.ValidateModel(parms.eMailSignature);
-				// The client must have subscribed and received a non-empty context GUID, because
-				// that GUID is passed to the download call below. The null-conditional also
-				// rejects a missing client object.
-				if (Bt.Instance.UnifiedSignatureServiceClient?.UnifiedSignatureClientContextGuid == null ||
-					Bt.Instance.UnifiedSignatureServiceClient?.UnifiedSignatureClientContextGuid == Guid.Empty)
+				if (!EMailSignature.IsValid(parms.eMailSignature))
+					throw new ArgumentException("eMailSignature");
+				// The client must have subscribed and received a non-empty GUID, because the
+				// file transfer below identifies the client by it.
+				if (ClientGuid == Guid.Empty)
 				{
 					throw new Exception($"Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
 				}
@@ -62,10 +48,10 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 				// The context is disposed at the end of this block, so the signature entity is
 				// tracked only for this single save.
 				using ( var context = new UnifiedSignatureClientContext(
-							ConfigurationManager.Instance.Configuration.UnifiedSignaturesClientDbConnectionString))
+							UnifiedSignatureClientFileStore.Instance.ConstructClientConnectionString()))
 				{
 					UnifiedSignatureClientEMailSignature cemails = 
-						context.UnifiedSignatureClientEMailSignatures
+						context.ClientEMailSignatures
 							.Where(cems => cems.EMailSignatureItemId == parms.eMailSignature.EMailSignatureItemId)
 								.Include(cems => cems.EMailSignatureLanguage)
 									.Include(cems => cems.EMailSignatureFiles)
@@ -74,47 +60,47 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 					// creates the row, it only downloads files for a known one.
 					if (cemails == null)
 					{
-						throw ExceptionBuilder.ThrowInvalidArgumentsException();
+						throw new ArgumentException("eMailSignature");
 					}
 
-					EventUtility.LogEvent(EventOrigin.ApplicationEvent.ToFriendlyName(), $"{methodName}" +
+					Logger.Instance.WriteToLogFile($"{methodName}" +
 						$"Requested download for email signature {parms.eMailSignature.EMailSignatureName} with GUID {parms.eMailSignature.EMailSignatureItemId} " +
 						$"and {parms.eMailSignature.EMailSignatureFiles.Count} files.",EventSeverity.Information);
 					UnifiedSignatureServiceOperationResponse response = 
-						context.DownloadEMailSignature(Bt.Instance.UnifiedSignatureServiceClient.UnifiedSignatureClientContextGuid,
+						UnifiedSignatureClientFileStore.Instance.DownloadEMailSignature(
 														parms.eMailSignature, overWriteClientFile, supportResume);
 							
-					// Any status other than OK is returned as Error with the server's text, and
-					// IsCached is left unchanged.
-					if (response.Status != UnifiedSignatureServiceOperationStatus.OK)
+					// Any status other than Success is returned as Failure with the server's text,
+					// and IsEmailSignatureDownloaded is left unchanged.
+					if (response.UnifiedSignatureServiceOperationResponseOperationStatus != UnifiedSignatureServiceOperationStatus.Success)
 					{
-						EventUtility.LogEvent(EventOrigin.ApplicationEvent.ToFriendlyName(), $"{methodName}" +
+						Logger.Instance.WriteToLogFile($"{methodName}" +
 						$"Download failed for email signature {cemails.EMailSignatureName} with GUID {cemails.EMailSignatureItemId} " +
-						$"and {cemails.EMailSignatureFiles.Count} files.\n\r{response.Response}", EventSeverity.Information);
+						$"and {cemails.EMailSignatureFiles.Count} files.\n\r{response.UnifiedSignatureServiceOperationResponseOperationResult}", EventSeverity.Information);
 						return new UnifiedSignatureServiceOperationResponse(
-							UnifiedSignatureServiceOperationStatus.Error, response.Response);
+							UnifiedSignatureServiceOperationStatus.Failure, response.UnifiedSignatureServiceOperationResponseOperationResult);
 					}
 
-					EventUtility.LogEvent(EventOrigin.ApplicationEvent.ToFriendlyName(), $"{methodName}" +
+					Logger.Instance.WriteToLogFile($"{methodName}" +
 					$"Download completed successfully for email signature {cemails.EMailSignatureName} with GUID {cemails.EMailSignatureItemId} " +
-					$"and {cemails.EMailSignatureFiles.Count} files.\n\r{response.Response}", EventSeverity.Information);
-					cemails.IsCached = true;
-					// Explicit change detection makes sure the IsCached edit is saved even if
+					$"and {cemails.EMailSignatureFiles.Count} files.\n\r{response.UnifiedSignatureServiceOperationResponseOperationResult}", EventSeverity.Information);
+					cemails.IsEmailSignatureDownloaded = true;
+					// Explicit change detection makes sure the download flag is saved even if
 					// automatic change detection is turned off on this context.
 					context.ChangeTracker.DetectChanges();
 					int i = context.SaveChanges();
 
 
 					return new UnifiedSignatureServiceOperationResponse(
-						UnifiedSignatureServiceOperationStatus.OK, 
-											UnifiedSignatureServiceClientStatus.Downloaded.ToEnumDescription());
+						UnifiedSignatureServiceOperationStatus.Success, 
+											UnifiedSignatureServiceClientStatus.EmailSignatureDownloadCompleted.GetEnumDescription());
 				}
 			}
 			catch (Exception ex)
 			{
-				EventUtility.LogException(EventOrigin.ApplicationEvent.ToFriendlyName(), ex, methodName);
+				Logger.Instance.WriteException(ex, methodName);
 				return new UnifiedSignatureServiceOperationResponse(
-					UnifiedSignatureServiceOperationStatus.Error, ex.Message);
+					UnifiedSignatureServiceOperationStatus.Failure, ex.Message);
 			}
 		}
 
@@ -126,87 +112,82 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 			{
 				eMailSignature
 			};
-			EventUtility.LogEvent(EventOrigin.ApplicationEvent.ToFriendlyName(), $"{methodName} Unified Signature Service Email Signature ReDownload requested.", EventSeverity.Information);
+			Logger.Instance.WriteToLogFile($"{methodName} Unified Signature Service Email Signature ReDownload requested.", EventSeverity.Information);
 
 			try
 			{
-				ValidationUtility.ValidateArgument("eMailSignature", parms.eMailSignature);
-				bool validateModel = ValidationUtility.ValidateModel(parms.eMailSignature);
-				if (Bt.Instance.UnifiedSignatureServiceClient?.UnifiedSignatureClientContextGuid == null ||
-					Bt.Instance.UnifiedSignatureServiceClient?.UnifiedSignatureClientContextGuid == Guid.Empty)
+				if (ClientGuid == Guid.Empty)
 				{
 					throw new Exception($"Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
 				}
 
-				EventUtility.LogEvent(EventOrigin.ApplicationEvent.ToFriendlyName(), $"{methodName} " +
+				Logger.Instance.WriteToLogFile($"{methodName} " +
 										$"Email Signature re-download  requested for email signature " +
 										$"{parms.eMailSignature.EMailSignatureName} with GUID " +
 										$"{parms.eMailSignature.EMailSignatureItemId}.",EventSeverity.Information);
 
-				if (!parms.eMailSignature.IsValidEntity())
-					throw ExceptionBuilder.ThrowInvalidArgumentsException();
+				if (!EMailSignature.IsValid(parms.eMailSignature))
+					throw new ArgumentException("eMailSignature");
 
 				using ( var context = new UnifiedSignatureClientContext(
-							ConfigurationManager.Instance.Configuration.UnifiedSignaturesClientDbConnectionString))
+							UnifiedSignatureClientFileStore.Instance.ConstructClientConnectionString()))
 				{
 					// Change tracking and the save both go through this context, which is disposed
 					// before the nested download opens its own.
 					DbSet<UnifiedSignatureClientEMailSignature> dbSetEMailSignatures = 
-																context.UnifiedSignatureClientEMailSignatures;
+																context.ClientEMailSignatures;
 					UnifiedSignatureClientEMailSignature cemails =
 						dbSetEMailSignatures
 							.Where(uscems => uscems.EMailSignatureItemId == parms.eMailSignature.EMailSignatureItemId)
 								.Include(uscemsl => uscemsl.EMailSignatureLanguage)
 									.Include(uscemsf => uscemsf.EMailSignatureFiles)
 										.FirstOrDefault();
-					// An unknown signature is treated as missing configuration. The client status
-					// is advanced to match, and nothing is deleted.
+					// An unknown signature cannot be downloaded again. The client reports the failed
+					// download, and nothing is deleted.
 					if (cemails == null)
 					{
-						EventUtility.LogEvent(EventOrigin.ApplicationEvent.ToFriendlyName(), $"{methodName}" +
+						Logger.Instance.WriteToLogFile($"{methodName}" +
 															$"Could not find email signature with name " +
 															$"{parms.eMailSignature.EMailSignatureName} and GUID " +
 													        $"{parms.eMailSignature.EMailSignatureItemId}",
 														EventSeverity.Information);
-						Bt.Instance.UnifiedSignatureServiceClient.AdvanceStatus(UnifiedSignatureServiceClientStatus.ConfigurationAbsent);
+						SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureDownloadFailed);
 						return new UnifiedSignatureServiceOperationResponse(
-							UnifiedSignatureServiceOperationStatus.Error, UnifiedSignatureServiceClientStatus.ConfigurationAbsent.ToString());
+							UnifiedSignatureServiceOperationStatus.Failure, UnifiedSignatureServiceClientStatus.EmailSignatureDownloadFailed.GetEnumDescription());
 					}
-					EventUtility.LogEvent(EventOrigin.ApplicationEvent.ToFriendlyName(), $"{methodName} " +
+					Logger.Instance.WriteToLogFile($"{methodName} " +
 										$"Email Signature {parms.eMailSignature.EMailSignatureName} " +
 										$"with GUID {parms.eMailSignature.EMailSignatureItemId} is valid, " +
 										$"unconfiguring the email signature from the client.", EventSeverity.Information);
 					// The mail configuration is updated before the local files are deleted, and
-					// the status moves to Unconfigured only after both steps succeed.
-					Bt.Instance.UnifiedSignatureServiceClient.UpdateMailConfig(parms.eMailSignature);
-					EventUtility.LogEvent(EventOrigin.ApplicationEvent.ToFriendlyName(), $"{methodName} " +
+					// the status moves to EmailSignaturePurgeSucceeded only after both steps succeed.
+					UnConfigureEmailSignature(parms.eMailSignature);
+					Logger.Instance.WriteToLogFile($"{methodName} " +
 										$"Email Signature {parms.eMailSignature.EMailSignatureName} " +
 										$"with GUID {parms.eMailSignature.EMailSignatureItemId} is valid, " +
 										$"deleting the email signature files from the local client cache.", EventSeverity.Information);
 					// When file removal fails, the method returns before SaveChanges, so the
 					// stored flags for this signature stay as they were.
-					if (!Bt.Instance.UnifiedSignatureServiceClient.RemoveEMailSignatureFiles(parms.eMailSignature))
+					if (!UnifiedSignatureClientFileStore.Instance.DeleteCachedEmailSignatureFromClient(parms.eMailSignature))
 					{
-						Bt.Instance.UnifiedSignatureServiceClient.AdvanceStatus(UnifiedSignatureServiceClientStatus.ConfigurationAbsent);
+						SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureDownloadFailed);
 						return new UnifiedSignatureServiceOperationResponse(
-							UnifiedSignatureServiceOperationStatus.Error, UnifiedSignatureServiceClientStatus.ConfigurationAbsent.ToString());
+							UnifiedSignatureServiceOperationStatus.Failure, UnifiedSignatureServiceClientStatus.EmailSignatureDownloadFailed.GetEnumDescription());
 					}
-					Bt.Instance.UnifiedSignatureServiceClient.AdvanceStatus(UnifiedSignatureServiceClientStatus.Unconfigured);
+					SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignaturePurgeSucceeded);
 					// These flags are persisted before the download is attempted again, so the
-					// database marks the signature as removed and not exported or installed until
-					// the download sets IsCached again.
-					cemails.IsCached = false;
-					cemails.MarkedForRemoval = true;
-					cemails.ExchangeExport = false;
-					cemails.ExchangeInstalled = false;
+					// database marks the signature as neither downloaded nor configured until the
+					// download sets IsEmailSignatureDownloaded again.
+					cemails.IsEmailSignatureDownloaded = false;
+					cemails.IsEmailSignatureConfigured = false;
 					// Explicit change detection makes sure the flag edits are saved even if
 					// automatic change detection is turned off on this context.
 					context.ChangeTracker.DetectChanges();
 					var c = context.SaveChanges();
 
-					// The row was saved with IsCached false and MarkedForRemoval true just above,
-					// so a failed download leaves it uncached and marked. This call opens its own
-					// context, re-reads the row and sets IsCached to true only when the download
+					// The row was saved with IsEmailSignatureDownloaded false just above, so a
+					// failed download leaves it so. This call opens its own context, re-reads the
+					// row and sets IsEmailSignatureDownloaded to true only when the download
 					// succeeds. It uses the default overwrite (false) and resume (true) settings.
 					return DownloadEMailSignature(parms.eMailSignature);
 
@@ -214,38 +195,36 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 			}
 			catch (Exception ex)
 			{
-				// Whatever step failed, the client is left in the ConfigurationAbsent status and
-				// the caller receives an Error response.
-				EventUtility.LogException(EventOrigin.ApplicationEvent.ToFriendlyName(),
-												ex, methodName,
+				// Whatever step failed, the client reports EmailSignatureDownloadFailed and the
+				// caller receives a Failure response.
+				Logger.Instance.WriteException(ex, methodName,
 												EventSeverity.Critical);
-				Bt.Instance.UnifiedSignatureServiceClient.AdvanceStatus(UnifiedSignatureServiceClientStatus.ConfigurationAbsent);
+				SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureDownloadFailed);
 				return new UnifiedSignatureServiceOperationResponse(
-					UnifiedSignatureServiceOperationStatus.Error, UnifiedSignatureServiceClientStatus.ConfigurationAbsent.ToString());
+					UnifiedSignatureServiceOperationStatus.Failure, UnifiedSignatureServiceClientStatus.EmailSignatureDownloadFailed.GetEnumDescription());
 			}
 		}
 
 		public string GetLocalEmailSignatureFileFullName (EMailSignatureFile eMailSignatureFile)
 		{
 			const string methodName = "GetLocalEmailSignatureFileFullName: ";
-			EventUtility.LogEvent(EventOrigin.ApplicationEvent.ToFriendlyName(), $"{methodName} Unified Signature Service Email Signature File Name and Path requested.", EventSeverity.Information);
+			Logger.Instance.WriteToLogFile($"{methodName} Unified Signature Service Email Signature File Name and Path requested.", EventSeverity.Information);
 
 			try
 			{
-				if (!eMailSignatureFile.IsValidEntity(false))
-					throw ExceptionBuilder.ThrowInvalidArgumentsException();
+				if (!EMailSignatureFile.IsValid(eMailSignatureFile))
+					throw new ArgumentException("eMailSignatureFile");
 
-				EventUtility.LogEvent(EventOrigin.ApplicationEvent.ToFriendlyName(), $"{methodName}" +
+				Logger.Instance.WriteToLogFile($"{methodName}" +
 						$"Requested full file name for file GUID {eMailSignatureFile.EMailSignatureItemId} " +
-						$"and email signature GUID {eMailSignatureFile.EMailSignatureFileId} with name " +
+						$"and email signature GUID {eMailSignatureFile.EMailSignatureId} with name " +
 						$"{eMailSignatureFile.EMailSignatureFileName}",EventSeverity.Information);
-				return Bt.Instance.UnifiedSignatureServiceClient.
+				return UnifiedSignatureClientFileStore.Instance.
 								GetLocalEmailSignatureFileFullName(eMailSignatureFile);
 			}
 			catch (Exception ex)
 			{
-				EventUtility.LogException(EventOrigin.ApplicationEvent.ToFriendlyName(),
-													ex, methodName,
+				Logger.Instance.WriteException(ex, methodName,
 													EventSeverity.Critical);
 				// Null is the only failure signal from this method, so callers must check for it
 				// before using the path.
@@ -258,7 +237,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 
 			try
 			{
-				EventUtility.LogEvent(EventOrigin.ApplicationEvent.ToFriendlyName(), $"{methodName} " +
+				Logger.Instance.WriteToLogFile($"{methodName} " +
 																			$"Unified Signature Service Copy Directory requested.", EventSeverity.Information);
 				// Only null or empty paths are rejected here; any other path problem surfaces from
 				// the copy itself.
@@ -266,18 +245,17 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 				{
 					throw new Exception("Source Directory and Target Directory paths must be provided and cannot be null or empty.");
 				}
-				Bt.Instance.UnifiedSignatureServiceClient.DirectoryCopy(
+				UnifiedSignatureClientFileStore.Instance.DirectoryCopy(
 										sourceDirectoryPath, targetDirectoryPath, copyRecursive);
 
-				EventUtility.LogEvent(EventOrigin.ApplicationEvent.ToFriendlyName(), $"{methodName} " +
+				Logger.Instance.WriteToLogFile($"{methodName} " +
 																$"Unified Signature Service Copy Directory completed.", EventSeverity.Information);
 			}
 			catch (Exception ex)
 			{
 				// The exception is logged and swallowed, so a caller cannot tell a failed copy
 				// from a successful one.
-				EventUtility.LogException(EventOrigin.ApplicationEvent.ToFriendlyName(),
-													ex, methodName,
+				Logger.Instance.WriteException(ex, methodName,
 													EventSeverity.Critical);
 			}
 		}

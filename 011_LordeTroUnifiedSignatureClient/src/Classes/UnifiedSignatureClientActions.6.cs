@@ -2,18 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Sc = System.Configuration;
 
 using System.Data.Entity;
-using System.Data.SqlClient;
-using System.Data.SqlServerCe;
-using System.Data.Entity.ModelConfiguration;
 using LordeTro.UnifiedSignature.Client.Models;
 
 using LordeTro.Shared.Infrastructure;
 using LordeTro.UnifiedSignature.Common.Models.Client;
 using LordeTro.UnifiedSignature.Common.Classes;
-using LordeTro.Infrastructure;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
 using LordeTro.UnifiedSignature.Common.Models.Status;
 namespace LordeTro.UnifiedSignature.Client.Classes
@@ -29,8 +24,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
             
             try
             {
-                UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureEvent(
-                    UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), string.Format("{0} {1}", "CleanOldEmailSignatureFiles: ", "Unified Signature Service Directory Cleaning requested."), EventSeverity.info);
+                Logger.Instance.WriteToLogFile(string.Format("{0} {1}", "CleanOldEmailSignatureFiles: ", "Unified Signature Service Directory Cleaning requested."), EventSeverity.Information);
                 
                 if (string.IsNullOrEmpty(targetDirectoryPath))
                 {
@@ -38,20 +32,18 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                         // exception is caught below and only logged.
                         throw new Exception("Target Directory path must be provided and cannot be null or empty.");
                 }
-                // Uses the current client's e-mail client configuration together with the caller's
-                // age threshold and recursion flag.
-                SignatureConfiguration.CopyDirectoryRecursively(UnifiedSignatureServiceContext.Instance.CurrentClient.EMailClientConfiguration, targetDirectoryPath, lastAccessed, deleteRecursive);
+                // Uses the client's signature file store together with the caller's age threshold
+                // and recursion flag.
+                UnifiedSignatureClientFileStore.Instance.CleanOldEmailSignatureFiles(targetDirectoryPath, lastAccessed, deleteRecursive);
 
 
 
-                UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureEvent(
-                    UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), string.Format("{0} {1}", "CleanOldEmailSignatureFiles: ", "Unified Signature Service Copy Directory completed."), EventSeverity.info);
+                Logger.Instance.WriteToLogFile(string.Format("{0} {1}", "CleanOldEmailSignatureFiles: ", "Unified Signature Service Copy Directory completed."), EventSeverity.Information);
                 
             }
             catch (Exception ex)
             {
-                UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureException(
-                      UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), ex, "CleanOldEmailSignatureFiles: ", EventSeverity.error);
+                Logger.Instance.WriteException(ex, "CleanOldEmailSignatureFiles: ", EventSeverity.Error);
             }
             
         }
@@ -62,40 +54,35 @@ namespace LordeTro.UnifiedSignature.Client.Classes
         /// </summary>
         public List<Common.Models.Client.UnifiedSignatureServiceClientEMailSignature> GetConfiguredClientEmailSignaturesForService()
         {
-            UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureEvent(
-                UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), string.Format("{0}{1}", "GetConfiguredClientEmailSignaturesForService: ", "Unified Signature Service Client Configured Signatures list requested."), EventSeverity.info);
+            Logger.Instance.WriteToLogFile(string.Format("{0}{1}", "GetConfiguredClientEmailSignaturesForService: ", "Unified Signature Service Client Configured Signatures list requested."), EventSeverity.Information);
 
             try
             {
                 // The context is disposed when the block exits, so the related languages and files
                 // must be loaded eagerly before that point.
-                using (var usclc = UnifiedSignatureServiceContext.Instance.CreateUnifiedSignatureServiceClientContext())
+                using (var usclc = new UnifiedSignatureClientContext(UnifiedSignatureClientFileStore.Instance.ConstructClientConnectionString()))
                 {
                     // Both Include calls load the language and file collections now; without them,
                     // touching those navigation properties after the context is disposed would not
                     // work.
-                    var CEMail = usclc.UnifiedSignatureClientEMailSignature.Include(cems => cems.EMailSignatureLanguage).Include(c => c.EMailSignatureFiles).ToList();
+                    var CEMail = usclc.ClientEMailSignatures.Include(cems => cems.EMailSignatureLanguage).Include(c => c.EMailSignatureFiles).ToList();
 
                     if (CEMail.Count == 0)
                     {
-                        UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureEvent(
-                            UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), string.Format("{0}{1}", "GetConfiguredClientEmailSignaturesForService: ", "No Unified Signature Service Client Configured Signatures were found."), EventSeverity.info);
+                        Logger.Instance.WriteToLogFile(string.Format("{0}{1}", "GetConfiguredClientEmailSignaturesForService: ", "No Unified Signature Service Client Configured Signatures were found."), EventSeverity.Information);
                         return new List<Common.Models.Client.UnifiedSignatureServiceClientEMailSignature>();
                     }
 
-                    UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureEvent(
-                        UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), string.Format("{0}Retreived {1} Unified Signature Service Client Configured Signatures.", "GetConfiguredClientEmailSignaturesForService: ", CEMail.Count), EventSeverity.info);
+                    Logger.Instance.WriteToLogFile(string.Format("{0}Retreived {1} Unified Signature Service Client Configured Signatures.", "GetConfiguredClientEmailSignaturesForService: ", CEMail.Count), EventSeverity.Information);
 
-                    // Builds a new list typed as the common model, so the stored entities must be
-                    // assignable to that type.
-                    return CEMail.ToList<Common.Models.Client.UnifiedSignatureServiceClientEMailSignature>();
+                    // Builds a new list of the common model, one summary per stored signature.
+                    return CEMail.ToUnifiedSignatureServiceClientEMailSignatures();
                 }
             
             }
             catch (Exception ex)
             {
-                UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureException(
-                    UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), ex, "GetConfiguredClientEmailSignaturesForService: ", EventSeverity.error);
+                Logger.Instance.WriteException(ex, "GetConfiguredClientEmailSignaturesForService: ", EventSeverity.Error);
                 return null;
             }
         }
@@ -106,24 +93,21 @@ namespace LordeTro.UnifiedSignature.Client.Classes
         /// </summary>
         public List<LordeTro.UnifiedSignature.Client.Models.UnifiedSignatureClientEMailSignature> GetConfiguredClientEmailSignaturesForClient()
         {
-            UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureEvent(
-                UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), string.Format("{0}{1}", "GetConfiguredClientEmailSignaturesForClient: ", "Unified Signature Service Client Configured Signatures list requested."), EventSeverity.info);
+            Logger.Instance.WriteToLogFile(string.Format("{0}{1}", "GetConfiguredClientEmailSignaturesForClient: ", "Unified Signature Service Client Configured Signatures list requested."), EventSeverity.Information);
 
             try
             {
-                using (var usclc = UnifiedSignatureServiceContext.Instance.CreateUnifiedSignatureServiceClientContext())
+                using (var usclc = new UnifiedSignatureClientContext(UnifiedSignatureClientFileStore.Instance.ConstructClientConnectionString()))
                 {
-                    var CEMail = usclc.UnifiedSignatureClientEMailSignature.Include(cems => cems.EMailSignatureLanguage).Include(c => c.EMailSignatureFiles).ToList();
+                    var CEMail = usclc.ClientEMailSignatures.Include(cems => cems.EMailSignatureLanguage).Include(c => c.EMailSignatureFiles).ToList();
 
                     if (CEMail.Count == 0)
                     {
-                        UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureEvent(
-                            UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), string.Format("{0}{1}", "GetConfiguredClientEmailSignaturesForClient: ", "No Unified Signature Service Client Configured Signatures were found."), EventSeverity.info);
+                        Logger.Instance.WriteToLogFile(string.Format("{0}{1}", "GetConfiguredClientEmailSignaturesForClient: ", "No Unified Signature Service Client Configured Signatures were found."), EventSeverity.Information);
                         return new List<LordeTro.UnifiedSignature.Client.Models.UnifiedSignatureClientEMailSignature>();
                     }
 
-                    UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureEvent(
-                        UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), string.Format("{0}Retreived {1} Unified Signature Service Client Configured Signatures.", "GetConfiguredClientEmailSignaturesForClient: ", CEMail.Count), EventSeverity.info);
+                    Logger.Instance.WriteToLogFile(string.Format("{0}Retreived {1} Unified Signature Service Client Configured Signatures.", "GetConfiguredClientEmailSignaturesForClient: ", CEMail.Count), EventSeverity.Information);
 
                     // The list is returned as loaded, with its language and file collections
                     // already filled in.
@@ -134,20 +118,18 @@ namespace LordeTro.UnifiedSignature.Client.Classes
             }
             catch (Exception ex)
             {
-                UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureException(
-                    UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), ex, "GetConfiguredClientEmailSignaturesForClient: ", EventSeverity.error);
+                Logger.Instance.WriteException(ex, "GetConfiguredClientEmailSignaturesForClient: ", EventSeverity.Error);
                 return null;
             }
         }
 
         /// <summary>
         /// Applies a signature to the mail client when this is an Outlook client and the signature
-        /// is assigned to the user. A null argument or any exception gives RESULT_FAILED.
+        /// is assigned to the user. A null argument or any exception gives Failure.
         /// </summary>
         public UnifiedSignatureServiceOperationResponse ConfigureEMailSignature(EMailSignature eMailSignature)
         {
-            UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureEvent(
-                UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), string.Format("{0}{1}", "ConfigureEMailSignature: ", "Unified Signature Service Client EMail Signature Configuration requested."), EventSeverity.info);
+            Logger.Instance.WriteToLogFile(string.Format("{0}{1}", "ConfigureEMailSignature: ", "Unified Signature Service Client EMail Signature Configuration requested."), EventSeverity.Information);
             try {
                 if (eMailSignature == null) {
                     // Thrown inside the try so that a null argument also ends in a failed response
@@ -156,65 +138,62 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                 }
                 // Reads EMailSignatureFiles.Count, so a signature whose file collection is null
                 // fails here and takes the error path.
-                UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureEvent(
-                    UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), string.Format("{0}Staring to configure email signature {1} with GUID {2} containing {3} files on client {4}.", "ConfigureEMailSignature: ", eMailSignature.Name, eMailSignature.EMailSignatureGuid, eMailSignature.EMailSignatureFiles.Count, UnifiedSignatureServiceContext.Instance.CurrentClient.ClientName), EventSeverity.info);
+                Logger.Instance.WriteToLogFile(string.Format("{0}Staring to configure email signature {1} with GUID {2} containing {3} files on client {4}.", "ConfigureEMailSignature: ", eMailSignature.EMailSignatureName, eMailSignature.EMailSignatureItemId, eMailSignature.EMailSignatureFiles.Count, UnifiedSignatureClient.Instance.UnifiedSignatureClientName), EventSeverity.Information);
 
-            // The signature is handed to the active mail client configuration only for the
-            // Outlook, Outlook10 and Outlook07 product types.
-            if (UnifiedSignatureServiceContext.Instance.CurrentClient.ProductType == UnifiedSignatureServiceClientType.Outlook 
-                    || UnifiedSignatureServiceContext.Instance.CurrentClient.ProductType == UnifiedSignatureServiceClientType.Outlook10 
-                        || UnifiedSignatureServiceContext.Instance.CurrentClient.ProductType == UnifiedSignatureServiceClientType.Outlook07) {
+            // The signature is handed to this machine's mail client configuration only by the
+            // clients that configure Outlook here: the add-in, the browser control and the login
+            // client.
+            if (UnifiedSignatureClient.Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn 
+                    || UnifiedSignatureClient.Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX 
+                        || UnifiedSignatureClient.Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient) {
             
                 // Only a signature assigned to both this client and its user is applied; any other
-                // signature returns RESULT_FAILED and sets STATUS_CONFIG_ERROR instead of being
+                // signature returns Failure and reports EmailSignatureConfigurationFailed instead of being
                 // written to the mail client.
-                if (UnifiedSignatureServiceContext.Instance.CurrentClient.ConfiguredForClientANDUser(eMailSignature))
+                if (ShouldConfigureEmailSignatureForUser(eMailSignature))
                 {
 
-                        // The response from the mail client configuration is held here; the method
-                        // builds its own response below.
-                        UnifiedSignatureServiceOperationResponse ConfigEmailSignature = UnifiedSignatureServiceContext.Instance.ServiceConfiguration.ActiveandEnabledEMailClientConfiguration.ConfigureEMailSignature(eMailSignature);
+                        // The mail client configuration reports its own status to the service and
+                        // gives the response.
+                        return UnifiedSignatureClientFileStore.Instance.ConfigureEMailSignature(eMailSignature);
 
                 }
                 else
                 {
-                    UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureEvent(
-                        UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), string.Format("{0}Email Signature {1} with GUID {2} was not associated to a group the user {3} was assigned to.", "ConfigureEMailSignature: ", eMailSignature.Name, eMailSignature.EMailSignatureGuid, UnifiedSignatureServiceContext.Instance.CurrentClient.ClientUserName), EventSeverity.info);
-                        UnifiedSignatureServiceContext.Instance.CurrentClient.SetClientApplicationState(UnifiedSignatureServiceClientStatus.STATUS_CONFIG_ERROR);
+                    Logger.Instance.WriteToLogFile(string.Format("{0}Email Signature {1} with GUID {2} was not associated to a group the user {3} was assigned to.", "ConfigureEMailSignature: ", eMailSignature.EMailSignatureName, eMailSignature.EMailSignatureItemId, UnifiedSignatureClient.Instance.UnifiedSignatureClientWindowsIdentity.Name), EventSeverity.Information);
+                        SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureConfigurationFailed);
                         return new UnifiedSignatureServiceOperationResponse(
-                            UnifiedSignatureServiceOperationStatus.RESULT_FAILED, string.Format("{0}Email Signature {1} with GUID {2} was not associated to a group the user {3} was assigned to.", "ConfigureEMailSignature: ", eMailSignature.Name, eMailSignature.EMailSignatureGuid, UnifiedSignatureServiceContext.Instance.CurrentClient.ClientUserName));
+                            UnifiedSignatureServiceOperationStatus.Failure, string.Format("{0}Email Signature {1} with GUID {2} was not associated to a group the user {3} was assigned to.", "ConfigureEMailSignature: ", eMailSignature.EMailSignatureName, eMailSignature.EMailSignatureItemId, UnifiedSignatureClient.Instance.UnifiedSignatureClientWindowsIdentity.Name));
                 }
             }
-            // Reached by every client product type, including those outside the three Outlook
-            // types, which skip the apply step entirely. Each such call records
-            // STATUS_CONFIG_UNVERIFIED_HANDLED and returns RESULT_SUCCEEDED with an empty message.
-            UnifiedSignatureServiceContext.Instance.CurrentClient.SetClientApplicationState(UnifiedSignatureServiceClientStatus.STATUS_CONFIG_UNVERIFIED_HANDLED);
+            // Reached by the client types that do not configure Outlook here and so skip the
+            // apply step entirely. Each such call records NotApplicable and returns Success with
+            // an empty message.
+            SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.NotApplicable);
 
                 return new UnifiedSignatureServiceOperationResponse(
-                    UnifiedSignatureServiceOperationStatus.RESULT_SUCCEEDED, "");
+                    UnifiedSignatureServiceOperationStatus.Success, "");
             }catch (Exception ex)
             {
                 // Any exception, including the null-argument check, is turned into a failed
                 // response carrying the exception message rather than being rethrown, and the
-                // client state is set to STATUS_CONFIG_ERROR first so the stored status matches
-                // the failure.
-                UnifiedSignatureServiceContext.Instance.CurrentClient.SetClientApplicationState(UnifiedSignatureServiceClientStatus.STATUS_CONFIG_ERROR);
-                UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureException(
-                    UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), ex, "ConfigureEMailSignature: ", EventSeverity.error);
+                // client reports EmailSignatureConfigurationFailed first so the stored status
+                // matches the failure.
+                SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureConfigurationFailed);
+                Logger.Instance.WriteException(ex, "ConfigureEMailSignature: ", EventSeverity.Error);
                 return new UnifiedSignatureServiceOperationResponse(
-                    UnifiedSignatureServiceOperationStatus.RESULT_FAILED, ex.Message);
+                    UnifiedSignatureServiceOperationStatus.Failure, ex.Message);
             }
             
         }
 
         /// <summary>
         /// Removes a signature from the mail client. A null argument or any exception gives
-        /// RESULT_FAILED with the exception message.
+        /// Failure with the exception message.
         /// </summary>
         public UnifiedSignatureServiceOperationResponse UnConfigureEmailSignature(EMailSignature eMailSignature)
         {
-            UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureEvent(
-                UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), string.Format("{0}{1}", "UnConfigureEmailSignature: ", "Unified Signature Service Client EMail Signature UnConfiguration requested."), EventSeverity.info);
+            Logger.Instance.WriteToLogFile(string.Format("{0}{1}", "UnConfigureEmailSignature: ", "Unified Signature Service Client EMail Signature UnConfiguration requested."), EventSeverity.Information);
 
             try
             {
@@ -226,27 +205,20 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                     throw new ArgumentNullException("eMailSignature");
                 }
                 
-            UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureEvent(
-                UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), string.Format("{0}Staring to unconfigure email signature {1} with GUID {2} containing {3} files.", "UnConfigureEmailSignature: ", eMailSignature.Name, eMailSignature.EMailSignatureGuid, eMailSignature.EMailSignatureFiles.Count), EventSeverity.info);
+            Logger.Instance.WriteToLogFile(string.Format("{0}Staring to unconfigure email signature {1} with GUID {2} containing {3} files.", "UnConfigureEmailSignature: ", eMailSignature.EMailSignatureName, eMailSignature.EMailSignatureItemId, eMailSignature.EMailSignatureFiles.Count), EventSeverity.Information);
             // The removal is passed to the active mail client configuration for every client
             // product type; no Outlook or assignment check is made here, unlike
             // ConfigureEMailSignature.
-            UnifiedSignatureServiceOperationResponse UnconfigEmailSignature = UnifiedSignatureServiceContext.Instance.ServiceConfiguration.ActiveandEnabledEMailClientConfiguration.UnConfigureEMailSignature(eMailSignature);
-
-                // STATUS_REMOVED_FROM_CLIENT is recorded whenever the call above returns without
-                // throwing, whatever response it gives.
-                UnifiedSignatureServiceContext.Instance.CurrentClient.SetClientApplicationState(UnifiedSignatureServiceClientStatus.STATUS_REMOVED_FROM_CLIENT);
-                return new UnifiedSignatureServiceOperationResponse(
-                  UnifiedSignatureServiceOperationStatus.RESULT_SUCCEEDED, "");
+            // The mail client configuration reports the removal status to the service itself.
+            return UnifiedSignatureClientFileStore.Instance.UnConfigureEmailSignature(eMailSignature);
                }catch (Exception ex)
                 {
-                // Failures during removal get their own status, STATUS_ERROR_REMOVING_FROM_CLIENT,
+                // Failures during removal get their own status, EmailSignatureRemovalFailed,
                 // distinct from the configuration error status.
-                UnifiedSignatureServiceContext.Instance.CurrentClient.SetClientApplicationState(UnifiedSignatureServiceClientStatus.STATUS_ERROR_REMOVING_FROM_CLIENT);
-                UnifiedSignatureServiceContext.Instance.Log.LogUnifiedSignatureException(
-                    UnifiedSignatureServiceContext.Instance.ServiceConfiguration.Logging.CreateEventLogSource(), ex, "UnConfigureEmailSignature: ", EventSeverity.error);
+                SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureRemovalFailed);
+                Logger.Instance.WriteException(ex, "UnConfigureEmailSignature: ", EventSeverity.Error);
                 return new UnifiedSignatureServiceOperationResponse(
-                    UnifiedSignatureServiceOperationStatus.RESULT_FAILED, ex.Message);
+                    UnifiedSignatureServiceOperationStatus.Failure, ex.Message);
             }
         }
     }

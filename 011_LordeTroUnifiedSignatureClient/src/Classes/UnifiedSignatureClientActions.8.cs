@@ -2,23 +2,14 @@
 
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Data.Entity;
-using System.Data.Entity.Infrastructure;
 using System.Linq;
-using System.Runtime.CompilerServices;
-using System.ServiceModel;
-using System.Threading;
 
+using LordeTro.Shared.Infrastructure;
 using LordeTro.UnifiedSignature.Client.Models;
-using LordeTro.UnifiedSignature.Common;
 using LordeTro.UnifiedSignature.Common.Classes;
-using LordeTro.UnifiedSignature.Common.Extensions;
-using LordeTro.UnifiedSignature.Common.Infrastructure;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
 using LordeTro.UnifiedSignature.Common.Models.Status;
-using LordeTro.UnifiedSignature.Common.Service;
-using LordeTro.Exceptions;
 
 #endregion
 
@@ -42,32 +33,32 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 			var methodBaseName = "RunEmailSignatureLogic: ";
 
 			// Log method beginning
-			IntUnifiedSignatureServiceClientBase.LogEvent(methodBaseName + "Unified Signature Service Client EMail Signature Logic Initiating.");
+			Logger.Instance.WriteToLogFile(methodBaseName + "Unified Signature Service Client EMail Signature Logic Initiating.");
 
 			// Try to...
 			try
 			{
                 //handle bad parameter
-                if (!eMailSignature.IsEMailSignatureValid())
+                if (!EMailSignature.IsValid(eMailSignature))
                 {
                     // Returning here happens before the context is opened and the lock is taken,
                     // so an invalid parameter never touches the local database; the exception
                     // handler is not involved.
-                    IntUnifiedSignatureServiceClientBase.LogEvent(methodBaseName + "An invalid email signature was passed as the parameter, will not continue.");
+                    Logger.Instance.WriteToLogFile(methodBaseName + "An invalid email signature was passed as the parameter, will not continue.");
                     // The same validity check runs again on the stored record further down; that
                     // later failure throws instead of returning, and is logged by the catch block.
                     return;
                 }
 
 				// Use the UnifiedSignatureClientContext
-				using (var usc = new UnifiedSignatureClientContext(IntUnifiedSignatureServiceClientBase.GetManagedApplicationConnectionString()))
+				using (var usc = new UnifiedSignatureClientContext(UnifiedSignatureClientFileStore.Instance.ConstructClientConnectionString()))
 				{
 					// Lock all async logic that could run at the same time the signature generation
 					// logic is running, imports, exports, ect.
 					lock (SignatureLogicLock)
 					{
 						// Get the existing web site signature if any
-						var existingUnifiedSignatureClientEMailSignature = (from emsc in usc.EMailSignatureSet.AsNoTracking()
+						var existingUnifiedSignatureClientEMailSignature = (from emsc in usc.ClientEMailSignatures.AsNoTracking()
 																		    where emsc.EMailSignatureItemId == eMailSignature.EMailSignatureItemId
 																		    select emsc).
 																			Include(emsl => emsl.EMailSignatureLanguage).
@@ -75,35 +66,47 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 																			Include(emsg => emsg.EMailSignatureConfigurationGroups).
 																			FirstOrDefault();
 
+						// Check if local email signature is different from service email signature; the store
+						// then removes the outdated local row.
+						if (existingUnifiedSignatureClientEMailSignature != null &&
+							UnifiedSignatureClientFileStore.Instance.CompareLocalRemoteEmailSignatures(eMailSignature, existingUnifiedSignatureClientEMailSignature))
+						{
+							// Log email signature template static file changed
+							Logger.Instance.WriteToLogFile(methodBaseName + "Will replace email signature with name " + eMailSignature.EMailSignatureName + " and GUID " + eMailSignature.EMailSignatureItemId + " with newer service configuration.");
+
+							// Update email signature: its cached files go too, and it is added again below as a new one
+							UnifiedSignatureClientFileStore.Instance.DeleteCachedEmailSignatureFromClient(existingUnifiedSignatureClientEMailSignature);
+							existingUnifiedSignatureClientEMailSignature = null;
+						}
+
 						// Check to see if a signature already exist for the passed email signature and if not...
 						if (existingUnifiedSignatureClientEMailSignature == null)
 						{
 							// Log email signature not found
-							IntUnifiedSignatureServiceClientBase.LogEvent(methodBaseName + "Found new email signature with name " + eMailSignature.Name + 
+							Logger.Instance.WriteToLogFile(methodBaseName + "Found new email signature with name " + eMailSignature.EMailSignatureName + 
 								" and GUID " + eMailSignature.EMailSignatureItemId);
 
 							// Add new email signature
-							existingUnifiedSignatureClientEMailSignature = new UnifiedSignatureClientEMailSignature(eMailSignature);
+							existingUnifiedSignatureClientEMailSignature = eMailSignature.ToUnifiedSignatureClientEMailSignature();
 
 							// Set bound signature language
-							existingUnifiedSignatureClientEMailSignature.EMailSignatureLanguage = (from emsl in usc.EmailSignatureLanguageSet
+							existingUnifiedSignatureClientEMailSignature.EMailSignatureLanguage = (from emsl in usc.ClientEMailSignatureLanguages
 																								   where emsl.EMailSignatueLanguageCode == existingUnifiedSignatureClientEMailSignature.EMailSignatureLanguage.EMailSignatueLanguageCode
-																								   select emsl).FirstOrDefault();
+																								   select emsl).FirstOrDefault() ?? existingUnifiedSignatureClientEMailSignature.EMailSignatureLanguage;
 
-							// Set last download dates
-							existingUnifiedSignatureClientEMailSignature.LastDownloadDateEmailSignatureConfigurationDistributionPackageDistributed = false;
-							// A newly added signature starts as not configured for both
-							// destinations, so the download check below treats it as needing a
-							// download on this first pass.
-							existingUnifiedSignatureClientEMailSignature.LastDownloadStatusEmailSignatureConfigurationDistributionPackageDistributed = UnifiedSignatureServiceClientStatus.DestinationNotConfigured;
-							existingUnifiedSignatureClientEMailSignature.LastDownloadDateRein = false;
-							// The second destination is marked not configured as well, so that
-							// neither destination is reported as configured until a download has
-							// set it.
-							existingUnifiedSignatureClientEMailSignature.LastDownloadStatusRein = UnifiedSignatureServiceClientStatus.DestinationNotConfigured;
+							// Set download and configuration flags
+							existingUnifiedSignatureClientEMailSignature.IsEmailSignatureDownloaded = false;
+							// A newly added signature starts as neither downloaded nor configured, so
+							// the download check below treats it as needing a download on this first
+							// pass.
+							existingUnifiedSignatureClientEMailSignature.ConfigurationStatus = UnifiedSignatureServiceClientStatus.Unknown;
+							existingUnifiedSignatureClientEMailSignature.IsEmailSignatureConfigured = false;
+							// The removal status is unknown as well, so that the signature is not
+							// reported as configured or removed until a download has set it.
+							existingUnifiedSignatureClientEMailSignature.RemovalStatus = UnifiedSignatureServiceClientStatus.Unknown;
 
 							// Add email signature
-							usc.EMailSignatureSet.Add(existingUnifiedSignatureClientEMailSignature);
+							usc.ClientEMailSignatures.Add(existingUnifiedSignatureClientEMailSignature);
 
 							// Detect changes
 							usc.ChangeTracker.DetectChanges();
@@ -112,37 +115,27 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 							var recordsAffected = usc.SaveChanges();
 
 							// Log email signature add status
-							IntUnifiedSignatureServiceClientBase.LogEvent(methodBaseName + "Email Signature with name " + existingUnifiedSignatureClientEMailSignature.Name + ", GUID " + existingUnifiedSignatureClientEMailSignature.EMailSignatureItemId + " and " + existingUnifiedSignatureClientEMailSignature.EMailSignatureFiles.Count + " files was successfully added to the local client database.");
+							Logger.Instance.WriteToLogFile(methodBaseName + "Email Signature with name " + existingUnifiedSignatureClientEMailSignature.EMailSignatureName + ", GUID " + existingUnifiedSignatureClientEMailSignature.EMailSignatureItemId + " and " + existingUnifiedSignatureClientEMailSignature.EMailSignatureFiles.Count + " files was successfully added to the local client database.");
 						}
 
 						// Check if email signature was found or created, skip if invalid email signature
-						if (!existingUnifiedSignatureClientEMailSignature.IsEMailSignatureValid())
+						if (!EMailSignature.IsValid(existingUnifiedSignatureClientEMailSignature))
 						{
 							// Throw new exception
-							throw new UseCaseException(UnifiedSignatureServiceEvent.EmailSignatureInvalid);
+							throw new InvalidEMailSignatureException();
 						}
 
 						// Log email signature found
-						IntUnifiedSignatureServiceClientBase.LogEvent(methodBaseName + "Found existing email signature with name " + existingUnifiedSignatureClientEMailSignature.Name + " and GUID " + existingUnifiedSignatureClientEMailSignature.EMailSignatureItemId + ". Checking if local email signature is different than service email signature.");
-
-						// Check if local email signature is different from service email signature.
-						if (UnifiedSignatureClientUtilities.IsLocalAndServiceEMailSignatureDifferent(eMailSignature, existingUnifiedSignatureClientEMailSignature))
-						{
-							// Log email signature template static file changed
-							IntUnifiedSignatureServiceClientBase.LogEvent(methodBaseName + "Will replace email signature with name " + eMailSignature.Name + " and GUID " + eMailSignature.EMailSignatureItemId + " with newer service configuration.");
-
-							// Update email signature
-							IntUnifiedSignatureServiceUpdateEmailSignature(eMailSignature, automaticallyConfigurePublishedSignatures);
-						}
+						Logger.Instance.WriteToLogFile(methodBaseName + "Found existing email signature with name " + existingUnifiedSignatureClientEMailSignature.EMailSignatureName + " and GUID " + existingUnifiedSignatureClientEMailSignature.EMailSignatureItemId + ". The local email signature matches the service email signature.");
 
 						// Check if email signature is published
-						if (existingUnifiedSignatureClientEMailSignature.IsEMailSignaturePublished)
+						if (existingUnifiedSignatureClientEMailSignature.EMailSignatureIsPublished)
 						{
-							// Check if client is neither standard nor professional
-							if ((UnifiedSignatureClientUtilities.IsClientConfigured(this.GetManagedApplicationConnectionString()) != UnifiedSignatureServiceClientType.Standard) && (UnifiedSignatureClientUtilities.IsClientConfigured(this.GetManagedApplicationConnectionString()) != UnifiedSignatureServiceClientType.Professional))
+							// Check if it is downloaded and configured already
+							if (existingUnifiedSignatureClientEMailSignature.IsEmailSignatureDownloaded && existingUnifiedSignatureClientEMailSignature.IsEmailSignatureConfigured)
 							{
 								// Log email signature already configured status
-								IntUnifiedSignatureServiceClientBase.LogEvent(methodBaseName + "Existing email signature with name " + existingUnifiedSignatureClientEMailSignature.Name + " and GUID " + existingUnifiedSignatureClientEMailSignature.EMailSignatureItemId + " is published and already configured, skipping email signature.");
+								Logger.Instance.WriteToLogFile(methodBaseName + "Existing email signature with name " + existingUnifiedSignatureClientEMailSignature.EMailSignatureName + " and GUID " + existingUnifiedSignatureClientEMailSignature.EMailSignatureItemId + " is published and already configured, skipping email signature.");
 
 								// Element was already configured
 								return;
@@ -150,31 +143,31 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 						}
 
 						// Check if email signature has to be downloaded
-						if ((existingUnifiedSignatureClientEMailSignature.LastDownloadStatusEmailSignatureConfigurationDistributionPackageDistributed != UnifiedSignatureServiceClientStatus.DestinationConfigured) || (UnifiedSignatureClientUtilities.IsClientConfigured(this.GetManagedApplicationConnectionString()) == UnifiedSignatureServiceClientType.Standard) || (UnifiedSignatureClientUtilities.IsClientConfigured(this.GetManagedApplicationConnectionString()) == UnifiedSignatureServiceClientType.Professional))
+						if (!existingUnifiedSignatureClientEMailSignature.IsEmailSignatureDownloaded)
 						{
 							// Download email signature and log the result
-							var signatureDownloadResponse = IntUnifiedSignatureServiceDownloadEmailSignature(existingUnifiedSignatureClientEMailSignature, false, true);
+							var signatureDownloadResponse = DownloadEMailSignature(existingUnifiedSignatureClientEMailSignature, false, true);
 							// The response status is only logged here; a failed download does not
 							// stop the method, because the resource step below decides whether
 							// local files can still be used.
-							IntUnifiedSignatureServiceClientBase.LogEvent(methodBaseName + "Download for email signature " + existingUnifiedSignatureClientEMailSignature.Name + " with GUID " + existingUnifiedSignatureClientEMailSignature.EMailSignatureItemId + ": " + signatureDownloadResponse.Status);
+							Logger.Instance.WriteToLogFile(methodBaseName + "Download for email signature " + existingUnifiedSignatureClientEMailSignature.EMailSignatureName + " with GUID " + existingUnifiedSignatureClientEMailSignature.EMailSignatureItemId + ": " + signatureDownloadResponse.UnifiedSignatureServiceOperationResponseOperationStatus);
 						}
 
 						// Signature failed to be downloaded and there are no local files we can fall back to, simply don't stamp signature but log file error
-						if (IntUnifiedSignatureServiceDownloadEmailSignatureResources(eMailSignature, existingUnifiedSignatureClientEMailSignature).Status != UnifiedSignatureServiceOperationStatus.Success)
+						if (existingUnifiedSignatureClientEMailSignature.EMailSignatureFiles.Any(emsf => !System.IO.File.Exists(UnifiedSignatureClientFileStore.Instance.GetLocalEmailSignatureFileFullName(emsf))))
 						{
 							// Return from method
 							return;
 						}
 
 						// Log email signature found
-						IntUnifiedSignatureServiceClientBase.LogEvent(methodBaseName + "Found existing email signature with name " + existingUnifiedSignatureClientEMailSignature.Name + " and GUID " + existingUnifiedSignatureClientEMailSignature.EMailSignatureItemId + ". Checking if email signature is published.");
+						Logger.Instance.WriteToLogFile(methodBaseName + "Found existing email signature with name " + existingUnifiedSignatureClientEMailSignature.EMailSignatureName + " and GUID " + existingUnifiedSignatureClientEMailSignature.EMailSignatureItemId + ". Checking if email signature is published.");
 
 						// Check if email signature is published...
-						if (!existingUnifiedSignatureClientEMailSignature.IsEMailSignaturePublished)
+						if (!existingUnifiedSignatureClientEMailSignature.EMailSignatureIsPublished)
 						{
 							// Log email signature not published
-							IntUnifiedSignatureServiceClientBase.LogEvent(methodBaseName + "Existing email signature with name " + existingUnifiedSignatureClientEMailSignature.Name + " and GUID " + existingUnifiedSignatureClientEMailSignature.EMailSignatureItemId + " isn't published, skipping email signature.");
+							Logger.Instance.WriteToLogFile(methodBaseName + "Existing email signature with name " + existingUnifiedSignatureClientEMailSignature.EMailSignatureName + " and GUID " + existingUnifiedSignatureClientEMailSignature.EMailSignatureItemId + " isn't published, skipping email signature.");
 
 							// Skip email signature
 							return;
@@ -182,22 +175,15 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 						// Select user pipeline logic
 						else if (automaticallyConfigurePublishedSignatures == true)
 						{
-							// Create result of email signature configuration group
-							var emailSignatureConfigurationGroups = IntUnifiedSignatureClientServiceControllerGetEmailSignatureConfigurationGroups(
-							                                        eMailSignature.Name,
-							                                        eMailSignature.Version.ToString(),
-							                                        UnifiedSignatureClientUtilities.IsClientConfigured(this.GetManagedApplicationConnectionString()).ToString(),
-							                                        null);
-
-							// Configure published signature for e-mail clients if any group and package is missing or...
-							if ((emailSignatureConfigurationGroups.Status == UnifiedSignatureServiceClientStatus.DestinationNotConfigured) || (existingUnifiedSignatureClientEMailSignature.LastDownloadStatusEmailSignatureConfigurationDistributionPackageDistributed != UnifiedSignatureServiceClientStatus.DestinationConfigured))
+							// Configure published signature for e-mail clients if it is not configured yet and the
+							// user is in one of its groups
+							if (!existingUnifiedSignatureClientEMailSignature.IsEmailSignatureConfigured && ShouldConfigureEmailSignatureForUser(eMailSignature))
 							{
 								// Attempt to configure outlook signature resource
-								IntUnifiedSignatureClientServiceManageEmailSignatureConfigurationGroup(
-								   eMailSignature,
-								   "{" + UnifiedSignatureClientUtilities.GetApplicationType(UnifiedSignatureClientUtilities.IsClientConfigured(this.GetManagedApplicationConnectionString())).Guid.ToString("D") + "}",
-								   UnifiedSignatureClientUtilities.GetApplicationType(UnifiedSignatureClientUtilities.IsClientConfigured(this.GetManagedApplicationConnectionString())).Name,
-								   UnifiedSignatureClientUtilities.IsClientConfigured(this.GetManagedApplicationConnectionString()).ToString());
+								ConfigureEMailSignature(GetEmailSignatureForUser(
+								   eMailSignature.EMailSignatureItemId,
+								   UnifiedSignatureClient.Instance.UnifiedSignatureClientWindowsIdentity.Name,
+								   UnifiedSignatureClient.Instance.UnifiedSignatureClientDataSourceProviderType));
 							}
 						}
 					}
@@ -207,7 +193,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 			catch (Exception exception)
 			{
 				// Handle error
-				IntUnifiedSignatureServiceClientBase.HandleException(exception, methodBaseName);
+				Logger.Instance.WriteException(exception, methodBaseName);
 			}
 		}
 
@@ -218,10 +204,9 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 		/// <param name="moduleName">Module name.</param>
 		public LordeTro.Shared.Infrastructure.Models.LicenseInfo GetLicenseInfo(string moduleName)
 		{
-			// The managed application connection string is passed through on every licence call,
-			// so each call reads the licence state from the same local store that the signature
-			// logic uses.
-			return IntUnifiedSignatureClientServiceControllerGetLicenseInfo(GetManagedApplicationConnectionString(),moduleName);
+			// Every licence call goes to the service, so each call reads the licence state from
+			// the same store that the service's licence checks use.
+			return ServiceClient.GetLicenseInfo(moduleName);
 		}
 
 		/// <summary>
@@ -231,8 +216,8 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 		public Dictionary<string, LordeTro.Shared.Infrastructure.Models.LicenseInfo> GetAllLicenseInfo()
 		{
 			// The result is keyed by string, one entry per licence; this method adds no filtering
-			// of its own and returns the controller's dictionary as given.
-			return IntUnifiedSignatureClientServiceControllerGetAllLicenseInfo(GetManagedApplicationConnectionString());
+			// of its own and returns the service's dictionary as given.
+			return ServiceClient.GetAllLicensesInfo();
 		}
 
 		/// <summary>
@@ -241,9 +226,9 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 		/// <returns>The machine identifier.</returns>
 		public string GetMachineCode()
 		{
-			// The machine code is read through the same connection string as the licence calls, so
-			// it matches the store that the submit and remove calls work against.
-			return IntUnifiedSignatureClientServiceControllerGetMachineCode(GetManagedApplicationConnectionString());
+			// The machine code is read from the service like the licence calls, so it matches the
+			// store that the submit and remove calls work against.
+			return ServiceClient.GetMachineCode();
 		}
 
 		/// <summary>
@@ -253,10 +238,10 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 		/// <param name="licenseCode">License code.</param>
 		public LordeTro.Shared.Infrastructure.Models.LicenseInfo SubmitLicense(string licenseCode)
 		{
-			// Submitting a code goes through the upgrade call and returns the licence information
+			// Submitting a code goes through the replace call and returns the licence information
 			// that results, so the caller can show the new state without calling GetLicenseInfo
 			// again.
-			return IntUnifiedSignatureClientServiceControllerUpgradeLicense(GetManagedApplicationConnectionString(), licenseCode);
+			return ServiceClient.ReplaceLicense(licenseCode);
 		}
 
 		/// <summary>
@@ -266,9 +251,9 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 		/// <param name="moduleName">Module name.</param>
 		public bool RemoveLicense(string moduleName)
 		{
-			// The result is returned as the controller gives it; false means the licence for the
+			// The result is returned as the service gives it; false means the licence for the
 			// module was not removed.
-			return IntUnifiedSignatureClientServiceControllerUnregisterLicense(GetManagedApplicationConnectionString(), moduleName);
+			return ServiceClient.RemoveLicense(moduleName);
 		}
 	}
 }

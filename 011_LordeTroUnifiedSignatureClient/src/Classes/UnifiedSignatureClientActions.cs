@@ -7,18 +7,10 @@ using System.ServiceModel.Channels;
 using System.Threading;
 using LordeTro.Exceptions;
 using LordeTro.Shared.Infrastructure;
-using LordeTro.SignaturesData;
-using LordeTro.Signatures.Converters;
-using LordeTro.Signatures.Models.PublishPackage;
-using LordeTro.SignaturesData.Classes;
 using LordeTro.UnifiedSignature.Client.Models;
 using LordeTro.UnifiedSignature.Common.Classes;
-using LordeTro.UnifiedSignature.Common.Converters;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
-using LordeTro.UnifiedSignature.Common.Models.Publish;
-using LordeTro.UnifiedSignature.Common.Models.Registration;
 using LordeTro.UnifiedSignature.Common.Models.Status;
-using LordeTro.UnifiedSignature.Common.Models.Subscription;
 using HTMLConverter = SautinSoft.HtmlToRtf;
 
 namespace LordeTro.UnifiedSignature.Client.Classes
@@ -44,6 +36,26 @@ namespace LordeTro.UnifiedSignature.Client.Classes
         static readonly object SignatureLogicLock = new object();
 
         static readonly object SyncRoot = new Object();
+
+        /// <summary>
+        /// The service channel of the subscribed client (UnifiedSignatureClient.Warmup opens it).
+        /// </summary>
+        private static UnifiedSignaturesServiceReference.UnifiedEMailSignatureServiceClient ServiceClient
+        {
+            get { return UnifiedSignatureClient.Instance.UnifiedSignatureServiceClient; }
+        }
+
+        /// <summary>
+        /// The Guid the service gave this client on Subscribe; empty until the client subscribed.
+        /// </summary>
+        private static Guid ClientGuid
+        {
+            get
+            {
+                var information = UnifiedSignatureClient.Instance.UnifiedSignatureServiceClientInformation;
+                return information == null ? Guid.Empty : information.UnifiedSignatureServiceClientInformationId;
+            }
+        }
 
         /// <summary>
         /// Return the singleton instance
@@ -82,13 +94,13 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 
                 if (subFolder)
                 {
-                    UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0}EmailSignature root folder was requested.", Prefix));
-                    file = eMailSignature.EMailSignatureFiles.FirstOrDefault(emsf => emsf.UnifiedSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.Image);
+                    Logger.Instance.WriteToLogFile(string.Format("{0}EmailSignature root folder was requested.", Prefix));
+                    file = eMailSignature.EMailSignatureFiles.FirstOrDefault(emsf => emsf.EMailSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.ImageFile);
                 }
                 else
                 {
-                    UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0}EmailSignature sub folder was requested.", Prefix));
-                    file = eMailSignature.EMailSignatureFiles.FirstOrDefault(emsf => emsf.UnifiedSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.FileZipped);
+                    Logger.Instance.WriteToLogFile(string.Format("{0}EmailSignature sub folder was requested.", Prefix));
+                    file = eMailSignature.EMailSignatureFiles.FirstOrDefault(emsf => emsf.EMailSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.HtmlFile);
                 }
 
                 // Throw rather than pass null on, so the caller gets the logged exception instead
@@ -97,11 +109,11 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                     throw new Exception("Could not extract file");
 
                 // Only the directory is returned, not the file path itself.
-                return Path.GetDirectoryName(SettingsManager.Instance.GetEMailSignatureFilePath(file));
+                return Path.GetDirectoryName(UnifiedSignatureClientFileStore.Instance.GetLocalEmailSignatureFileFullName(file));
             }
             catch (Exception e)
             {
-                UnifiedSignatureClientEvents.Instance.PublishException(e, Prefix, EventSeverity.Error);
+                Logger.Instance.WriteException(e, Prefix, EventSeverity.Error);
                 throw;
             }
         }
@@ -120,14 +132,14 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                 if (eMailSignatureTemplate == null)
                     throw new Exception("Email Signature is null.");
 
-                UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0}Trying to extract email signature with GUID {1} from the local database.", Prefix, eMailSignatureTemplate.EMailSignatureItemId));
+                Logger.Instance.WriteToLogFile(string.Format("{0}Trying to extract email signature with GUID {1} from the local database.", Prefix, eMailSignatureTemplate.EMailSignatureItemId));
 
                 // The context is disposed at the end of this block. Everything the method needs
                 // from the database is read inside it.
-                using (UnifiedSignatureClientContext context = UnifiedSignatureClientContext.Instance(SettingsManager.Instance.DataPath))
+                using (UnifiedSignatureClientContext context = new UnifiedSignatureClientContext(UnifiedSignatureClientFileStore.Instance.ConstructClientConnectionString()))
                 {
                     //Look for the email signature
-                    DbSet<UnifiedSignatureClientEMailSignature> emailSignatures = context.UnifiedSignatureClientEMailSignatures;
+                    DbSet<UnifiedSignatureClientEMailSignature> emailSignatures = context.ClientEMailSignatures;
 
                     // The match is on EMailSignatureItemId only. The passed object serves just as
                     // the key, and the fresh database row is the one that gets modified and
@@ -138,32 +150,32 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                     if (eMailSignature == null)
                         throw new Exception(string.Format("{0}Could not find requested email signature with GUID {1}.", Prefix, eMailSignatureTemplate.EMailSignatureItemId));
 
-                    UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0}Email Signature with GUID {1} was found.", Prefix, eMailSignature.EMailSignatureItemId));
-                    UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0}Trying to locate email signature HTML file.", Prefix));
+                    Logger.Instance.WriteToLogFile(string.Format("{0}Email Signature with GUID {1} was found.", Prefix, eMailSignature.EMailSignatureItemId));
+                    Logger.Instance.WriteToLogFile(string.Format("{0}Trying to locate email signature HTML file.", Prefix));
 
                     // The HTML is held in the FileZipped entry. Only the first such entry is used
                     // if there are several.
-                    EMailSignatureFile html = eMailSignature.EMailSignatureFiles.FirstOrDefault(emsf => emsf.UnifiedSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.FileZipped);
+                    EMailSignatureFile html = eMailSignature.EMailSignatureFiles.FirstOrDefault(emsf => emsf.EMailSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.HtmlFile);
 
                     if (html == null)
                         throw new Exception(string.Format("{0}Could not find HTML file in the eMailSignature object {1}.", Prefix, eMailSignature));
 
-                    UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0}Trying to read HTML content.", Prefix));
+                    Logger.Instance.WriteToLogFile(string.Format("{0}Trying to read HTML content.", Prefix));
 
-                    string htmlContent = FileFolderOperations.Instance.GetEMailSignatureFileContent(html);
+                    string htmlContent = UnifiedEMailSignatureFileStore.Instance.ReadEmailSignatureFile(html);
 
                     // An empty file is treated the same as an unreadable one.
                     if (string.IsNullOrEmpty(htmlContent))
-                        throw new Exception(string.Format("{0}Could not read the HTML content of the file {1}.", Prefix, html.FileName));
+                        throw new Exception(string.Format("{0}Could not read the HTML content of the file {1}.", Prefix, html.EMailSignatureFileName));
 
-                    string htmlPath = Path.GetDirectoryName(SettingsManager.Instance.GetEMailSignatureFilePath(html));
+                    string htmlPath = Path.GetDirectoryName(UnifiedSignatureClientFileStore.Instance.GetLocalEmailSignatureFileFullName(html));
 
-                    UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0}HTML file path is {1}.", Prefix, htmlPath));
+                    Logger.Instance.WriteToLogFile(string.Format("{0}HTML file path is {1}.", Prefix, htmlPath));
 
-                    UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0}Looking for image files.", Prefix));
+                    Logger.Instance.WriteToLogFile(string.Format("{0}Looking for image files.", Prefix));
 
                     //check if there are images to this external email signature
-                    EMailSignatureFile image = eMailSignature.EMailSignatureFiles.FirstOrDefault(a => a.UnifiedSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.Image);
+                    EMailSignatureFile image = eMailSignature.EMailSignatureFiles.FirstOrDefault(a => a.EMailSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.ImageFile);
 
                     // Empty rather than null when the signature has no images, so the call below
                     // always receives a string.
@@ -171,35 +183,35 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 
                     if (image != null)
                     {
-                        imagesPath = Path.GetDirectoryName(SettingsManager.Instance.GetEMailSignatureFilePath(image));
-                        UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0}Images file path is {1}.", Prefix, imagesPath));
+                        imagesPath = Path.GetDirectoryName(UnifiedSignatureClientFileStore.Instance.GetLocalEmailSignatureFileFullName(image));
+                        Logger.Instance.WriteToLogFile(string.Format("{0}Images file path is {1}.", Prefix, imagesPath));
                     }
                     else
                     {
-                        UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0}No images were found in this eMailSignature.", Prefix));
+                        Logger.Instance.WriteToLogFile(string.Format("{0}No images were found in this eMailSignature.", Prefix));
                     }
 
-                    UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0}Trying to extract HTML file content.", Prefix));
+                    Logger.Instance.WriteToLogFile(string.Format("{0}Trying to extract HTML file content.", Prefix));
 
                     // The content is resolved against the HTML and image directories before it is
                     // stored on the signature.
-                    eMailSignature.SetHtmlText(FileFolderOperations.GetEMailSignatureFilePath(htmlContent, htmlPath, imagesPath, html.FileName, false, true));
+                    eMailSignature.EMailSignatureUserHtml = htmlContent;
 
                     // Checked before normalising, so an empty result is reported as an extraction
                     // failure and not passed to the preview step.
-                    if (string.IsNullOrEmpty(eMailSignature.HtmlText))
+                    if (string.IsNullOrEmpty(eMailSignature.EMailSignatureUserHtml))
                         throw new Exception("HTML context could not be extracted from file");
 
                     // Normalisation runs on the already resolved text, and the result replaces it
                     // on the same object.
-                    eMailSignature.SetHtmlText(FileFolderOperations.Instance.NormalizeHtmlForPreview(eMailSignature.HtmlText));
+                    eMailSignature.EMailSignatureUserHtml = UnifiedEMailSignatureFileStore.Instance.GetXtraBannerInnerHtml(eMailSignature.EMailSignatureUserHtml);
 
-                    return eMailSignature.HtmlText;
+                    return eMailSignature.EMailSignatureUserHtml;
                 }
             }
             catch (Exception e)
             {
-                UnifiedSignatureClientEvents.Instance.PublishException(e, Prefix);
+                Logger.Instance.WriteException(e, Prefix);
                 return null;
             }
         }
@@ -215,29 +227,30 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 
             try
             {
-                UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0} Unified Signature Service Client Restart requested.", Prefix));
+                Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Client Restart requested.", Prefix));
 
                 //Restart the service client
-                UnifiedSignatureClientSettings.Instance.Stop();
+                UnifiedSignatureClient.Instance.Dispose();
                 // Stop comes before Start so the client is fully taken down before it comes back.
-                UnifiedSignatureClientSettings.Instance.Start();
+                UnifiedSignatureClient.Instance.Warmup();
 
                 // The subscription is checked on the restarted client. A failure here still leaves
-                // it running but returns GeneralError.
-                UnifiedSignatureClientSettings.Instance.CheckIfClientIsSubscribed(Prefix);
+                // it running but returns Failure.
+                if (!UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection(Prefix))
+                    throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
 
                 // The ServiceRestart status is published only after the restart and the
                 // subscription check have both succeeded.
-                PublishClientStatus(UnifiedSignatureServiceClientStatus.ServiceRestart);
+                SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.ServiceRestartCompleted);
 
-                UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0} Unified Signature Service Client Restart completed.", Prefix));
+                Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Client Restart completed.", Prefix));
 
                 return UnifiedSignatureServiceOperationStatus.Success;
             }
             catch (Exception e)
             {
-                UnifiedSignatureClientEvents.Instance.PublishException(e, Prefix, EventSeverity.Error);
-                return UnifiedSignatureServiceOperationStatus.GeneralError;
+                Logger.Instance.WriteException(e, Prefix, EventSeverity.Error);
+                return UnifiedSignatureServiceOperationStatus.Failure;
             }
         }
         #endregion
@@ -252,27 +265,27 @@ namespace LordeTro.UnifiedSignature.Client.Classes
         {
             const string Prefix = "ApproveUnifiedSignatureServiceClient: ";
 
-            UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0} Unified Signature Service Client Approval requested.", Prefix));
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Client Approval requested.", Prefix));
 
             try
             {
                 //Check if the client is subscribed
-                UnifiedSignatureClientSettings.Instance.CheckIfClientIsSubscribed(Prefix);
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection(Prefix);
 
                 // A client needs both a registration repository and a non-empty registration GUID
                 // to act on another client. An empty GUID means registration was never completed.
-                if (UnifiedSignatureClientSettings.Instance.UnifiedSignatureClientSettingsRegistrationRepository == null || UnifiedSignatureClientSettings.Instance.UnifiedSignatureClientSettingsRegistrationRepository.UnifiedSignatureClientRegistrationGuid == Guid.Empty)
+                if (ClientGuid == Guid.Empty)
                     throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
 
                 // Sends this client's own registration GUID as the acting client, together with
                 // the GUID of the client being approved.
-                return UnifiedSignatureClientSettings.Instance.GetUnifiedSignatureServiceClientSubscriptionSettings().ApproveUnifiedSignatureServiceClientAction(UnifiedSignatureClientSettings.Instance.UnifiedSignatureClientSettingsRegistrationRepository.UnifiedSignatureClientRegistrationGuid, unifiedSignatureServiceClientGuid);
+                return ServiceClient.ApproveUnifiedSignatureServiceClient(ClientGuid, unifiedSignatureServiceClientGuid);
 
             }
             catch (Exception e)
             {
-                UnifiedSignatureClientEvents.Instance.PublishException(e, Prefix);
-                return UnifiedSignatureServiceOperationResponse.Create(UnifiedSignatureServiceOperationStatus.GeneralError, e.Message);
+                Logger.Instance.WriteException(e, Prefix);
+                return UnifiedSignatureServiceOperationResponse.Create(UnifiedSignatureServiceOperationStatus.Failure, e.Message);
             }
         }
 
@@ -284,26 +297,26 @@ namespace LordeTro.UnifiedSignature.Client.Classes
         {
             const string Prefix = "BlockUnifiedSignatureServiceClient: ";
 
-            UnifiedSignatureClientEvents.Instance.PublishMessage(EventSeverity.Information, string.Format("{0} Unified Signature Service Client Block requested.", Prefix));
+            Logger.Instance.WriteToLogFile(string.Format("{0} Unified Signature Service Client Block requested.", Prefix));
 
             try
             {
                 //Check if the client is subscribed
-                UnifiedSignatureClientSettings.Instance.CheckIfClientIsSubscribed(Prefix);
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection(Prefix);
 
                 // The same registration rule applies as for approval: there must be a repository
                 // and a non-empty GUID.
-                if (UnifiedSignatureClientSettings.Instance.UnifiedSignatureClientSettingsRegistrationRepository == null || UnifiedSignatureClientSettings.Instance.UnifiedSignatureClientSettingsRegistrationRepository.UnifiedSignatureClientRegistrationGuid == Guid.Empty)
+                if (ClientGuid == Guid.Empty)
                     throw new Exception("Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
 
                 // As with approval, this client's registration GUID is sent along with the GUID of
                 // the client being blocked.
-                return UnifiedSignatureClientSettings.Instance.GetUnifiedSignatureServiceClientSubscriptionSettings().BlockUnifiedSignatureServiceClientAction(UnifiedSignatureClientSettings.Instance.UnifiedSignatureClientSettingsRegistrationRepository.UnifiedSignatureClientRegistrationGuid, unifiedSignatureServiceClientGuid);
+                return ServiceClient.BlockUnifiedSignatureServiceClient(ClientGuid, unifiedSignatureServiceClientGuid);
             }
             catch (Exception e)
             {
-                UnifiedSignatureClientEvents.Instance.PublishException(e, Prefix);
-                return UnifiedSignatureServiceOperationResponse.Create(UnifiedSignatureServiceOperationStatus.GeneralError, e.Message);
+                Logger.Instance.WriteException(e, Prefix);
+                return UnifiedSignatureServiceOperationResponse.Create(UnifiedSignatureServiceOperationStatus.Failure, e.Message);
             }
         }
 

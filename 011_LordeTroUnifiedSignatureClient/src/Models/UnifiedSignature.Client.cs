@@ -185,6 +185,11 @@ namespace LordeTro.UnifiedSignature.Client.Models
             // can only be set once per application domain and takes no effect afterwards.
             DbConfiguration.SetConfiguration(new UnifiedSignatureClientDbConfiguration());
             UnifiedSignatureServiceClientInformation = new UnifiedSignatureServiceClientInformation();
+            // The service address and ports start from the client settings (this machine, 5791 and
+            // 5792 unless the host's configuration file says otherwise); hosts may still set them.
+            UnifiedSignatureClientServiceAddress = Properties.Settings.Default.UnifiedSignatureServiceAddress;
+            UnifiedSignatureClientServicePort = Properties.Settings.Default.UnifiedSignatureServicePort;
+            UnifiedSignatureClientFileTransferServicePort = Properties.Settings.Default.UnifiedSignatureFileTransferServicePort;
             // Captures the account at construction; later subscriptions read
             // WindowsIdentity.GetCurrent again and may see a different identity if the thread is
             // impersonating.
@@ -216,7 +221,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
         {
             try
             {
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}Load latest settings version.",
                         "InitUnifiedSignatureService: "),
                     EventSeverity.Information);
@@ -226,10 +231,10 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 if (String.IsNullOrEmpty(Instance.UnifiedSignatureClientServiceAddress) ||
                     Instance.UnifiedSignatureClientServicePort <= 1024)
                 {
-                    ApplicationData.ApplicationLog.WriteEntry(
+                    Logger.Instance.WriteToLogFile(
                             String.Format("{0}No connection settings were found in the config file.",
                         "InitUnifiedSignatureService: "),
-                    EventSeverity.Exception);
+                    EventSeverity.Error);
                     // The failure is both logged and thrown; the catch below queues it for e-mail
                     // and rethrows, so Warmup aborts before the file transfer channel is tried.
                     throw new Exception(String.Format("{0}No connection settings were found in the config file.",
@@ -241,7 +246,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     Instance.UnifiedSignatureClientServiceAddress,
                     Instance.UnifiedSignatureClientServicePort);
 
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}Endpoint address is: {1}",
                         "InitUnifiedSignatureService: ",
                         Instance._unifiedSignatureServiceEndPointAddress),
@@ -251,7 +256,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (Exception ex)
             {
-                ApplicationData.ApplicationLog.QueueEmailLog(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}{1}: {2}\n\r{3}",
                         "InitUnifiedSignatureService: ",
                         ex.Source,
@@ -269,7 +274,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
         {
             try
             {
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}Load latest settings version.",
                         "InitUnifiedSignatureFileTransferService: "),
                     EventSeverity.Information);
@@ -279,10 +284,10 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 if (String.IsNullOrEmpty(Instance.UnifiedSignatureClientServiceAddress) ||
                     Instance.UnifiedSignatureClientFileTransferServicePort <= 1024)
                 {
-                    ApplicationData.ApplicationLog.WriteEntry(
+                    Logger.Instance.WriteToLogFile(
                             String.Format("{0}No connection settings were found in the config file.",
                             "InitUnifiedSignatureFileTransferService: "),
-                    EventSeverity.Exception);
+                    EventSeverity.Error);
                     throw new Exception(String.Format("{0}No connection settings were found in the config file.",
                         "InitUnifiedSignatureFileTransferService: "));
                 }
@@ -292,7 +297,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     Instance.UnifiedSignatureClientServiceAddress,
                     Instance.UnifiedSignatureClientFileTransferServicePort);
 
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
     String.Format("{0}Endpoint address is: {1}",
         "InitUnifiedSignatureFileTransferService: ",
         Instance._unifiedSignatureServiceFileTransferEndPointAddress),
@@ -302,7 +307,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (Exception ex)
             {
-                ApplicationData.ApplicationLog.QueueEmailLog(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}{1}: {2}\n\r{3}",
                         "InitUnifiedSignatureFileTransferService: ",
                         ex.Source,
@@ -320,7 +325,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
         {
             try
             {
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}Creating service instance context and parameters.",
                         "OpenUnifiedSignatureService: "),
                     EventSeverity.Information);
@@ -377,7 +382,9 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 // Element order matters to WCF: encoding and protocol elements above, transport
                 // last; the reliable session must sit between encoder and TCP.
                 customBinding.Elements.Add(binaryMEBE);
-                customBinding.Elements.Add(bReBE);
+                // No reliable session: Mono's WCF cannot build a ReliableSessionBindingElement
+                // (NotImplementedException), so the binding goes without bReBE; the service host
+                // binds the same way.
                 customBinding.Elements.Add(tcpBE);
 
                 try
@@ -398,19 +405,19 @@ namespace LordeTro.UnifiedSignature.Client.Models
                                                               customBinding, new EndpointAddress(endPointAddress));
                 }
 
-                // Must be opened before any service call; Subscribe and IsSubscribed below depend
+                // Must be opened before any service call; Subscribe and the state checks below depend
                 // on an open duplex channel.
                 Instance.UnifiedSignatureServiceClient.Open();
 
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}OpenConnection: testing connection state.",
                         "OpenUnifiedSignatureService: "),
                     EventSeverity.Information);
 
-                bool state = Instance.UnifiedSignatureServiceClient.IsSubscribed();
+                bool state = Instance.UnifiedSignatureServiceClient.TestState();
 
 
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}Created service instance context, subscribing to service notifications.",
                         "OpenUnifiedSignatureService: "),
                     EventSeverity.Information);
@@ -418,33 +425,36 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 // The service returns the logical client name, which replaces any name set
                 // earlier; the identity name falls back to empty when no Windows identity is
                 // available.
-                Instance.UnifiedSignatureClientName = Instance.UnifiedSignatureServiceClient.Subscribe(
+                Instance.UnifiedSignatureServiceClientInformation = Instance.UnifiedSignatureServiceClient.Subscribe(
                     new UnifiedSignatureServiceClientInformation
                     {
-                        UnifiedSignatureServiceClientWindowsIdentityName = WindowsIdentity.GetCurrent() == null
+                        UnifiedSignatureServiceClientInformationName = Instance.UnifiedSignatureClientName,
+                        UnifiedSignatureServiceClientInformationUserName = WindowsIdentity.GetCurrent() == null
                             ? string.Empty : WindowsIdentity.GetCurrent().Name,
-                        UnifiedSignatureServiceClientPlatform =
+                        UnifiedSignatureServiceClientOperatingSystem =
                             String.Format("{0} {1}", Environment.OSVersion.VersionString, Environment.OSVersion.Platform),
-                        UnifiedSignatureServiceClientMachineName = Environment.MachineName,
-                        UnifiedSignatureServiceClientType = Instance.UnifiedSignatureClientType,
-                        UnifiedSignatureServiceClientAssemblyVersion =
+                        UnifiedSignatureServiceClientInformationHostName = Environment.MachineName,
+                        UnifiedSignatureServiceClientInformationClientType = Instance.UnifiedSignatureClientType,
+                        UnifiedSignatureServiceClientInformationVersion =
                             System.Reflection.Assembly.GetExecutingAssembly().GetName().Version
                     });
+                Instance.UnifiedSignatureClientName = Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationName;
                 // Attached only after a successful subscribe, so a fault during opening propagates
                 // to the caller rather than triggering a reconnect.
                 Instance.UnifiedSignatureServiceClient.InnerChannel.Faulted += InnerChannelFaulted;
 
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}Successfully subscribed to service, running test checks.",
                         "OpenUnifiedSignatureService: "),
                     EventSeverity.Information);
 
-                bool stateCheck2 = Instance.UnifiedSignatureServiceClient.IsSubscribed();
-                // Ping is the final round trip; if it throws, the catch below logs and rethrows,
+                UnifiedSignatureServiceClientState stateCheck2 = Instance.UnifiedSignatureServiceClient.GetUnifiedSignatureServiceClientState(
+                    Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId, Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId);
+                // TestState is the final round trip; if it throws, the catch below logs and rethrows,
                 // and the channel stays assigned but unusable.
-                Instance.UnifiedSignatureServiceClient.Ping();
+                Instance.UnifiedSignatureServiceClient.TestState();
 
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}Connection test passed, connection to service is successful.",
                                   "OpenUnifiedSignatureService: "),
                                   EventSeverity.Information);
@@ -453,7 +463,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             {
                 // Endpoint-not-found is logged as an error rather than as a full exception, then
                 // rethrown like any other failure.
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteException(
                     endpointNotFoundException,
                     "OpenUnifiedSignatureService: ",
                     EventSeverity.Error);
@@ -461,7 +471,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (Exception ex)
             {
-                ApplicationData.ApplicationLog.WriteException(
+                Logger.Instance.WriteException(
                     ex,
                     "OpenUnifiedSignatureService: ");
                 throw;
@@ -476,7 +486,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
         {
             try
             {
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}Creating service instance context and parameters.",
                         "OpenUnifiedSignatureFileTransferService: "),
                     EventSeverity.Information);
@@ -501,9 +511,10 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 binaryMEBE.ReaderQuotas.MaxBytesPerRead = 4096;
                 binaryMEBE.ReaderQuotas.MaxNameTableCharCount = 16384;
 
-                // Streamed transfer mode lets file payloads flow without buffering the whole
-                // message; this is why this binding has no reliable session element, which
-                // streaming does not support.
+                // Buffered transfer mode: Mono's net.tcp carries one streamed request per channel
+                // and fails the next ("Preamble Ack Record is expected"), so file payloads are
+                // buffered whole (MaxBufferSize allows it); the service host binds the same way.
+                // This binding has no reliable session element either.
                 var tcpBE = new TcpTransportBindingElement
                 {
                     MaxBufferPoolSize = int.MaxValue,
@@ -515,7 +526,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     MaxPendingConnections = 100,
                     MaxOutputDelay = new TimeSpan(0, 1, 0),
                     MaxPendingAccepts = 5,
-                    TransferMode = TransferMode.Streamed,
+                    TransferMode = TransferMode.Buffered,
                     ListenBacklog = 10,
                     PortSharingEnabled = false,
                     TeredoEnabled = false
@@ -528,7 +539,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 try
                 {
                     // Config endpoint "NetTCPFileTransfer" is preferred; a missing entry throws
-                    // InvalidOperationException and the coded streamed binding is used instead.
+                    // InvalidOperationException and the coded buffered binding is used instead.
                     Instance.UnifiedSignatureServiceFileTransferClient = new UnifiedSignaturesFileTransferServiceReference.
                            UnifiedEMailSignatureFileTransferClient("NetTCPFileTransfer", new EndpointAddress(endPointAddress));
                 }
@@ -538,7 +549,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                            UnifiedEMailSignatureFileTransferClient(customBinding, new EndpointAddress(endPointAddress));
                 }
 
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}Created service instance context and parameters.",
                         "OpenUnifiedSignatureFileTransferService: "),
                     EventSeverity.Information);
@@ -548,16 +559,16 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 Instance.UnifiedSignatureServiceFileTransferClient.InnerChannel.Faulted += InnerChannelFaulted;
                 // No explicit Open: the first call opens the channel implicitly; the returned flag
                 // is ignored and only a thrown exception counts as failure.
-                Instance.UnifiedSignatureServiceFileTransferClient.IsAlive();
+                Instance.UnifiedSignatureServiceFileTransferClient.TestState();
 
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}Connection test passed, connection to service is successful.",
                                   "OpenUnifiedSignatureFileTransferService: "),
                                   EventSeverity.Information);
             }
             catch (EndpointNotFoundException endpointNotFoundException)
             {
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteException(
                     endpointNotFoundException,
                     "OpenUnifiedSignatureFileTransferService: ",
                     EventSeverity.Error);
@@ -565,7 +576,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (Exception ex)
             {
-                ApplicationData.ApplicationLog.WriteException(
+                Logger.Instance.WriteException(
                     ex,
                     "OpenUnifiedSignatureFileTransferService: ");
                 throw;
@@ -588,92 +599,88 @@ namespace LordeTro.UnifiedSignature.Client.Models
             {
                 switch (unifiedSignatureServiceNotificationType)
                 {
-                    // A reset, a full reload and a clear all wipe local storage and raise
-                    // ConnectionChanged rather than ConfigurationChanged, so listeners treat the
-                    // store as fully rebuilt.
-                    case UnifiedSignatureServiceNotificationType.DatabaseReset:
-                        UnifiedSignatureServiceOperationStatus status = UnifiedSignatureClientFileStore.Instance.ResetStorage();
+                    // A restart request, an approval and a block change the connection and raise
+                    // ConnectionChanged rather than ConfigurationChanged.
+                    case UnifiedSignatureServiceNotificationType.ServiceRestartRequested:
+                        UnifiedSignatureServiceOperationStatus status = UnifiedSignatureClientActions.Instance.RestartService();
                         OnConnectionChanged(EventArgs.Empty);
                         break;
-                    case UnifiedSignatureServiceNotificationType.NotifyEntireStorageReload:
-                        UnifiedSignatureServiceOperationStatus status2 = UnifiedSignatureClientFileStore.Instance.ResetStorage();
+                    case UnifiedSignatureServiceNotificationType.UnifiedSignatureClientApproved:
                         OnConnectionChanged(EventArgs.Empty);
                         break;
-                    case UnifiedSignatureServiceNotificationType.NotifyUpdateEMailSignature:
+                    case UnifiedSignatureServiceNotificationType.EmailSignatureConfigurationChanged:
                         // The item is cast with "as"; a non-EMailSignature payload reaches
-                        // ApplyUpdate as null. The second argument is true only for managed
-                        // clients.
-                        UnifiedSignatureClientFileStore.Instance.ApplyUpdate(modifiedEMailSignatureItem as EMailSignature,
-                            Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.Managed);
+                        // RunEmailSignatureLogic as null. The second argument (configure published
+                        // signatures automatically) is true only for the Outlook add-in.
+                        UnifiedSignatureClientActions.Instance.RunEmailSignatureLogic(modifiedEMailSignatureItem as EMailSignature,
+                            Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn);
                         OnConfigurationChanged(EventArgs.Empty);
                         break;
-                    case UnifiedSignatureServiceNotificationType.NotifyUpdateEMailSignatureCategory:
-                        UnifiedSignatureClientFileStore.Instance.ApplyUpdate(modifiedEMailSignatureItem as EMailSignature,
-                            Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.Managed);
+                    case UnifiedSignatureServiceNotificationType.EmailSignatureRenamed:
+                        UnifiedSignatureClientActions.Instance.RunEmailSignatureLogic(modifiedEMailSignatureItem as EMailSignature,
+                            Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn);
                         OnConfigurationChanged(EventArgs.Empty);
                         break;
                     // Additions and deletions change the store but raise no event.
-                    case UnifiedSignatureServiceNotificationType.NotifySignatureUploaded:
-                        UnifiedSignatureClientFileStore.Instance.ApplyAddition(
+                    case UnifiedSignatureServiceNotificationType.EmailSignatureAdded:
+                        UnifiedSignatureClientActions.Instance.RunEmailSignatureLogic(
                             modifiedEMailSignatureItem as EMailSignature);
                         break;
-                    case UnifiedSignatureServiceNotificationType.NotifySignatureDeleted:
+                    case UnifiedSignatureServiceNotificationType.EmailSignatureRemoved:
                         // The deletion response is not inspected; failures only surface as
                         // exceptions caught below.
                         UnifiedSignatureServiceOperationResponse response =
-                            UnifiedSignatureClientFileStore.Instance.ApplyDeletion(
+                            UnifiedSignatureClientActions.Instance.UnConfigureEmailSignature(
                             modifiedEMailSignatureItem
                                 as EMailSignature);
                         break;
-                    case UnifiedSignatureServiceNotificationType.NotifyAddEMailSignatureCategory:
+                    case UnifiedSignatureServiceNotificationType.EmailSignatureFileAdded:
                         UnifiedSignatureServiceOperationResponse response2 =
-                            UnifiedSignatureClientFileStore.Instance.ApplyCategoryAddition(
+                            UnifiedSignatureClientActions.Instance.DownloadEMailSignature(
                             modifiedEMailSignatureItem
                                 as EMailSignature);
                         break;
-                    // Deleting a category is applied as an update of the carried item, not as a
+                    // Removing a file is applied as an update of the carried signature, not as a
                     // deletion.
-                    case UnifiedSignatureServiceNotificationType.NotifyDeleteEMailSignatureCategory:
-                        UnifiedSignatureClientFileStore.Instance.ApplyUpdate(modifiedEMailSignatureItem as EMailSignature,
-                            Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.Managed);
+                    case UnifiedSignatureServiceNotificationType.EmailSignatureFileRemoved:
+                        UnifiedSignatureClientActions.Instance.RunEmailSignatureLogic(modifiedEMailSignatureItem as EMailSignature,
+                            Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn);
                         OnConfigurationChanged(EventArgs.Empty);
                         break;
-                    case UnifiedSignatureServiceNotificationType.NotifyUpdateEMailSignatureTemplate:
-                        UnifiedSignatureClientFileStore.Instance.ApplyUpdate(modifiedEMailSignatureItem as EMailSignature,
-                            Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.Managed);
+                    case UnifiedSignatureServiceNotificationType.EmailSignaturePublished:
+                        UnifiedSignatureClientActions.Instance.RunEmailSignatureLogic(modifiedEMailSignatureItem as EMailSignature,
+                            Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn);
                         OnConfigurationChanged(EventArgs.Empty);
                         break;
-                    case UnifiedSignatureServiceNotificationType.NotifyUpdateClientDeployment:
-                        UnifiedSignatureClientFileStore.Instance.ApplyUpdate(modifiedEMailSignatureItem as EMailSignature,
-                            Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.Managed);
+                    case UnifiedSignatureServiceNotificationType.EmailSignatureConfigurationRequested:
+                        UnifiedSignatureClientActions.Instance.RunEmailSignatureLogic(modifiedEMailSignatureItem as EMailSignature);
+                        UnifiedSignatureClientActions.Instance.ConfigureEMailSignature(UnifiedSignatureClientActions.Instance.GetEmailSignatureForUser(
+                            modifiedEMailSignatureItem.EMailSignatureItemId, UnifiedSignatureClientWindowsIdentity.Name, UnifiedSignatureClientDataSourceProviderType));
                         OnConfigurationChanged(EventArgs.Empty);
                         break;
-                    case UnifiedSignatureServiceNotificationType.NotifyUpdateDataSource:
-                        UnifiedSignatureClientFileStore.Instance.ApplyUpdate(modifiedEMailSignatureItem as EMailSignature,
-                            Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.Managed);
+                    case UnifiedSignatureServiceNotificationType.EmailSignatureRemovalRequested:
+                        UnifiedSignatureClientActions.Instance.UnConfigureEmailSignature(modifiedEMailSignatureItem as EMailSignature);
                         OnConfigurationChanged(EventArgs.Empty);
                         break;
-                    case UnifiedSignatureServiceNotificationType.NotifyUpdateUserAttributes:
-                        UnifiedSignatureClientFileStore.Instance.ApplyUpdate(modifiedEMailSignatureItem as EMailSignature,
-                            Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.Managed);
+                    case UnifiedSignatureServiceNotificationType.EmailSignatureRedownloadRequested:
+                        UnifiedSignatureClientActions.Instance.ReDownloadEmailSignature(modifiedEMailSignatureItem as EMailSignature);
                         OnConfigurationChanged(EventArgs.Empty);
                         break;
-                    // The test notification goes through the same update path, so it changes the
-                    // local store like a real update.
-                    case UnifiedSignatureServiceNotificationType.TEST:
-                        UnifiedSignatureClientFileStore.Instance.ApplyUpdate(modifiedEMailSignatureItem as EMailSignature,
-                                                              Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.Managed);
+                    // An unpublished signature goes through the same update path, so the local
+                    // store follows the service.
+                    case UnifiedSignatureServiceNotificationType.EmailSignatureUnpublished:
+                        UnifiedSignatureClientActions.Instance.RunEmailSignatureLogic(modifiedEMailSignatureItem as EMailSignature,
+                                                              Instance.UnifiedSignatureClientType == UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn);
                         OnConfigurationChanged(EventArgs.Empty);
                         break;
-                    case UnifiedSignatureServiceNotificationType.NotifyClearAllEMailSignatures:
-                        UnifiedSignatureServiceOperationStatus status3 = UnifiedSignatureClientFileStore.Instance.ResetStorage();
+                    case UnifiedSignatureServiceNotificationType.UnifiedSignatureClientBlocked:
                         OnConnectionChanged(EventArgs.Empty);
                         break;
                 }
             }
             catch (Exception exception)
             {
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteException(
                     exception,
                     "ServiceNotificationReceived: ",
                     EventSeverity.Critical);
@@ -719,13 +726,13 @@ namespace LordeTro.UnifiedSignature.Client.Models
         {
             // WCF callback entry point; with UseSynchronizationContext off it runs on a pool
             // thread, so handlers must marshal to the UI themselves.
-            ApplicationData.ApplicationLog.WriteEntry(String.Format("{0}: {1} has been received.", "NotifyUpdate: ",
+            Logger.Instance.WriteToLogFile(String.Format("{0}: {1} has been received.", "NotifyUpdate: ",
                 unifiedSignatureServiceNotificationType), EventSeverity.Information);
             // The delegate is set in the constructor; the null check only guards against it being
             // cleared.
             if (_notificationDelegate == null)
             {
-                ApplicationData.ApplicationLog.WriteEntry(String.Format("{0}notification delegate is null, ignoring...", "NotifyUpdate: "),
+                Logger.Instance.WriteToLogFile(String.Format("{0}notification delegate is null, ignoring...", "NotifyUpdate: "),
                     EventSeverity.Information);
                 return;
             }
@@ -766,22 +773,22 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             try
             {
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}Warming up and initializing database.",
                         "Warmup: "),
                                                                    EventSeverity.Information);
-                UnifiedSignatureServiceClient.IsSubscribed();
-                Boolean fileTransferState = UnifiedSignatureServiceFileTransferClient.IsAlive();
+                UnifiedSignatureServiceClient.GetUnifiedSignatureServiceClientState(Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId, Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId);
+                Boolean fileTransferState = UnifiedSignatureServiceFileTransferClient.TestState();
                 // The file store and action singletons are only bound after both channels pass
                 // validation, so a failed warmup leaves these properties unset.
                 UnifiedSignatureClientFileStore = UnifiedSignatureClientFileStore.Instance;
                 UnifiedSignatureClientActions = UnifiedSignatureClientActions.Instance;
                 // Initialization is keyed by the description text of the client type; the data
                 // source settings read on the next lines are only valid after this call.
-                UnifiedSignatureClientActions.Instance.Initialize(UnifiedSignatureClientType.GetDescription());
-                UnifiedSignatureClientDataSourceUserAttributes = UnifiedSignatureClientActions.DataSourceUserAttributes;
-                UnifiedSignatureClientDataSourceProviderType = UnifiedSignatureClientActions.DataSourceProviderType;
-                ApplicationData.ApplicationLog.WriteEntry(
+                UnifiedSignatureClientFileStore.UnifiedSignatureClientType = UnifiedSignatureClientType.GetEnumDescription();
+                UnifiedSignatureClientDataSourceUserAttributes = UnifiedSignatureClientActions.GetConfiguredDataSourceUserAttributes();
+                UnifiedSignatureClientDataSourceProviderType = UnifiedSignatureClientActions.GetConfiguredDataSourceProviderType();
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}Warmup and initialization completed.",
                         "Warmup: "),
                                                                    EventSeverity.Information);
@@ -789,7 +796,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (System.ServiceModel.FaultException faultException)
             {
-                ApplicationData.ApplicationLog.WriteEntry(String.Format(
+                Logger.Instance.WriteToLogFile(String.Format(
                     "{0}Unified Signature Service Tester: FaultException. > {1}",
                                   "Warmup: ",
                                   faultException.Message), EventSeverity.Warning);
@@ -799,11 +806,11 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (Exception ex)
             {
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}Unified Signature Service Tester: Failed warmup! > {1}",
                         "Warmup: ",
                         ex.Message),
-                    EventSeverity.Exception);
+                    EventSeverity.Error);
                 throw;
             }
         }
@@ -824,11 +831,11 @@ namespace LordeTro.UnifiedSignature.Client.Models
             {
                 if (UnifiedSignatureServiceClient != null)
                 {
-                    // An open channel is trusted only after a successful IsSubscribed round trip;
+                    // An open channel is trusted only after the service reports this client's state;
                     // a throwing call aborts it and falls through to a rebuild.
                     if (UnifiedSignatureServiceClient.State == CommunicationState.Opened)
                     {
-                        ApplicationData.ApplicationLog.WriteEntry(
+                        Logger.Instance.WriteToLogFile(
                             String.Format("{0}{1}connection is already open.",
                                 queueText,
                                 "ValidateUnifiedSignatureServiceConnection: "),
@@ -837,11 +844,13 @@ namespace LordeTro.UnifiedSignature.Client.Models
                         {
                             // Returns the service's answer as-is, so an open but unsubscribed
                             // channel yields false without reconnecting.
-                            return UnifiedSignatureServiceClient.IsSubscribed();
+                            UnifiedSignatureServiceClientState subscribedState = UnifiedSignatureServiceClient.GetUnifiedSignatureServiceClientState(
+                                Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId, Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId);
+                            return subscribedState == UnifiedSignatureServiceClientState.Active || subscribedState == UnifiedSignatureServiceClientState.Blocked;
                         }
                         catch (Exception ex)
                         {
-                            ApplicationData.ApplicationLog.WriteEntry(
+                            Logger.Instance.WriteException(
                                 ex,
                                 String.Format("{0}{1}aborting faulted connection.",
                                     queueText,
@@ -852,7 +861,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     }
                     else
                     {
-                        ApplicationData.ApplicationLog.WriteEntry(
+                        Logger.Instance.WriteToLogFile(
                                 String.Format("{0}{1}CommunicationState is {2}",
                                     queueText,
                                     "ValidateUnifiedSignatureServiceConnection: ",
@@ -863,7 +872,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     // dropped.
                     if (UnifiedSignatureServiceClient.State == CommunicationState.Faulted)
                     {
-                        ApplicationData.ApplicationLog.WriteEntry(
+                        Logger.Instance.WriteToLogFile(
                             String.Format("{0}{1}Aborting faulted connection.",
                                 queueText,
                                 "ValidateUnifiedSignatureServiceConnection: "),
@@ -918,7 +927,9 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 };
 
                 customBinding.Elements.Add(binaryMEBE);
-                customBinding.Elements.Add(bReBE);
+                // No reliable session: Mono's WCF cannot build a ReliableSessionBindingElement
+                // (NotImplementedException), so the binding goes without bReBE; the service host
+                // binds the same way.
                 customBinding.Elements.Add(tcpBE);
 
                 try
@@ -937,34 +948,36 @@ namespace LordeTro.UnifiedSignature.Client.Models
                                                                                    customBinding, new EndpointAddress(Instance._unifiedSignatureServiceEndPointAddress));
                 }
 
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}OpenConnection: openning connection",
                         queueText),
                     EventSeverity.Information);
 
                 UnifiedSignatureServiceClient.Open();
 
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}OpenConnection: testing connection state",
                         queueText),
                     EventSeverity.Information);
 
-                Boolean state = UnifiedSignatureServiceClient.IsSubscribed();
+                Boolean state = UnifiedSignatureServiceClient.TestState();
 
                 // Resubscribes on every rebuild, because the server-side subscription belonged to
                 // the discarded channel.
-                Instance.UnifiedSignatureClientName = Instance.UnifiedSignatureServiceClient.Subscribe(
+                Instance.UnifiedSignatureServiceClientInformation = Instance.UnifiedSignatureServiceClient.Subscribe(
                     new UnifiedSignatureServiceClientInformation
                     {
-                        UnifiedSignatureServiceClientWindowsIdentityName = WindowsIdentity.GetCurrent() != null
+                        UnifiedSignatureServiceClientInformationName = Instance.UnifiedSignatureClientName,
+                        UnifiedSignatureServiceClientInformationUserName = WindowsIdentity.GetCurrent() != null
                             ? WindowsIdentity.GetCurrent().Name : string.Empty,
-                        UnifiedSignatureServiceClientPlatform =
+                        UnifiedSignatureServiceClientOperatingSystem =
                             String.Format("{0} {1}", Environment.OSVersion.VersionString, Environment.OSVersion.Platform),
-                        UnifiedSignatureServiceClientMachineName = Environment.MachineName,
-                        UnifiedSignatureServiceClientType = Instance.UnifiedSignatureClientType,
-                        UnifiedSignatureServiceClientAssemblyVersion =
+                        UnifiedSignatureServiceClientInformationHostName = Environment.MachineName,
+                        UnifiedSignatureServiceClientInformationClientType = Instance.UnifiedSignatureClientType,
+                        UnifiedSignatureServiceClientInformationVersion =
                             System.Reflection.Assembly.GetExecutingAssembly().GetName().Version
                     });
+                Instance.UnifiedSignatureClientName = Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationName;
                 // A new fault handler is attached to each new channel, so each reconnect arms
                 // exactly one handler for the current channel.
                 Instance.UnifiedSignatureServiceClient.InnerChannel.Faulted += Instance.InnerChannelFaulted;
@@ -973,7 +986,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (EndpointNotFoundException endpointNotFoundException)
             {
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteException(
                     endpointNotFoundException,
                     queueText + "OpenConnection: Endpoint not found",
                     EventSeverity.Error);
@@ -987,7 +1000,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (TimeoutException timeoutException)
             {
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteException(
                     timeoutException,
                     queueText + "OpenConnection: Timeout",
                     EventSeverity.Error);
@@ -999,7 +1012,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (Exception ex)
             {
-                ApplicationData.ApplicationLog.WriteException(
+                Logger.Instance.WriteException(
                     ex,
                     queueText + "OpenConnection failure. CurrentState: " +
                     (UnifiedSignatureServiceClient != null ? UnifiedSignatureServiceClient.State.ToString() : String.Empty));
@@ -1024,25 +1037,25 @@ namespace LordeTro.UnifiedSignature.Client.Models
             try
             {
                 // Same rebuild rules as the notification channel; this channel has no
-                // subscription, so liveness is judged by IsAlive alone.
+                // subscription, so liveness is judged by TestState alone.
                 if (UnifiedSignatureServiceFileTransferClient != null)
                 {
                     if (UnifiedSignatureServiceFileTransferClient.State == CommunicationState.Opened)
                     {
-                        ApplicationData.ApplicationLog.WriteEntry(
+                        Logger.Instance.WriteToLogFile(
                             String.Format("{0}{1}connection is already open.",
                                 queueText,
                                 "ValidateUnifiedSignatureFileTransferServiceConnection: "),
 EventSeverity.Information);
                         try
                         {
-                            // An open channel whose IsAlive returns false is reported as
+                            // An open channel whose TestState returns false is reported as
                             // unavailable and kept, not rebuilt.
-                            return UnifiedSignatureServiceFileTransferClient.IsAlive();
+                            return UnifiedSignatureServiceFileTransferClient.TestState();
                         }
                         catch (Exception ex)
                         {
-                            ApplicationData.ApplicationLog.WriteEntry(
+                            Logger.Instance.WriteException(
                                 ex,
                                 String.Format("{0}{1}aborting faulted connection.",
                                     queueText,
@@ -1053,7 +1066,7 @@ EventSeverity.Information);
                     }
                     else
                     {
-                        ApplicationData.ApplicationLog.WriteEntry(
+                        Logger.Instance.WriteToLogFile(
                                 String.Format("{0}{1}CommunicationState is {2}",
                                     queueText,
                                     "ValidateUnifiedSignatureFileTransferServiceConnection: ",
@@ -1062,7 +1075,7 @@ EventSeverity.Information);
                     }
                     if (UnifiedSignatureServiceFileTransferClient.State == CommunicationState.Faulted)
                     {
-                        ApplicationData.ApplicationLog.WriteEntry(
+                        Logger.Instance.WriteToLogFile(
                             String.Format("{0}{1}Aborting faulted connection.",
                                 queueText,
                                 "ValidateUnifiedSignatureFileTransferServiceConnection: "),
@@ -1073,7 +1086,7 @@ EventSeverity.Information);
                 }
 
                 // Must stay identical to the binding in OpenUnifiedSignatureFileTransferService,
-                // including streamed transfer and no reliable session.
+                // including buffered transfer and no reliable session.
                 var customBinding = new CustomBinding
                 {
                     CloseTimeout = new TimeSpan(0, 0, 30),
@@ -1102,7 +1115,7 @@ EventSeverity.Information);
                     MaxPendingConnections = 100,
                     MaxOutputDelay = new TimeSpan(0, 1, 0),
                     MaxPendingAccepts = 5,
-                    TransferMode = TransferMode.Streamed,
+                    TransferMode = TransferMode.Buffered,
                     ListenBacklog = 10,
                     PortSharingEnabled = false,
                     TeredoEnabled = false
@@ -1122,28 +1135,28 @@ EventSeverity.Information);
                                                 UnifiedEMailSignatureFileTransferClient(customBinding, new EndpointAddress(Instance._unifiedSignatureServiceFileTransferEndPointAddress));
                 }
 
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}OpenConnection: openning connection",
                         queueText),
                     EventSeverity.Information);
 
                 UnifiedSignatureServiceFileTransferClient.Open();
 
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteToLogFile(
                     String.Format("{0}OpenConnection: testing connection state",
                         queueText),
                     EventSeverity.Information);
 
-                // The IsAlive result is ignored; reaching the next line already proves the round
+                // The TestState result is ignored; reaching the next line already proves the round
                 // trip succeeded.
-                Boolean state = UnifiedSignatureServiceFileTransferClient.IsAlive();
+                Boolean state = UnifiedSignatureServiceFileTransferClient.TestState();
                 UnifiedSignatureServiceFileTransferClient.InnerChannel.Faulted += Instance.InnerChannelFaulted;
 
                 return true;
             }
             catch (EndpointNotFoundException endpointNotFoundException)
             {
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteException(
                     endpointNotFoundException,
                     queueText + "OpenConnection: Endpoint not found",
                     EventSeverity.Error);
@@ -1155,7 +1168,7 @@ EventSeverity.Information);
             }
             catch (TimeoutException timeoutException)
             {
-                ApplicationData.ApplicationLog.WriteEntry(
+                Logger.Instance.WriteException(
                     timeoutException,
                     queueText + "OpenConnection: Timeout",
                     EventSeverity.Error);
@@ -1167,7 +1180,7 @@ EventSeverity.Information);
             }
             catch (Exception ex)
             {
-                ApplicationData.ApplicationLog.WriteException(
+                Logger.Instance.WriteException(
                     ex,
                     queueText + "OpenConnection failure. CurrentState: " +
                     (UnifiedSignatureServiceFileTransferClient != null ? UnifiedSignatureServiceFileTransferClient.State.ToString() : String.Empty));
@@ -1190,7 +1203,7 @@ EventSeverity.Information);
         {
             // Runs on whichever channel faulted, yet always rebuilds both, so a fault on one also
             // replaces a healthy other channel.
-            ApplicationData.ApplicationLog.WriteEntry(
+            Logger.Instance.WriteToLogFile(
                 String.Format("{0}The channel faulted!",
                     "InnerChannelFaulted: "),
                 EventSeverity.Information);

@@ -1,23 +1,17 @@
 using System;
-using System.ComponentModel.DataAnnotations;
-using System.ComponentModel.DataAnnotations.Schema;
-using System.Data;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Xml.Serialization;
-using SautinSoft;
-using LordeTro.Shared.Exceptions;
-using LordeTro.Shared.Exceptions.Security;
 using LordeTro.Shared.Infrastructure;
+using LordeTro.Shared.Infrastructure.Helpers;
 using LordeTro.UnifiedSignature.Client.Classes;
 using LordeTro.UnifiedSignature.Common.Classes;
-using LordeTro.UnifiedSignature.Common.Exceptions;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
 using LordeTro.UnifiedSignature.Common.Models.FileIO;
 using LordeTro.UnifiedSignature.Common.Models.Status;
+using LordeTro.Signatures.Common.Classes;
 
 namespace LordeTro.UnifiedSignature.Client.Models
 {
@@ -45,8 +39,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             try
             {
                 // Creating the unified email signature store.
-                FileUtils.WriteUnifiedEventLog(
-                    UnifiedEventLog.Source,
+                Logger.Instance.WriteToLogFile(
                     "UnifiedSignatureClientFileStore: Initializing Unified Signature Client local Email Signatures Store.",
                     EventSeverity.Information);
 
@@ -54,28 +47,28 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 if (!string.IsNullOrEmpty(
                         Environment.GetEnvironmentVariable("LordeTroSignaturesBasePath")))
                 {
-                    _basePath =
-                        Environment.GetEnvironmentVariable("LordeTroSignaturesBasePath").TrimEnd('\\') +
-                        @"\U-BTech Solutions LTD\";
+                    _basePath = Path.Combine(
+                        Environment.GetEnvironmentVariable("LordeTroSignaturesBasePath").TrimEnd('\\'),
+                        "U-BTech Solutions LTD");
                 }
                 else
                 {
                     // By default store all locally downloaded signatures under the common application data.
-                    _basePath =
+                    _basePath = Path.Combine(
                         Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)
-                            .TrimEnd('\\') +
-                        @"\U-BTech Solutions LTD\";
+                            .TrimEnd('\\'),
+                        "U-BTech Solutions LTD");
                 }
                 
                 // By default store all locally downloaded signatures for Outlook under the current user profile signatures appdata roaming.
-                _signaturesBasePath = string.Format(@"{0}\Microsoft\Signatures\", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData).TrimEnd('\\'));
+                _signaturesBasePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData).TrimEnd('\\'), "Microsoft", "Signatures");
 
                 if (!Directory.Exists(_basePath))
                     Directory.CreateDirectory(_basePath);
             }
             catch (Exception ex)
             {
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                Logger.Instance.WriteException(ex,
                     "UnifiedSignatureClientFileStore: ", EventSeverity.Error);
             }
         }
@@ -153,19 +146,19 @@ namespace LordeTro.UnifiedSignature.Client.Models
         {
             try
             {
-                UnifiedSignatureServiceClient.Instance.ValidateSubscription("DownloadEMailSignature: ");
-                UnifiedSignatureServiceClient.Instance.TraceOperation("DownloadEMailSignature: ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection("DownloadEMailSignature: ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureFileTransferServiceConnection("DownloadEMailSignature: ");
 
-                if (UnifiedSignatureServiceClient.Instance.ClientProperties == null || Guid.Empty == UnifiedSignatureServiceClient.Instance.ClientProperties.UnifiedSignatureClientPublicKey)
+                if (UnifiedSignatureClient.Instance.UnifiedSignatureServiceClientInformation == null || Guid.Empty == UnifiedSignatureClient.Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId)
                     throw new Exception(
                         "Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
 
                 //call to verify correctness of file specified.
-                if (!eMailSignature.VerifyUnifiedSignatureServiceObject())
+                if (!EMailSignature.IsValid(eMailSignature))
                     throw new ArgumentException();
 
                 //create the repository folder, if not already was created.
-                UnifiedSignatureServiceAgent.Current.SetClientState(UnifiedSignatureServiceClientStatus.DownloadSignatureStarted);
+                UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureDownloadStarted);
 
                 string eMailSignaturesPath = Path.Combine(_basePath, ServiceBasePath, _emailSignaturesFolderName);
 
@@ -175,9 +168,8 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 }
 
                 // Log the beginning of the process.
-                FileUtils.WriteUnifiedEventLog(
-                    UnifiedEventLog.Source,
-                    $"DownloadEMailSignature: Starting to email signature {eMailSignature.EMailSignatureItemFullName} with name {eMailSignature.EMailSignatureItemName} containing {eMailSignature.EMailSignatureFiles.Count} file(s).",
+                Logger.Instance.WriteToLogFile(
+                    $"DownloadEMailSignature: Starting to email signature {eMailSignature.EMailSignatureItemId} with name {eMailSignature.EMailSignatureName} containing {eMailSignature.EMailSignatureFiles.Count} file(s).",
                     EventSeverity.Information);
 
                 // All email signatures will be downloaded by the UnifiedSignatureServiceClient to the client machine.
@@ -187,9 +179,8 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     )
                 {
                     // Log the start of file download.
-                    FileUtils.WriteUnifiedEventLog(
-                        UnifiedEventLog.Source,
-                        $"DownloadEMailSignature: Downloading email signature file {eMailSignatureFile.EMailSignatureClientFileName} from email signature {eMailSignature.EMailSignatureItemFullName} with name {eMailSignature.EMailSignatureItemName}.",
+                    Logger.Instance.WriteToLogFile(
+                        $"DownloadEMailSignature: Downloading email signature file {eMailSignatureFile.EMailSignatureFileName} from email signature {eMailSignature.EMailSignatureItemId} with name {eMailSignature.EMailSignatureName}.",
                         EventSeverity.Information);
 
                     // Start the download
@@ -197,20 +188,16 @@ namespace LordeTro.UnifiedSignature.Client.Models
                         this.DownloadEmailSignatureFile(eMailSignatureFile, overWriteClientFile, supportResume);
 
                     // If an error occurred while downloading the file escalate the error and resume later.
-                    if (downloadResponse.OperationStatus != UnifiedSignatureServiceOperationStatus.Success)
-                        throw new Exception(downloadResponse.ResponseMessage);
+                    if (downloadResponse.UnifiedSignatureServiceOperationResponseOperationStatus != UnifiedSignatureServiceOperationStatus.Success)
+                        throw new Exception(downloadResponse.UnifiedSignatureServiceOperationResponseOperationResult);
                 }
 
                 // Log the end of download process with success.
-                FileUtils.WriteUnifiedEventLog(
-                    UnifiedEventLog.Source,
-                    $"DownloadEMailSignature: Completed downloading {eMailSignature.EMailSignatureFiles.Count} file(s) in email signature {eMailSignature.EMailSignatureItemFullName} with name {eMailSignature.EMailSignatureItemName}.",
+                Logger.Instance.WriteToLogFile(
+                    $"DownloadEMailSignature: Completed downloading {eMailSignature.EMailSignatureFiles.Count} file(s) in email signature {eMailSignature.EMailSignatureItemId} with name {eMailSignature.EMailSignatureName}.",
                     EventSeverity.Information);
 
-                UnifiedSignatureServiceAgent.Current.SetClientState(UnifiedSignatureServiceClientStatus.DownloadSignatureFinished);
-
-                //Verify we derived the client store of the signature in the service.
-                this.VerifySignatureServerHash(eMailSignaturesPath, eMailSignature);
+                UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureDownloadCompleted);
 
                 return new UnifiedSignatureServiceOperationResponse(
                     UnifiedSignatureServiceOperationStatus.Success,
@@ -218,12 +205,12 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (Exception ex)
             {
-                UnifiedSignatureServiceAgent.Current.SetClientState(UnifiedSignatureServiceClientStatus.DownloadSignatureAborted);
+                UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureDownloadFailed);
 
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                Logger.Instance.WriteException(ex,
                     "DownloadEMailSignature: ", EventSeverity.Error);
                 return new UnifiedSignatureServiceOperationResponse(
-                    UnifiedSignatureServiceOperationStatus.ErrorOccurred,
+                    UnifiedSignatureServiceOperationStatus.Failure,
                     ex.Message);
             }
         }
@@ -239,24 +226,23 @@ namespace LordeTro.UnifiedSignature.Client.Models
             try
             {
                 // Log the search beginning
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"GetLocalEmailSignatureFileFullName: Getting full file name for file GUID {eMailSignatureFile.EMailSignatureItemFullName} and email signature GUID {eMailSignatureFile.EMailSignatureGuid} with name {eMailSignatureFile.EMailSignatureFileName}",
+                Logger.Instance.WriteToLogFile($"GetLocalEmailSignatureFileFullName: Getting full file name for file GUID {eMailSignatureFile.EMailSignatureItemId} and email signature GUID {eMailSignatureFile.EMailSignatureId} with name {eMailSignatureFile.EMailSignatureName}",
                     EventSeverity.Information);
 
                 // Verify the file we need to get the URI for
-                if (!eMailSignatureFile.VerifyUnifiedSignatureServiceObject(false))
+                if (!EMailSignatureFile.IsValid(eMailSignatureFile))
                     throw new ArgumentException();
 
                 // Resolve the email signature cache path
-                if (eMailSignatureFile.IsFonts)
+                if (eMailSignatureFile.EMailSignatureIsSubFolder)
                 {
                     eMailSignatureFileFullName = Path.Combine(new[]
                     {
                         _basePath,
                         ServiceBasePath,
                         _emailSignaturesFolderName,
-                        $"{eMailSignatureFile.EMailSignatureFileName}_{eMailSignatureFile.EMailSignatureFileVersion}",
-                        $"{eMailSignatureFile.EMailSignatureFileName}_{eMailSignatureFile.EMailSignatureFileVersion}"
+                        $"{eMailSignatureFile.EMailSignatureName}_{eMailSignatureFile.EMailSignatureLanguageCode}",
+                        $"{eMailSignatureFile.EMailSignatureName}_{eMailSignatureFile.EMailSignatureLanguageCode}"
                     });
                 }
                 else
@@ -265,28 +251,27 @@ namespace LordeTro.UnifiedSignature.Client.Models
                         _basePath,
                         ServiceBasePath,
                         _emailSignaturesFolderName,
-                        $"{eMailSignatureFile.EMailSignatureFileName}_{eMailSignatureFile.EMailSignatureFileVersion}");
+                        $"{eMailSignatureFile.EMailSignatureName}_{eMailSignatureFile.EMailSignatureLanguageCode}");
                 }
 
                 // Build the full file name.
                 var fileFullName = Path.Combine(
                     eMailSignatureFileFullName,
-                    eMailSignatureFile.EMailSignatureClientFileName
+                    eMailSignatureFile.EMailSignatureFileName
                     );
 
                 // Checking if the file exists - just for logging purposes
                 FileInfo eMailSignatureFileInfo = new FileInfo(fileFullName);
 
                 // Log completion
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"GetLocalEmailSignatureFileFullName:  Resolved full file name for file GUID {eMailSignatureFile.EMailSignatureItemFullName} and email signature GUID {eMailSignatureFile.EMailSignatureGuid} with name {eMailSignatureFile.EMailSignatureFileName} > {fileFullName}. File exists: {eMailSignatureFileInfo.Exists}",
+                Logger.Instance.WriteToLogFile($"GetLocalEmailSignatureFileFullName:  Resolved full file name for file GUID {eMailSignatureFile.EMailSignatureItemId} and email signature GUID {eMailSignatureFile.EMailSignatureId} with name {eMailSignatureFile.EMailSignatureName} > {fileFullName}. File exists: {eMailSignatureFileInfo.Exists}",
                     EventSeverity.Information);
 
                 return fileFullName;
             }
             catch (Exception ex)
             {
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                Logger.Instance.WriteException(ex,
                     "GetLocalEmailSignatureFileFullName: ", EventSeverity.Error);
                 return string.Empty;
             }
@@ -301,8 +286,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
         internal void DirectoryCopy(string sourceDirectoryPath, string targetDirectoryPath, bool copyRecursive = true)
         {
             // Log
-            FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                "DirectoryCopy:  Unified Signature Service Copy Directory starting.",
+            Logger.Instance.WriteToLogFile("DirectoryCopy:  Unified Signature Service Copy Directory starting.",
                 EventSeverity.Information);
 
             try
@@ -312,15 +296,14 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     throw new Exception("Source Directory and Target Directory paths must be provided and cannot be null or empty.");
 
                 // Start the copy operation
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"DirectoryCopy:  Unified Signature Service Copy Directory from {sourceDirectoryPath} to {targetDirectoryPath}, recursively: {copyRecursive}.",
+                Logger.Instance.WriteToLogFile($"DirectoryCopy:  Unified Signature Service Copy Directory from {sourceDirectoryPath} to {targetDirectoryPath}, recursively: {copyRecursive}.",
                     EventSeverity.Information);
 
-                FileUtils.DirectoryCopy(sourceDirectoryPath, targetDirectoryPath, copyRecursive, true);
+                FileIo.CopyFolder(sourceDirectoryPath, targetDirectoryPath, copyRecursive, true);
             }
             catch (Exception ex)
             {
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                Logger.Instance.WriteException(ex,
                     "DirectoryCopy: ", EventSeverity.Error);
             }
         }
@@ -334,8 +317,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
         internal void CleanOldEmailSignatureFiles(string targetDirectoryPath, TimeSpan lastAccessed, bool deleteRecursive = true)
         {
             // Log
-            FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                "CleanOldEmailSignatureFiles:  Unified Signature Service Directory Cleaning starting.",
+            Logger.Instance.WriteToLogFile("CleanOldEmailSignatureFiles:  Unified Signature Service Directory Cleaning starting.",
                 EventSeverity.Information);
 
             try
@@ -344,8 +326,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     throw new Exception("Target Directory path must be provided and cannot be null or empty.");
 
                 // Log
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"CleanOldEmailSignatureFiles:  Unified Signature Service Directory Cleaning folder {targetDirectoryPath}, recursively: {deleteRecursive}.",
+                Logger.Instance.WriteToLogFile($"CleanOldEmailSignatureFiles:  Unified Signature Service Directory Cleaning folder {targetDirectoryPath}, recursively: {deleteRecursive}.",
                     EventSeverity.Information);
 
                 var currentDirectory = new DirectoryInfo(targetDirectoryPath);
@@ -366,8 +347,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                         DateTime.UtcNow.Subtract(lastAccessed))
                     {
                         // Log
-                        FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                            $"CleanOldEmailSignatureFiles:  Unified Signature Service deleting file {file.FullName} accessed last {file.LastAccessTime}.",
+                        Logger.Instance.WriteToLogFile($"CleanOldEmailSignatureFiles:  Unified Signature Service deleting file {file.FullName} accessed last {file.LastAccessTime}.",
                             EventSeverity.Information);
                         file.Delete();
                     }
@@ -385,8 +365,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                         DateTime.UtcNow.Subtract(lastAccessed))
                     {
                         // Log
-                        FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                            $"CleanOldEmailSignatureFiles:  Unified Signature Service delete folder {subDir.FullName} accessed last {subDir.LastAccessTime}.",
+                        Logger.Instance.WriteToLogFile($"CleanOldEmailSignatureFiles:  Unified Signature Service delete folder {subDir.FullName} accessed last {subDir.LastAccessTime}.",
                             EventSeverity.Information);
                         subDir.Delete(true);
                     }
@@ -394,7 +373,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (Exception ex)
             {
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                Logger.Instance.WriteException(ex,
                     "CleanOldEmailSignatureFiles: ", EventSeverity.Error);
             }
         }
@@ -410,7 +389,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             try
             {
                 // Make sure that the email signature objects to copy is of a valid type.
-                if (!eMailSignature.VerifyUnifiedSignatureServiceObject())
+                if (!EMailSignature.IsValid(eMailSignature))
                     throw new ArgumentException();
 
                 // Build the path to the typed client store
@@ -423,14 +402,13 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 if (!Directory.Exists(eMailSignaturesPath))
                     return true;
 
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"DeleteCachedEmailSignatureFromClientCache: Building path for locally stored email signature {eMailSignature.EMailSignatureItemName} with GUID {eMailSignature.EMailSignatureItemFullName}.",
+                Logger.Instance.WriteToLogFile($"DeleteCachedEmailSignatureFromClientCache: Building path for locally stored email signature {eMailSignature.EMailSignatureName} with GUID {eMailSignature.EMailSignatureItemId}.",
                     EventSeverity.Information);
 
                 // Build the full local path to the specific email signature within the typed client store
                 string localCachedEmailSignatureTargetPath = Path.Combine(
                     eMailSignaturesPath,
-                    $"{eMailSignature.EMailSignatureItemName}_{eMailSignature.EMailSignatureLanguage.CultureName}");
+                    $"{eMailSignature.EMailSignatureName}_{eMailSignature.EMailSignatureLanguage.EMailSignatueLanguageCode}");
 
                 // If not exists there is nothing we need to do - all work done.
                 if (!Directory.Exists(localCachedEmailSignatureTargetPath))
@@ -442,7 +420,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (Exception ex)
             {
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                Logger.Instance.WriteException(ex,
                     "DeleteCachedEmailSignatureFromClientCache: ", EventSeverity.Error);
                 return false;
             }
@@ -460,26 +438,25 @@ namespace LordeTro.UnifiedSignature.Client.Models
         {
             try
             {
-                if(!remoteEMailSignature.VerifyUnifiedSignatureServiceObject() || !localClientEMailSignature.VerifyUnifiedSignatureServiceObject())
+                if(!EMailSignature.IsValid(remoteEMailSignature) || !EMailSignature.IsValid(localClientEMailSignature))
                     throw new ArgumentException();
 
-                // Compare the serialized package
-                if (!remoteEMailSignature.CompareEmailSignature(
-                    localClientEMailSignature.EMailSignatureSerialization,
-                    localClientEMailSignature.EMailSignatureSerializationHash))
+                // Compare the change time and update sequence number
+                if (!remoteEMailSignature.IsChanged(
+                    localClientEMailSignature.EMailSignatureItemLastChanged,
+                    localClientEMailSignature.EMailSignatureItemUsn))
                     return false;
 
                 // Remove the outdated local signature now.
                 using (
                     UnifiedSignatureClientContext db =
-                        UnifiedSignatureClientContext.Create(this.ConstructClientConnectionString()))
+                        new UnifiedSignatureClientContext(this.ConstructClientConnectionString()))
                 {
-                    FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                        $"CompareLocalRemoteEmailSignatures: Existing email signature with name {localClientEMailSignature.EMailSignatureItemName} and GUID {localClientEMailSignature.EMailSignatureItemFullName} was different from the one in the service.",
+                    Logger.Instance.WriteToLogFile($"CompareLocalRemoteEmailSignatures: Existing email signature with name {localClientEMailSignature.EMailSignatureName} and GUID {localClientEMailSignature.EMailSignatureItemId} was different from the one in the service.",
                         EventSeverity.Information);
 
                     // Attach the local signature to the context
-                    UnifiedSignatureClientEMailSignature oldEmailSignature = db.UnifiedSignatureClientEMailSignatures.Attach(localClientEMailSignature);
+                    UnifiedSignatureClientEMailSignature oldEmailSignature = db.ClientEMailSignatures.Attach(localClientEMailSignature);
 
                     // Mark the entity object as deleted.
                     ((IObjectContextAdapter)db).ObjectContext.DeleteObject(localClientEMailSignature);
@@ -490,8 +467,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     // Persist the deletion to the local store
                     int recordsDeleted = db.SaveChanges();
 
-                    FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                        $"CompareLocalRemoteEmailSignatures: Replacing email signature with name {localClientEMailSignature.EMailSignatureItemName} and GUID {localClientEMailSignature.EMailSignatureItemFullName} with newer service configuration.",
+                    Logger.Instance.WriteToLogFile($"CompareLocalRemoteEmailSignatures: Replacing email signature with name {localClientEMailSignature.EMailSignatureName} and GUID {localClientEMailSignature.EMailSignatureItemId} with newer service configuration.",
                         EventSeverity.Information);
 
                     return true; //continue processing - remote and local are different.
@@ -499,7 +475,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (Exception ex)
             {
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                Logger.Instance.WriteException(ex,
                     "CompareLocalRemoteEmailSignatures: ", EventSeverity.Error);
 
                 return true; //continue process in case of error as well. When we don't know - just continue the package it validation.
@@ -516,25 +492,24 @@ namespace LordeTro.UnifiedSignature.Client.Models
         {
             try
             {
-                if (!eMailSignature.VerifyUnifiedSignatureServiceObject())
+                if (!EMailSignature.IsValid(eMailSignature))
                     throw new ArgumentException();
 
                 // Log the request.
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"ConfigureEMailSignature: Requested configuration for email signature {eMailSignature.EMailSignatureItemName} with GUID {eMailSignature.EMailSignatureItemFullName}.",
+                Logger.Instance.WriteToLogFile($"ConfigureEMailSignature: Requested configuration for email signature {eMailSignature.EMailSignatureName} with GUID {eMailSignature.EMailSignatureItemId}.",
                     EventSeverity.Information);
 
-                if (string.IsNullOrEmpty(eMailSignature.EMailSignature1))
+                if (string.IsNullOrEmpty(eMailSignature.EMailSignatureUserHtml))
                     throw new Exception("Email Signature did not contain any valid HTML code for the current user.");
 
                 // Open signature store to perform update
                 using (
                     UnifiedSignatureClientContext db =
-                        UnifiedSignatureClientContext.Create(this.ConstructClientConnectionString()))
+                        new UnifiedSignatureClientContext(this.ConstructClientConnectionString()))
                 {
                     // Get the existing email signature to reconfigure from the Signature Client Store.
                     var oldEmailSignature =
-                        db.UnifiedSignatureClientEMailSignatures.Where(
+                        db.ClientEMailSignatures.Where(
                             uscems => uscems.EMailSignatureItemId == eMailSignature.EMailSignatureItemId)
                             .Include(uscemsl => uscemsl.EMailSignatureLanguage)
                             .Include(uscemsf => uscemsf.EMailSignatureFiles).FirstOrDefault();
@@ -543,35 +518,35 @@ namespace LordeTro.UnifiedSignature.Client.Models
                         throw new ArgumentException();
 
                     // Log the configuration initialization.
-                    FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                        $"ConfigureEMailSignature: Staring to configure email signature {eMailSignature.EMailSignatureItemName} with GUID {eMailSignature.EMailSignatureItemFullName} containing {eMailSignature.EMailSignatureFiles.Count} files.",
+                    Logger.Instance.WriteToLogFile($"ConfigureEMailSignature: Staring to configure email signature {eMailSignature.EMailSignatureName} with GUID {eMailSignature.EMailSignatureItemId} containing {eMailSignature.EMailSignatureFiles.Count} files.",
                         EventSeverity.Information);
 
                     // Attach the old email signature object to the entity data context.
                     UnifiedSignatureClientEMailSignature eMailSignatureToDelete =
-                        db.UnifiedSignatureClientEMailSignatures.Attach(oldEmailSignature);
+                        db.ClientEMailSignatures.Attach(oldEmailSignature);
 
-                    // Verify there is an email signature local path for the configuration.
-                    if (string.IsNullOrEmpty(this.RemoteEMailSignatureClientStorePath(eMailSignature)))
+                    // Copy the signature to the mail client's signatures location; an empty path
+                    // means it was not downloaded locally.
+                    if (string.IsNullOrEmpty(this.CopyEmailSignatureToEmailSignaturesLocation(eMailSignature)))
                         throw new Exception(
                             "Email Signature was not downloaded locally to the unified signature service client.");
 
                     // Mark the signature as verified.
-                    oldEmailSignature.EMailSignatureClientVerified = true;
+                    oldEmailSignature.IsEmailSignatureDownloaded = true;
 
                     // Check if now the signature should be configured for the current user.
-                    if (eMailSignature.Configured)
+                    if (eMailSignature.EMailSignatureConfigureForNewEmails || eMailSignature.EMailSignatureConfigureForReplyForward)
                     {
                         // Update the configuration flag for the signature.
-                        oldEmailSignature.Configured = true;
+                        oldEmailSignature.IsEmailSignatureConfigured = GlobalFunctions.RegisterEmailSignature(eMailSignature);
 
                         // Update the signature status.
-                        oldEmailSignature.EMailSignatureClientStatus =
-                            UnifiedSignatureServiceClientStatus.RemoteEMailSignatureConfigurationPending;
+                        oldEmailSignature.RemovalStatus =
+                            UnifiedSignatureServiceClientStatus.NotApplicable;
 
                         // Update the signature target status.
-                        oldEmailSignature.EMailSignatureClientTargetStatus =
-                            UnifiedSignatureServiceClientStatus.RemoteEMailSignatureConfigured;
+                        oldEmailSignature.ConfigurationStatus =
+                            UnifiedSignatureServiceClientStatus.EmailSignatureConfigurationSucceeded;
                     }
 
                     // Ensure all changes are persisted in the local cache.
@@ -581,7 +556,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     int recordsSaved = db.SaveChanges();
                 }
 
-                UnifiedSignatureServiceClient.Instance.ServiceAgent.SetClientState(UnifiedSignatureServiceClientStatus.RemoteEMailSignatureConfigured);
+                UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureConfigurationSucceeded);
 
                 return new UnifiedSignatureServiceOperationResponse(
                     UnifiedSignatureServiceOperationStatus.Success,
@@ -589,11 +564,11 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (Exception ex)
             {
-                UnifiedSignatureServiceClient.Instance.ServiceAgent.SetClientState(UnifiedSignatureServiceClientStatus.RemoteEMailSignatureConfigurationFailed);
+                UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureConfigurationFailed);
 
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                Logger.Instance.WriteException(ex,
                     "ConfigureEMailSignature: ", EventSeverity.Error);
-                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.ErrorOccurred, ex.Message);
+                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure, ex.Message);
             }
         }
 
@@ -607,22 +582,21 @@ namespace LordeTro.UnifiedSignature.Client.Models
         {
             try
             {
-                if (!eMailSignature.VerifyUnifiedSignatureServiceObject())
+                if (!EMailSignature.IsValid(eMailSignature))
                     throw new ArgumentException();
 
                 // Log the request.
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"UnConfigureEmailSignature: Requested unconfiguration for email signature {eMailSignature.EMailSignatureItemName} with GUID {eMailSignature.EMailSignatureItemFullName}.",
+                Logger.Instance.WriteToLogFile($"UnConfigureEmailSignature: Requested unconfiguration for email signature {eMailSignature.EMailSignatureName} with GUID {eMailSignature.EMailSignatureItemId}.",
                     EventSeverity.Information);
 
                 // Update the local signature store now.
                 using (
                     UnifiedSignatureClientContext db =
-                        UnifiedSignatureClientContext.Create(this.ConstructClientConnectionString()))
+                        new UnifiedSignatureClientContext(this.ConstructClientConnectionString()))
                 {
                     // Get the existing email signature to reconfigure from the Signature Client Store.
                     var oldEmailSignature =
-                        db.UnifiedSignatureClientEMailSignatures.Where(
+                        db.ClientEMailSignatures.Where(
                             uscems => uscems.EMailSignatureItemId == eMailSignature.EMailSignatureItemId)
                             .Include(uscemsl => uscemsl.EMailSignatureLanguage)
                             .Include(uscemsf => uscemsf.EMailSignatureFiles).FirstOrDefault();
@@ -631,37 +605,36 @@ namespace LordeTro.UnifiedSignature.Client.Models
                         throw new ArgumentException();
 
                     // Log the configuration initialization.
-                    FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                        $"UnConfigureEmailSignature: Staring to unconfigure email signature {eMailSignature.EMailSignatureItemName} with GUID {eMailSignature.EMailSignatureItemFullName} containing {eMailSignature.EMailSignatureFiles.Count} files.",
+                    Logger.Instance.WriteToLogFile($"UnConfigureEmailSignature: Staring to unconfigure email signature {eMailSignature.EMailSignatureName} with GUID {eMailSignature.EMailSignatureItemId} containing {eMailSignature.EMailSignatureFiles.Count} files.",
                         EventSeverity.Information);
 
                     // Attach the old email signature object to the entity data context.
                     UnifiedSignatureClientEMailSignature eMailSignatureToDelete =
-                        db.UnifiedSignatureClientEMailSignatures.Attach(oldEmailSignature);
+                        db.ClientEMailSignatures.Attach(oldEmailSignature);
 
-                    // Check if removing an signature already removed or if was assigned explicitly to another signature.
-                    if (this.IsSignatureConfigured(eMailSignature))
+                    // Check if removing a signature that is configured here at all.
+                    if (oldEmailSignature.IsEmailSignatureConfigured)
                     {
-                        // Check if this was the configuration installation package.
-                        if (this.IsSignatureConfigurationPackage(eMailSignature))
+                        // Remove the installed files from the mail client's signatures location.
+                        if (this.DeleteEmailSignatureFromClient(eMailSignature))
                         {
-                            // Clear the verification for this package
-                            oldEmailSignature.EMailSignatureClientVerified = false;
+                            // Clear the removal status for this package
+                            oldEmailSignature.RemovalStatus = UnifiedSignatureServiceClientStatus.EmailSignatureRemovalSucceeded;
                         }
 
-                        // Check if the package is the configuration package or it changed to another signature.
-                        if (eMailSignature.IsSignatureClientDeployedPackage())
+                        // Remove the signature from the mail profiles and policies.
+                        if (GlobalFunctions.UnRegisterEmailSignature(eMailSignature))
                         {
                             // Turn off the configuration for this package
-                            oldEmailSignature.Configured = false;
+                            oldEmailSignature.IsEmailSignatureConfigured = false;
 
                             // Package not deployed anymore.
-                            oldEmailSignature.EMailSignatureClientStatus =
-                                UnifiedSignatureServiceClientStatus.RemoteEMailSignatureUnConfigured;
+                            oldEmailSignature.RemovalStatus =
+                                UnifiedSignatureServiceClientStatus.EmailSignatureRemovalSucceeded;
 
                             // Move to config state for future deployment retrys.
-                            oldEmailSignature.EMailSignatureClientTargetStatus =
-                                UnifiedSignatureServiceClientStatus.RemoteEMailSignatureConfigurationPending;
+                            oldEmailSignature.ConfigurationStatus =
+                                UnifiedSignatureServiceClientStatus.Updating;
                         }
                     }
 
@@ -672,7 +645,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     int recordsSaved = db.SaveChanges();
                 }
 
-                UnifiedSignatureServiceClient.Instance.ServiceAgent.SetClientState(UnifiedSignatureServiceClientStatus.RemoteEMailSignatureUnConfigured);
+                UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureRemovalSucceeded);
 
                 return new UnifiedSignatureServiceOperationResponse(
                     UnifiedSignatureServiceOperationStatus.Success,
@@ -680,12 +653,12 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (Exception ex)
             {
-                UnifiedSignatureServiceClient.Instance.ServiceAgent.SetClientState(
-                    UnifiedSignatureServiceClientStatus.RemoteEMailSignatureUnConfigurationFailed);
+                UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(
+                    UnifiedSignatureServiceClientStatus.EmailSignatureRemovalFailed);
 
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                Logger.Instance.WriteException(ex,
                     "UnConfigureEmailSignature: ", EventSeverity.Error);
-                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.ErrorOccurred, ex.Message);
+                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure, ex.Message);
             }
         }
         
@@ -701,16 +674,16 @@ namespace LordeTro.UnifiedSignature.Client.Models
         {
             try
             {
-                if (!remoteEmailSignatureToVerify.VerifyUnifiedSignatureServiceObject() || !localEmailSignatureToVerify.VerifyUnifiedSignatureServiceObject())
+                if (!EMailSignature.IsValid(remoteEmailSignatureToVerify) || !EMailSignature.IsValid(localEmailSignatureToVerify))
                     throw new ArgumentException();
 
                 using (
                     UnifiedSignatureClientContext db =
-                        UnifiedSignatureClientContext.Create(this.ConstructClientConnectionString()))
+                        new UnifiedSignatureClientContext(this.ConstructClientConnectionString()))
                 {
                     //locate the signature in the cache.
                     var eMailSignature =
-                        db.UnifiedSignatureClientEMailSignatures.AsNoTracking().Where(
+                        db.ClientEMailSignatures.AsNoTracking().Where(
                             uscems => uscems.EMailSignatureItemId == localEmailSignatureToVerify.EMailSignatureItemId)
                             .Include(uscemsl => uscemsl.EMailSignatureLanguage)
                             .Include(uscemsf => uscemsf.EMailSignatureFiles).FirstOrDefault();
@@ -718,45 +691,41 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     if (eMailSignature == null)
                         throw new ArgumentException();
 
-                    FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                        $"VerifyDownloadedEMailSignature: Requested verification for email signature {eMailSignature.EMailSignatureItemName} with GUID {eMailSignature.EMailSignatureItemFullName}.",
+                    Logger.Instance.WriteToLogFile($"VerifyDownloadedEMailSignature: Requested verification for email signature {eMailSignature.EMailSignatureName} with GUID {eMailSignature.EMailSignatureItemId}.",
                         EventSeverity.Information);
 
                     // Verify the identical package signature size.
-                    if (remoteEmailSignatureToVerify.EMailSignatureSerializationLength !=
-                        eMailSignature.EMailSignatureSerializationLength)
+                    if (remoteEmailSignatureToVerify.EMailSignatureTotalLength !=
+                        eMailSignature.EMailSignatureTotalLength)
                     {
-                        FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                            $"VerifyDownloadedEMailSignature: Email Signature {eMailSignature.EMailSignatureItemName} with GUID {eMailSignature.EMailSignatureItemFullName} has a package size of {remoteEmailSignatureToVerify.EMailSignatureSerializationLength} which is different than local package size {eMailSignature.EMailSignatureSerializationLength}. Will purge and re-download.",
+                        Logger.Instance.WriteToLogFile($"VerifyDownloadedEMailSignature: Email Signature {eMailSignature.EMailSignatureName} with GUID {eMailSignature.EMailSignatureItemId} has a package size of {remoteEmailSignatureToVerify.EMailSignatureTotalLength} which is different than local package size {eMailSignature.EMailSignatureTotalLength}. Will purge and re-download.",
                             EventSeverity.Information);
 
                         // Call to transfer the email signature file
-                        var downloadEMailSignatureFilingOperationResponse = UnifiedSignatureServiceClient.Instance.ServiceAgent.DownloadEMailSignatureFile(eMailSignature);
+                        var downloadEMailSignatureFilingOperationResponse = this.DownloadEMailSignature(eMailSignature, true);
 
                         // Failure - stop here.
-                        if (downloadEMailSignatureFilingOperationResponse.OperationStatus !=
+                        if (downloadEMailSignatureFilingOperationResponse.UnifiedSignatureServiceOperationResponseOperationStatus !=
                             UnifiedSignatureServiceOperationStatus.Success)
                         {
-                            FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                                $"VerifyDownloadedEMailSignature: Re-Download after verification failed for email signature {eMailSignature.EMailSignatureItemName} with GUID {eMailSignature.EMailSignatureItemFullName}.\n\r{downloadEMailSignatureFilingOperationResponse.ResponseMessage}",
+                            Logger.Instance.WriteToLogFile($"VerifyDownloadedEMailSignature: Re-Download after verification failed for email signature {eMailSignature.EMailSignatureName} with GUID {eMailSignature.EMailSignatureItemId}.\n\r{downloadEMailSignatureFilingOperationResponse.UnifiedSignatureServiceOperationResponseOperationResult}",
                                 EventSeverity.Information);
-                            UnifiedSignatureServiceClient.Instance.ServiceAgent.SetClientState(UnifiedSignatureServiceClientStatus.DownloadSignatureAborted);
-                            return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.ErrorOccurred,
-                                UnifiedSignatureServiceClientStatus.DownloadSignatureAborted.ToString());
+                            UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureDownloadFailed);
+                            return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure,
+                                UnifiedSignatureServiceClientStatus.EmailSignatureDownloadFailed.GetEnumDescription());
                         }
 
-                        FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                            $"VerifyDownloadedEMailSignature: Email Signature {eMailSignature.EMailSignatureItemName} with GUID {eMailSignature.EMailSignatureItemFullName} was re-downloaded successfully.",
+                        Logger.Instance.WriteToLogFile($"VerifyDownloadedEMailSignature: Email Signature {eMailSignature.EMailSignatureName} with GUID {eMailSignature.EMailSignatureItemId} was re-downloaded successfully.",
                             EventSeverity.Information);
 
                         // Set the signature length in the client data store.
-                        eMailSignature.EMailSignatureSerializationLength =
-                            remoteEmailSignatureToVerify.EMailSignatureSerializationLength;
+                        eMailSignature.EMailSignatureTotalLength =
+                            remoteEmailSignatureToVerify.EMailSignatureTotalLength;
 
-                        db.UnifiedSignatureClientEMailSignatures.Attach(eMailSignature);
+                        db.ClientEMailSignatures.Attach(eMailSignature);
 
                         // Mark the signature as verified.
-                        eMailSignature.EMailSignatureClientVerified = true;
+                        eMailSignature.IsEmailSignatureDownloaded = true;
 
                         // Ensure all changes are persisted in the local cache.
                         db.ChangeTracker.DetectChanges();
@@ -764,24 +733,24 @@ namespace LordeTro.UnifiedSignature.Client.Models
                         // Persist the changes to the local store
                         int recordsUpdated = db.SaveChanges();
 
-                        UnifiedSignatureServiceClient.Instance.ServiceAgent.SetClientState(UnifiedSignatureServiceClientStatus.DownloadSignatureFinished);
+                        UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureDownloadCompleted);
 
                         return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Success,
-                            UnifiedSignatureServiceClientStatus.DownloadSignatureFinished.ToString());
+                            UnifiedSignatureServiceClientStatus.EmailSignatureDownloadCompleted.GetEnumDescription());
                     }
 
-                    UnifiedSignatureServiceClient.Instance.ServiceAgent.SetClientState(UnifiedSignatureServiceClientStatus.DownloadSignatureFinished);
+                    UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.EmailSignatureDownloadCompleted);
                     return new UnifiedSignatureServiceOperationResponse(
                         UnifiedSignatureServiceOperationStatus.Success,
-                        UnifiedSignatureServiceClientStatus.DownloadSignatureFinished.ToString());
+                        UnifiedSignatureServiceClientStatus.EmailSignatureDownloadCompleted.GetEnumDescription());
                 }
             }
             catch (Exception ex)
             {
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                Logger.Instance.WriteException(ex,
                     "VerifyDownloadedEMailSignature: ", EventSeverity.Error);
 
-                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.ErrorOccurred,
+                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure,
                     ex.Message);
             }
         }
@@ -811,40 +780,38 @@ namespace LordeTro.UnifiedSignature.Client.Models
             try
             {
                 // Log the request.
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"DeleteCachedEmailSignatureFromClient: Requested deletion for email signature {eMailSignature.EMailSignatureItemFullName} with name {eMailSignature.EMailSignatureItemName}",
+                Logger.Instance.WriteToLogFile($"DeleteCachedEmailSignatureFromClient: Requested deletion for email signature {eMailSignature.EMailSignatureItemId} with name {eMailSignature.EMailSignatureName}",
                     EventSeverity.Information);
 
                 // Make sure that the email signature object is of a valid type.
-                if (!eMailSignature.VerifyUnifiedSignatureServiceObject())
+                if (!EMailSignature.IsValid(eMailSignature))
                     throw new ArgumentException();
 
                 // Build the full local path to the specific email signature within the signatures location
                 string localCachedEmailSignatureTargetPath = Path.Combine(
                     _signaturesBasePath,
-                    $"{eMailSignature.EMailSignatureItemName}_{eMailSignature.EMailSignatureLanguage.CultureName}");
+                    $"{eMailSignature.EMailSignatureName}_{eMailSignature.EMailSignatureLanguage.EMailSignatueLanguageCode}");
 
                 if (!Directory.Exists(localCachedEmailSignatureTargetPath))
                     return true;
 
                 // Log the request.
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"DeleteCachedEmailSignatureFromClient: Storage location for email signature {eMailSignature.EMailSignatureItemFullName} with name {eMailSignature.EMailSignatureItemName} is {_signaturesBasePath}",
+                Logger.Instance.WriteToLogFile($"DeleteCachedEmailSignatureFromClient: Storage location for email signature {eMailSignature.EMailSignatureItemId} with name {eMailSignature.EMailSignatureName} is {_signaturesBasePath}",
                     EventSeverity.Information);
 
                 Directory.Delete(localCachedEmailSignatureTargetPath, true);
 
                 // Delete the other unnecessary files.
-                foreach (EMailSignatureFile eMailSignatureFile in eMailSignature.EMailSignatureFiles.Where(emsf => emsf.IsFonts == false))
+                foreach (EMailSignatureFile eMailSignatureFile in eMailSignature.EMailSignatureFiles.Where(emsf => emsf.EMailSignatureIsSubFolder == false))
                 {
                     var fileName = Path.Combine(
                         _signaturesBasePath,
-                        eMailSignatureFile.EMailSignatureClientFileName);
+                        eMailSignatureFile.EMailSignatureFileName);
 
                     File.Delete(fileName);
 
                     if (eMailSignatureFile.EMailSignatureFileType ==
-                        UnifiedSignatureServiceEmailSignatureFileType.HTML)
+                        UnifiedSignatureServiceEmailSignatureFileType.HtmlFile)
                     {
                         File.Delete(Path.ChangeExtension(fileName, "rtf"));
                         File.Delete(Path.ChangeExtension(fileName, "txt"));
@@ -855,7 +822,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (Exception ex)
             {
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                Logger.Instance.WriteException(ex,
                     "DeleteCachedEmailSignatureFromClient: ", EventSeverity.Error);
                 return false;
             }
@@ -870,17 +837,15 @@ namespace LordeTro.UnifiedSignature.Client.Models
             try
             {
                 // Log the request.
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"CopyEmailSignatureToEmailSignaturesLocation: Requested extraction for email signature {eMailSignature.EMailSignatureItemFullName} with name {eMailSignature.EMailSignatureItemName}",
+                Logger.Instance.WriteToLogFile($"CopyEmailSignatureToEmailSignaturesLocation: Requested extraction for email signature {eMailSignature.EMailSignatureItemId} with name {eMailSignature.EMailSignatureName}",
                     EventSeverity.Information);
 
                 // Make sure that the email signature objects to copy is of a valid type.
-                if (!eMailSignature.VerifyUnifiedSignatureServiceObject())
+                if (!EMailSignature.IsValid(eMailSignature))
                     throw new ArgumentException();
 
                 // Log the request.
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"CopyEmailSignatureToEmailSignaturesLocation: Storage location for email signature {eMailSignature.EMailSignatureItemFullName} with name {eMailSignature.EMailSignatureItemName} will be {_signaturesBasePath}",
+                Logger.Instance.WriteToLogFile($"CopyEmailSignatureToEmailSignaturesLocation: Storage location for email signature {eMailSignature.EMailSignatureItemId} with name {eMailSignature.EMailSignatureName} will be {_signaturesBasePath}",
                     EventSeverity.Information);
 
                 // Build the full local path to the specific email signature within the typed client store
@@ -888,7 +853,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     _basePath,
                     ServiceBasePath,
                     _emailSignaturesFolderName,
-                    $"{eMailSignature.EMailSignatureItemName}_{eMailSignature.EMailSignatureLanguage.CultureName}");
+                    $"{eMailSignature.EMailSignatureName}_{eMailSignature.EMailSignatureLanguage.EMailSignatueLanguageCode}");
 
                 if (!Directory.Exists(localCachedEmailSignatureSourcePath))
                     throw new Exception(
@@ -896,7 +861,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
 
                 if (Directory.Exists(_signaturesBasePath))
                 {
-                    if (UnifiedSignatureServiceClient.Instance.UnConfigureSignaturesAllowed)
+                    if (UnifiedSignatureClient.Instance.UnifiedSignatureServiceDeleteExistingSignatures)
                     {
                         Directory.Delete(_signaturesBasePath, true);
                         Directory.CreateDirectory(_signaturesBasePath);
@@ -904,7 +869,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 }
 
                 Directory.CreateDirectory(
-                    Path.Combine(_signaturesBasePath, $"{eMailSignature.EMailSignatureItemName}_{eMailSignature.EMailSignatureLanguage.CultureName}"));
+                    Path.Combine(_signaturesBasePath, $"{eMailSignature.EMailSignatureName}_{eMailSignature.EMailSignatureLanguage.EMailSignatueLanguageCode}"));
 
                 // Copy every file of the signature and convert the HTML signature.
                 foreach (var eMailSignatureFile in eMailSignature.EMailSignatureFiles.OrderBy(emsf => emsf.EMailSignatureFileType))
@@ -914,46 +879,43 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     string localSignatureFile;
 
                     // For fonts use a different path
-                    if (eMailSignatureFile.IsFonts)
+                    if (eMailSignatureFile.EMailSignatureIsSubFolder)
                     {
                         localSignatureFile = Path.Combine(
                             _signaturesBasePath,
-                            $"{eMailSignature.EMailSignatureItemName}_{eMailSignature.EMailSignatureLanguage.CultureName}",
-                            eMailSignatureFile.EMailSignatureClientFileName);
+                            $"{eMailSignature.EMailSignatureName}_{eMailSignature.EMailSignatureLanguage.EMailSignatueLanguageCode}",
+                            eMailSignatureFile.EMailSignatureFileName);
                     }
                     else
                     {
                         localSignatureFile = Path.Combine(
                             _signaturesBasePath,
-                            eMailSignatureFile.EMailSignatureClientFileName);
+                            eMailSignatureFile.EMailSignatureFileName);
                     }
 
                     // Copy the local cache file to the local signatures target file.
                     File.Copy(localCachedSignatureFile, localSignatureFile, true);
 
                     // Verify we do not work with empty signature.
-                    if (!string.IsNullOrEmpty(eMailSignature.EMailSignature1))
+                    if (!string.IsNullOrEmpty(eMailSignature.EMailSignatureUserHtml))
                     {
                         // Also covert the HTML signature to RTF.
                         if (eMailSignatureFile.EMailSignatureFileType ==
-                            UnifiedSignatureServiceEmailSignatureFileType.HTML)
+                            UnifiedSignatureServiceEmailSignatureFileType.HtmlFile)
                         {
-                            // Fix up the paths to the locally installed signature files
+                            // The user's signature refers to its files relative to the signatures
+                            // location they were copied to above, so it is installed as it is.
                             string normalizedSignature =
-                                eMailSignature.EMailSignature1.ReplaceAndRemove(
-                                    _signaturesBasePath,
-                                    Path.Combine(
-                                        _signaturesBasePath,
-                                        $"{eMailSignature.EMailSignatureItemName}_{eMailSignature.EMailSignatureLanguage.CultureName}"),
-                                    eMailSignatureFile.EMailSignatureClientFileName,
-                                    true,
-                                    false);
+                                eMailSignature.EMailSignatureUserHtml;
 
                             if (!string.IsNullOrEmpty(normalizedSignature))
                             {
+                                // The installed HTML is the user's signature, placeholders filled in.
+                                File.WriteAllText(localSignatureFile, normalizedSignature);
+
                                 SautinSoft.HtmlToRtf converter = new SautinSoft.HtmlToRtf();
                                 // Enter your serial key for the component:
-                                converter.Serial = ClientToolset.Instance.UnifiedSignatureClientGetInfo;
+                                converter.Serial = Properties.Settings.Default.HtmlToRtfSerial;
                                 converter.BaseURL = _signaturesBasePath;
 
                                 //Convert HTML to Outlook
@@ -976,12 +938,12 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 return Path.Combine(
                     _signaturesBasePath,
                     string.Format("{0}_{1}",
-                        eMailSignature.EMailSignatureItemName,
-                        eMailSignature.EMailSignatureLanguage.CultureName));
+                        eMailSignature.EMailSignatureName,
+                        eMailSignature.EMailSignatureLanguage.EMailSignatueLanguageCode));
             }
             catch (Exception ex)
             {
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                Logger.Instance.WriteException(ex,
                     "CopyEmailSignatureToEmailSignaturesLocation: ", EventSeverity.Error);
 
                 return string.Empty;
@@ -1003,15 +965,15 @@ namespace LordeTro.UnifiedSignature.Client.Models
         {
             try
             {
-                UnifiedSignatureServiceClient.Instance.ValidateSubscription("DownloadEmailSignatureFile: ");
-                UnifiedSignatureServiceClient.Instance.TraceOperation("DownloadEmailSignatureFile: ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureServiceConnection("DownloadEmailSignatureFile: ");
+                UnifiedSignatureClient.Instance.ValidateUnifiedSignatureFileTransferServiceConnection("DownloadEmailSignatureFile: ");
 
-                if (UnifiedSignatureServiceClient.Instance.ClientProperties == null || Guid.Empty == UnifiedSignatureServiceClient.Instance.ClientProperties.UnifiedSignatureClientPublicKey)
+                if (UnifiedSignatureClient.Instance.UnifiedSignatureServiceClientInformation == null || Guid.Empty == UnifiedSignatureClient.Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId)
                     throw new Exception(
                         "Unified Signature Service Client did not subscribe and was not assigned a unique identifer.");
 
                 //call to verify correctness of file specified.
-                if (!eMailSignatureFile.VerifyUnifiedSignatureServiceObject(false))
+                if (!EMailSignatureFile.IsValid(eMailSignatureFile))
                     throw new ArgumentException();
 
                 //create the repository folder.
@@ -1026,23 +988,22 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 }
 
                 // Log the building of the client path
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                   $"DownloadEmailSignatureFile: Building path for locally stored email signature file {eMailSignatureFile.EMailSignatureClientFileName} in signature {eMailSignatureFile.EMailSignatureFileName} with language {eMailSignatureFile.EMailSignatureFileVersion}",
+                Logger.Instance.WriteToLogFile($"DownloadEmailSignatureFile: Building path for locally stored email signature file {eMailSignatureFile.EMailSignatureFileName} in signature {eMailSignatureFile.EMailSignatureName} with language {eMailSignatureFile.EMailSignatureLanguageCode}",
                    EventSeverity.Information);
 
                 // Create a folder per email signature file
                 string localSignatureTargetPath;
 
                 // Resolve the email signature cache path
-                if (eMailSignatureFile.IsFonts)
+                if (eMailSignatureFile.EMailSignatureIsSubFolder)
                 {
                     localSignatureTargetPath = Path.Combine(new[]
                     {
                         _basePath,
                         ServiceBasePath,
                         _emailSignaturesFolderName,
-                        $"{eMailSignatureFile.EMailSignatureFileName}_{eMailSignatureFile.EMailSignatureFileVersion}",
-                        $"{eMailSignatureFile.EMailSignatureFileName}_{eMailSignatureFile.EMailSignatureFileVersion}"
+                        $"{eMailSignatureFile.EMailSignatureName}_{eMailSignatureFile.EMailSignatureLanguageCode}",
+                        $"{eMailSignatureFile.EMailSignatureName}_{eMailSignatureFile.EMailSignatureLanguageCode}"
                     });
                 }
                 else
@@ -1051,7 +1012,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                         _basePath,
                         ServiceBasePath,
                         _emailSignaturesFolderName,
-                        $"{eMailSignatureFile.EMailSignatureFileName}_{eMailSignatureFile.EMailSignatureFileVersion}");
+                        $"{eMailSignatureFile.EMailSignatureName}_{eMailSignatureFile.EMailSignatureLanguageCode}");
                 }
 
                 if (!Directory.Exists(localSignatureTargetPath))
@@ -1060,27 +1021,45 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 }
 
                 // Request from the service the metadata of the file.
-                long partialPackageLength = UnifiedSignatureServiceClient.Instance.ServiceAgent.GetServerEmailSignatureFileSize(eMailSignatureFile);
+                long partialPackageLength = UnifiedSignatureClient.Instance.UnifiedSignatureServiceFileTransferClient.GetServerFileLength(eMailSignatureFile);
 
                 // Log the server file length.
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"DownloadEmailSignatureFile: Got server file length {partialPackageLength} for file {eMailSignatureFile.EMailSignatureClientFileName} in email signature {eMailSignatureFile.EMailSignatureFileName} with GUID {eMailSignatureFile.EMailSignatureGuid}",
+                Logger.Instance.WriteToLogFile($"DownloadEmailSignatureFile: Got server file length {partialPackageLength} for file {eMailSignatureFile.EMailSignatureFileName} in email signature {eMailSignatureFile.EMailSignatureName} with GUID {eMailSignatureFile.EMailSignatureId}",
                     EventSeverity.Information);
 
                 // Build the local file name.
-                string localSignatureFileName = Path.Combine(localSignatureTargetPath, eMailSignatureFile.EMailSignatureClientFileName);
+                string localSignatureFileName = Path.Combine(localSignatureTargetPath, eMailSignatureFile.EMailSignatureFileName);
 
                 // Log Resolved file name.
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"DownloadEmailSignatureFile: Final path will be {localSignatureFileName} for file {eMailSignatureFile.EMailSignatureClientFileName} in email signature {eMailSignatureFile.EMailSignatureFileName} with GUID {eMailSignatureFile.EMailSignatureGuid}",
+                Logger.Instance.WriteToLogFile($"DownloadEmailSignatureFile: Final path will be {localSignatureFileName} for file {eMailSignatureFile.EMailSignatureFileName} in email signature {eMailSignatureFile.EMailSignatureName} with GUID {eMailSignatureFile.EMailSignatureId}",
                     EventSeverity.Information);
+
+                // The service finds the file by its name relative to its signature folder, the
+                // name an upload gave it.
+                string eMailSignatureFolderName = $"{eMailSignatureFile.EMailSignatureName}_{eMailSignatureFile.EMailSignatureLanguageCode}";
+                var downloadRequest = new EMailSignatureDownloadRequest
+                {
+                    EMailSignatureDownloadRequestParameters = new EMailSignatureFileTransferParameters
+                    {
+                        DocumentFullName = eMailSignatureFile.EMailSignatureIsSubFolder
+                            ? Path.Combine(eMailSignatureFolderName, eMailSignatureFolderName, eMailSignatureFile.EMailSignatureFileName)
+                            : Path.Combine(eMailSignatureFolderName, eMailSignatureFile.EMailSignatureFileName),
+                        RemoteFileLength = partialPackageLength,
+                        EMailSignatureDocumentWorkspaceGUID = eMailSignatureFile.EMailSignatureId,
+                        EMailSignatureDocumentVersionGUID = eMailSignatureFile.EMailSignatureItemId
+                    },
+                    EMailSignatureDownloadRequestClientInformation = new EMailSignatureFileTransferClientInformation
+                    {
+                        ClientGUID = UnifiedSignatureClient.Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId
+                    }
+                };
 
                 FileInfo signatureFileInfo = new FileInfo(localSignatureFileName);
                 // Hash the file if exists locally
                 string clientEMailSignatureFileHash = string.Empty;
                 if (signatureFileInfo.Exists)
                 {
-                    clientEMailSignatureFileHash = FileUtils.HashFile(localSignatureFileName);
+                    clientEMailSignatureFileHash = General.GetFileMd5Hash(localSignatureFileName);
                 }
 
                 // Always overwrite except for partial downloads
@@ -1092,14 +1071,13 @@ namespace LordeTro.UnifiedSignature.Client.Models
                         if (signatureFileInfo.Length == partialPackageLength)
                         {
                             if (string.CompareOrdinal(clientEMailSignatureFileHash,
-                                    eMailSignatureFile.EMailSignatureFileHashCode) == 0)
+                                    eMailSignatureFile.EMailSignatureFileMd5Hash) == 0)
                             {
                                 // Log the file access.
-                                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                                    $"DownloadEmailSignatureFile: A file {localSignatureFileName} already exists with required length {partialPackageLength}. Will not download again.",
+                                Logger.Instance.WriteToLogFile($"DownloadEmailSignatureFile: A file {localSignatureFileName} already exists with required length {partialPackageLength}. Will not download again.",
                                     EventSeverity.Information);
 
-                                UnifiedSignatureServiceClient.Instance.ServiceAgent.SetClientState(UnifiedSignatureServiceClientStatus.DownloadSignatureFileFinished);
+                                UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.FileDownloadCompleted);
 
                                 return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Success, "");
                             }
@@ -1108,7 +1086,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     }
                 }
                 if (string.CompareOrdinal(clientEMailSignatureFileHash,
-                        eMailSignatureFile.EMailSignatureFileHashCode) != 0)
+                        eMailSignatureFile.EMailSignatureFileMd5Hash) != 0)
                     overWriteClientFile = true;
 
                 //if local file already exists and we have did the previous file transfer but not to its end
@@ -1125,54 +1103,49 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     signatureFileInfo.Length < partialPackageLength)
                 {
                     // Log the resume of a download
-                    UnifiedSignatureServiceClient.Instance.ServiceAgent.SetClientState(UnifiedSignatureServiceClientStatus.DownloadSignatureFileResumingData);
+                    UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.FileDownloadResumed);
 
                     // Log the file access.
-                    FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                        $"DownloadEmailSignatureFile: A partial file {localSignatureFileName} already exists with length {signatureFileInfo.Length} out of {partialPackageLength}. Resuming download.",
+                    Logger.Instance.WriteToLogFile($"DownloadEmailSignatureFile: A partial file {localSignatureFileName} already exists with length {signatureFileInfo.Length} out of {partialPackageLength}. Resuming download.",
                         EventSeverity.Information);
 
                     // Resume from the length already stored locally.
                     filePartialPackageDownloaded = signatureFileInfo.Length;
 
-                    UnifiedSignatureServiceClient.Instance.FileTransferManager.DownloadEmailSignatureFile(
-                        UnifiedSignatureServiceClient.Instance.ClientProperties, eMailSignatureFile, filePartialPackageDownloaded,
-                        out eMailSignatureFile, out transferOperation, out filePartialPackageDownloaded, out resumeStream);
+                    downloadRequest.EMailSignatureDownloadRequestStartByte = filePartialPackageDownloaded;
+                    EMailSignatureRemoteFileInfo remoteFileInfo =
+                        UnifiedSignatureClient.Instance.UnifiedSignatureServiceFileTransferClient.DownloadFile(downloadRequest);
+                    transferOperation = remoteFileInfo.EMailSignatureRemoteFileInfoResponse;
+                    resumeStream = remoteFileInfo.EMailSignatureRemoteFileInfoFileByteStream;
 
-                    if (transferOperation.OperationStatus ==
-                        UnifiedSignatureServiceOperationStatus.TimedOut.ToStatusCode())
+                    if (transferOperation.EMailSignatureFileTransferOperationResponseResult ==
+                        UnifiedSignatureServiceOperationStatus.ServiceOverloaded.GetEnumDescription())
                     {
                         // Report the failed download.
-                        UnifiedSignatureServiceClient.Instance.Service.ReportClientStatus(
-                            UnifiedSignatureServiceClient.Instance.ClientProperties.UnifiedSignatureClientPublicKey,
-                            UnifiedSignatureServiceClientStatus.DownloadSignatureFileFailed);
+                        UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.FileDownloadFailed);
 
                         // Log the failure to resume.
-                        FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                            $"DownloadEmailSignatureFile: {transferOperation.OperationStatus}",
+                        Logger.Instance.WriteToLogFile($"DownloadEmailSignatureFile: {transferOperation.EMailSignatureFileTransferOperationResponseResult}",
                             EventSeverity.Error);
 
                         // Exit with failure now.
-                        return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.ErrorOccurred,
-                            transferOperation.OperationStatus);
+                        return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure,
+                            transferOperation.EMailSignatureFileTransferOperationResponseResult);
                     }
 
-                    if (transferOperation.OperationStatus !=
-                        UnifiedSignatureServiceOperationStatus.Success.ToStatusCode())
+                    if (transferOperation.EMailSignatureFileTransferOperationResponseResult !=
+                        UnifiedSignatureServiceOperationStatus.Success.GetEnumDescription())
                     {
                         // Report the failed download.
-                        UnifiedSignatureServiceClient.Instance.Service.ReportClientStatus(
-                            UnifiedSignatureServiceClient.Instance.ClientProperties.UnifiedSignatureClientPublicKey,
-                            UnifiedSignatureServiceClientStatus.DownloadSignatureFileFailed);
+                        UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.FileDownloadFailed);
 
                         // Log the failure to resume.
-                        FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                            $"DownloadEmailSignatureFile: {transferOperation.OperationStatus}",
+                        Logger.Instance.WriteToLogFile($"DownloadEmailSignatureFile: {transferOperation.EMailSignatureFileTransferOperationResponseResult}",
                             EventSeverity.Error);
 
                         // Exit with failure now.
-                        return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.ErrorOccurred,
-                            transferOperation.OperationStatus);
+                        return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure,
+                            transferOperation.EMailSignatureFileTransferOperationResponseResult);
                     }
 
                     // Append the remaining data to the local file.
@@ -1181,53 +1154,46 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 else
                 {
                     // Start the download.
-                    UnifiedSignatureServiceClient.Instance.Service.ReportClientStatus(
-                        UnifiedSignatureServiceClient.Instance.ClientProperties.UnifiedSignatureClientPublicKey,
-                        UnifiedSignatureServiceClientStatus.DownloadSignatureFileStarting);
+                    UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.FileDownloadStarted);
 
                     // Log the file access.
-                    FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                        $"DownloadEmailSignatureFile: A file {localSignatureFileName} did not exist. Staring download.",
+                    Logger.Instance.WriteToLogFile($"DownloadEmailSignatureFile: A file {localSignatureFileName} did not exist. Staring download.",
                         EventSeverity.Information);
 
-                    UnifiedSignatureServiceClient.Instance.FileTransferManager.DownloadEmailSignatureFile(
-                        UnifiedSignatureServiceClient.Instance.ClientProperties, eMailSignatureFile, filePartialPackageDownloaded,
-                        out eMailSignatureFile, out transferOperation, out filePartialPackageDownloaded, out resumeStream);
+                    downloadRequest.EMailSignatureDownloadRequestStartByte = filePartialPackageDownloaded;
+                    EMailSignatureRemoteFileInfo remoteFileInfo =
+                        UnifiedSignatureClient.Instance.UnifiedSignatureServiceFileTransferClient.DownloadFile(downloadRequest);
+                    transferOperation = remoteFileInfo.EMailSignatureRemoteFileInfoResponse;
+                    resumeStream = remoteFileInfo.EMailSignatureRemoteFileInfoFileByteStream;
 
-                    if (transferOperation.OperationStatus ==
-                        UnifiedSignatureServiceOperationStatus.TimedOut.ToStatusCode())
+                    if (transferOperation.EMailSignatureFileTransferOperationResponseResult ==
+                        UnifiedSignatureServiceOperationStatus.ServiceOverloaded.GetEnumDescription())
                     {
                         // Report the failed download.
-                        UnifiedSignatureServiceClient.Instance.Service.ReportClientStatus(
-                            UnifiedSignatureServiceClient.Instance.ClientProperties.UnifiedSignatureClientPublicKey,
-                            UnifiedSignatureServiceClientStatus.DownloadSignatureFileFailed);
+                        UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.FileDownloadFailed);
 
                         // Log the failure.
-                        FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                            $"DownloadEmailSignatureFile: {transferOperation.OperationStatus}",
+                        Logger.Instance.WriteToLogFile($"DownloadEmailSignatureFile: {transferOperation.EMailSignatureFileTransferOperationResponseResult}",
                             EventSeverity.Error);
 
                         // Exit with failure now.
-                        return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.ErrorOccurred,
-                            transferOperation.OperationStatus);
+                        return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure,
+                            transferOperation.EMailSignatureFileTransferOperationResponseResult);
                     }
 
-                    if (transferOperation.OperationStatus !=
-                        UnifiedSignatureServiceOperationStatus.Success.ToStatusCode())
+                    if (transferOperation.EMailSignatureFileTransferOperationResponseResult !=
+                        UnifiedSignatureServiceOperationStatus.Success.GetEnumDescription())
                     {
                         // Report the failed download.
-                        UnifiedSignatureServiceClient.Instance.Service.ReportClientStatus(
-                            UnifiedSignatureServiceClient.Instance.ClientProperties.UnifiedSignatureClientPublicKey,
-                            UnifiedSignatureServiceClientStatus.DownloadSignatureFileFailed);
+                        UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.FileDownloadFailed);
 
                         // Log the failure.
-                        FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                            $"DownloadEmailSignatureFile: {transferOperation.OperationStatus}",
+                        Logger.Instance.WriteToLogFile($"DownloadEmailSignatureFile: {transferOperation.EMailSignatureFileTransferOperationResponseResult}",
                             EventSeverity.Error);
 
                         // Exit with failure now.
-                        return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.ErrorOccurred,
-                            transferOperation.OperationStatus);
+                        return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure,
+                            transferOperation.EMailSignatureFileTransferOperationResponseResult);
                     }
 
                     // If resume was not asked but overwrite of the file is needed we simply initialize it.
@@ -1252,7 +1218,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                                 }
 
                                 // Initialize an 8kb window to read and write.
-                                int bytesToRead = Math.Min((int)(eMailSignatureFile.EMailSignatureFileSize - filePartialPackageDownloaded), 8192);
+                                int bytesToRead = Math.Min((int)(eMailSignatureFile.EMailSignatureFileLength - filePartialPackageDownloaded), 8192);
                                 byte[] buffer = new byte[bytesToRead];
 
                                 // Read the downloadable service stream package.
@@ -1260,8 +1226,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                                 while ((bytesRead = resumeStream.Read(buffer, 0, bytesToRead)) > 0)
                                 {
                                     // Log the file access.
-                                    FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                                        $"DownloadEmailSignatureFile: Downloading file {signatureFileInfo.Name}: {fstream.Length}/{partialPackageLength}",
+                                    Logger.Instance.WriteToLogFile($"DownloadEmailSignatureFile: Downloading file {signatureFileInfo.Name}: {fstream.Length}/{partialPackageLength}",
                                         EventSeverity.Information);
 
                                     // Write the stream package to the local file.
@@ -1274,7 +1239,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                             }
                             catch (Exception ex)
                             {
-                                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                                Logger.Instance.WriteException(ex,
                                     "DownloadEmailSignatureFile: ", EventSeverity.Error);
                             }
                             finally
@@ -1289,12 +1254,10 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 }
 
                 // Complete the transfer session.
-                UnifiedSignatureServiceClient.Instance.FileTransferManager.CompleteTransfer();
+                UnifiedSignatureClient.Instance.UnifiedSignatureServiceFileTransferClient.DownloadCompleted();
 
                 // Report the end of the process.
-                UnifiedSignatureServiceClient.Instance.Service.ReportClientStatus(
-                    UnifiedSignatureServiceClient.Instance.ClientProperties.UnifiedSignatureClientPublicKey,
-                    UnifiedSignatureServiceClientStatus.DownloadSignatureFileFinished);
+                UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.FileDownloadCompleted);
 
                 // All good download completed operation.
                 return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Success, "");
@@ -1302,14 +1265,12 @@ namespace LordeTro.UnifiedSignature.Client.Models
             catch (Exception ex)
             {
                 // Report the failed download.
-                UnifiedSignatureServiceClient.Instance.Service.ReportClientStatus(
-                    UnifiedSignatureServiceClient.Instance.ClientProperties.UnifiedSignatureClientPublicKey,
-                    UnifiedSignatureServiceClientStatus.DownloadSignatureFileFailed);
+                UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.FileDownloadFailed);
 
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                Logger.Instance.WriteException(ex,
                     "DownloadEmailSignatureFile: ", EventSeverity.Error);
 
-                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.ErrorOccurred,
+                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure,
                     ex.Message);
             }
         }
@@ -1323,17 +1284,15 @@ namespace LordeTro.UnifiedSignature.Client.Models
             // Log to trace this operation.
             try
             {
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"DeleteOldSignatureFiles: Searching for old signature files to delete in email signature {eMailSignature.EMailSignatureItemFullName} with name {eMailSignature.EMailSignatureItemName}.",
+                Logger.Instance.WriteToLogFile($"DeleteOldSignatureFiles: Searching for old signature files to delete in email signature {eMailSignature.EMailSignatureItemId} with name {eMailSignature.EMailSignatureName}.",
                     EventSeverity.Information);
 
                 // Create a local path to the email signature source location.
                 string localClientPath = Path.Combine(
                     baseFolderPath,
-                    $"{eMailSignature.EMailSignatureItemName}_{eMailSignature.EMailSignatureLanguage.CultureName}");
+                    $"{eMailSignature.EMailSignatureName}_{eMailSignature.EMailSignatureLanguage.EMailSignatueLanguageCode}");
 
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                    $"DeleteOldSignatureFiles: Starting search for old signature files to delete in email signature {eMailSignature.EMailSignatureItemFullName} with name {eMailSignature.EMailSignatureItemName} under in the following location: {localClientPath}.",
+                Logger.Instance.WriteToLogFile($"DeleteOldSignatureFiles: Starting search for old signature files to delete in email signature {eMailSignature.EMailSignatureItemId} with name {eMailSignature.EMailSignatureName} under in the following location: {localClientPath}.",
                     EventSeverity.Information);
 
                 // Get the file list in the locally installed signature in the Outlook Email Signatures store.
@@ -1345,16 +1304,14 @@ namespace LordeTro.UnifiedSignature.Client.Models
                         continue;
 
                     // Log the file existence.
-                    FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                        $"DeleteOldSignatureFiles: Checking if file {fileInfo.Name} should be included in the signature directory {localClientPath}.",
+                    Logger.Instance.WriteToLogFile($"DeleteOldSignatureFiles: Checking if file {fileInfo.Name} should be included in the signature directory {localClientPath}.",
                         EventSeverity.Information);
 
                     if (
                         eMailSignature.EMailSignatureFiles.Find(
-                            emsf => emsf.EMailSignatureClientFileName == fileInfo.Name) == null)
+                            emsf => emsf.EMailSignatureFileName == fileInfo.Name) == null)
                     {
-                        FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source,
-                            $"DeleteOldSignatureFiles: File {fileInfo.Name} should not be included in the signature directory {localClientPath} and will be deleted.",
+                        Logger.Instance.WriteToLogFile($"DeleteOldSignatureFiles: File {fileInfo.Name} should not be included in the signature directory {localClientPath} and will be deleted.",
                             EventSeverity.Information);
 
                         fileInfo.Delete();
@@ -1363,7 +1320,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
             }
             catch (Exception ex)
             {
-                FileUtils.WriteUnifiedEventLog(UnifiedEventLog.Source, ex,
+                Logger.Instance.WriteException(ex,
                     "DeleteOldSignatureFiles: ", EventSeverity.Error);
             }
         }

@@ -1,6 +1,7 @@
 using System.CodeDom.Compiler;
 using System.ServiceModel;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
+using LordeTro.UnifiedSignature.Common.Models.FileIO;
 
 namespace LordeTro.UnifiedSignature.Client.UnifiedSignaturesFileTransferServiceReference
 {
