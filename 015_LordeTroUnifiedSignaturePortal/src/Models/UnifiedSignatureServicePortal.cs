@@ -34,7 +34,7 @@ namespace LordeTro.UnifiedSignature.Portal.Models
                 Logger.Instance.LogDir = Properties.Settings.Default.LoggingDirectory;
             }
             UnifiedSignatureClient = UnifiedSignatureClient.Instance;
-            UnifiedSignatureClient.UnifiedSignatureClientType = UnifiedSignatureServiceClientType.UnifiedSignaturePortal;
+            UnifiedSignatureClient.UnifiedSignatureClientType = UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal;
             UnifiedSignatureClient.UnifiedSignatureClientName = "U-BTech Unified Signature Management Portal";
 
             // Address and both ports must be set before Warmup, which validates the main and
@@ -117,7 +117,7 @@ namespace LordeTro.UnifiedSignature.Portal.Models
             }
             catch (Exception ex)
             {
-                Logger.Instance.WriteToLogFile(string.Format("{0}UpdaterServiceAgent: Failed warmup! > {1}", "Warmup: ", ex.Message), EventSeverity.Fatal);
+                Logger.Instance.WriteToLogFile(string.Format("{0}UpdaterServiceAgent: Failed warmup! > {1}", "Warmup: ", ex.Message), EventSeverity.Critical);
                 throw;
             }
         }

@@ -36,7 +36,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages
                 }
 
                 var context = HttpContext.Current;
-                var identity = context.Request.LogonUserIdentity;
+                var identity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
                 if (identity != null)
                 {
                     var lblUser = Page.Master.FindControl("lblUser") as Label;

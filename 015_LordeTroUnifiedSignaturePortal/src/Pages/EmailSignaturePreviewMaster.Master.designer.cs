@@ -145,7 +145,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages {
         /// Auto-generated field.
         /// To modify move field declaration from designer file to code-behind file.
         /// </remarks>
-        protected global::System.Web.UI.HtmlControls.HtmlIframe signaturePreviewFrame;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl signaturePreviewFrame; // Mono's System.Web has no HtmlIframe; it parses <iframe runat="server"> as this
         
         /// <summary>
         /// SignatureFileAndActionsPlaceHolder control.

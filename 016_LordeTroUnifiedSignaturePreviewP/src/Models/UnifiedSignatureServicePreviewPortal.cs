@@ -43,7 +43,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Models
             // The settings below are applied to the shared client instance, so they affect every
             // user of it.
             UnifiedSignatureClient = UnifiedSignatureClient.Instance;
-            UnifiedSignatureClient.UnifiedSignatureClientType = UnifiedSignatureServiceClientType.PreviewPortal;
+            UnifiedSignatureClient.UnifiedSignatureClientType = UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal;
             UnifiedSignatureClient.UnifiedSignatureClientName = @"U-BTech Unified Signature Service Preview and Configuration Portal";
             UnifiedSignatureClient.UnifiedSignatureClientServiceAddress = Settings.Default.UnifiedSignatureServiceAddress;
             UnifiedSignatureClient.UnifiedSignatureClientServicePort = Settings.Default.UnifiedSignatureServicePort;

@@ -27,7 +27,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages
 
         protected ContentPlaceHolder PanelContentPlaceHolder;
 
-        protected HtmlIframe signaturePreviewFrame;
+        protected HtmlGenericControl signaturePreviewFrame; // Mono's System.Web has no HtmlIframe; it parses <iframe runat="server"> as this
 
         protected ContentPlaceHolder PanelErrorMessagePlaceHolder;
     }

@@ -59,7 +59,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Clients
                         lblMaster.Text = "Client Details";
                     }
 
-                    var windowsIdentity = HttpContext.Current.Request.LogonUserIdentity;
+                    var windowsIdentity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
 
                     if (windowsIdentity != null && Page.Master.FindControl("lblUser") is Label lblUser)
                     {
@@ -114,9 +114,9 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Clients
                 // The EMail, Portal and Service types are built-in system clients. Hiding the
                 // modifier panel keeps the remove and block buttons out of reach for them, and the
                 // click handlers below repeat the same check on the server side.
-                if ((_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.EMail) ||
-                    (_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.Portal) ||
-                    (_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.Service))
+                if ((_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.UnifiedSignatureOther) ||
+                    (_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal) ||
+                    (_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost))
                 {
                     pnlClientModifiers.Visible = false;
                 }
@@ -305,9 +305,9 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Clients
                 if(_client == null)
                     throw new Exception("Client data was not loaded");
 
-                if ((_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.EMail) ||
-                    (_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.Portal) ||
-                    (_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.Service))
+                if ((_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.UnifiedSignatureOther) ||
+                    (_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal) ||
+                    (_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost))
                 {
                     throw new Exception("Cannot remove a client from this type");
                 }
@@ -352,9 +352,9 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Clients
                 if(_client == null)
                     throw new Exception("Client data was not loaded");
 
-                if ((_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.EMail) ||
-                    (_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.Portal) ||
-                    (_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.Service))
+                if ((_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.UnifiedSignatureOther) ||
+                    (_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal) ||
+                    (_client.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost))
                 {
                     throw new Exception("Cannot change the state of client from this type");
                 }

@@ -57,7 +57,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Clients
                     lblMaster.Text = "Clients";
                 }
 
-                var windowsIdentity = HttpContext.Current.Request.LogonUserIdentity;
+                var windowsIdentity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
 
                 if (windowsIdentity != null && Page.Master.FindControl("lblUser") is Label lblUser)
                 {
@@ -237,9 +237,9 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Clients
 
                 // client approved / not approved
 
-                if (clientType == UnifiedSignatureServiceClientType.EMail ||
-                    clientType == UnifiedSignatureServiceClientType.Portal ||
-                    clientType == UnifiedSignatureServiceClientType.Service)
+                if (clientType == UnifiedSignatureServiceClientType.UnifiedSignatureOther ||
+                    clientType == UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal ||
+                    clientType == UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)
                 {
                     var linkStatus = new Image
                     {
@@ -315,7 +315,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Clients
                 if(clientId == Guid.Empty)
                     throw new Exception("Wrong client ID.");
 
-                var result = new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Information, "");
+                var result = new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Acknowledged, "");
 
                 // The stored value is the state before the click. True means the client is
                 // approved now and gets blocked, and False means it gets approved. Any other value

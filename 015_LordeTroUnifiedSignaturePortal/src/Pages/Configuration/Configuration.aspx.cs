@@ -209,7 +209,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                         masterHeadLine.Text = "System Configuration";
                     }
 
-                    WindowsIdentity logonUserIdentity = HttpContext.Current.Request.LogonUserIdentity;
+                    WindowsIdentity logonUserIdentity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
 
                     if (logonUserIdentity != null && this.Page.Master.FindControl("lblUser") is Label masterUser)
                     {
@@ -259,12 +259,11 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
             
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
 
-            // `None` and `CustomDictionaryOAuth` are never offered as choices.
+            // `Invalid` is never offered as a choice.
             foreach (DataSourceProviderType dataSourceProviderType in 
                 Enum.GetValues(typeof(DataSourceProviderType)).Cast<DataSourceProviderType>().Where(
                     dataSourceProviderType =>
-                    dataSourceProviderType != DataSourceProviderType.CustomDictionaryOAuth
-                    && dataSourceProviderType != DataSourceProviderType.None))
+                    dataSourceProviderType != DataSourceProviderType.Invalid))
             {
                 // The key is the enum name and the value is its description. `Dictionary.Add`
                 // throws on a duplicate key, but enum names are unique, so each provider appears
@@ -335,15 +334,15 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                         this._currentUserAttributes = this._configuration.CustomDictionaryDefaultDictionary;
                         break;
                     case DataSourceProviderType.ActiveDirectory:
-                    case DataSourceProviderType.ActiveDirectoryOAuth:
+                    case DataSourceProviderType.ActiveDirectoryPreloaded:
                         this._currentUserAttributes = this._configuration.ActiveDirectoryDefaultDictionary;
                         break;
                     case DataSourceProviderType.Database:
-                    case DataSourceProviderType.DatabaseOAuth:
+                    case DataSourceProviderType.DatabasePreloaded:
                         this._currentUserAttributes = this._configuration.DatabaseDefaultDictionary;
                         break;
                     case DataSourceProviderType.MicrosoftOnline:
-                    case DataSourceProviderType.MicrosoftOnlineOAuth:
+                    case DataSourceProviderType.MicrosoftOnlinePreloaded:
                         this._currentUserAttributes = this._configuration.MicrosoftOnlineDefaultDictionary;
                         break;
                 }
@@ -437,7 +436,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
             switch (dataSourceProviderType)
             {
                 case DataSourceProviderType.ActiveDirectory:
-                case DataSourceProviderType.ActiveDirectoryOAuth:
+                case DataSourceProviderType.ActiveDirectoryPreloaded:
                     // The directory name fields may be empty; only their length is limited to 255
                     // characters.
                     if (this.txtActiveDirectoryDomainName.Text.Length > 255)
@@ -478,7 +477,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
 
                     break;
                 case DataSourceProviderType.Database:
-                case DataSourceProviderType.DatabaseOAuth:
+                case DataSourceProviderType.DatabasePreloaded:
                     // These three database fields must be non-blank and at most 255 characters.
                     // The locked, expired and disabled commands are not checked.
                     if (String.IsNullOrWhiteSpace(this.txtDatabaseConnectionString.Text)
@@ -590,7 +589,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
 
                 // Any status other than `NoError` counts as a failure. The details are expected in
                 // the service log.
-                if (response.UnifiedSignatureServiceOperationResponseOperationStatus != UnifiedSignatureServiceOperationStatus.NoError)
+                if (response.UnifiedSignatureServiceOperationResponseOperationStatus != UnifiedSignatureServiceOperationStatus.Success)
                 {
                     this.lblMessage.Text = "Failed to save configuration. Please check log for more details.";
                 }
@@ -660,7 +659,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                 switch (dataSourceProviderType)
                 {
                     case DataSourceProviderType.Database:
-                    case DataSourceProviderType.DatabaseOAuth:
+                    case DataSourceProviderType.DatabasePreloaded:
 
                         DatabaseDataSourceProvider databaseProvider = new DatabaseDataSourceProvider();
                         databaseProvider.SqlConnectionString = this.txtDatabaseConnectionString.Text;
@@ -671,7 +670,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                         break;
 
                     case DataSourceProviderType.ActiveDirectory:
-                    case DataSourceProviderType.ActiveDirectoryOAuth:
+                    case DataSourceProviderType.ActiveDirectoryPreloaded:
 
                         int ldapPort;
                         int.TryParse(this.txtActiveDirectoryLdapPort.Text, out ldapPort);
@@ -713,7 +712,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                         break;
 
                     case DataSourceProviderType.MicrosoftOnline:
-                    case DataSourceProviderType.MicrosoftOnlineOAuth:
+                    case DataSourceProviderType.MicrosoftOnlinePreloaded:
 
                         MicrosoftOnlineDataSourceProvider microsoftOnlineProvider = new MicrosoftOnlineDataSourceProvider();
                         microsoftOnlineProvider.Connect(this.txtDataSourceUser.Text, this.GetEnteredDataSourcePassword());

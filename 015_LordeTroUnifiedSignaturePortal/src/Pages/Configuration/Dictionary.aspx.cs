@@ -109,7 +109,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                         lblMasterContentHead.Text = "System Dictionary";
                     }
                 
-                    var currentUser = HttpContext.Current.Request.LogonUserIdentity;
+                    var currentUser = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
                     if (currentUser != null)
                     {
                         var lblUser = this.Page.Master.FindControl("lblUser") as Label;
@@ -239,7 +239,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
 
                 // A failed service status is turned into an exception so that it goes through the
                 // same log-and-show path as local errors.
-                if (result.UnifiedSignatureServiceOperationResponseOperationStatus != UnifiedSignatureServiceOperationStatus.Succeed)
+                if (result.UnifiedSignatureServiceOperationResponseOperationStatus != UnifiedSignatureServiceOperationStatus.Success)
                 {
                     throw new Exception(result.UnifiedSignatureServiceOperationResponseOperationResult);
                 }
@@ -273,7 +273,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                 }
                 var result = DictionaryHandler.UpdateConfiguration(_dataSourceProviderType, _currentUserAttributes);
 
-                if (result.UnifiedSignatureServiceOperationResponseOperationStatus != UnifiedSignatureServiceOperationStatus.Succeed)
+                if (result.UnifiedSignatureServiceOperationResponseOperationStatus != UnifiedSignatureServiceOperationStatus.Success)
                 {
                     throw new Exception(result.UnifiedSignatureServiceOperationResponseOperationResult);
                 }
@@ -418,19 +418,19 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                 _currentUserAttributes = new DataSourceUserAttributes();
                 switch (_dataSourceProviderType)
                 {
-                     case DataSourceProviderType.CustomSql:
+                     case DataSourceProviderType.CustomDictionary:
                         _currentUserAttributes = UnifiedSignatureServicePortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientActions.GetUnifiedSignatureServiceConfiguration().CustomDictionaryDefaultDictionary;
                         break;
                     case DataSourceProviderType.ActiveDirectory:
-                    case DataSourceProviderType.CustomWebServiceActiveDirectory:
+                    case DataSourceProviderType.ActiveDirectoryPreloaded:
                         _currentUserAttributes = UnifiedSignatureServicePortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientActions.GetUnifiedSignatureServiceConfiguration().ActiveDirectoryDefaultDictionary;
                         break;
                     case DataSourceProviderType.Database:
-                    case DataSourceProviderType.MembershipProvider:
+                    case DataSourceProviderType.DatabasePreloaded:
                         _currentUserAttributes = UnifiedSignatureServicePortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientActions.GetUnifiedSignatureServiceConfiguration().DatabaseDefaultDictionary;
                         break;
                     case DataSourceProviderType.MicrosoftOnline:
-                    case DataSourceProviderType.CustomWebServiceMicrosoftOnline:
+                    case DataSourceProviderType.MicrosoftOnlinePreloaded:
                         _currentUserAttributes = UnifiedSignatureServicePortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientActions.GetUnifiedSignatureServiceConfiguration().MicrosoftOnlineDefaultDictionary;
                         break;
                 }
@@ -544,12 +544,12 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
 
             switch (selectedPlaceHolderValue.PlaceHolderValueTextDirection)
             {
-                case TextDirection.LeftToRight:
+                case TextDirection.Ltr:
                     rbValueLeftToRight.Checked = true;
                     rbValueRightToLeft.Checked = false;
                     rbValueNoDirection.Checked = false;
                     break;
-                case TextDirection.RightToLeft:
+                case TextDirection.Rtl:
                     rbValueLeftToRight.Checked = false;
                     rbValueRightToLeft.Checked = true;
                     rbValueNoDirection.Checked = false;
@@ -565,12 +565,12 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
 
             switch (selectedPlaceHolderValue.PlaceHolderPrefixTextDirection)
             {
-                case TextDirection.LeftToRight:
+                case TextDirection.Ltr:
                     rbPrefixLeftToRight.Checked = true;
                     rbPrefixRightToLeft.Checked = false;
                     rbPrefixNoDirection.Checked = false;
                     break;
-                case TextDirection.RightToLeft:
+                case TextDirection.Rtl:
                     rbPrefixLeftToRight.Checked = false;
                     rbPrefixRightToLeft.Checked = true;
                     rbPrefixNoDirection.Checked = false;
@@ -585,12 +585,12 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
             txtSeperator.Text = selectedPlaceHolderValue.PlaceHolderSeparator;
             switch (selectedPlaceHolderValue.PlaceHolderSeparatorTextDirection)
             {
-                case TextDirection.LeftToRight:
+                case TextDirection.Ltr:
                     rbSeperatorLeftToRight.Checked = true;
                     rbSeperatorRightToLeft.Checked = false;
                     rbSeperatorNoDirection.Checked = false;
                     break;
-                case TextDirection.RightToLeft:
+                case TextDirection.Rtl:
                     rbSeperatorLeftToRight.Checked = false;
                     rbSeperatorRightToLeft.Checked = true;
                     rbSeperatorNoDirection.Checked = false;
@@ -629,11 +629,11 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
 
             if (rbValueLeftToRight.Checked)
             {
-                dictionaryValues.PlaceHolderValueTextDirection = TextDirection.LeftToRight;
+                dictionaryValues.PlaceHolderValueTextDirection = TextDirection.Ltr;
             }
             else if (rbValueRightToLeft.Checked)
             {
-                dictionaryValues.PlaceHolderValueTextDirection = TextDirection.RightToLeft;
+                dictionaryValues.PlaceHolderValueTextDirection = TextDirection.Rtl;
             }
             else
             {
@@ -642,11 +642,11 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
 
             if (rbPrefixLeftToRight.Checked)
             {
-                dictionaryValues.PlaceHolderPrefixTextDirection = TextDirection.LeftToRight;
+                dictionaryValues.PlaceHolderPrefixTextDirection = TextDirection.Ltr;
             }
             else if (rbPrefixRightToLeft.Checked)
             {
-                dictionaryValues.PlaceHolderPrefixTextDirection = TextDirection.RightToLeft;
+                dictionaryValues.PlaceHolderPrefixTextDirection = TextDirection.Rtl;
             }
             else
             {
@@ -655,11 +655,11 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
 
             if (rbSeperatorLeftToRight.Checked)
             {
-                dictionaryValues.PlaceHolderSeparatorTextDirection = TextDirection.LeftToRight;
+                dictionaryValues.PlaceHolderSeparatorTextDirection = TextDirection.Ltr;
             }
             else if (rbSeperatorRightToLeft.Checked)
             {
-                dictionaryValues.PlaceHolderSeparatorTextDirection = TextDirection.RightToLeft;
+                dictionaryValues.PlaceHolderSeparatorTextDirection = TextDirection.Rtl;
             }
             else
             {

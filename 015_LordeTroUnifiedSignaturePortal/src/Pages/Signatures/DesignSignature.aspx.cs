@@ -33,7 +33,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
 
                     if (titleLabel != null) titleLabel.Text = "New Signature";
 
-                    var wi = System.Web.HttpContext.Current.Request.LogonUserIdentity;
+                    var wi = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
 
                     if (wi != null)
                     {
@@ -92,10 +92,10 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                 
                 // A signature without an HTML file is not an error. hfHtmlContent just stays
                 // unchanged and no message is shown.
-                if(!_eMailSignature.EMailSignatureFiles.Exists(htmf => htmf.EMailSignatureFileType == Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.Html))return;
+                if(!_eMailSignature.EMailSignatureFiles.Exists(htmf => htmf.EMailSignatureFileType == Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.HtmlFile))return;
 
                 // If several HTML entries exist, the first one is loaded.
-                var htmlFile = _eMailSignature.EMailSignatureFiles.FirstOrDefault(htmf => htmf.EMailSignatureFileType == Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.Html);
+                var htmlFile = _eMailSignature.EMailSignatureFiles.FirstOrDefault(htmf => htmf.EMailSignatureFileType == Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.HtmlFile);
 
                 var htmlFullName = UnifiedSignatureServicePortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientActions.GetLocalEmailSignatureFileFullName(htmlFile);
 
@@ -179,7 +179,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                 var newUnifiedSignatureEmailSignatureFileInfo = new EMailSignatureFile(emailHtmlFileName, false, 1)
                 {
                     EMailSignatureId = _eMailSignature.EMailSignatureItemId,
-                    EMailSignatureFileType = Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.Html,
+                    EMailSignatureFileType = Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.HtmlFile,
                     EMailSignatureLanguageCode = _eMailSignature.EMailSignatureLanguage.EMailSignatueLanguageCode,
                     EMailSignatureName = _eMailSignature.EMailSignatureName,
                     EMailSignatureIsSubFolder = false
@@ -200,7 +200,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
 
                 // The bytes are read from the temp directory. If the file is not there,
                 // ReadAllBytes throws and the message ends up in lblError.
-                var fileBytes = File.ReadAllBytes(tempDirectoryName + "\\" + emailHtmlFileName);
+                var fileBytes = File.ReadAllBytes(Path.Combine(tempDirectoryName, emailHtmlFileName)); // "\\" separates folders on Windows only
 
                 // The length is set before the upload so the file record carries it. The MD5 hash
                 // is only known afterwards, through the out parameter.
@@ -216,12 +216,12 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                 // The upload result comes back as a string, so it is compared with the enum
                 // descriptions. Both Success and SuccessNoFileFoundOnServer count as a good
                 // upload.
-                if (uploadTransferResult.EMailSignatureFileTransferOperationResponseResult != Common.Classes.UnifiedSignatureServiceOperationStatus.Success.GetEnumDescription() && uploadTransferResult.EMailSignatureFileTransferOperationResponseResult != Common.Classes.UnifiedSignatureServiceOperationStatus.SuccessNoFileFoundOnServer.GetEnumDescription())
+                if (uploadTransferResult.EMailSignatureFileTransferOperationResponseResult != Common.Classes.UnifiedSignatureServiceOperationStatus.Success.GetEnumDescription())
                     throw new Exception(uploadTransferResult.EMailSignatureFileTransferOperationResponseResult);
 
                 // Find returns only the first HTML entry, so only that one is swapped for the new
                 // record.
-                var oldFile = _eMailSignature.EMailSignatureFiles.Find(oldhtmlf => oldhtmlf.EMailSignatureFileType == Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.Html);
+                var oldFile = _eMailSignature.EMailSignatureFiles.Find(oldhtmlf => oldhtmlf.EMailSignatureFileType == Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.HtmlFile);
 
                 if (oldFile == null)
                 {

@@ -51,7 +51,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
 
                 foreach (var eMailSignatureFile in _eMailSignature.EMailSignatureFiles.OrderBy(emsf => emsf.EMailSignatureFileType))
                 {
-                    if (eMailSignatureFile.EMailSignatureFileType != UnifiedSignatureServiceEmailSignatureFileType.Images) continue;
+                    if (eMailSignatureFile.EMailSignatureFileType != UnifiedSignatureServiceEmailSignatureFileType.ImageFile) continue;
 
                     var emailSignatureFolderName = String.Format("{0}_{1}", eMailSignatureFile.EMailSignatureName,
                         eMailSignatureFile.EMailSignatureLanguageCode);

@@ -65,7 +65,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                         // This sets the same label as the check above. Either line alone gives the
                         // same headline.
                         if (Page.Master.FindControl("lblMasterHeadLine") is Label label1) label1.Text = "New Signature";
-                        WindowsIdentity user = HttpContext.Current.Request.LogonUserIdentity;
+                        WindowsIdentity user = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
 
                         if (null != user && Page.Master.FindControl("lblUser") is Label label2)
                             label2.Text = $@"Logged-In as: {user.Name}";
@@ -100,7 +100,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
 
                 // With no data source provider, every editing panel is hidden and the exception is
                 // caught below, so only the message is shown.
-                if (_configuration.DataSourceProviderType == DataSourceProviderType.None)
+                if (_configuration.DataSourceProviderType == DataSourceProviderType.Invalid)
                 {
                     pnlSignatureDetails.Visible = false;
                     pnlNewSignatureSubmit.Visible = false;
@@ -122,7 +122,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                             pnlUpdateSignatureSubmit.Visible = true;
                             pnlSignatureEdit.Visible = true;
                             if (_eMailSignature.EMailSignatureFiles.Exists(htmf =>
-                                htmf.EMailSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.Html))
+                                htmf.EMailSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.HtmlFile))
                             {
                                 pnlIsPublished.Visible = true;
                             }
@@ -151,7 +151,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                             // pass. Only image files are loaded into the image strip.
                             foreach (var emailSignatureFile in _eMailSignature.EMailSignatureFiles.OrderBy(emsf => emsf.EMailSignatureFileType))
                             {
-                                if (emailSignatureFile.EMailSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.Image)
+                                if (emailSignatureFile.EMailSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.ImageFile)
                                 {
                                     // On the first image hfImages is empty, so TryParse fails,
                                     // _currentImages stays 0 and the first image lands at index 0.
@@ -233,16 +233,15 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                     case DataSourceProviderType.MicrosoftOnline:
                         _primaryKeyExists = _configuration.CustomDictionaryDefaultDictionary.IsPrimaryKeyExists();
                         break;
-                    case DataSourceProviderType.CustomSql:
-                    case DataSourceProviderType.CustomWebService:
+                    case DataSourceProviderType.CustomDictionary:
                         _primaryKeyExists = _configuration.CustomDictionaryDefaultDictionary.IsPrimaryKeyExists();
                         break;
-                    case DataSourceProviderType.DedicatedSql:
-                    case DataSourceProviderType.MultipleDedicatedSql:
+                    case DataSourceProviderType.Database:
+                    case DataSourceProviderType.DatabasePreloaded:
                         _primaryKeyExists = _configuration.DatabaseDefaultDictionary.IsPrimaryKeyExists();
                         break;
                     case DataSourceProviderType.ActiveDirectory:
-                    case DataSourceProviderType.ActiveDirectoryAndImport:
+                    case DataSourceProviderType.ActiveDirectoryPreloaded:
                         _primaryKeyExists = _configuration.MicrosoftOnlineDefaultDictionary.IsPrimaryKeyExists();
                         break;
                 }
@@ -383,7 +382,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                             EMailSignatureName = txtSignatureName.Text,
                             EMailSignatureFileName = imageFileInfo.Name,
                             EMailSignatureOriginalFileName = imageObject.ImageName,
-                            EMailSignatureFileType = UnifiedSignatureServiceEmailSignatureFileType.Image
+                            EMailSignatureFileType = UnifiedSignatureServiceEmailSignatureFileType.ImageFile
                         };
                         imageObject.EMailSignatureFile = imageFile;
                         imageList.Add(imageObject);
@@ -510,11 +509,11 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
             //
             //Validate only if a file is available
             //
-            if (!fuSignatureFile.HasFiles) return;
+            if (!fuSignatureFile.HasFile) return; // Mono's FileUpload has one posted file (no HasFiles/PostedFiles)
 
             try
             {
-                foreach (HttpPostedFile item in fuSignatureFile.PostedFiles)
+                foreach (HttpPostedFile item in new[] { fuSignatureFile.PostedFile })
                 {
                     //
                     //validate if this is an already uploaded file (in this session)

@@ -7,7 +7,6 @@ using System.Web;
 using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using AjaxControlToolkit.HTMLEditor.ToolbarButton;
 using LordeTro.Shared.Infrastructure;
 using LordeTro.Shared.Infrastructure.Helpers;
 using LordeTro.UnifiedSignature.Common.Classes;
@@ -60,7 +59,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                     if (lblMasterHeadLine != null)
                         lblMasterHeadLine.Text = "Home";
 
-                    var userName = HttpContext.Current.Request.LogonUserIdentity;
+                    var userName = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
                     if (userName != null)
                     {
                         var lblLoginUser = this.Page.Master.FindControl("lblUser") as Label;
@@ -169,7 +168,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
 
                     // The iframe points at the copy in the preview folder, not at the signature's
                     // own file.
-                    signaturePreviewFrame.Attributes.Add("src", string.Format("~/SignaturePreview/{0}", filePrefixName));
+                    signaturePreviewFrame.Attributes.Add("src", ResolveUrl(string.Format("~/SignaturePreview/{0}", filePrefixName))); // Mono parses the iframe as HtmlGenericControl, which does not resolve "~"
                     signaturePreviewFrame.Visible = true;
                 }
             }

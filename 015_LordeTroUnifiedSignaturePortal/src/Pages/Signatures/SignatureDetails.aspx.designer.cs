@@ -22,7 +22,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
 
         protected global::System.Web.UI.WebControls.Label lblPreviewMessage;
 
-        protected global::System.Web.UI.HtmlControls.HtmlIframe signaturePreviewFrame;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl signaturePreviewFrame; // Mono's System.Web has no HtmlIframe; it parses <iframe runat="server"> as this
 
         protected global::System.Web.UI.WebControls.GridView gvSignatureFiles;
 

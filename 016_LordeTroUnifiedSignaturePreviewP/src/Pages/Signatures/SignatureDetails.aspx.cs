@@ -100,7 +100,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
 
                     // LogonUserIdentity is only the domain user when the site uses Windows
                     // Authentication. Under anonymous access it is the worker-process identity.
-                    windowsIdentity = HttpContext.Current.Request.LogonUserIdentity;
+                    windowsIdentity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
                     if (null != windowsIdentity)
                     {
                         var lblUser = Page.Master.FindControl("lblUser") as Label;
@@ -122,7 +122,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                 // The Dictionary provider gets no automatic preview, because the user fills in
                 // values first. PopulatePage may already have called the preview once when custom
                 // rows exist, so it can run twice during one load.
-                if (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.Dictionary)
+                if (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.CustomDictionary)
                 {
                     // Auto-Click the Preview button.
                     PreviewSignatureOnClick(this, EventArgs.Empty);
@@ -132,9 +132,8 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                 // their TextBoxes are stored in Session, even though the table and the preview
                 // button are then hidden.
                 if ((UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ActiveDirectory) ||
-                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ExchangeServer) ||
                     (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType ==
-                        DataSourceProviderType.Office365))
+                        DataSourceProviderType.MicrosoftOnline))
                 {
                     // Since the Data Source is Active Directory, Exchange Server or Office365:
                     // No need to display Custom Values for the email signature since they were already configured by the Administrator.
@@ -183,10 +182,8 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                 // so the user sees what is about to be installed.
                 PreviewSignatureOnClick(this, EventArgs.Empty);
 
-                if ((UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Dictionary) ||
-                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ActiveDictionaryXml) ||
-                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ActiveDictionaryDatabase) ||
-                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.CsvFile))
+                if ((UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.CustomDictionary) ||
+                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Database))
                 {
                     Dictionary<string, string> customDictionary;
                     if (null != UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes)
@@ -282,7 +279,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                 {
                     // No need to configure a Custom Dictionary collection.
 
-                    var windowsIdentity = HttpContext.Current.Request.LogonUserIdentity;
+                    var windowsIdentity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
                     if (null != windowsIdentity)
                     {
                         // The install script is emitted only for an authenticated domain account
@@ -359,10 +356,8 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                 }
 
 
-                if ((UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Dictionary) ||
-                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ActiveDictionaryXml) ||
-                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ActiveDictionaryDatabase) ||
-                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.CsvFile))
+                if ((UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.CustomDictionary) ||
+                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Database))
                 {
                     Dictionary<string, string> customDictionary;
                     if (null != UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes)
@@ -450,7 +445,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                 else
                 {
                     // Call the Unified Signature Service to Get the Email Signature for the currently logged-in user.
-                    var windowsIdentity = HttpContext.Current.Request.LogonUserIdentity;
+                    var windowsIdentity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
                     // When there is no usable identity, _eMailSignature keeps the definition
                     // loaded by ValidatePage. The user-specific render is skipped, and the
                     // validity check below then runs on that definition.
@@ -472,7 +467,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
 
                 // The Word document entry is required. Without it
                 // InvalidEMailSignatureFileException is thrown and the preview frame is not shown.
-                var eMailSignatureMsword = _eMailSignature.EMailSignatureFiles.FirstOrDefault(file => file.EMailSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.MicrosoftWordDocument);
+                var eMailSignatureMsword = _eMailSignature.EMailSignatureFiles.FirstOrDefault(file => file.EMailSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.HtmlFile);
                 if (!EMailSignatureFile.IsValid(eMailSignatureMsword, false))
                 {
                     throw new InvalidEMailSignatureFileException();
@@ -511,7 +506,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                     File.WriteAllText(previewFile, pathToSignatureFile, Encoding.Unicode);
                 }
 
-                Master.SignaturePreviewFrame.Attributes.Add(@"src", string.Format(@"~/SignaturePreview/{0}", previewFileName));
+                Master.SignaturePreviewFrame.Attributes.Add(@"src", ResolveUrl(string.Format(@"~/SignaturePreview/{0}", previewFileName))); // Mono parses the iframe as HtmlGenericControl, which does not resolve "~"
                 Master.SignaturePreviewFrame.Visible = true;
             }
             catch (Exception exception)
@@ -586,14 +581,14 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                 {
                     // Preloaded values come from the user's groups. The Dictionary provider has
                     // none and uses the attribute defaults instead.
-                    if (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.Dictionary)
+                    if (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.CustomDictionary)
                     {
                         customValuesFromGroups = UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientActions.GetEmailSignaturePreloadedValuesForUser(windowsIdentity.Name,
                             UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType);
                     }
                 }
 
-                if (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.Dictionary)
+                if (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.CustomDictionary)
                 {
                     // For providers other than Dictionary, no preloaded values means no custom
                     // rows and no preview from this method.
@@ -603,7 +598,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                     }
                 }
 
-                if ((UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.Dictionary) && ((null != customValuesFromGroups) && (customValuesFromGroups.Count > 0)))
+                if ((UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.CustomDictionary) && ((null != customValuesFromGroups) && (customValuesFromGroups.Count > 0)))
                 {
                     foreach (var strPlaceHolder in customValuesFromGroups.Keys)
                     {
@@ -744,7 +739,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
 
                 // These checks run after the signature is loaded. _eMailSignature is already set
                 // when they throw, and the caller checks its validity again on its own.
-                if (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.None)
+                if (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Invalid)
                 {
                     throw new Exception(@"Data Source Provider in the Unified Signature Service was not configured correctly.");
                 }
@@ -952,11 +947,11 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                         {
                             // Types not listed in this switch are accepted without a format check,
                             // and their style is left as it was.
-                            case PlaceHolderType.TextString:
+                            case PlaceHolderType.StringWithNumbers:
                                 // No input validation for this type.
                                 break;
 
-                            case PlaceHolderType.TextStringNoNumbers:
+                            case PlaceHolderType.StringWithoutNumbers:
                                 if (!Regex.IsMatch(tbTextBox.Text, PlaceHolderDictionaryValue.StringWithoutNumbersPattern))
                                 {
                                     TextBoxStyleAfterInput(tbTextBox, true);
@@ -968,7 +963,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                                 }
                                 break;
 
-                            case PlaceHolderType.TelephoneNumberLocal:
+                            case PlaceHolderType.LocalPhoneNumber:
                                 if (!Regex.IsMatch(tbTextBox.Text, PlaceHolderDictionaryValue.LocalTelephoneNumber))
                                 {
                                     TextBoxStyleAfterInput(tbTextBox, true);
@@ -980,7 +975,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                                 }
                                 break;
 
-                            case PlaceHolderType.TelephoneNumberInternational:
+                            case PlaceHolderType.InternationalPhoneNumber:
                                 if (!Regex.IsMatch(tbTextBox.Text, PlaceHolderDictionaryValue.InternationalTelephoneNumber))
                                 {
                                     TextBoxStyleAfterInput(tbTextBox, true);

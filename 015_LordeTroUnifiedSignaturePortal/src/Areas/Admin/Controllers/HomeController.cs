@@ -7,6 +7,7 @@ namespace LordeTro.UnifiedSignature.Portal.Areas.Admin.Controllers
     using Models;
 
     using LordeTro.Shared.Infrastructure;
+    using LordeTro.Shared.Infrastructure.Models;
     using LordeTro.UnifiedSignature.Portal.Areas.Admin.Models;
 
     public class HomeController : BaseController
@@ -76,11 +77,11 @@ namespace LordeTro.UnifiedSignature.Portal.Areas.Admin.Controllers
             var msg = string.Empty;
             // A null status and any status other than found or not found are both treated as an
             // error.
-            if (updateStatus != null && updateStatus.Status == VersionCheckStatus.UpdateFound)
+            if (updateStatus != null && updateStatus.Status == VersionCheckStatus.UpdatesAvailable)
             {
                 msg = string.Format(Resources.CheckForUpdateFoundHtmlFormat, "http://www.vendor.example/products/organizational-outlook-signature-portal");
             }
-            else if (updateStatus != null && updateStatus.Status == VersionCheckStatus.NoUpdateFound)
+            else if (updateStatus != null && updateStatus.Status == VersionCheckStatus.NoNewUpdates)
             {
                 msg = Resources.CheckForUpdateNotFound;
             }

@@ -1,0 +1,1 @@
+<%@ Application Language="C#" Inherits="LordeTro.UnifiedSignature.Portal.Global" %>

@@ -1,0 +1,18 @@
+<%@ Page Language="C#" Inherits="LordeTro.UnifiedSignature.PreviewPortal.Pages.BasePage" %>
+<script runat="server">
+    // BasePage connects to the signature service before this runs; once connected, on to the
+    // user's signatures.
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        if (IsLoggedIn)
+            Response.Redirect("~/Pages/Signatures/Signatures.aspx");
+    }
+</script>
+<!DOCTYPE html>
+<html>
+<head><title>Unified Signature Preview Portal</title></head>
+<body style="font-family: Arial, Helvetica, sans-serif;">
+    <h1>Unified Signature Preview Portal</h1>
+    <p>The Unified Signature Service could not be reached. <a href="Default.aspx">Try again</a>.</p>
+</body>
+</html>
