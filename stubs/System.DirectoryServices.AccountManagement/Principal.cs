@@ -127,7 +127,7 @@ namespace System.DirectoryServices.AccountManagement
             }
 
             var results = connection.Search(context.SearchBase, Nv.LdapConnection.SCOPE_SUB,
-                "(&(objectClass=user)(" + filter + "))", Attributes, false);
+                "(&(objectClass=user)(" + filter + "))", Attributes, false, new Nv.LdapSearchConstraints { BatchSize = 0 });
             UserPrincipal found = null;
             while (results.hasMore())
             {
@@ -153,7 +153,7 @@ namespace System.DirectoryServices.AccountManagement
             while (pending.Count > 0)
             {
                 var results = connection.Search(Context.SearchBase, Nv.LdapConnection.SCOPE_SUB,
-                    "(&(objectClass=group)(member=" + PrincipalContext.Escape(pending.Dequeue()) + "))", Attributes, false);
+                    "(&(objectClass=group)(member=" + PrincipalContext.Escape(pending.Dequeue()) + "))", Attributes, false, new Nv.LdapSearchConstraints { BatchSize = 0 });
                 while (results.hasMore())
                 {
                     var entry = results.next();

@@ -80,8 +80,15 @@ namespace System.DirectoryServices.AccountManagement
 
         public void Dispose()
         {
-            if (_connection != null && _connection.Connected)
-                _connection.Disconnect();
+            try
+            {
+                if (_connection != null && _connection.Connected)
+                    _connection.Disconnect();
+            }
+            catch (System.NullReferenceException)
+            {
+                // Mono's Novell.Directory.Ldap now and then fails inside Disconnect; the socket is closed anyway.
+            }
             _connection = null;
         }
 
@@ -128,7 +135,7 @@ namespace System.DirectoryServices.AccountManagement
         {
             var name = Escape(userName.Substring(userName.IndexOf('\\') + 1));
             var results = connection.Search(_baseDn ?? "", Nv.LdapConnection.SCOPE_SUB,
-                string.Format("(|(sAMAccountName={0})(userPrincipalName={0}))", name), new[] { "1.1" }, false);
+                string.Format("(|(sAMAccountName={0})(userPrincipalName={0}))", name), new[] { "1.1" }, false, new Nv.LdapSearchConstraints { BatchSize = 0 });
             return results.hasMore() ? results.next().DN : null;
         }
 

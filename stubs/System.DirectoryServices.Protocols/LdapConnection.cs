@@ -138,8 +138,15 @@ namespace System.DirectoryServices.Protocols
 
         public void Dispose()
         {
-            if (_connection != null && _connection.Connected)
-                _connection.Disconnect();
+            try
+            {
+                if (_connection != null && _connection.Connected)
+                    _connection.Disconnect();
+            }
+            catch (System.NullReferenceException)
+            {
+                // Mono's Novell.Directory.Ldap now and then fails inside Disconnect; the socket is closed anyway.
+            }
             _connection = null;
             _bound = false;
         }
@@ -175,7 +182,7 @@ namespace System.DirectoryServices.Protocols
             var baseDn = (rootDse.getAttribute("defaultNamingContext") ?? rootDse.getAttribute("namingContexts"))?.StringValue;
             var escaped = Escape(name);
             var results = connection.Search(baseDn ?? "", Nv.LdapConnection.SCOPE_SUB,
-                string.Format("(|(sAMAccountName={0})(userPrincipalName={0}))", escaped), new[] { "1.1" }, false);
+                string.Format("(|(sAMAccountName={0})(userPrincipalName={0}))", escaped), new[] { "1.1" }, false, new Nv.LdapSearchConstraints { BatchSize = 0 });
             return results.hasMore() ? results.next().DN : null;
         }
 

@@ -1,5 +1,6 @@
 namespace LordeTro.Licensing
 {
+    using LogicNP.CryptoLicensing;
     using LordeTro.Shared.Infrastructure.Models;
     using System.Collections;
     using System.Collections.Generic;

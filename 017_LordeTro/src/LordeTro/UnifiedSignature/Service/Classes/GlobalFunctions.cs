@@ -56,19 +56,20 @@ namespace LordeTro.UnifiedSignature.Service.Classes
                     {
                         // An unknown client still gets a status row, recorded as Disconnected,
                         // before the exception sends control to the catch.
-                        LogStatusMessage(connectingAgentId, UnifiedSignatureServiceClientStatus.UnifiedSignatureServiceClientClientOperationFailed, UnifiedSignatureServiceClientState.Disconnected, "", UnifiedSignatureServiceOperationStatus.Information);
+                        LogStatusMessage(connectingAgentId, UnifiedSignatureServiceClientStatus.Error, UnifiedSignatureServiceClientState.Unknown, "", UnifiedSignatureServiceOperationStatus.Failure);
                         throw new Exception("Unified Signature Service Client was not found.");
                     }
 
                     Logger.Instance.WriteToLogFile($"IsUnifiedSignatureServiceClientApproved: Verifying Unified Signature Service Client {unifiedSignatureServiceClient.UnifiedSignatureServiceClientId} of Type {unifiedSignatureServiceClient.UnifiedSignatureServiceClientType.GetEnumDescription()} is authorized for method {callingMethodName}.");
 
                     // Check that the Unified Signature Service Client has the right to access a specific method.
-                    var accessAuthorized = Assembly.GetCallingAssembly().GetTypes().SelectMany(t => t.GetMethods()).FirstOrDefault(m => m.Name == callingMethodName).GetCustomAttributes().OfType<ServiceAccessAttribute>().FirstOrDefault(a => a.ClientType == unifiedSignatureServiceClient.UnifiedSignatureServiceClientType);
+                    var accessAuthorized = Assembly.GetCallingAssembly().GetTypes().SelectMany(t => t.GetMethods()).Where(m => m.Name == callingMethodName).SelectMany(m => m.GetCustomAttributes()).OfType<ServiceAccessAttribute>().FirstOrDefault(a => a.ClientType == unifiedSignatureServiceClient.UnifiedSignatureServiceClientType);
 
-                    // The method examined is the first public method anywhere in the calling
-                    // assembly whose name equals callingMethodName, so overloads and same-named
-                    // methods in other types share one attribute check. If no method has that
-                    // name, this chain throws and the catch below returns false.
+                    // The methods examined are all public methods anywhere in the calling assembly
+                    // whose name equals callingMethodName (the contract's and the service's), so
+                    // the client types listed on either are admitted, whichever type the assembly
+                    // lists first. If no method has that name, nothing is found and access is
+                    // refused below.
                     if (accessAuthorized == null)
                     {
                         throw new Exception("Unified Signature Service Client was not authorized to run this action.");
@@ -81,7 +82,7 @@ namespace LordeTro.UnifiedSignature.Service.Classes
 
                 // This records the client as Authorized and Connected even when the Approved flag
                 // returned next is false.
-                LogStatusMessage(connectingAgentId, UnifiedSignatureServiceClientStatus.UnifiedSignatureServiceClientClientAuthorized, UnifiedSignatureServiceClientState.Connected, "", UnifiedSignatureServiceOperationStatus.Information);
+                LogStatusMessage(connectingAgentId, UnifiedSignatureServiceClientStatus.Active, UnifiedSignatureServiceClientState.Active, "", UnifiedSignatureServiceOperationStatus.Acknowledged);
 
                 // Passing both the registration and the attribute check is not enough on its own:
                 // the stored Approved flag is the final answer, so a registered but unapproved
@@ -103,7 +104,7 @@ namespace LordeTro.UnifiedSignature.Service.Classes
         /// <param name="unifiedSignatureServiceClientState">The current client state.</param>
         /// <param name="operationResult">A resulting message from the operation performed.</param>
         /// <param name="unifiedSignatureServiceOperationStatus">The status of the operation performed.</param>
-        internal static void LogStatusMessage(Guid agentId, UnifiedSignatureServiceClientStatus unifiedSignatureServiceClientStatus = UnifiedSignatureServiceClientStatus.UnifiedSignatureServiceClientClientOperationFailed, UnifiedSignatureServiceClientState unifiedSignatureServiceClientState = UnifiedSignatureServiceClientState.NoData, string operationResult = "", UnifiedSignatureServiceOperationStatus unifiedSignatureServiceOperationStatus = UnifiedSignatureServiceOperationStatus.Information)
+        internal static void LogStatusMessage(Guid agentId, UnifiedSignatureServiceClientStatus unifiedSignatureServiceClientStatus = UnifiedSignatureServiceClientStatus.Error, UnifiedSignatureServiceClientState unifiedSignatureServiceClientState = UnifiedSignatureServiceClientState.Unknown, string operationResult = "", UnifiedSignatureServiceOperationStatus unifiedSignatureServiceOperationStatus = UnifiedSignatureServiceOperationStatus.Acknowledged)
         {
             // Status logging is best effort: a database failure is written to the log file and
             // swallowed, so recording status never breaks the operation that asked for it.
@@ -161,7 +162,7 @@ namespace LordeTro.UnifiedSignature.Service.Classes
                 }
 
                 // Validate data source type.
-                if (unifiedSignatureServiceDataSourceProviderType == DataSourceProviderType.NoDataSourceProvider || unifiedSignatureServiceDataSourceProviderType == DataSourceProviderType.CustomDictionary)
+                if (unifiedSignatureServiceDataSourceProviderType == DataSourceProviderType.Invalid || unifiedSignatureServiceDataSourceProviderType == DataSourceProviderType.CustomDictionary)
                 {
                     // Group membership cannot be answered from a custom dictionary or from no
                     // provider, so these two types are refused before any connection is made.
@@ -180,21 +181,20 @@ namespace LordeTro.UnifiedSignature.Service.Classes
                 switch (unifiedSignatureServiceDataSourceProviderType)
                 {
                     case DataSourceProviderType.Database:
-                    // In this check Azure Active Directory is served by the database provider and
-                    // LDAP by the Active Directory provider; ConstructEmailSignatureForUser maps
-                    // these types differently.
-                    case DataSourceProviderType.AzureActiveDirectory:
+                    // In this check the preloaded types are served by their live provider;
+                    // ConstructEmailSignatureForUser maps these types differently.
+                    case DataSourceProviderType.DatabasePreloaded:
                         dataSourceProvider = new DatabaseDataSourceProvider(Settings.Default.DatabaseConnectionString, Settings.Default.DatabaseUserExistsCommand, Settings.Default.DatabaseUserExpiredCommand, Settings.Default.DatabaseUserLockedCommand, Settings.Default.DatabaseUserDisabledCommand, Settings.Default.DatabaseGetPropertyCommand);
                         break;
 
                     case DataSourceProviderType.ActiveDirectory:
-                    case DataSourceProviderType.LightweightDirectoryAccessProtocol:
+                    case DataSourceProviderType.ActiveDirectoryPreloaded:
                         dataSourceProvider = new ActiveDirectoryDataSourceProvider(Settings.Default.ActiveDirectoryDomainName, Settings.Default.ActiveDirectoryDomainDn, Settings.Default.ActiveDirectoryServerFqdn, Settings.Default.ActiveDirectoryLdapPort, Settings.Default.ActiveDirectoryUseSsl);
                         break;
 
                     case DataSourceProviderType.MicrosoftOnline:
-                    case DataSourceProviderType.GoogleIdentity:
-                        // Google Identity is handled by the Microsoft Online provider here.
+                    case DataSourceProviderType.MicrosoftOnlinePreloaded:
+                        // The preloaded type is handled by the Microsoft Online provider here.
                         dataSourceProvider = new MicrosoftOnlineDataSourceProvider(true);
                         break;
 
@@ -253,7 +253,7 @@ namespace LordeTro.UnifiedSignature.Service.Classes
                 switch (unifiedSignatureServiceDataSourceProviderType)
                 {
                     case DataSourceProviderType.Database:
-                    case DataSourceProviderType.AzureActiveDirectory:
+                    case DataSourceProviderType.DatabasePreloaded:
                         {
                             var dataSourceProvider = new DatabaseDataSourceProvider(Settings.Default.DatabaseConnectionString, Settings.Default.DatabaseUserExistsCommand,
                                                                                     Settings.Default.DatabaseUserExpiredCommand, Settings.Default.DatabaseUserLockedCommand,
@@ -269,7 +269,7 @@ namespace LordeTro.UnifiedSignature.Service.Classes
                         }
 
                     case DataSourceProviderType.ActiveDirectory:
-                    case DataSourceProviderType.LightweightDirectoryAccessProtocol:
+                    case DataSourceProviderType.ActiveDirectoryPreloaded:
                         {
                             var dataSourceProvider = new ActiveDirectoryDataSourceProvider(Settings.Default.ActiveDirectoryDomainName,
                                                                                            Settings.Default.ActiveDirectoryDomainDn,
@@ -285,7 +285,7 @@ namespace LordeTro.UnifiedSignature.Service.Classes
                         }
 
                     case DataSourceProviderType.MicrosoftOnline:
-                    case DataSourceProviderType.GoogleIdentity:
+                    case DataSourceProviderType.MicrosoftOnlinePreloaded:
                         {
                             var dataSourceProvider = new MicrosoftOnlineDataSourceProvider(true);
 
@@ -362,7 +362,7 @@ namespace LordeTro.UnifiedSignature.Service.Classes
                     }
 
                     // Get the email signature file body.
-                    var eMailSignatureFile = eMailSignature.EMailSignatureFiles.FirstOrDefault(emsf => emsf.EMailSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.OutlookRuntime);
+                    var eMailSignatureFile = eMailSignature.EMailSignatureFiles.FirstOrDefault(emsf => emsf.EMailSignatureFileType == UnifiedSignatureServiceEmailSignatureFileType.HtmlFile);
 
                     // If the email signature file was not found then throw an exception.
                     if (eMailSignatureFile == null)
@@ -432,12 +432,12 @@ namespace LordeTro.UnifiedSignature.Service.Classes
                                 break;
                             }
 
-                        case DataSourceProviderType.AzureActiveDirectory:
-                        case DataSourceProviderType.LightweightDirectoryAccessProtocol:
-                        case DataSourceProviderType.GoogleIdentity:
-                        // Azure Active Directory, LDAP and Google Identity are served from the
-                        // caller's dictionary in this method, unlike the group check and preload
-                        // methods.
+                        case DataSourceProviderType.DatabasePreloaded:
+                        case DataSourceProviderType.ActiveDirectoryPreloaded:
+                        case DataSourceProviderType.MicrosoftOnlinePreloaded:
+                        // The preloaded types (values the caller preloaded and edited) are served
+                        // from the caller's dictionary in this method, unlike the group check and
+                        // preload methods.
                         case DataSourceProviderType.CustomDictionary:
                             {
                                 // Both a null and an empty dictionary are refused, since neither

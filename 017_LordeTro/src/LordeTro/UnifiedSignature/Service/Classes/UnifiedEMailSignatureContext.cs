@@ -41,10 +41,10 @@ namespace LordeTro.UnifiedSignature.Service.Classes
                 foreach (var BE in Entries.Where(E => E.State == EntityState.Modified))
                 {
                     // Local time, not UTC, is stored.
-                    BE.Entity.DateUpdated = DateTime.Now;
+                    BE.Entity.EMailSignatureItemLastChanged = DateTime.Now;
                     EMailSignatureItem EMSI = BE.Entity;
-                    long Version = EMSI.Version;
-                    EMSI.Version = Version + 1;
+                    long Version = EMSI.EMailSignatureItemUsn;
+                    EMSI.EMailSignatureItemUsn = Version + 1;
                 }
             }
             return base.SaveChanges();

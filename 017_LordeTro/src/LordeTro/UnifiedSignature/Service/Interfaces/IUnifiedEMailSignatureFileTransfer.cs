@@ -19,8 +19,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// Only Administration and General clients may upload. Outlook and Winword clients can only
         /// download.
         /// </summary>
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administration)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.General)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         [OperationContract(IsOneWay = false)]
         EMailSignatureFileTransferOperationResponse UploadFile(EMailSignatureRemoteFileInfo request);
 
@@ -29,30 +29,30 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// for its size, report completion or check the service state. Attribute order carries no
         /// meaning.
         /// </summary>
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administration)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.General)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook_Other)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook_2007)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook_Latest)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Service)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook_2010)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Winword_2010)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         [OperationContract(IsOneWay = false)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Winword_2007)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         EMailSignatureRemoteFileInfo DownloadFile(EMailSignatureDownloadRequest request);
 
         /// <summary>
         /// Clients can compare this size with what they received to check a download.
         /// </summary>
         [OperationContract(IsOneWay = false)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administration)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.General)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook_2007)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook_Latest)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Service)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook_2010)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Winword_2010)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Winword_2007)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         long GetServerFileLength(EMailSignatureFile eMailSignatureFile);
 
         /// <summary>
@@ -60,27 +60,27 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// tell whether the completion report was processed.
         /// </summary>
         [OperationContract(IsOneWay = true)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administration)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.General)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook_2007)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook_Latest)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Service)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook_2010)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Winword_2010)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Winword_2007)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         void DownloadCompleted();
 
         /// <summary>
         /// A false return and a failed call are separate outcomes for the caller.
         /// </summary>
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administration)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.General)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook_2007)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook_Latest)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook_2010)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Service)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Winword_2010)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Winword_2007)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         [OperationContract(IsOneWay = false)]
         bool TestState();
     }

@@ -30,14 +30,14 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="unifiedSignatureServiceClientInformation">Client Information of the client connecting to the service</param>
         /// <returns>Server information of the service</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         UnifiedSignatureServiceClientInformation Subscribe(UnifiedSignatureServiceClientInformation unifiedSignatureServiceClientInformation);
 
         /// <summary>
@@ -45,14 +45,14 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// </summary>
         /// <returns>True if the unsubscribing operation succeeded, False otherwise</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         bool Unsubscribe();
 
         #endregion
@@ -64,8 +64,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// </summary>
         /// <returns>The service configuration</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         UnifiedSignatureServiceConfiguration GetUnifiedSignatureServiceConfiguration(Guid connectingClientGuid);
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="unifiedSignatureServiceConfiguration">A modified unified signature service configuration object</param>
         /// <returns>A unified signature service operation response. True if the operation executed successfully, False otherwise. Additionally return the exception message, if such exists, and all validation errors if such exists.</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         UnifiedSignatureServiceOperationResponse SetUnifiedSignatureServiceConfiguration(Guid connectingClientGuid, UnifiedSignatureServiceConfiguration unifiedSignatureServiceConfiguration);
 
         /// <summary>
@@ -84,8 +84,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="unifiedSignatureServiceClientGuid">The client that will be set as approved</param>
         /// <returns>Contains a boolean parameter, which indicates if the operation executed successfully, and optional fields (Error Message)</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         UnifiedSignatureServiceOperationResponse ApproveUnifiedSignatureServiceClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid);
 
         /// <summary>
@@ -95,8 +95,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="unifiedSignatureServiceClientGuid">The client that will be set as blocked</param>
         /// <returns>Contains a boolean parameter, which indicates if the operation executed successfully, and optional fields (Error Message)</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         UnifiedSignatureServiceOperationResponse BlockUnifiedSignatureServiceClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid);
 
         /// <summary>
@@ -106,8 +106,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="unifiedSignatureServiceClientGuid">The client that will be removed</param>
         /// <returns>Contains a boolean parameter, which indicates if the operation executed successfully, and optional fields (Error Message)</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         UnifiedSignatureServiceOperationResponse RemoveUnifiedSignatureServiceClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid);
 
         /// <summary>
@@ -117,8 +117,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="clientGuidForRestart">The client guid of the client that sent the web method, to later (in case the connectingClientGuid was removed e.g) return him the operation status</param>
         /// <returns>The service operation response and an additional message, if necassary</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         UnifiedSignatureServiceOperationStatus RestartService(Guid connectingClientGuid, Guid clientGuidForRestart);
 
         /// <summary>
@@ -128,8 +128,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="unifiedSignatureServiceClientGuid">The client on which the status is required</param>
         /// <returns>The unified signature status of the client</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         UnifiedSignatureServiceClientStatus GetUnifiedSignatureServiceClientStatus(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid);
 
         /// <summary>
@@ -139,9 +139,9 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="unifiedSignatureServiceClientGuid">The client on which the state is required</param>
         /// <returns>The unified signature state of the client</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         UnifiedSignatureServiceClientState GetUnifiedSignatureServiceClientState(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid);
 
         /// <summary>
@@ -150,8 +150,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="connectingClientGuid">The client guid that is calling this web method</param>
         /// <returns>A list of all the clients</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         List<UnifiedSignatureServiceClient> GetUnifiedSignatureServiceClients(Guid connectingClientGuid);
 
         #endregion
@@ -165,14 +165,14 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="unifiedSignatureServiceClientStatus">The status of the client that will be sent together with the notification</param>
         /// <returns>Does not return anything</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         void SendUnifiedSignatureServiceClientStatus(Guid connectingClientGuid, UnifiedSignatureServiceClientStatus unifiedSignatureServiceClientStatus);
 
         /// <summary>
@@ -183,14 +183,14 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="unifiedSignatureServiceClientEMailSignatures">All e-mail signatures that must be configured on this client</param>
         /// <returns>Does not return anything</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         void SendUnifiedSignatureServiceClientState(Guid connectingClientGuid, UnifiedSignatureServiceClientState unifiedSignatureServiceClientState, List<UnifiedSignatureServiceClientEMailSignature> unifiedSignatureServiceClientEMailSignatures);
 
         #endregion
@@ -203,15 +203,15 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="connectingClientGuid">The client guid that is calling this web method</param>
         /// <returns>A list of all the e-mail signatures that contains all signatures' information, including their languages' information</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         List<EMailSignature> GetEMailSignatures(Guid connectingClientGuid);
 
         /// <summary>
@@ -221,14 +221,14 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="eMailSignatureGuid">The e-mail signature guid that is required</param>
         /// <returns>The e-mail signature that is required</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         EMailSignature GetEmailSignature(Guid connectingClientGuid, Guid eMailSignatureGuid);
 
         /// <summary>
@@ -237,14 +237,14 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="connectingClientGuid">The client guid that is calling this web method</param>
         /// <returns>A list of all the e-mail signature languages</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         List<EMailSignatureLanguage> GetEmailSignatureLanguages(Guid connectingClientGuid);
 
         /// <summary>
@@ -254,14 +254,14 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="emailSignatueLanguageCode">The e-mail signature language code that is required</param>
         /// <returns>The e-mail signature language that is required</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         EMailSignatureLanguage GetEmailSignatureLanguage(Guid connectingClientGuid, string emailSignatueLanguageCode);
 
         /// <summary>
@@ -271,8 +271,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="eMailSignature">The new e-mail signature object</param>
         /// <returns>A unified signature service operation response. True if the operation executed successfully, False otherwise. Additionally return the exception message, if such exists, and all validation errors if such exists.</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         UnifiedSignatureServiceOperationResponse AddNewEmailSignature(Guid connectingClientGuid, EMailSignature eMailSignature);
 
         /// <summary>
@@ -282,8 +282,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="eMailSignature">The e-mail signature object to update</param>
         /// <returns>A unified signature service operation response. True if the operation executed successfully, False otherwise. Additionally return the exception message, if such exists, and all validation errors if such exists.</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         UnifiedSignatureServiceOperationResponse UpdateEmailSignature(Guid connectingClientGuid, EMailSignature eMailSignature);
 
         /// <summary>
@@ -293,8 +293,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="eMailSignatureGuid">The e-mail signature's guid that is required to be removed</param>
         /// <returns>A unified signature service operation response. True if the operation executed successfully, False otherwise. Additionally return the exception message, if such exists, and all validation errors if such exists.</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         UnifiedSignatureServiceOperationResponse RemoveEmailSignature(Guid connectingClientGuid, Guid eMailSignatureGuid);
 
         /// <summary>
@@ -304,8 +304,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="eMailSignatureGuid">The e-mail signature's guid that is required to be published</param>
         /// <returns>A unified signature service operation response. True if the operation executed successfully, False otherwise. Additionally return the exception message, if such exists, and all validation errors if such exists.</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         UnifiedSignatureServiceOperationResponse PublishEmailSignature(Guid connectingClientGuid, Guid eMailSignatureGuid);
 
         /// <summary>
@@ -315,8 +315,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="eMailSignatureGuid">The e-mail signature's guid that is required to be unpublished</param>
         /// <returns>A unified signature service operation response. True if the operation executed successfully, False otherwise. Additionally return the exception message, if such exists, and all validation errors if such exists.</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         UnifiedSignatureServiceOperationResponse UnPublishEmailSignature(Guid connectingClientGuid, Guid eMailSignatureGuid);
 
         /// <summary>
@@ -325,14 +325,14 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="eMailSignatureFile">the e-mail signature file object</param>
         /// <returns>A all server side messages, including errors and server's file hash</returns>
         [OperationContract(IsOneWay = false)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         string GetServerFileHash(EMailSignatureFile eMailSignatureFile);
 
         /// <summary>
@@ -342,14 +342,14 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="eMailSignatureFile">The e-mail signature file that should be located (checked for existance) on the server side</param>
         /// <returns>True of the requested file exists on the server, False otherwise (In cases of failure)</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         bool EmailSignatureFileExists(Guid connectingClientGuid, EMailSignatureFile eMailSignatureFile);
 
         /// <summary>
@@ -360,14 +360,14 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="unifiedSignatureServiceDataSourceProviderType">The data source type provider</param>
         /// <returns>A dictionary of PlaceHolderTag and the actual PlaceHolderPreloadedValue object</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         Dictionary<string, PlaceHolderPreloadedValue> GetEmailSignaturePreloadedValuesForUser(Guid connectingClientGuid, string eMailSignatureUsername, DataSourceProviderType unifiedSignatureServiceDataSourceProviderType);
 
         /// <summary>
@@ -380,14 +380,14 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="customDictionary">The custom dictionary to replace the custom place holders with</param>
         /// <returns>The e-mail signature object with the values it contains</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         EMailSignature GetEmailSignatureForUser(Guid connectingClientGuid, Guid eMailSignatureGuid, string eMailSignatureUsername, DataSourceProviderType unifiedSignatureServiceDataSourceProviderType, Dictionary<string, string> customDictionary);
 
         /// <summary>
@@ -398,8 +398,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="eMailSignature">The e-mail signature that will simulate a "configure" operation on the client</param>
         /// <returns>Whether this operation failed, and additional messages if such exists</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         UnifiedSignatureServiceOperationResponse ConfigureEmailSignatureOnClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid, EMailSignature eMailSignature);
 
         /// <summary>
@@ -410,8 +410,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="eMailSignature">The e-mail signature that will simulate a "unconfigure" operation on the client</param>
         /// <returns>Whether this operation failed, and additional messages if such exists</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         UnifiedSignatureServiceOperationResponse UnConfigureEmailSignatureOnClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid, EMailSignature eMailSignature);
 
         /// <summary>
@@ -423,14 +423,14 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="unifiedSignatureServiceDataSourceProviderType">The data source type provider</param>
         /// <returns>Yes if should re-configure, No otherwise</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         bool ShouldConfigureEmailSignatureForUser(Guid connectingClientGuid, EMailSignature eMailSignature, string eMailSignatureUsername, DataSourceProviderType unifiedSignatureServiceDataSourceProviderType);
 
         /// <summary>
@@ -441,8 +441,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="eMailSignature">The e-mail signature that will be redownloaded</param>
         /// <returns>The service operation response and an additional message, if necassary</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         UnifiedSignatureServiceOperationResponse RedownloadEmailSignatureOnClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid, EMailSignature eMailSignature);
         #endregion
 
@@ -454,15 +454,15 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="connectingClientGuid">The client that is calling this web method</param>
         /// <returns>A data source provider type object</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         DataSourceProviderType GetConfiguredDataSourceProviderType(Guid connectingClientGuid);
 
         /// <summary>
@@ -471,14 +471,14 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="connectingClientGuid">The client that is calling this web method</param>
         /// <returns>A data source user attributes object</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         DataSourceUserAttributes GetConfiguredDataSourceUserAttributes(Guid connectingClientGuid);
 
         /// <summary>
@@ -488,8 +488,8 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <param name="siteId">Optional parameter, used to retrieve site-related users</param>
         /// <returns>A dictionary that contains the user email addresses as key and a list of their matching attributes</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         Dictionary<string, DataSourceUserAttributes> GetAllUsers(Guid connectingClientGuid, Guid siteId);
 
         #endregion
@@ -501,27 +501,27 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// </summary>
         /// <returns>The state of the service</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookGreaterThanOrEqualToOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         bool TestState();
 
         /// <summary>
         /// Warms up the service
         /// </summary>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddInForOutlookLessThanOutlook2013)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfiOSOutlookClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WpfOSXOutlookClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         void WarmUp();
 
         #endregion
@@ -533,7 +533,7 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// </summary>
         /// <returns>Whether this operation failed, and additional messages if such exists</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         bool IsLicenseValidated(string moduleName);
 
         /// <summary>
@@ -541,7 +541,7 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// </summary>
         /// <returns>Key license info object</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         LicenseInfo GetLicenseInfo(string moduleName);
 
         /// <summary>
@@ -549,7 +549,7 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// </summary>
         /// <returns>All the licences info</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         IDictionary<string, LicenseInfo> GetAllLicensesInfo();
 
 
@@ -558,7 +558,7 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// </summary>
         /// <returns>Key license info object</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         bool RemoveLicense(string moduleName);
 
         /// <summary>
@@ -567,7 +567,7 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// <returns>Key license info object</returns>
         [OperationContract]
         [FaultContract(typeof(LordeTroFaultException))]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         LicenseInfo ReplaceLicense(string request);
 
         #endregion
@@ -579,7 +579,7 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// </summary>
         /// <returns>Machine code</returns>
         [OperationContract]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         string GetMachineCode();
 
         #endregion

@@ -75,17 +75,17 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 }
 
                 // The environment variable takes precedence over the common application data
-                // folder. TrimEnd stops a doubled separator, so "D:\" and "D:" both become
-                // "D:\Northwind Traders\".
+                // folder. Path.Combine stops a doubled separator, so "D:\" and "D:" both become
+                // "D:\Northwind Traders".
                 if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("LordeTroSignaturesBasePath")))
                 {
                     this._basePath =
-                        $"{Environment.GetEnvironmentVariable("LordeTroSignaturesBasePath").TrimEnd('\\')}\\Northwind Traders\\";
+                        Path.Combine(Environment.GetEnvironmentVariable("LordeTroSignaturesBasePath"), "Northwind Traders");
                 }
                 else
                 {
                     this._basePath =
-                        $"{Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData).TrimEnd('\\')}\\Northwind Traders\\";
+                        Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Northwind Traders");
                 }
 
                 if (!Directory.Exists(this._basePath))
@@ -305,7 +305,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                         Directory.CreateDirectory(eMailSignatureSubFolderPath);
                     }
                     
-                    Logger.Instance.WriteToLogFile($"{nameof(SaveEmailSignatureFile)}: " + $"Saving uploaded file of size {fileLength}", EventSeverity.Verbose);
+                    Logger.Instance.WriteToLogFile($"{nameof(SaveEmailSignatureFile)}: " + $"Saving uploaded file of size {fileLength}", EventSeverity.Debug);
 
                     var fileInfo = new FileInfo(filepath);
 
@@ -322,7 +322,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                             throw new Exception("A file with that name and size already exists in that location.");
                         }
 
-                        Logger.Instance.WriteToLogFile($"{nameof(SaveEmailSignatureFile)}: " + $"Attempting to resume file transfer for existing file {fileInfo.Name}, current size: {fileInfo.Length} required size: {fileLength}", EventSeverity.Verbose);
+                        Logger.Instance.WriteToLogFile($"{nameof(SaveEmailSignatureFile)}: " + $"Attempting to resume file transfer for existing file {fileInfo.Name}, current size: {fileInfo.Length} required size: {fileLength}", EventSeverity.Debug);
                         fileMode = FileMode.Append;
                     }
 
@@ -351,7 +351,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                             // size.
                             while ((bytesRead = contentStream.Read(buffer, 0, chunksPerBypeCount)) > 0)
                             {
-                                Logger.Instance.WriteToLogFile($"{nameof(SaveEmailSignatureFile)}: " + $"Uploading file {fileInfo.Name}: {outStream.Length}/{fileLength}", EventSeverity.Verbose);
+                                Logger.Instance.WriteToLogFile($"{nameof(SaveEmailSignatureFile)}: " + $"Uploading file {fileInfo.Name}: {outStream.Length}/{fileLength}", EventSeverity.Debug);
 
                                 outStream.Write(buffer, 0, bytesRead);
                             }
@@ -373,7 +373,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                         }
                     }
 
-                    Logger.Instance.WriteToLogFile($"{nameof(SaveEmailSignatureFile)}: " + $"Completed uploading file of size {fileLength}", EventSeverity.Verbose);
+                    Logger.Instance.WriteToLogFile($"{nameof(SaveEmailSignatureFile)}: " + $"Completed uploading file of size {fileLength}", EventSeverity.Debug);
                 } 
             }
             catch (Exception exception)
@@ -567,7 +567,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                         Directory.CreateDirectory(eMailSignatureFilePath);
                     }
 
-                    Logger.Instance.WriteToLogFile($"{nameof(this.GetEmailSignatureFileMd5Hash)}: " + $"Searching for file at {filepath}", EventSeverity.Verbose);
+                    Logger.Instance.WriteToLogFile($"{nameof(this.GetEmailSignatureFileMd5Hash)}: " + $"Searching for file at {filepath}", EventSeverity.Debug);
 
                     var fileInfo = new FileInfo(filepath);
 
@@ -636,7 +636,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
 
                     // The log prefix here differs from the method name. Search for
                     // "FindEmailSignatureFile" to find these entries.
-                    Logger.Instance.WriteToLogFile("FindEmailSignatureFile: " + $"Searching for file at {filepath}", EventSeverity.Verbose);
+                    Logger.Instance.WriteToLogFile("FindEmailSignatureFile: " + $"Searching for file at {filepath}", EventSeverity.Debug);
 
                     var fileInfo = new FileInfo(filepath);
 

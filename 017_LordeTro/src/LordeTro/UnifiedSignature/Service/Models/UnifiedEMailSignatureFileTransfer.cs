@@ -1,4 +1,5 @@
 using System;
+using LordeTro.Signatures.Common.Classes;
 
 namespace LordeTro.UnifiedSignature.Service.Models
 {
@@ -24,15 +25,15 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// <summary>
         /// Each ServiceAccess attribute names one client type allowed to call this operation.
         /// </summary>
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.CommonUser)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.AdminUser)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         public Common.Models.FileIO.EMailSignatureFileTransferOperationResponse UploadFile(Common.Models.FileIO.EMailSignatureRemoteFileInfo request)
         {
             Common.Models.FileIO.EMailSignatureFileTransferOperationResponse response = new Common.Models.FileIO.EMailSignatureFileTransferOperationResponse();
 
             // The status starts as failed, so any exit before the success assignment below reports
             // failure.
-            response.EMailSignatureFileTransferOperationResponseType = Common.Classes.UnifiedSignatureServiceOperationStatus.OperationFailed.ToString();
+            response.EMailSignatureFileTransferOperationResponseResult = Common.Classes.UnifiedSignatureServiceOperationStatus.Failure.GetEnumDescription();
 
             try
             {
@@ -40,61 +41,67 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 // client GUID being looked up.
                 if (true != request.HasEMailSignatureRemoteFileInfoIntegrity())
                 {
-                    throw new Exceptions.UnifiedSignatureServiceException();
+                    throw new Common.Classes.InvalidEMailSignatureRemoteFileInfoException();
                 }
 
                 // The operation name passed here is the key the access check uses for this client,
                 // so it must match the method name.
-                if (!Core.SignatureServiceHelper.CheckServiceClientAccess(request.EMailSignatureRemoteFileInfoClientInformation.ClientGUID, "UploadFile"))
+                if (!Classes.GlobalFunctions.IsUnifiedSignatureServiceClientApproved(request.EMailSignatureRemoteFileInfoClientInformation.ClientGUID, "UploadFile"))
                 {
-                    throw new Exceptions.UnifiedSignatureServiceUserAccessRightsException();
+                    throw new UnauthorizedAccessException();
                 }
 
                 // The audit entry is written after access is granted and before the write, so it
                 // records attempts that may still fail while writing.
-                Classes.UnifiedSignatureServiceHostOperations.Instance.UnifiedSignatureAuditEvent(string.Format("DocumentFullName: {0}, RemoteFileLength: {1}", request.EMailSignatureRemoteFileInfoParameters.DocumentFullName, request.EMailSignatureRemoteFileInfoParameters.RemoteFileLength), LordeTro.Shared.Infrastructure.EventSeverity.Information);
+                LordeTro.Shared.Infrastructure.Logger.Instance.WriteToLogFile(string.Format("DocumentFullName: {0}, RemoteFileLength: {1}", request.EMailSignatureRemoteFileInfoParameters.DocumentFullName, request.EMailSignatureRemoteFileInfoParameters.RemoteFileLength), LordeTro.Shared.Infrastructure.EventSeverity.Information);
+
+                string eMailSignatureName, eMailSignatureLanguageCode, eMailSignatureFileName;
+                bool isSubFolder;
+                SplitDocumentFullName(request.EMailSignatureRemoteFileInfoParameters.DocumentFullName, out eMailSignatureName, out eMailSignatureLanguageCode, out eMailSignatureFileName, out isSubFolder);
 
                 // The start byte is passed through with the stream, so the write can begin at an
                 // offset given by the client.
-                Core.SignatureFileManager.Instance.WriteSignatureFile(request.EMailSignatureRemoteFileInfoParameters.EMailSignatureDocumentWorkspaceGUID,
-                                                request.EMailSignatureRemoteFileInfoParameters.EMailSignatureDocumentVersionGUID,
-                                                request.EMailSignatureRemoteFileInfoParameters.DocumentFullName,
-                                                request.EMailSignatureRemoteFileInfoParameters.RequestAdministrativeAlertData,
+                UnifiedEMailSignatureFileStore.Instance.SaveEmailSignatureFile(eMailSignatureName,
+                                                eMailSignatureLanguageCode,
+                                                eMailSignatureFileName,
+                                                isSubFolder,
                                                 request.EMailSignatureRemoteFileInfoFileByteStream,
                                                 request.EMailSignatureRemoteFileInfoParameters.RemoteFileLength,
                                                 request.EMailSignatureRemoteFileInfoStartByte);
 
-                response.EMailSignatureFileTransferOperationResponseType = Common.Classes.UnifiedSignatureServiceOperationStatus.OperationSucceeded.ToString();
+                response.EMailSignatureFileTransferOperationResponseResult = Common.Classes.UnifiedSignatureServiceOperationStatus.Success.GetEnumDescription();
                 return response;
             }
             catch (Exception ex)
             {
                 // On failure the exception message, not a status name, is returned to the client
                 // as the response type.
-                response.EMailSignatureFileTransferOperationResponseType = ex.Message;
+                response.EMailSignatureFileTransferOperationResponseResult = ex.Message;
 
-                Classes.UnifiedSignatureServiceHostOperations.Instance.UnifiedSignatureLogging(ex, "UnifiedEMailSignatureFileTransfer.UploadFile");
+                LordeTro.Shared.Infrastructure.Logger.Instance.WriteException(ex, "UnifiedEMailSignatureFileTransfer.UploadFile: ");
 
                 return response;
             }
         }
 
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MobileAppAdminUser)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.CommonUser)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MicrosoftWordEMailSignature)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.AdminUser)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MobileAppClient)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MicrosoftOutlookEMailSignature)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.WillowSuperTextEditorEMailSignature)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.EMailSignatureCleanUpClient)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.ServerSideAttachmentsClient)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         public Common.Models.FileIO.EMailSignatureRemoteFileInfo DownloadFile(Common.Models.FileIO.EMailSignatureDownloadRequest request)
         {
             Common.Models.FileIO.EMailSignatureRemoteFileInfo response = new Common.Models.FileIO.EMailSignatureRemoteFileInfo();
             
             response.EMailSignatureRemoteFileInfoResponse = new Common.Models.FileIO.EMailSignatureFileTransferOperationResponse();
 
-            response.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseType = Common.Classes.UnifiedSignatureServiceOperationStatus.OperationFailed.ToString();
+            response.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseResult = Common.Classes.UnifiedSignatureServiceOperationStatus.Failure.GetEnumDescription();
+
+            response.EMailSignatureRemoteFileInfoParameters = new Common.Models.FileIO.EMailSignatureFileTransferParameters();
 
             // The request flags are copied up front so that failure replies still return the
             // caller's workspace, version and alert data.
@@ -120,7 +127,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 // caller gets ServerBusy.
                 if (count >= Properties.Settings.Default.MaxHighPerfomanceTestThreads)
                 {
-                    response.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseType = Common.Classes.UnifiedSignatureServiceOperationStatus.ServerBusy.ToString();
+                    response.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseResult = Common.Classes.UnifiedSignatureServiceOperationStatus.ServiceOverloaded.GetEnumDescription();
 
                     return response;
                 }
@@ -131,24 +138,28 @@ namespace LordeTro.UnifiedSignature.Service.Models
 
                 if (!request.HasEMailSignatureDownloadRequestIntegrity())
                 {
-                    throw new Exceptions.UnifiedSignatureServiceException();
+                    throw new Common.Classes.InvalidEMailSignatureDownloadRequestException();
                 }
                 
-                if (!Core.SignatureServiceHelper.CheckServiceClientAccess(request.EMailSignatureDownloadRequestClientInformation.ClientGUID, "DownloadFile"))
+                if (!Classes.GlobalFunctions.IsUnifiedSignatureServiceClientApproved(request.EMailSignatureDownloadRequestClientInformation.ClientGUID, "DownloadFile"))
                 {
-                    throw new Exceptions.UnifiedSignatureServiceUserAccessRightsException();
+                    throw new UnauthorizedAccessException();
                 }
                 
                 // Only the file name part of the requested path goes into the audit text.
-                Classes.UnifiedSignatureServiceHostOperations.Instance.UnifiedSignatureAuditEvent(string.Format("RemoteFile: {0}, RemoteDirectory: {1}", System.IO.Path.GetFileName(request.EMailSignatureDownloadRequestParameters.DocumentFullName), request.EMailSignatureDownloadRequestParameters.RemoteFileLength), LordeTro.Shared.Infrastructure.EventSeverity.Information);
+                LordeTro.Shared.Infrastructure.Logger.Instance.WriteToLogFile(string.Format("RemoteFile: {0}, RemoteDirectory: {1}", System.IO.Path.GetFileName(request.EMailSignatureDownloadRequestParameters.DocumentFullName), request.EMailSignatureDownloadRequestParameters.RemoteFileLength), LordeTro.Shared.Infrastructure.EventSeverity.Information);
 
-                System.IO.Stream FileByteStream = Core.SignatureFileManager.Instance.OpenSignatureFile(request.EMailSignatureDownloadRequestParameters.EMailSignatureDocumentWorkspaceGUID,
-                                                                        request.EMailSignatureDownloadRequestParameters.EMailSignatureDocumentVersionGUID,
-                                                                        request.EMailSignatureDownloadRequestParameters.DocumentFullName,
-                                                                        request.EMailSignatureDownloadRequestParameters.RequestAdministrativeAlertData,
+                string eMailSignatureName, eMailSignatureLanguageCode, eMailSignatureFileName;
+                bool isSubFolder;
+                SplitDocumentFullName(request.EMailSignatureDownloadRequestParameters.DocumentFullName, out eMailSignatureName, out eMailSignatureLanguageCode, out eMailSignatureFileName, out isSubFolder);
+
+                System.IO.Stream FileByteStream = UnifiedEMailSignatureFileStore.Instance.ReadEmailSignatureFile(eMailSignatureName,
+                                                                        eMailSignatureLanguageCode,
+                                                                        eMailSignatureFileName,
+                                                                        isSubFolder,
                                                                         request.EMailSignatureDownloadRequestStartByte);
 
-                response.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseType = Common.Classes.UnifiedSignatureServiceOperationStatus.OperationSucceeded.ToString();
+                response.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseResult = Common.Classes.UnifiedSignatureServiceOperationStatus.Success.GetEnumDescription();
                 
                 response.EMailSignatureRemoteFileInfoParameters.DocumentFullName = request.EMailSignatureDownloadRequestParameters.DocumentFullName;
                 // The length comes from the opened stream, not from the length the client sent in
@@ -164,61 +175,61 @@ namespace LordeTro.UnifiedSignature.Service.Models
             }
             catch (System.IO.FileNotFoundException ex)
             {
-                Classes.UnifiedSignatureServiceHostOperations.Instance.UnifiedSignatureLogging(ex, "UnifiedEMailSignatureFileTransfer.DownloadFile");
+                LordeTro.Shared.Infrastructure.Logger.Instance.WriteException(ex, "UnifiedEMailSignatureFileTransfer.DownloadFile: ");
 
-                response.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseType = ex.Message;
+                response.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseResult = ex.Message;
 
                 return response;
             }
             catch (Exception ex)
             {
-                Classes.UnifiedSignatureServiceHostOperations.Instance.UnifiedSignatureLogging(ex, "UnifiedEMailSignatureFileTransfer.DownloadFile");
+                LordeTro.Shared.Infrastructure.Logger.Instance.WriteException(ex, "UnifiedEMailSignatureFileTransfer.DownloadFile: ");
 
-                response.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseType = ex.Message;
+                response.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseResult = ex.Message;
 
                 return response;
             }
         }
 
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.WillowSuperTextEditorEMailSignature)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.CommonUser)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MicrosoftOutlookEMailSignature)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MicrosoftWordEMailSignature)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MobileAppClient)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MobileAppAdminUser)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.ServerSideAttachmentsClient)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.AdminUser)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         public long GetServerFileLength(Common.Models.EMailSignature.EMailSignatureFile eMailSignatureFile)
         {
             try
             {
                 // An invalid file description is reported as an access-rights failure; the catch
                 // below turns it into a zero length.
-                if (!Common.Models.EMailSignature.EMailSignatureFiles.ValidEMailSignatureFile(eMailSignatureFile, true))
+                if (!Common.Models.EMailSignature.EMailSignatureFile.IsValid(eMailSignatureFile, true))
                 {
-                    throw new Exceptions.UnifiedSignatureServiceUserAccessRightsException();
+                    throw new UnauthorizedAccessException();
                 }
 
-                Classes.UnifiedSignatureServiceHostOperations.Instance.UnifiedSignatureAuditEvent(string.Format("{0}: {1}, {2}", "UnifiedEMailSignatureFileTransfer.GetServerFileLength", eMailSignatureFile.DocumentFullName, eMailSignatureFile.IsControlledEMailSignatureDocumentClientAccess), LordeTro.Shared.Infrastructure.EventSeverity.Information);
+                LordeTro.Shared.Infrastructure.Logger.Instance.WriteToLogFile(string.Format("{0}: {1}, {2}", "UnifiedEMailSignatureFileTransfer.GetServerFileLength", eMailSignatureFile.EMailSignatureFileName, eMailSignatureFile.EMailSignatureName), LordeTro.Shared.Infrastructure.EventSeverity.Information);
 
-                return Core.SignatureFileManager.Instance.GetSignatureFileLength(eMailSignatureFile.EMailSignatureDocumentWorkspaceGUID, eMailSignatureFile.EMailSignatureDocumentVersionGUID, eMailSignatureFile.DocumentFullName, eMailSignatureFile.RequestAdministrativeAlertData);
+                return UnifiedEMailSignatureFileStore.Instance.GetEmailSignatureFileLength(eMailSignatureFile.EMailSignatureName, eMailSignatureFile.EMailSignatureLanguageCode, eMailSignatureFile.EMailSignatureFileName, eMailSignatureFile.EMailSignatureIsSubFolder);
             }
             catch (Exception ex)
             {
-                Classes.UnifiedSignatureServiceHostOperations.Instance.UnifiedSignatureLogging(ex, "UnifiedEMailSignatureFileTransfer.GetServerFileLength");
+                LordeTro.Shared.Infrastructure.Logger.Instance.WriteException(ex, "UnifiedEMailSignatureFileTransfer.GetServerFileLength: ");
                 // Any failure returns 0, so the caller sees the same value as for an empty file.
                 return 0;
             }
         }
 
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.CommonUser)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MicrosoftOutlookEMailSignature)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MobileAppAdminUser)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MobileAppClient)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MicrosoftWordEMailSignature)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.AdminUser)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.ServerSideAttachmentsClient)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.WillowSuperTextEditorEMailSignature)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         public void DownloadCompleted()
         {
             // This is the only place count is lowered, so each started download needs exactly one
@@ -226,18 +237,38 @@ namespace LordeTro.UnifiedSignature.Service.Models
             count -= 1;
         }
 
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MicrosoftWordEMailSignature)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.ServerSideAttachmentsClient)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.CommonUser)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.WillowSuperTextEditorEMailSignature)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MobileAppAdminUser)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MobileAppClient)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.AdminUser)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.MicrosoftOutlookEMailSignature)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
         public bool TestState()
         {
             // Always true; clients can call this to see whether the service answers.
             return true;
+        }
+
+        /// <summary>
+        /// A transferred file is named relative to the signature store: "{name}_{language}/file",
+        /// or "{name}_{language}/{name}_{language}/file" for the signature's sub folder. The
+        /// language code is what follows the folder name's last underscore.
+        /// </summary>
+        private static void SplitDocumentFullName(string documentFullName, out string eMailSignatureName, out string eMailSignatureLanguageCode, out string eMailSignatureFileName, out bool isSubFolder)
+        {
+            var parts = documentFullName.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries);
+            var folder = parts.Length > 1 ? parts[0] : string.Empty;
+            var separator = folder.LastIndexOf('_');
+            if (parts.Length < 2 || parts.Length > 3 || separator < 1 || (parts.Length == 3 && parts[1] != folder))
+            {
+                throw new Common.Classes.InvalidEMailSignatureRemoteFileInfoException();
+            }
+            eMailSignatureName = folder.Substring(0, separator);
+            eMailSignatureLanguageCode = folder.Substring(separator + 1);
+            eMailSignatureFileName = parts[parts.Length - 1];
+            isSubFolder = parts.Length == 3;
         }
     }
 }

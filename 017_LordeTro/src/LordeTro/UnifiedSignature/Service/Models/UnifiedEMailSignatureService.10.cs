@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
-using LordeTro.Exceptions;
 using LordeTro.Shared.Infrastructure;
 using LordeTro.UnifiedSignature.Common.Classes;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
@@ -23,24 +22,24 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// failure, including a refused client, is logged and turns into null rather than an
         /// exception. Callers must therefore treat null as failure, distinct from an empty list.
         /// </summary>
-        [ServiceAccess(UnifiedSignatureServiceClientType.ExternalOffice)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OWAAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WebConfigurator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WebSignature)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.InternalOffice)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OWAAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.ModernOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.PowerShell)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         public List<EMailSignature> GetEMailSignatures(Guid connectingClientGuid)
         {
             try
             {
-                Logger.LogEvent(Resources.EntryPoint + ": " + new { connectingClientGuid }, EventSeverity.Debug);
+                Logger.Instance.WriteToLogFile("GetEMailSignatures: " + new { connectingClientGuid }, EventSeverity.Debug);
 
-                // ServiceCaller decides access for the connecting client GUID. A refused client
+                // The access check decides access for the connecting client GUID. A refused client
                 // ends in the catch below and receives null.
-                if (!ServiceCaller.IsServiceClientAuthorizedToUse(connectingClientGuid, UnifiedSignatureServiceClientType.PowerShell))
+                if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid))
                 {
                     throw new UnauthorizedAccessException();
                 }
@@ -55,7 +54,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                         .Include(p => p.EMailSignatureFiles)
                         .Include(p => p.EMailSignatureConfigurationGroups).ToList();
 
-                    Logger.LogEvent(String.Concat(Resources.EntryPoint + ": " + new { connectingClientGuid }, Environment.NewLine, Resources.ReturnValue + ": "), EventSeverity.Debug);
+                    Logger.Instance.WriteToLogFile(String.Concat("GetEMailSignatures: " + new { connectingClientGuid }, Environment.NewLine, "Returned: " + toReturn.Count), EventSeverity.Debug);
 
                     return toReturn;
                 }
@@ -64,7 +63,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
             {
                 // Every exception is swallowed here, so the client only sees null and the detail
                 // exists only in the log.
-                Logger.LogError(ex, Resources.EntryPoint);
+                Logger.Instance.WriteException(ex, "GetEMailSignatures: ");
                 return null;
             }
         }
@@ -74,19 +73,19 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// means not found, an empty id, a refused client or an error; only the log tells these
         /// apart.
         /// </summary>
-        [ServiceAccess(UnifiedSignatureServiceClientType.OutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WebConfigurator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.ExternalOffice)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WebSignature)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.InternalOffice)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OWAAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.ModernOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.PowerShell)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         public EMailSignature GetEmailSignature(Guid connectingClientGuid, Guid eMailSignatureGuid)
         {
             try
             {
-                Logger.LogEvent(Resources.EntryPoint + ": " + new { connectingClientGuid, eMailSignatureGuid }, EventSeverity.Debug);
+                Logger.Instance.WriteToLogFile("GetEmailSignature: " + new { connectingClientGuid, eMailSignatureGuid }, EventSeverity.Debug);
 
                 // An empty id is rejected before the authorization check and before any database
                 // access. The exception is caught below and becomes null.
@@ -95,7 +94,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                     throw new ArgumentNullException();
                 }
 
-                if (!ServiceCaller.IsServiceClientAuthorizedToUse(connectingClientGuid, UnifiedSignatureServiceClientType.PowerShell))
+                if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid))
                 {
                     throw new UnauthorizedAccessException();
                 }
@@ -115,11 +114,11 @@ namespace LordeTro.UnifiedSignature.Service.Models
                     // miss is logged only at Debug level.
                     if (eMailSignature != null)
                     {
-                        Logger.LogEvent(String.Concat(Resources.EntryPoint + ": " + new { connectingClientGuid, eMailSignatureGuid }, Environment.NewLine, Resources.ReturnValue + ": " + eMailSignature, Environment.NewLine, "EMailSignature.Id = " + eMailSignature.EMailSignatureItemId, Environment.NewLine, "EMailSignature.Name = " + eMailSignature.EMailSignatureName), EventSeverity.Information);
+                        Logger.Instance.WriteToLogFile(String.Concat("GetEmailSignature: " + new { connectingClientGuid, eMailSignatureGuid }, Environment.NewLine, "Returned: " + eMailSignature, Environment.NewLine, "EMailSignature.Id = " + eMailSignature.EMailSignatureItemId, Environment.NewLine, "EMailSignature.Name = " + eMailSignature.EMailSignatureName), EventSeverity.Information);
                     }
                     else
                     {
-                        Logger.LogEvent(Resources.SignatureWithGuidCouldntBeFound + ": " + new { eMailSignatureGuid }, EventSeverity.Debug);
+                        Logger.Instance.WriteToLogFile("Signature with GUID couldn't be found: " + new { eMailSignatureGuid }, EventSeverity.Debug);
                     }
 
                     return eMailSignature;
@@ -127,7 +126,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
             }
             catch (Exception ex)
             {
-                Logger.LogError(ex, Resources.EntryPoint);
+                Logger.Instance.WriteException(ex, "GetEmailSignature: ");
                 return null;
             }
         }

@@ -1,13 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LordeTro.Exceptions;
 using LordeTro.Shared.Infrastructure;
-using LordeTro.Shared.Infrastructure.ConfigProxy;
-using LordeTro.Shared.Infrastructure.Exceptions;
-using LordeTro.Shared.Infrastructure.Extensions;
 using LordeTro.UnifiedSignature.Common.Classes;
-using LordeTro.UnifiedSignature.Common.Models;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
 using LordeTro.UnifiedSignature.Common.Models.Status;
 using LordeTro.UnifiedSignature.Service.Classes;
@@ -20,40 +15,32 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// <summary>
         /// Only these two client types are listed for this operation.
         /// </summary>
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureRecorderDevice)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureController)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         public UnifiedSignatureServiceOperationResponse UpdateEmailSignature(Guid connectingClientGuid, EMailSignature eMailSignature)
         {
             try
             {
-                UnifiedSignatureInfrastructureProxy.GetInfrastructure().GetLogger()
-                    .LogActivity(StringUtilities.BuildMessageString(ServiceTextResources.UPDATE_SIGNATURE_HIT_LOG_TEMPLATE,
-                            ServiceTextResources.UNIFIED_EMAIL_SIGNATURE_SERVICE,
+                Logger.Instance.WriteToLogFile(string.Format("{0}: update requested by client {1}.", "UpdateEmailSignature",
                             connectingClientGuid), EventSeverity.Debug);
                 
                 // The credentials are checked before the signature, so an unauthorised caller gets
                 // the credentials message.
-                if (!ValidationUtilities.ValidateCredentials(connectingClientGuid, UnifiedSignatureServiceOperationType.UpdateEmailSignature))
+                // The credentials check also checks this operation's service access for the
+                // client's type.
+                if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid))
                 {
-                    throw new LordeTroExpectedException(ServiceTextResources.INVALID_CREDENTIALS_EXCEPTION_MESSAGE);
+                    throw new UnauthorizedAccessException();
                 }
 
-                if (!generalValidator.ValidateEmailSignature(eMailSignature))
+                if (!EMailSignature.IsValid(eMailSignature))
                 {
-                    throw new LordeTroExpectedException(ServiceTextResources.EMAIL_SIGNATURE_VALIDATION_EXCEPTION);
-                }
-
-                if (!ValidationUtilities.ValidateServiceAccess(this,UnifiedSignatureServiceOperationType.UpdateEmailSignature))
-                {
-                    if (!ValidationUtilities.ValidateServiceAccess(this, UnifiedSignatureServiceOperationType.UpdateEmailSignature))
-                    {
-                        throw new LordeTroExpectedException(ServiceTextResources.SERVICE_ACCESS_NOT_PROVIDED_EXCEPTION);
-                    }
+                    throw new InvalidEMailSignatureException();
                 }
 
                 using (UnifiedEMailSignatureContext dbContext = new UnifiedEMailSignatureContext())
                 {
-                    EMailSignature existingEmailSignatureToUpdate = dbContext.UnifiedEmailSignatures
+                    EMailSignature existingEmailSignatureToUpdate = dbContext.EMailSignatures
                         .FirstOrDefault(eMailSignatureItem => eMailSignatureItem.EMailSignatureItemId == eMailSignature.EMailSignatureItemId);
 
                     // When no stored record has this id, nothing is removed and the call acts as
@@ -62,53 +49,50 @@ namespace LordeTro.UnifiedSignature.Service.Models
                     {
                         // The delete is committed by its own SaveChanges before the new record is
                         // added, so a failure after this point leaves no record under this id.
-                        dbContext.UnifiedEmailSignatures.Remove(existingEmailSignatureToUpdate);
+                        dbContext.EMailSignatures.Remove(existingEmailSignatureToUpdate);
                         dbContext.ChangeTracker.DetectChanges();
                         dbContext.SaveChanges();
                     }
 
                     // The total is reset so it counts only the files in this request, whatever
                     // value the caller sent.
-                    eMailSignature.ActualTransferedSizeInBytes = 0;
+                    eMailSignature.EMailSignatureTotalLength = 0;
 
-                    foreach (EMailSignatureFile eMailSignatureFile in eMailSignature.SourceFiles
+                    foreach (EMailSignatureFile eMailSignatureFile in eMailSignature.EMailSignatureFiles
                         .OrderBy(sourceFile => sourceFile.EMailSignatureFileType))
                     {
-                        // Adds every end point's content size across all files. For example, end
-                        // points of 100 and 50 in one file and 25 in another give 175. The
-                        // ordering does not change the sum.
-                        eMailSignature.ActualTransferedSizeInBytes += eMailSignatureFile.SasEndEntryPoints.Sum(endPoint => endPoint.SasEntryPointContentSizeInBytes);
+                        // Adds every file's length. For example, files of 1000 and 500 bytes give
+                        // 1500. The ordering does not change the sum.
+                        eMailSignature.EMailSignatureTotalLength += eMailSignatureFile.EMailSignatureFileLength;
                     }
 
                     // The stored language row replaces the one sent by the caller, so the new
                     // signature links to an existing language. If no code matches, the language
                     // becomes null. If the caller sent no language, the lookup throws and the call
                     // returns Failed.
-                    eMailSignature.EMailSignatureLanguage = dbContext.UnifiedEmailSignatureLanguages
+                    eMailSignature.EMailSignatureLanguage = dbContext.EMailSignatureLanguages
                         .FirstOrDefault(eMailSignatureLanguage => eMailSignatureLanguage.EMailSignatueLanguageCode == eMailSignature.EMailSignatureLanguage.EMailSignatueLanguageCode);
 
-                    EMailSignature savedSignature = dbContext.UnifiedEmailSignatures.Add(eMailSignature);
+                    EMailSignature savedSignature = dbContext.EMailSignatures.Add(eMailSignature);
 
                     dbContext.ChangeTracker.DetectChanges();
                     int result = dbContext.SaveChanges();
                 }
                 // Clients are notified only after the context is disposed, which means the save
                 // has succeeded.
-                BroadcastNotification(true, UnifiedSignatureServiceNotificationType.UpdateEmailSignatureNotification, eMailSignature);
+                BroadcastNotification(true, UnifiedSignatureServiceNotificationType.EmailSignatureConfigurationChanged, eMailSignature);
                 
-                UnifiedSignatureInfrastructureProxy.GetInfrastructure().GetLogger()
-                    .LogActivity(StringUtilities.BuildMessageString(ServiceTextResources.UPDATE_SIGNATURE_SUCCESS_LOG_TEMPLATE,
-                            ServiceTextResources.UNIFIED_EMAIL_SIGNATURE_SERVICE,
-                            eMailSignature.EMailSignatureItemId, eMailSignature.EMailSignatueName,
-                            eMailSignature.SourceFiles.Count,
+                Logger.Instance.WriteToLogFile(string.Format("{0}: updated {1} ({2}) with {3} files for client {4}.", "UpdateEmailSignature",
+                            eMailSignature.EMailSignatureItemId, eMailSignature.EMailSignatureName,
+                            eMailSignature.EMailSignatureFiles.Count,
                             connectingClientGuid), EventSeverity.Debug);
 
                 return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Success, String.Empty);
             }
             catch (Exception exception)
             {
-                UnifiedSignatureInfrastructureProxy.GetInfrastructure().GetLogger().LogException(exception, ServiceTextResources.UNIFIED_EMAIL_SIGNATURE_SERVICE);
-                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failed, exception.Message);
+                Logger.Instance.WriteException(exception, "UpdateEmailSignature: ");
+                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure, exception.Message);
             }
         }
     }

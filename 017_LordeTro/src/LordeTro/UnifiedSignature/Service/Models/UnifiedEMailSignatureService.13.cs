@@ -2,28 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
-using System.Text;
-using System.Drawing.Imaging;
-using System.ServiceModel;
-using System.Xml.Serialization;
 using Core;
-using Infrastructure.Utils.Exception;
-using LordeTro.Signatures.Common.Helpers;
 using LordeTro.UnifiedSignature.Common.Classes;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
 using LordeTro.UnifiedSignature.Common.Models.Status;
 using LordeTro.UnifiedSignature.Service.Interfaces;
 using LordeTro.UnifiedSignature.Service.Classes;
-using System.Collections.Concurrent;
-using System.Windows.Forms;
-using LordeTro.Exceptions;
 using LordeTro.Shared.Infrastructure;
-using LordeTro.UnifiedSignature.Service;
-using LordeTro.UnifiedSignature.Common.Helpers;
-using LordeTro.UnifiedSignature.Common.Models.Client;
-using LordeTro.UnifiedSignature.Service.Classes.EMailSignature;
-using LordeTro.UnifiedSignature.Service.Models;
-using Helper = LordeTro.Signatures.Common.Helpers.Helper;
 
 namespace LordeTro.UnifiedSignature.Service.Models
 {
@@ -33,19 +18,17 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// Both attributes list the roles allowed to call this operation; the body still checks the
         /// caller against the client registry before doing anything.
         /// </summary>
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.AdministratorViewer)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         public UnifiedSignatureServiceOperationResponse RemoveEmailSignature(Guid connectingClientGuid, Guid eMailSignatureGuid)
         {
             try
             {
-                if (!SignatureServiceHelper.CheckServiceClientAccess(connectingClientGuid, StringPool.GetString(18701)))
-                    throw CreateExceptionAuthorization();
+                if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid))
+                    throw new UnauthorizedAccessException();
 
                 if (eMailSignatureGuid == Guid.Empty)
-                    throw CreateExceptionBadParameter(StringPool.GetString(15360)); 
-
-                Log(String.Format(StringPool.GetString(18742), StringPool.GetString(18813), eMailSignatureGuid), eventSeverity: EventSeverity.Critical);
+                    throw new ArgumentException(StringPool.GetString(15360)); 
 
                 string eMailSignatureName;
 
@@ -58,22 +41,13 @@ namespace LordeTro.UnifiedSignature.Service.Models
                         .FirstOrDefault();
 
                     if (eMailSignature == null)
-                        throw CreateExceptionBadParameter(StringPool.GetString(18858));
-
-                    Log(String.Format(StringPool.GetString(18943), StringPool.GetString(18813), XmlLanguageResultHelper.GetStringFromItalianCultureLabel(eMailSignature.EMailSignatureLanguage), eMailSignature.EMailSignatureItemId));
-
-                    // The default signature can never be deleted; this check runs before any link
-                    // rows are touched.
-                    if (eMailSignature.IsDefaultSignature)
-                        throw CreateExceptionBadParameter(StringPool.GetString(19054)); 
+                        throw new ArgumentException(StringPool.GetString(18858));
 
                     var serviceCients = context.UnifiedSignatureServiceClientEMailSignatures;
 
                     // Rows with an empty client id are skipped, so only real clients get a
                     // per-client removal call.
                     var serviceClientEMailSignatures = serviceCients.Where(x => x.UnifiedSignatureServiceClientEMailSignatureItemId == eMailSignatureGuid && x.UnifiedSignatureServiceClientEMailSignatureClientId != Guid.Empty).ToList();
-
-                    Log(StringPool.GetString(19139),eventSeverity:EventSeverity.Critical);
 
                     if (serviceClientEMailSignatures.Count() > 0)
                     {
@@ -84,7 +58,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                             {
                                 // The result of each per-client removal is not checked, so one
                                 // client failing here does not stop the delete.
-                                var removeEMailSignatureResult = RemoveEMailSignature(connectingClientGuid, serviceEmailClient.UnifiedSignatureServiceClientEMailSignatureClientId, eMailSignature);
+                                var removeEMailSignatureResult = UnConfigureEmailSignatureOnClient(connectingClientGuid, serviceEmailClient.UnifiedSignatureServiceClientEMailSignatureClientId, eMailSignature);
                             }
                         }
 
@@ -97,7 +71,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
 
                     // The name is read while the context is still open, because the final log line
                     // runs after the context is disposed.
-                    eMailSignatureName =XmlLanguageResultHelper.GetStringFromItalianCultureLabel(eMailSignature.EMailSignatureLanguage);
+                    eMailSignatureName = eMailSignature.EMailSignatureName;
 
                     var emailSignatureResult = eMailSignatures.Remove(eMailSignature);
 
@@ -109,18 +83,16 @@ namespace LordeTro.UnifiedSignature.Service.Models
 
                     // Clients are told only after SaveChanges has returned, so a failed save never
                     // announces a removal.
-                    BroadcastNotification(true, UnifiedSignatureServiceNotificationType.EMailSignatureRemoved, eMailSignature);
+                    BroadcastNotification(true, UnifiedSignatureServiceNotificationType.EmailSignatureRemoved, eMailSignature);
                 }
 
-                Log(String.Format(StringPool.GetString(19377), StringPool.GetString(18813), eMailSignatureName, eMailSignatureGuid), eventSeverity:EventSeverity.Critical);
-
-                return AsUnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Succeeded, "");
+                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Success, "");
             }
             catch (Exception exception)
             {
-                LogException(exception, StringPool.GetString(18813));
+                Logger.Instance.WriteException(exception, string.Empty);
 
-                return AsUnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failed,
+                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure,
                     exception.Message);
             }
         }

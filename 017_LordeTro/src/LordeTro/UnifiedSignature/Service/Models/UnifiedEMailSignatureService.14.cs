@@ -4,13 +4,12 @@ using System;
 using System.Data.Entity;
 using System.Linq;
 using System.ServiceModel;
-using Core;
+using LordeTro.Shared.Infrastructure;
 using LordeTro.UnifiedSignature.Common.Classes;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
 using LordeTro.UnifiedSignature.Common.Models.Status;
 using LordeTro.UnifiedSignature.Service.Classes;
 using LordeTro.UnifiedSignature.Service.Interfaces;
-using LordeTro.UnifiedSignature.Service.Models.Data;
 
 #endregion
 
@@ -18,39 +17,30 @@ namespace LordeTro.UnifiedSignature.Service.Models {
     public partial class UnifiedEMailSignatureService : IUnifiedEMailSignatureService {
         #region Methods
 
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Manager)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         public UnifiedSignatureServiceOperationResponse PublishEmailSignature(Guid connectingClientGuid,
             Guid eMailSignatureGuid) {
             try {
                 // Every failed check below throws instead of returning, so the single catch at the
-                // end turns each one into an OperationFailedWithIssues response with its message;
-                // no exception reaches the WCF caller.
+                // end turns each one into a Failure response with its message; no exception
+                // reaches the WCF caller.
                 if (
-                    !SignatureServiceHelper.CheckServiceClientAccess(connectingClientGuid,
-                        SecurityPermissions.SecurityClientSecrets)) {
-                    throw UnifiedSignatureServiceHelperMethods.GetSecurityError(
-                        UnifiedSignatureClientVariables.ConnectingClientPublishSignaturesOperationDeniedMessage);
+                    !GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid)) {
+                    throw new UnauthorizedAccessException(
+                        "The connecting client may not publish signatures.");
                 }
                 // An empty id is rejected before any database work, since it could not match a
                 // stored signature.
                 if (eMailSignatureGuid == Guid.Empty) {
-                    throw UnifiedSignatureServiceHelperMethods.GetValidationFailedError(
-                        UnifiedSignatureClientVariables.ConnectingClientProvidedInvalidEMailSignatureId);
+                    throw new ArgumentException(
+                        "The connecting client provided an invalid e-mail signature id.");
                 }
-                // Publishing proceeds if either the regular or the debug Windows service is
-                // running; it fails only when both are stopped, and the error names the regular
-                // service.
-                if (!UnifiedSignatureServiceHelperMethods.IsWindowsServiceRunning(this,
-                    UnifiedSignatureClientVariables.UnifiedSignatureWindowsServiceName) &&
-                    !UnifiedSignatureServiceHelperMethods.IsWindowsServiceRunning(this,
-                        UnifiedSignatureClientVariables.UnifiedSignatureWindowsServiceDebugName)) {
-                    throw UnifiedSignatureServiceHelperMethods.GetServiceNotRunningError(
-                        UnifiedSignatureClientVariables.UnifiedSignatureWindowsServiceName);
-                }
+                // Publishing needs the Windows service running; this code runs inside it (the
+                // service host), so that holds here.
                 using (UnifiedEMailSignatureContext db = new UnifiedEMailSignatureContext()) {
-                    LogController.AddLogMessage(UnifiedSignatureServiceHelperMethods.AppendClientName(
-                        UnifiedSignatureClientVariables.ConnectingClientPublishEmailSignatureLogMessage,
+                    Logger.Instance.WriteToLogFile(string.Format(
+                        "PublishEmailSignature: client {0} publishes signature {1}.",
                         connectingClientGuid, eMailSignatureGuid));
                     // The language and files are loaded eagerly so the null language check below
                     // and the broadcast work on populated navigation properties.
@@ -60,41 +50,39 @@ namespace LordeTro.UnifiedSignature.Service.Models {
                         .Include(x => x.EMailSignatureFiles)
                         .FirstOrDefault();
                     if (eMailSignature == null) {
-                        throw UnifiedSignatureServiceHelperMethods.GetValidationFailedError(
-                            UnifiedSignatureClientVariables.ConnectingClientPublishEmailSignatureNotFoundError);
+                        throw new ArgumentException(
+                            "The e-mail signature to publish was not found.");
                     }
-                    LogController.AddLogMessage(
-                        $"{UnifiedSignatureClientVariables.ConnectingClientPublishEmailSignatureCreated}, ClientId: {connectingClientGuid} Id: {eMailSignature.EMailSignatureItemId}, Version: {eMailSignature.CurrentVersion}");
+                    Logger.Instance.WriteToLogFile(
+                        $"PublishEmailSignature: found, ClientId: {connectingClientGuid} Id: {eMailSignature.EMailSignatureItemId}, Version: {eMailSignature.EMailSignatureItemUsn}");
                     // A signature with no language assigned is refused before anything is changed,
                     // so nothing is saved for it.
                     if (eMailSignature.EMailSignatureLanguage == null) {
-                        throw UnifiedSignatureServiceHelperMethods.GetValidationFailedError(
-                            UnifiedSignatureClientVariables
-                                .ConnectingClientPublishEmailSignatureNotLanguageAssignedError);
+                        throw new ArgumentException(
+                            "The e-mail signature to publish has no language assigned.");
                     }
-                    // Clearing the complete flag and stamping the start time marks the signature
-                    // as in progress; saving before the broadcast means clients are told only
-                    // about a state already stored.
-                    eMailSignature.IsProcessComplete = false;
-                    eMailSignature.SignatureProcessStartDate = DateTime.Now;
+                    // Setting the published flag and stamping the publish date marks the signature
+                    // as published; saving before the broadcast means clients are told only about
+                    // a state already stored.
+                    eMailSignature.EMailSignatureIsPublished = true;
+                    eMailSignature.EMailSignatureDatePublished = DateTime.Now;
                     // If saving throws, no notification is sent and the caller receives a failure
                     // response.
                     db.SaveChanges();
                     BroadcastNotification(false,
-                        UnifiedSignatureServiceNotificationType.PublishSignature, eMailSignature);
+                        UnifiedSignatureServiceNotificationType.EmailSignaturePublished, eMailSignature);
                 }
-                LogController.AddLogMessage(UnifiedSignatureServiceHelperMethods.AppendClientName(
-                    UnifiedSignatureClientVariables.ConnectingClientPublishEmailSignatureSuccessfulLogMessage,
+                Logger.Instance.WriteToLogFile(string.Format(
+                    "PublishEmailSignature: client {0} published signature {1}.",
                     connectingClientGuid, eMailSignatureGuid));
                 // Success carries an empty message; only failures fill it from the exception.
-                return UnifiedSignatureServiceHelperMethods.BuildOperationResponse(
-                    UnifiedSignatureServiceOperationStatus.OperationSuccessful, "");
+                return new UnifiedSignatureServiceOperationResponse(
+                    UnifiedSignatureServiceOperationStatus.Success, "");
             } catch (Exception exception) {
-                LogController.AddLogMessage("", exception,
-                    UnifiedSignatureClientVariables.ExceptionWriteOnClientErrorMessage);
-                return UnifiedSignatureServiceHelperMethods.BuildOperationResponse(
-                    UnifiedSignatureServiceOperationStatus.OperationFailedWithIssues,
-                    UnifiedSignatureServiceHelperMethods.BuildWebServiceErrorMessage(exception));
+                Logger.Instance.WriteException(exception, "PublishEmailSignature: ");
+                return new UnifiedSignatureServiceOperationResponse(
+                    UnifiedSignatureServiceOperationStatus.Failure,
+                    exception.Message);
             }
         }
 

@@ -5,18 +5,12 @@ using System.Data.Entity;
 using System.ServiceModel;
 
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
-using LordeTro.UnifiedSignature.Common.Models.MessageBoardMessage;
 using LordeTro.UnifiedSignature.Common.Models.Status;
 using LordeTro.UnifiedSignature.Common.Classes;
 using LordeTro.UnifiedSignature.Service.Classes;
 using LordeTro.UnifiedSignature.Service.Interfaces;
 
-using LordeTro.Exceptions;
 using LordeTro.Shared.Infrastructure;
-
-using LordeTro.Signatures.Common.Classes.GlobalClientAccess;
-
-using Core;
 
 namespace LordeTro.UnifiedSignature.Service.Models
 {
@@ -24,8 +18,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
     {
         #region IUnifiedEMailSignatureService Members
 
-        [ServiceAccess(UnifiedSignatureServiceClientType.SR)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook2013AddIn32Bit)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
         /// <summary>
         /// Unpublish o email signature request received for a required email signature
         /// </summary>
@@ -40,11 +34,10 @@ namespace LordeTro.UnifiedSignature.Service.Models
             try
             {
                 #region Validate the connecting device
-                // Access is checked against the SR client type only, whatever other ServiceAccess
-                // attributes the method carries.
-                if (!SignatureServiceHelper.CheckServiceClientAccess(connectingClientGuid, UnifiedSignatureServiceClientType.SR.ToString()))
+                // Access is checked against the ServiceAccess attributes of this operation.
+                if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid))
                 {
-                    throw new UnauthorizedAccessException(CommonErrors.GetError(ErrorCodes.MessageBoardMessage_DeviceValidationFailed));
+                    throw new UnauthorizedAccessException("The connecting device failed validation.");
                 }
                 #endregion
 
@@ -53,15 +46,15 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 // context.
                 if (eMailSignatureGuid.Equals(Guid.Empty))
                 {
-                    throw new ArgumentNullException(CommonErrors.GetError(ErrorCodes.EMailSignature_NotAllowEmptyDataToBeUnpublished));
+                    throw new ArgumentNullException(nameof(eMailSignatureGuid), "An empty e-mail signature id cannot be unpublished.");
                 }
                 #endregion
 
-                actionDescription = CommonErrors.GetError(ErrorCodes.EMailSignature_UnpublishWebService) + "-" +
-                CommonMessages.GetMessage(MessagesCodes.GenericGuid) +
+                actionDescription = "UnPublishEmailSignature" + "-" +
+                "Guid" +
                 ":" + eMailSignatureGuid.ToString();
 
-                ServiceLogger.Log(LoggerHelper.GetLoggerActionRequestMessage(actionDescription), EventSeverity.Information);
+                Logger.Instance.WriteToLogFile("Request: " + actionDescription, EventSeverity.Information);
 
                 // The save runs before the broadcast inside this block. If the broadcast throws,
                 // the change is already stored but the caller still gets Failure.
@@ -78,35 +71,34 @@ namespace LordeTro.UnifiedSignature.Service.Models
                     // status.
                     if (eMailSignature == null)
                     {
-                        throw new ArgumentNullException(CommonErrors.GetError(ErrorCodes.EMailSignature_NotValidContextReceived));
+                        throw new ArgumentNullException(nameof(eMailSignatureGuid), "The e-mail signature was not found.");
                     }
 
-                    ServiceLogger.Log(LoggerHelper.GetLoggerActionRequestMessage(actionDescription + "-"
-                        + CommonMessages.GetMessage(MessagesCodes.EMailSignature_Name) + ":"
-                        + eMailSignature.EMailSignatureLanguage.EMailSignatureName), EventSeverity.Information);
+                    Logger.Instance.WriteToLogFile("Request: " + actionDescription + "-"
+                        + "Name" + ":"
+                        + eMailSignature.EMailSignatureName + " (" + eMailSignature.EMailSignatureLanguage.EMailSignatueLanguageName + ")", EventSeverity.Information);
 
                     // update signature object in db
-                    if (eMailSignature.Published == false)
+                    if (eMailSignature.EMailSignatureIsPublished == false)
                     {
                         // An already unpublished signature makes the call fail, so repeating it
                         // returns Failure rather than Success.
-                        throw new ArgumentNullException(CommonErrors.GetError(ErrorCodes.EMailSignature_OnSignatureAlreadyUnPublished));
+                        throw new ArgumentNullException(nameof(eMailSignatureGuid), "The e-mail signature is already unpublished.");
                     }
-                    eMailSignature.Published = false;
-                    // The unpublish date is cleared together with the flag, so an unpublished
-                    // signature keeps no scheduled date.
-                    eMailSignature.UnPublishDate = null;
+                    eMailSignature.EMailSignatureIsPublished = false;
+                    // The publish date is cleared together with the flag, so an unpublished
+                    // signature keeps no date.
+                    eMailSignature.EMailSignatureDatePublished = null;
 
-                    // this will also call save changes
-                    unifiedEMailSignatureUnit.Complete();
+                    unifiedEMailSignatureUnit.SaveChanges();
 
                     //Notify clients
-                    this.BroadcastNotification(eMailSignature.Published, UnifiedSignatureServiceNotificationType.UnPublishNew, eMailSignature);
+                    this.BroadcastNotification(eMailSignature.EMailSignatureIsPublished, UnifiedSignatureServiceNotificationType.EmailSignatureUnpublished, eMailSignature);
                 }
 
                 // The response message is logged only after the save and the broadcast have both
                 // finished.
-                ServiceLogger.Log(LoggerHelper.GetLoggerActionResponseMessage(actionDescription), EventSeverity.Information);
+                Logger.Instance.WriteToLogFile("Response: " + actionDescription, EventSeverity.Information);
 
                 return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Success, string.Empty);
             }
@@ -114,23 +106,23 @@ namespace LordeTro.UnifiedSignature.Service.Models
             {
                 // Every exception, including the validation ones above, becomes a Failure response
                 // carrying its message, so no fault reaches the WCF client.
-                ServiceLogger.LogException(exception, actionDescription);
+                Logger.Instance.WriteException(exception, actionDescription);
                 return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure, exception.Message);
             }
         }
 
         /// <summary>
-        /// Despite its name, this returns the stored file path built from the blob type, blob id,
-        /// file name and value. Any failure yields an empty string.
+        /// Returns the MD5 hash of the stored file (empty when the file is not stored). Any
+        /// failure yields an empty string.
         /// </summary>
-        [ServiceAccess(UnifiedSignatureServiceClientType.SR)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook2013AddIn32Bit)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook2013AddIn64Bit)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.OWA)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.StandAloneTestingApp)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook2010AddIn32Bit)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook2010AddIn64Bit)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.WebPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         public string GetServerFileHash(EMailSignatureFile eMailSignatureFile)
         {
             string actionDescription = string.Empty;
@@ -140,20 +132,20 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 // exception for the caller.
                 if (null == eMailSignatureFile)
                 {
-                    throw new ArgumentNullException(CommonErrors.GetError(ErrorCodes.EMailSignature_NotAllowEmptyFileToCreateHash));
+                    throw new ArgumentNullException(nameof(eMailSignatureFile), "A hash needs a file.");
                 }
 
-                actionDescription = CommonErrors.GetError(ErrorCodes.EMailSignature_GetFileHashWebService) + "-"
-                + CommonMessages.GetMessage(MessagesCodes.GenericFileName) + ":" + eMailSignatureFile.FileName;
+                actionDescription = "GetServerFileHash" + "-"
+                + "FileName" + ":" + eMailSignatureFile.EMailSignatureFileName;
 
-                ServiceLogger.Log(LoggerHelper.GetLoggerActionRequestMessage(actionDescription), EventSeverity.Information);
+                Logger.Instance.WriteToLogFile("Request: " + actionDescription, EventSeverity.Information);
 
-                // Return the file path
-                return SignatureFileManager.Instance.GetSignatureFilePath(eMailSignatureFile.EMailSignatureFileBlobType, eMailSignatureFile.EMailSignatureFileBlobId, eMailSignatureFile.FileName, eMailSignatureFile.Value);
+                // Return the file hash
+                return UnifiedEMailSignatureFileStore.Instance.GetEmailSignatureFileMd5Hash(eMailSignatureFile.EMailSignatureName, eMailSignatureFile.EMailSignatureLanguageCode, eMailSignatureFile.EMailSignatureFileName, eMailSignatureFile.EMailSignatureIsSubFolder);
             }
             catch (Exception exception)
             {
-                ServiceLogger.LogException(exception, actionDescription);
+                Logger.Instance.WriteException(exception, actionDescription);
                 // Callers must treat an empty string as failure, because the error itself is only
                 // logged.
                 return string.Empty;

@@ -3,13 +3,12 @@ using System.Linq;
 using System.ServiceModel;
 using System.Text;
 using Core;
+using LordeTro.Licensing;
 using LordeTro.Shared.Infrastructure;
-using LordeTro.Signatures.Common.Models.Common;
 using LordeTro.UnifiedSignature.Common.Classes;
 using LordeTro.UnifiedSignature.Common.Models.Status;
 using LordeTro.UnifiedSignature.Service.Interfaces;
 using LordeTro.UnifiedSignature.Service.Classes;
-using LordeTro.Exceptions;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
 using System.Data.Entity;
 using LordeTro.UnifiedSignature.Common.Models.Client;
@@ -24,8 +23,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// past the attribute check further down, so adding or removing a client type here changes
         /// who may call it.
         /// </summary>
-        [ServiceAccess(UnifiedSignatureServiceClientType.eMailDeploymentService)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.agentProxyRegDllReg)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         public UnifiedSignatureServiceOperationResponse ConfigureEmailSignatureOnClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid, EMailSignature eMailSignature)
         {
             // Every failure, including the access and argument checks, is caught below and
@@ -34,7 +33,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
             try
             {
                 //Check access
-                if (!SignatureServiceHelper.CheckServiceClientAccess(connectingClientGuid, StringPool.GetString(21299)))
+                if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid))
                 {
                     // Caller access is checked before any argument, so an unauthorised caller
                     // learns nothing about whether its input was valid.
@@ -44,7 +43,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 //Init
                 if (unifiedSignatureServiceClientGuid == Guid.Empty)
                 {
-                    throw new ClientException(StringPool.GetString(10782));
+                    throw new ArgumentException(StringPool.GetString(10782));
                 }
                 // A null signature is rejected here because the logging and notification below
                 // call ToString and GetHashCode on it.
@@ -52,56 +51,41 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 {
                     throw new ArgumentNullException();
                 }
-                // Access is granted if either attribute check passes; the request is refused only
-                // when both fail.
-                if (ServiceAccessAttributeChecker.IsAccessGranted(this, StringPool.GetString(17942)) == false)
+                // Access is granted if either licensed module allows it; the request is refused
+                // only when both fail. (The module names are read from the hidden string table.)
+                if (UnifiedSignatureLicenseManager.Instance.ValidateLicense(StringPool.GetString(17942), false) == false)
                 {
-                    if (ServiceAccessAttributeChecker.IsAccessGranted(this, StringPool.GetString(17963)) == false)
+                    if (UnifiedSignatureLicenseManager.Instance.ValidateLicense(StringPool.GetString(17963), false) == false)
                     {
-                        throw new ClientException(StringPool.GetString(17972));
+                        throw new InvalidOperationException(StringPool.GetString(17972));
                     }
                 }
-
-                //Logs
-                Logger logger = LoggerFactory.CreateLogger();
-
-                //Logging
-                logger.WriteAsync(string.Format(StringPool.GetString(21362), new object[] { StringPool.GetString(21582), eMailSignature.ToString(), eMailSignature.GetHashCode(), unifiedSignatureServiceClientGuid }), EventSeverity.Information);
                 
                 //Get context
                 using (UnifiedEMailSignatureContext context = new UnifiedEMailSignatureContext())
                 {
-                    //Logging
-                    LoggerFactory.CreateLogger().WriteAsync(string.Format(StringPool.GetString(11095), StringPool.GetString(21582), unifiedSignatureServiceClientGuid), EventSeverity.Verbose);
-
                     //Locate the client
                     UnifiedSignatureServiceClient unifiedSignatureServiceClient = context.UnifiedSignatureServiceClients.Where(c => c.UnifiedSignatureServiceClientId == unifiedSignatureServiceClientGuid).Include(c => c.UnifiedSignatureServiceClientIpAddresses).Include(c => c.UnifiedSignatureServiceClientInstalledVersion).FirstOrDefault();
                     // An unknown client GUID ends the call before any notification is sent.
                     if (unifiedSignatureServiceClient == null)
                     {
-                        throw new ClientException(StringPool.GetString(11222));
+                        throw new ArgumentException(StringPool.GetString(11222));
                     }
 
-                    //Logging
-                    LoggerFactory.CreateLogger().WriteAsync(string.Format(StringPool.GetString(21649), StringPool.GetString(21582), unifiedSignatureServiceClient.ToString(), eMailSignature.ToString(), eMailSignature.GetHashCode()), EventSeverity.Information);
-
                     //Notify
-                    NotifySingleClient(UnifiedSignatureServiceNotificationType.configureEmailSignatureOnClient, unifiedSignatureServiceClientGuid, eMailSignature);
-
-                    //Logging
-                    LoggerFactory.CreateLogger().WriteAsync(string.Format(StringPool.GetString(21941), StringPool.GetString(21582), unifiedSignatureServiceClient.ToString(), eMailSignature.ToString(), eMailSignature.GetHashCode()), EventSeverity.Information);
+                    NotifySingleClient(UnifiedSignatureServiceNotificationType.EmailSignatureConfigurationRequested, unifiedSignatureServiceClientGuid, eMailSignature);
                 }//Done
 
                 // Success is reported once NotifySingleClient returns without throwing.
-                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.success, "");
+                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Success, "");
             }
             catch (Exception Exc)
             {
                 //Logging
-                LoggerFactory.CreateLogger().SaveExceptionAsync(Exc, StringPool.GetString(21582));
+                Logger.Instance.WriteException(Exc, string.Empty);
 
                 //Response
-                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.failed, Exc.ToString());
+                return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure, Exc.ToString());
             }
         }
     }

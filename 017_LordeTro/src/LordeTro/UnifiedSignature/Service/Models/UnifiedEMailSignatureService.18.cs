@@ -3,14 +3,11 @@ using System.Data.Entity;
 using System.Linq;
 using System.ServiceModel;
 
-using Core;
-
 using LordeTro.Shared.Infrastructure;
 
 using LordeTro.Signatures.Common.Classes;
 
 using LordeTro.UnifiedSignature.Common.Classes;
-using LordeTro.UnifiedSignature.Common.Contracts;
 using LordeTro.UnifiedSignature.Common.Models.Client;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
 using LordeTro.UnifiedSignature.Common.Models.Status;
@@ -30,8 +27,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
         // It is meant to be invoked when an administrator needs to ensure that signatures
         // are no longer configured on a particular client machine.
         // The method returns the status.
-        [ServiceAccess(UnifiedSignatureServiceClientType.Unconfigure)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Configurator)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         // This method returns this operation status
         public UnifiedSignatureServiceOperationResponse UnConfigureEmailSignatureOnClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid,
                                                                                           EMailSignature eMailSignature)
@@ -48,11 +45,11 @@ namespace LordeTro.UnifiedSignature.Service.Models
 
                 // Determine if this client is authorized to use this method.
 
-                if(!SignatureServiceHelper.CheckServiceClientAccess(connectingClientGuid, Constants.UnconfigureResponse))
+                if(!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid))
                 {
                     // Fault the service.
 
-                    throw UnifiedSignatureServiceExceptionManager.FaultUnauthorizedService();
+                    throw new UnauthorizedAccessException();
                 }
 
                 // Validate the incoming parameters.  It's important to vet all incoming data because it could be
@@ -62,30 +59,30 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 {
                     // Fault the service.
 
-                    throw UnifiedSignatureServiceExceptionManager.FaultUnauthorizedService(Constants.UnifiedClient);
+                    throw new ArgumentException("A client GUID is required.");
                 }
 
                 // The signature is checked only after the caller's rights and the client GUID, so
                 // an unauthorized caller is turned away before its input is inspected.
-                if(!eMailSignature.IsValid())
+                if(!EMailSignature.IsValid(eMailSignature))
                 {
                     // Fault the service.
 
-                    throw UnifiedSignatureServiceExceptionManager.FaultEMailSignatureRequired();
+                    throw new InvalidEMailSignatureException();
                 }
 
                 // This entry is written before the database lookup, so the request is on record
                 // even when the client turns out not to be registered.
-                Logger.WriteEntry(String.Format(MessageContent.UnconfigureClientEMailSignatureDetails, Constants.UnifiedEMailSignatureService,
-                        eMailSignature.ToString(), eMailSignature.Id, unifiedSignatureServiceClientGuidLocal), EventSeverity.Information);
+                Logger.Instance.WriteToLogFile(String.Format("{0}: unconfigure signature {1} ({2}) on client {3}.", "UnConfigureEmailSignatureOnClient",
+                        eMailSignature.EMailSignatureName, eMailSignature.EMailSignatureItemId, unifiedSignatureServiceClientGuidLocal), EventSeverity.Information);
 
                 // Get a data context.
 
-                using(UnifiedEMailSignatureContext context = Database.GetContext())
+                using(UnifiedEMailSignatureContext context = new UnifiedEMailSignatureContext())
                 {
                     // Log.
 
-                    Logger.WriteEntry(String.Format(MessageContent.RecordWasUpdatedForClient, Constants.UnifiedEMailSignatureService,
+                    Logger.Instance.WriteToLogFile(String.Format("{0}: reading client {1}.", "UnConfigureEmailSignatureOnClient",
                     unifiedSignatureServiceClientGuidLocal),  EventSeverity.Information);
 
                     // Read the current client from the database based on the GUID.
@@ -101,23 +98,23 @@ namespace LordeTro.UnifiedSignature.Service.Models
                     {
                         // Fault the service.
 
-                        throw UnifiedSignatureServiceExceptionManager.FaultUnauthorizedService(MessageContent.ClientNotConfigured);
+                        throw new ArgumentException("The client is not registered.");
                     }
 
                     // Log.
 
-                    Logger.WriteEntry(String.Format(MessageContent.RecordBeingReadForClient, Constants.UnifiedEMailSignatureService,
-                                                    client.ToString(), eMailSignature.ToString(), eMailSignature.Id),
+                    Logger.Instance.WriteToLogFile(String.Format("{0}: client {1}, signature {2} ({3}).", "UnConfigureEmailSignatureOnClient",
+                                                    client.UnifiedSignatureServiceClientName, eMailSignature.EMailSignatureName, eMailSignature.EMailSignatureItemId),
                                       EventSeverity.Information);
 
                     // Notify the client that the signature configuration should be removed.
 
-                    NotifySingleClient(UnifiedSignatureServiceNotificationType.Unconfigure, unifiedSignatureServiceClientGuidLocal, eMailSignature);
+                    NotifySingleClient(UnifiedSignatureServiceNotificationType.EmailSignatureRemovalRequested, unifiedSignatureServiceClientGuidLocal, eMailSignature);
 
                     // Log.
 
-                    Logger.WriteEntry(String.Format(MessageContent.UnifiedEMailSignatureHasBeenUnConfiguredForClient, Constants.UnifiedEMailSignatureService,
-                        client.ToString(), eMailSignature.ToString(), eMailSignature.Id), EventSeverity.Information);
+                    Logger.Instance.WriteToLogFile(String.Format("{0}: signature {2} ({3}) unconfigured on client {1}.", "UnConfigureEmailSignatureOnClient",
+                        client.UnifiedSignatureServiceClientName, eMailSignature.EMailSignatureName, eMailSignature.EMailSignatureItemId), EventSeverity.Information);
                 }
 
                 // Return success.
@@ -128,7 +125,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
             {
                 // Log.
 
-                Logger.WriteEntry(exception, Constants.UnifiedEMailSignatureService);
+                Logger.Instance.WriteException(exception, "UnConfigureEmailSignatureOnClient: ");
 
                 // Return failure.
 
@@ -137,22 +134,22 @@ namespace LordeTro.UnifiedSignature.Service.Models
         }
 
         // This method is used to determine if an e-mail signature should be configured for a user.
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Client)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Configurator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Unconfigure)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Unified)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnconfigureClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.DataService)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Test)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         // This method returns true if the e-mail signature should be configured for the specified user, false otherwise.
         public Boolean ShouldConfigureEmailSignatureForUser(Guid connectingClientGuid, EMailSignature eMailSignature, String eMailSignatureUsername,
                                                             DataSourceProviderType unifiedSignatureServiceDataSourceProviderType)
         {
             // Log.
 
-            Logger.WriteEntry(String.Format(MessageContent.BeginUserShouldConfigureEmailSignatureForUser, Constants.ShouldConfigureEmailSignatureForUser,
-                connectingClientGuid, eMailSignature.ToString(), eMailSignature.Id), EventSeverity.Information);
+            Logger.Instance.WriteToLogFile(String.Format("{0}: client {1}, signature {2} ({3}).", "ShouldConfigureEmailSignatureForUser",
+                connectingClientGuid, eMailSignature?.EMailSignatureName, eMailSignature?.EMailSignatureItemId), EventSeverity.Information);
 
             // Only the code inside this block is guarded; the opening log entry above runs outside
             // it. Any failure in here makes the method return false, so false can mean either that
@@ -161,56 +158,56 @@ namespace LordeTro.UnifiedSignature.Service.Models
             {
                 // Determine if this client is authorized to use this method.
 
-                if(!SignatureServiceHelper.CheckServiceClientAccess(connectingClientGuid, Constants.GetConfigurationSetting))
+                if(!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid))
                 {
                     // Fault the service.
 
-                    throw UnifiedSignatureServiceExceptionManager.FaultUnauthorizedService();
+                    throw new UnauthorizedAccessException();
                 }
 
                 // Validate the incoming parameters.  It's important to vet all incoming data because it could be
                 // from an external source.
 
-                if(!eMailSignature.IsValid())
+                if(!EMailSignature.IsValid(eMailSignature))
                 {
                     // Fault the service.
 
-                    throw UnifiedSignatureServiceExceptionManager.FaultEMailSignatureRequired();
+                    throw new InvalidEMailSignatureException();
                 }
 
                 // The username is checked only after the signature has passed validation, so a
                 // request with neither gets the signature fault.
-                if(eMailSignatureUsername.IsEmpty())
+                if(string.IsNullOrEmpty(eMailSignatureUsername))
                 {
                     // Fault the service.
 
-                    throw UnifiedSignatureServiceExceptionManager.FaultUnauthorizedService(MessageContent.EMailSignatureUserNameRequired);
+                    throw new ArgumentException("An e-mail signature user name is required.");
                 }
 
-                // A provider type of None is refused before the group lookup runs.
-                if(unifiedSignatureServiceDataSourceProviderType == DataSourceProviderType.None)
+                // A provider type of Invalid is refused before the group lookup runs.
+                if(unifiedSignatureServiceDataSourceProviderType == DataSourceProviderType.Invalid)
                 {
                     // Fault the service.
 
-                    throw UnifiedSignatureServiceExceptionManager.FaultUnauthorizedService(MessageContent.DataSourceProviderRequired);
+                    throw new ArgumentException("A data source provider is required.");
                 }
 
                 // Log.
 
-                Logger.WriteEntry(String.Format(MessageContent.ShouldConfigureEMailSignatureForUserIsValidating, Constants.ShouldConfigureEmailSignatureForUser,
-                    connectingClientGuid, eMailSignature.ToString(), eMailSignature.Id),
+                Logger.Instance.WriteToLogFile(String.Format("{0}: validating client {1}, signature {2} ({3}).", "ShouldConfigureEmailSignatureForUser",
+                    connectingClientGuid, eMailSignature.EMailSignatureName, eMailSignature.EMailSignatureItemId),
                    EventSeverity.Information);
 
                 // Return whether the user should be configured.
 
-                return (SignatureServiceHelper.HasMatchingSignatureGroup(eMailSignature, eMailSignatureUsername,
-                                                                      DataSourceProviderType.Unknown));
+                return (GlobalFunctions.ShouldConfigureEmailSignatureForUser(eMailSignature, eMailSignatureUsername,
+                                                                      unifiedSignatureServiceDataSourceProviderType));
             }
             catch(Exception exception)
             { 
                 // Log the exception.
 
-                Logger.WriteEntry(exception, Constants.ShouldConfigureEmailSignatureForUser);
+                Logger.Instance.WriteException(exception, "ShouldConfigureEmailSignatureForUser: ");
 
                 // Return failure.
 

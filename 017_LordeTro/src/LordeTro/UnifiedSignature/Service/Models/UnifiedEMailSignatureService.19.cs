@@ -1,30 +1,17 @@
 using System;
 using System.Linq;
-using System.Data.SqlClient;
 using System.Data.Entity;
 using LordeTro.Shared.Infrastructure;
-using LordeTro.Exceptions;
 
 using LordeTro.Signatures.Common.Classes;
-using LordeTro.Signatures.Common.Collections;
-using LordeTro.Signatures.Common.Interfaces;
 
 using LordeTro.UnifiedSignature.Common.Classes;
-using LordeTro.UnifiedSignature.Common.Helpers;
-using LordeTro.UnifiedSignature.Common.Interfaces;
 using LordeTro.UnifiedSignature.Common.Models.Status;
-using LordeTro.UnifiedSignature.Common.Models.EMailSignatureAttribute;
-using LordeTro.UnifiedSignature.Common.Models.EMailSignatureRandomizer;
-using LordeTro.UnifiedSignature.Common.Models.EMailSignatureState;
-using LordeTro.UnifiedSignature.Common.Models.EMailSignatureTemplate;
-using LordeTro.UnifiedSignature.Common.Models.EMailSignatureTemplateAttribute;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
-using LordeTro.UnifiedSignature.Common.Models.EMailSignatureSuperCedence;
 using LordeTro.UnifiedSignature.Common.Models.Client;
-using LordeTro.UnifiedSignature.Common.Models.ServiceResponse;
 using LordeTro.UnifiedSignature.Service.Classes;
-using LordeTro.UnifiedSignature.Service.Helpers;
 using LordeTro.UnifiedSignature.Service.Interfaces;
+using LordeTro.UnifiedSignature.Service.Properties;
 
 namespace LordeTro.UnifiedSignature.Service.Models
 {
@@ -34,24 +21,24 @@ namespace LordeTro.UnifiedSignature.Service.Models
 		/// Get re-download emailsignature on client
 		/// </summary>
 		/// <returns>Acknowledgement that client accepted the notification</returns>
-		[ServiceAccess(UnifiedSignatureServiceClientType.InteractiveUserApplication)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.Promoter)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
 		public UnifiedSignatureServiceOperationResponse RedownloadEmailSignatureOnClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid, EMailSignature eMailSignature)
 		{
 			try
 			{
 				// The access check comes first, so a refused caller learns nothing about whether
 				// the target client or signature exists.
-				if (!IsConnectingClientAllowedForRequestedService(connectingClientGuid, Resources.RedownloadEmailSignatureOnClient))
+				if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid))
 				{
-					throw new UnifiedSignatureServiceClientNotAllowedException();
+					throw new UnauthorizedAccessException();
 				}
 
 				// An empty GUID could never match a stored client, so it is rejected before any
 				// database work.
 				if (unifiedSignatureServiceClientGuid == Guid.Empty)
 				{
-					throw new ArgumentNullException(Resources.EmailSignatureGuidName);
+					throw new ArgumentNullException(nameof(unifiedSignatureServiceClientGuid));
 				}
 
 				if (eMailSignature == null)
@@ -59,10 +46,10 @@ namespace LordeTro.UnifiedSignature.Service.Models
 					throw new ArgumentNullException();
 				}
 
-				Logger.WriteInformation(string.Format(Resources.InvokedUploadEmailSignatureOnClient, Resources.UploadEmailSignatureOnClient, eMailSignature.DeviceSpecific, eMailSignature.EMailSignatureGuid, unifiedSignatureServiceClientGuid));
-				using (UnifiedEMailSignatureContext context = CreateUnifiedEMailSignatureContext())
+				Logger.Instance.WriteToLogFile(string.Format("{0}: signature {1} ({2}) on client {3}.", "RedownloadEmailSignatureOnClient", eMailSignature.EMailSignatureName, eMailSignature.EMailSignatureItemId, unifiedSignatureServiceClientGuid), EventSeverity.Information);
+				using (UnifiedEMailSignatureContext context = new UnifiedEMailSignatureContext())
 				{
-					Logger.WriteInformation(string.Format(Resources.EnteredMethodWithClientGuid, Resources.UploadEmailSignatureOnClient, unifiedSignatureServiceClientGuid));
+					Logger.Instance.WriteToLogFile(string.Format("{0}: reading client {1}.", "RedownloadEmailSignatureOnClient", unifiedSignatureServiceClientGuid), EventSeverity.Information);
 					// The IP addresses and installed version are loaded eagerly, so ToString in
 					// the log lines below still works after the context is disposed.
 					UnifiedSignatureServiceClient unifiedSignatureServiceClient = context.UnifiedSignatureServiceClients
@@ -76,31 +63,31 @@ namespace LordeTro.UnifiedSignature.Service.Models
 					// client the service does not know.
 					if (unifiedSignatureServiceClient == null)
 					{
-						throw new ArgumentNullException(Resources.UnifiedSignatureServiceClientGuid);
+						throw new ArgumentNullException(nameof(unifiedSignatureServiceClientGuid), "The client is not registered.");
 					}
 										
 					// This is logged before notifying, so the log shows what was requested even
 					// when the notification throws.
-					Logger.WriteInformation(string.Format(Resources.RequestedUploadEmailSignatureOnClient, Resources.UploadEmailSignatureOnClient, unifiedSignatureServiceClient.ToString(), eMailSignature.DeviceSpecific, eMailSignature.EMailSignatureGuid));
+					Logger.Instance.WriteToLogFile(string.Format("{0}: requesting client {1} to download signature {2} ({3}) again.", "RedownloadEmailSignatureOnClient", unifiedSignatureServiceClient.UnifiedSignatureServiceClientName, eMailSignature.EMailSignatureName, eMailSignature.EMailSignatureItemId), EventSeverity.Information);
 
 					// notify the client
-					NotifySingleClient(UnifiedSignatureServiceNotificationType.SignatureUpdateNotification, unifiedSignatureServiceClientGuid, eMailSignature);
+					NotifySingleClient(UnifiedSignatureServiceNotificationType.EmailSignatureRedownloadRequested, unifiedSignatureServiceClientGuid, eMailSignature);
 
 					// write log
-					Logger.WriteInformation(string.Format(Resources.NotifyEmailSignatureOnClientSucceeded, Resources.UploadEmailSignatureOnClient, unifiedSignatureServiceClient.ToString(), eMailSignature.DeviceSpecific, eMailSignature.EMailSignatureGuid));
+					Logger.Instance.WriteToLogFile(string.Format("{0}: client {1} notified for signature {2} ({3}).", "RedownloadEmailSignatureOnClient", unifiedSignatureServiceClient.UnifiedSignatureServiceClientName, eMailSignature.EMailSignatureName, eMailSignature.EMailSignatureItemId), EventSeverity.Information);
 				}
 
 				// Successful only means NotifySingleClient returned without throwing; the shown
 				// code does not wait for the client to confirm the download.
-				return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Successful, string.Empty);
+				return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Success, string.Empty);
 			}
 			catch (Exception ex)
 			{
 				// Every failure, including access denial and bad arguments, is logged and turned
 				// into a Failed response rather than rethrown, so WCF callers read the outcome
 				// from the status and message instead of a fault.
-				Logger.WriteError(ex, Resources.UploadEmailSignatureOnClient);
-				return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failed, LordeTroSignatureExceptionHelper.GetExceptionMessages(ex));
+				Logger.Instance.WriteException(ex, "RedownloadEmailSignatureOnClient: ");
+				return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure, ex.Message);
 			}
 		}
 
@@ -109,39 +96,38 @@ namespace LordeTro.UnifiedSignature.Service.Models
 		/// </summary>
 		/// <param name="connectingClientGuid">Client identifier</param>
 		/// <returns>DataSourceProviderType value of the instance</returns>
-		[ServiceAccess(UnifiedSignatureServiceClientType.Promoter)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.ClientAgent)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.MailTransportAgent)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.Management)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.Reporting)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.ServiceAccount)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.MailTransportAgent)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.InteractiveUserApplication)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
 		public DataSourceProviderType GetConfiguredDataSourceProviderType(Guid connectingClientGuid)
 		{
 			try
 			{
-				if (!IsConnectingClientAllowedForRequestedService(connectingClientGuid, Resources.GetConfiguredDataSourceProviderType))
+				if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid))
 				{
-					throw new UnifiedSignatureServiceClientNotAllowedException();
+					throw new UnauthorizedAccessException();
 				}
 
-				Logger.WriteInformation(string.Format(Resources.EnteredGetConfiguredDataSourceProviderType, Resources.GetConfiguredDataSourceProviderTypeMethodName, connectingClientGuid));
+				Logger.Instance.WriteToLogFile(string.Format("{0}: requested by client {1}.", "GetConfiguredDataSourceProviderType", connectingClientGuid), EventSeverity.Information);
 
 				// Settings are reloaded on every call, so the answer reflects the current
 				// configuration rather than what was loaded at start-up.
-				LoadSignatureServiceConfigurationData(UnifiedSignatureServiceSettings.Settings);
+				Settings.Default.Reload();
 
-				return UnifiedSignatureServiceSettings.Settings.DataSourceProviderType;
+				return Settings.Default.DataSourceProviderType;
 			}
 			catch (Exception ex)
 			{
-				Logger.WriteError(ex, Resources.GetConfiguredDataSourceProviderTypeMethodName);
-				// On any failure, including a refused caller, the method still answers CSV, so
-				// callers cannot tell a denied or broken call from a service genuinely set up for
-				// CSV.
-				return DataSourceProviderType.CSV;
+				Logger.Instance.WriteException(ex, "GetConfiguredDataSourceProviderType: ");
+				// On any failure, including a refused caller, the method answers Invalid, so
+				// callers cannot tell a denied call from a broken one.
+				return DataSourceProviderType.Invalid;
 			}
 		}
 
@@ -150,46 +136,45 @@ namespace LordeTro.UnifiedSignature.Service.Models
 		/// </summary>
 		/// <param name="connectingClientGuid">Client identifier</param>
 		/// <returns>DataSourceUserAttributes value of the instance</returns>
-		[ServiceAccess(UnifiedSignatureServiceClientType.Reporting)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.Administrator)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.Promoter)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.ClientAgent)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.MailTransportAgent)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.InteractiveUserApplication)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.ServiceAccount)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.Management)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
 		public DataSourceUserAttributes GetConfiguredDataSourceUserAttributes(Guid connectingClientGuid)
 		{
 			try
 			{
-				if (!IsConnectingClientAllowedForRequestedService(connectingClientGuid, Resources.GetConfiguredDataSourceUserAttributes))
+				if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid))
 				{
-					throw new UnifiedSignatureServiceClientNotAllowedException();
+					throw new UnauthorizedAccessException();
 				}
 
-				Logger.WriteInformation(string.Format(Resources.EnteredGetConfiguredDataSourceUserAttributes, Resources.GetConfiguredDataSourceUserAttributesMethodName, connectingClientGuid));
+				Logger.Instance.WriteToLogFile(string.Format("{0}: requested by client {1}.", "GetConfiguredDataSourceUserAttributes", connectingClientGuid), EventSeverity.Information);
 
 				// Settings are reloaded on every call, so a changed configuration takes effect
 				// without restarting the service.
-				LoadSignatureServiceConfigurationData(UnifiedSignatureServiceSettings.Settings);
-				DataSourceProviderType dataSourceProviderType = UnifiedSignatureServiceSettings.Settings.DataSourceProviderType;
+				Settings.Default.Reload();
+				DataSourceProviderType dataSourceProviderType = Settings.Default.DataSourceProviderType;
 
 				switch (dataSourceProviderType)
 				{
-					// Providers are grouped by the helper that can read their attribute list: CSV
-					// and tab-delimited share the CSV helper, SmtpEx and SharePoint export share
-					// the SharePoint helper, and SQL Server and ODBC share the SQL helper.
-					case DataSourceProviderType.CSV:
-					case DataSourceProviderType.TABDelemited:
-						return CsvDataHelper.GetDataSourceUserAttributes(UnifiedSignatureServiceSettings.Settings);
-					case DataSourceProviderType.SmtpEx:
-					case DataSourceProviderType.SharePointExport:
-						return SharepointDataHelper.GetDataSourceUserAttributes(UnifiedSignatureServiceSettings.Settings);
-					case DataSourceProviderType.MSSQLServer:
-					case DataSourceProviderType.ODBC:
-						return SqlServerDataHelper.GetDataSourceUserAttributes(UnifiedSignatureServiceSettings.Settings);
-					case DataSourceProviderType.StandardProperties:
-						return ClientActionDirectoryDataHelper.GetDataSourceUserAttributes(UnifiedSignatureServiceSettings.Settings);
+					// Providers are grouped by the dictionary that holds their attribute list:
+					// each provider type and its preloaded variant share one.
+					case DataSourceProviderType.Database:
+					case DataSourceProviderType.DatabasePreloaded:
+						return Settings.Default.DatabaseDefaultDictionary;
+					case DataSourceProviderType.ActiveDirectory:
+					case DataSourceProviderType.ActiveDirectoryPreloaded:
+						return Settings.Default.ActiveDirectoryDefaultDictionary;
+					case DataSourceProviderType.MicrosoftOnline:
+					case DataSourceProviderType.MicrosoftOnlinePreloaded:
+						return Settings.Default.MicrosoftOnlineDefaultDictionary;
+					case DataSourceProviderType.CustomDictionary:
+						return Settings.Default.CustomDictionaryDefaultDictionary;
 				}
 
 				// Reached only for a provider type that no case handles, so an added
@@ -198,7 +183,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
 			}
 			catch (Exception ex)
 			{
-				Logger.WriteError(ex, Resources.GetConfiguredDataSourceUserAttributesMethodName);
+				Logger.Instance.WriteException(ex, "GetConfiguredDataSourceUserAttributes: ");
 				// A null here means the call failed or was refused; the caller cannot tell which
 				// from the return value alone.
 				return null;

@@ -3,21 +3,14 @@ using System.Collections.Generic;
 using System.Net.Mail;
 using System.Reflection;
 using System.ServiceModel;
-using Core;
-using LordeTro.Exceptions;
 using LordeTro.Shared.Infrastructure;
 using LordeTro.UnifiedSignature.Common.Classes;
 using LordeTro.UnifiedSignature.Common.Interfaces;
-using LordeTro.UnifiedSignature.Common.Models;
-using LordeTro.UnifiedSignature.Common.Models.Database;
-using LordeTro.UnifiedSignature.Common.Models.Mails;
-using LordeTro.UnifiedSignature.Service.Models.DBContext.Models;
 using LordeTro.UnifiedSignature.Common.Models.Client;
 using LordeTro.UnifiedSignature.Common.Models.Configuration;
-using LordeTro.UnifiedSignature.Common.Models.Picture;
 using LordeTro.UnifiedSignature.Service.Classes;
-using LordeTro.UnifiedSignature.Service.Controllers;
 using LordeTro.UnifiedSignature.Service.Interfaces;
+using LordeTro.UnifiedSignature.Service.Properties;
 
 namespace LordeTro.UnifiedSignature.Service.Models
 {
@@ -31,14 +24,14 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// Löscht den Client aus der Liste der registrierten Benutzer wenn er sich mit dem Server trennt.
         /// </summary>
         /// <returns>Trennung erfolgreich</returns>
-        [ServiceAccess(UnifiedSignatureServiceClientType.Internal)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Administration)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.DevelopmentTest)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Developer)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Enterprise)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Office)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Professional)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Standard)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         public bool Unsubscribe()
         {
             // This method never throws; every outcome is reported as true or false, and only a
@@ -48,7 +41,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 ////////////////////////////Hole Client im Pool////////////////////////////
                 UnifiedSignatureServiceClientInformation connectedClients =
                     ClientInformations.Find(client =>
-                    client.ConnectionCallback == OperationContext.Current.GetCallbackChannel<IUnifiedSignatureServiceCallback>()
+                    client.UnifiedSignatureServiceClientInformationCallback == OperationContext.Current.GetCallbackChannel<IUnifiedSignatureServiceCallback>()
                     );
 
                 // A null match means the calling channel was never registered or was already
@@ -57,9 +50,9 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 if (connectedClients != null)
                 {
                     ////////////////////////////Logging////////////////////////////
-                    Log.Instance().AppendLine("Client '" + connectedClients
-                    + "' (IP '" + connectedClients.RemoteIP.ToString()
-                    + "', ID '" + connectedClients.ClientId.ToString()
+                    Logger.Instance.WriteToLogFile("Client '" + connectedClients
+                    + "' (IP '" + connectedClients.UnifiedSignatureServiceClientInformationIpAddress
+                    + "', ID '" + connectedClients.UnifiedSignatureServiceClientInformationId.ToString()
                     + "') disconnected.", EventSeverity.Information);
                     ////////////////////////////Logging////////////////////////////
 
@@ -69,7 +62,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 else
                 {
                     ////////////////////////////Logging////////////////////////////
-                    Log.Instance().AppendLine(new CriticalException(new MissingRegistrationException("An client are not connected")));
+                    Logger.Instance.WriteToLogFile("An client are not connected", EventSeverity.Critical);
                     ////////////////////////////Logging////////////////////////////
 
                     return false;
@@ -78,7 +71,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
             catch (Exception ex)
             {
                 ////////////////////////////Logging////////////////////////////
-                Log.Instance().AppendLine("Client disconnected with Exception", ex, "IP", LordeTroHelper.GetRemoteIpAddress());
+                Logger.Instance.WriteException(ex, "Client disconnected with Exception: ");
                 ////////////////////////////Logging////////////////////////////
 
                 return false;
@@ -90,14 +83,14 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// </summary>
         /// <param name="connectingClientGuid">Client ID</param>
         /// <returns>Aktuell gültige Konfiguration</returns>
-        [ServiceAccess(UnifiedSignatureServiceClientType.Office)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Enterprise)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         public UnifiedSignatureServiceConfiguration GetUnifiedSignatureServiceConfiguration(Guid connectingClientGuid)
         {
 
             // The request is logged before the access check, so every call, including refused ones
             // and ones with an unknown or empty Guid, leaves an information entry.
-            Log.Instance().AppendLine("Client '" + connectingClientGuid
+            Logger.Instance.WriteToLogFile("Client '" + connectingClientGuid
                 + "' request '" + MethodBase.GetCurrentMethod().Name + "'", EventSeverity.Information);
             // GetCurrentMethod is evaluated inside this method, so the name passed to the access
             // check and to the log is always this operation's own name.
@@ -106,44 +99,42 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 // The access check runs inside the try, so a refused client gets the same result
                 // as any other failure: the UnauthorizedAccessException is logged by the catch and
                 // the caller receives null, never the exception.
-                if (!SignatureServiceHelper.CheckServiceClientAccess(connectingClientGuid, MethodBase.GetCurrentMethod().Name))
+                if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid, MethodBase.GetCurrentMethod().Name))
                 {
                     ////////////////////////////Wirf Exception////////////////////////////
                     throw new UnauthorizedAccessException();
                     ////////////////////////////Wirf Exception////////////////////////////
                 }
 
-                // The result of this call is discarded; every assignment below calls
-                // LoadConfiguration again, so each of the nineteen properties comes from its own
-                // call and nothing here guarantees they describe the same state if the
-                // configuration changes in between.
-                UnifiedSignatureServiceController.LoadConfiguration();
+                // The settings are read again, so the answer reflects the last saved
+                // configuration rather than what was loaded at start-up.
+                Settings.Default.Reload();
 
-                // A new object is built and filled property by property rather than returning the
-                // loaded one; the properties are assigned by reference, so the lists inside are
-                // those returned by each load call.
+                // A new object is built and filled property by property from the settings; the
+                // dictionaries are assigned by reference.
                 UnifiedSignatureServiceConfiguration uSSC = new UnifiedSignatureServiceConfiguration();
 
                 //////////////////////////////////Ändere die Konfiguration////////////////////////////
-                uSSC.BaseAssemblies = UnifiedSignatureServiceController.LoadConfiguration().BaseAssemblies;
-                uSSC.BaseConfigurations = UnifiedSignatureServiceController.LoadConfiguration().BaseConfigurations;
-                uSSC.BaseMailReceivers = UnifiedSignatureServiceController.LoadConfiguration().BaseMailReceivers;
-                uSSC.BasePictures = UnifiedSignatureServiceController.LoadConfiguration().BasePictures;
-                uSSC.BaseSignatures = UnifiedSignatureServiceController.LoadConfiguration().BaseSignatures;
-                uSSC.BaseTemplatePlaceholders = UnifiedSignatureServiceController.LoadConfiguration().BaseTemplatePlaceholders;
-                uSSC.BaseVersions = UnifiedSignatureServiceController.LoadConfiguration().BaseVersions;
-                uSSC.Defaults = UnifiedSignatureServiceController.LoadConfiguration().Defaults;
-                uSSC.BaseCompanies = UnifiedSignatureServiceController.LoadConfiguration().BaseCompanies;
-                uSSC.BaseEMailLogs = UnifiedSignatureServiceController.LoadConfiguration().BaseEMailLogs;
-                uSSC.BaseEnvelopeAddress = UnifiedSignatureServiceController.LoadConfiguration().BaseEnvelopeAddress;
-                uSSC.BaseEvents = UnifiedSignatureServiceController.LoadConfiguration().BaseEvents;
-                uSSC.BaseInterfaceMailSender = UnifiedSignatureServiceController.LoadConfiguration().BaseInterfaceMailSender;
-                uSSC.BaseLicenses = UnifiedSignatureServiceController.LoadConfiguration().BaseLicenses;
-                uSSC.BaseMailSender = UnifiedSignatureServiceController.LoadConfiguration().BaseMailSender;
-                uSSC.BaseMailTemplates = UnifiedSignatureServiceController.LoadConfiguration().BaseMailTemplates;
-                uSSC.BaseMailTranslations = UnifiedSignatureServiceController.LoadConfiguration().BaseMailTranslations;
-                uSSC.BaseNotesLogs = UnifiedSignatureServiceController.LoadConfiguration().BaseNotesLogs;
-                uSSC.BaseUnifiedSignatureClients = UnifiedSignatureServiceController.LoadConfiguration().BaseUnifiedSignatureClients;
+                uSSC.DataSourceProviderType = Settings.Default.DataSourceProviderType;
+                uSSC.DataSourceUser = Settings.Default.DataSourceUser;
+                uSSC.DataSourcePassword = Settings.Default.DataSourcePassword;
+                uSSC.MaximumConcurrentDownloads = Settings.Default.MaxHighPerfomanceTestThreads;
+                uSSC.LoggingLevel = Settings.Default.LoggingLevel;
+                uSSC.CustomDictionaryDefaultDictionary = Settings.Default.CustomDictionaryDefaultDictionary;
+                uSSC.DatabaseConnectionString = Settings.Default.DatabaseConnectionString;
+                uSSC.DatabaseUserExistsCommand = Settings.Default.DatabaseUserExistsCommand;
+                uSSC.DatabaseUserExpiredCommand = Settings.Default.DatabaseUserExpiredCommand;
+                uSSC.DatabaseUserLockedCommand = Settings.Default.DatabaseUserLockedCommand;
+                uSSC.DatabaseUserDisabledCommand = Settings.Default.DatabaseUserDisabledCommand;
+                uSSC.DatabaseGetPropertyCommand = Settings.Default.DatabaseGetPropertyCommand;
+                uSSC.DatabaseDefaultDictionary = Settings.Default.DatabaseDefaultDictionary;
+                uSSC.ActiveDirectoryDomainName = Settings.Default.ActiveDirectoryDomainName;
+                uSSC.ActiveDirectoryDomainDn = Settings.Default.ActiveDirectoryDomainDn;
+                uSSC.ActiveDirectoryServerFqdn = Settings.Default.ActiveDirectoryServerFqdn;
+                uSSC.ActiveDirectoryLdapPort = Settings.Default.ActiveDirectoryLdapPort;
+                uSSC.ActiveDirectoryUseSsl = Settings.Default.ActiveDirectoryUseSsl;
+                uSSC.ActiveDirectoryDefaultDictionary = Settings.Default.ActiveDirectoryDefaultDictionary;
+                uSSC.MicrosoftOnlineDefaultDictionary = Settings.Default.MicrosoftOnlineDefaultDictionary;
 
                 ////////////////////////////Ändere die Konfiguration////////////////////////////
                 
@@ -156,7 +147,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 // Any exception, from the access check, from loading or from copying, ends here;
                 // callers must treat a null result as "no configuration", since this method never
                 // returns a partially filled object.
-                Log.Instance().AppendLine(ex, MethodBase.GetCurrentMethod().Name);
+                Logger.Instance.WriteException(ex, MethodBase.GetCurrentMethod().Name);
                 return null;
             }
         }

@@ -1,141 +1,110 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
-using System.ServiceModel.Activation;
-using Core;
-using LordeTro.Exceptions;
 using LordeTro.Shared.Infrastructure;
 using LordeTro.Signatures.Common.Classes;
-using LordeTro.Signatures.Common.Extensions;
 using LordeTro.Signatures.Common.Interfaces;
-using LordeTro.Signatures.Providers.ActiveDirectory;
-using LordeTro.Signatures.Providers.Database;
-using LordeTro.Signatures.Providers.Exchange;
-using LordeTro.Signatures.Providers.Microsoft365;
-using LordeTro.Signatures.Providers.Office365;
-using LordeTro.Signatures.Providers.OpenDirectory;
 using LordeTro.UnifiedSignature.Common.Classes;
-using LordeTro.UnifiedSignature.Common.Enums;
 using LordeTro.UnifiedSignature.Common.Interfaces;
 using LordeTro.UnifiedSignature.Common.Models.Client;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
-using LordeTro.UnifiedSignature.Common.Models.Queries;
 using LordeTro.UnifiedSignature.Service.Classes;
 using LordeTro.UnifiedSignature.Service.Interfaces;
+using LordeTro.UnifiedSignature.Service.Properties;
 
 namespace LordeTro.UnifiedSignature.Service.Models
 {
     public partial class UnifiedEMailSignatureService : IUnifiedEMailSignatureService
     {
-        [ServiceAccess(UnifiedSignatureServiceClientType.DesignerTestWizard)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.DirectReply)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Launcher)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.LegacyTestWizard)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.LegacyVsto)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.ManagementStudio)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook2013Web)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.VstoAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
         public Boolean TestState()
         {
-            Logger.Info(String.Format(StringPool.GetString(25247), StringPool.GetString(25278)), (EventSeverity) ConstantPool.ReadInt32(2624));
-
-            // The health result comes only from SignatureServiceHelper. The log call above does
-            // not affect it.
-            return SignatureServiceHelper.IsServiceHealthy();
+            // The health result comes only from GlobalFunctions.
+            return GlobalFunctions.TestState();
         }
 
-        [ServiceAccess(UnifiedSignatureServiceClientType.DesignerTestWizard)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.DirectReply)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Launcher)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.LegacyTestWizard)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.LegacyVsto)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.ManagementStudio)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook2013Web)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.VstoAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
         public void WarmUp()
         {
             // WarmUp never throws to the client. Failures are logged as fatal, and the call still
             // completes normally.
             try
             {
-                Logger.Info(String.Format(StringPool.GetString(25247), StringPool.GetString(25301)), (EventSeverity) ConstantPool.ReadInt32(2628));
-                SignatureServiceHelper.LogSignatureLanguages();
+                GlobalFunctions.WarmUp();
             }
             catch (Exception exception)
             {
-                Logger.Fatal(exception, StringPool.GetString(25301));
+                Logger.Instance.WriteException(exception, string.Empty, EventSeverity.Critical);
             }
         }
 
-        [ServiceAccess(UnifiedSignatureServiceClientType.VstoAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Outlook2013Web)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         public Dictionary<String, DataSourceUserAttributes> GetAllUsers(Guid connectedClientGuid, Guid siteId)
         {
-            // The provider kind depends on the calling client's Guid. siteId only chooses which
-            // data source record the directory providers are built from.
-            var type = SignatureManager.GetProviderType(this, connectedClientGuid);
-            var dataSourceInformation = DataSourceInformationManager.GetById(siteId);
+            // The provider kind is the one configured for the calling client (refused clients get
+            // Invalid). siteId would choose a site's data source record; this service keeps one
+            // data source, so it is not used.
+            var type = GetConfiguredDataSourceProviderType(connectedClientGuid);
 
             IDataSourceProvider provider;
             switch (type)
             {
-                case DataSourceProviderType.ActiveDirectoryLegacy:
+                case DataSourceProviderType.ActiveDirectoryPreloaded:
                 case DataSourceProviderType.ActiveDirectory:
-                    provider = new ActiveDirectoryProvider(dataSourceInformation, new ActiveDirectoryProviderSettings(), new ManageableCollectionQuery());
+                    provider = new ActiveDirectoryDataSourceProvider(Settings.Default.ActiveDirectoryDomainName, Settings.Default.ActiveDirectoryDomainDn, Settings.Default.ActiveDirectoryServerFqdn, Settings.Default.ActiveDirectoryLdapPort, Settings.Default.ActiveDirectoryUseSsl, Settings.Default.ActiveDirectoryDefaultDictionary);
                     break;
-                case DataSourceProviderType.Microsoft365Legacy:
-                case DataSourceProviderType.Microsoft365:
-                    provider = new Microsoft365Provider(dataSourceInformation, new Microsoft365ProviderSettings(), new ManageableCollectionQuery());
-                    break;
-                case DataSourceProviderType.Office365Legacy:
-                case DataSourceProviderType.Office365:
-                    // The Office 365 and Exchange providers get no dataSourceInformation. They
-                    // work through the service instance and the client Guid instead.
-                    provider = new Office365Provider(false, this, connectedClientGuid);
-                    break;
-                case DataSourceProviderType.OpenDirectoryLegacy:
-                case DataSourceProviderType.OpenDirectory:
-                    provider = new OpenDirectoryProvider(dataSourceInformation, new OpenDirectoryProviderSettings(), new ManageableCollectionQuery());
-                    break;
-                case DataSourceProviderType.ExchangeLegacy:
-                case DataSourceProviderType.Exchange:
-                    provider = new ExchangeProvider(new BackgroundBatchProcessor(Logger, this, connectedClientGuid));
+                case DataSourceProviderType.MicrosoftOnlinePreloaded:
+                case DataSourceProviderType.MicrosoftOnline:
+                    provider = new MicrosoftOnlineDataSourceProvider(true, Settings.Default.MicrosoftOnlineDefaultDictionary);
                     break;
                 // Any type not listed, including ones added later, falls back to the database
                 // provider.
                 default:
-                    provider = new DatabaseProvider(new BackgroundBatchProcessor(Logger, this, connectedClientGuid));
+                    provider = new DatabaseDataSourceProvider(Settings.Default.DatabaseConnectionString, Settings.Default.DatabaseUserExistsCommand, Settings.Default.DatabaseUserExpiredCommand, Settings.Default.DatabaseUserLockedCommand, Settings.Default.DatabaseUserDisabledCommand, Settings.Default.DatabaseGetPropertyCommand, Settings.Default.DatabaseDefaultDictionary);
                     break;
             }
 
-            // Every switch branch assigns a provider, so this only guards against a constructor
-            // returning null.
-            Guard.Assert(provider != null);
-
-            // The result is keyed by String. How duplicate keys from a provider are handled
-            // depends on the converter.
-            return ConvertingDispatcher.DataSourceUserAttributesConverter.Convert(provider);
+            // The result is keyed by the user's primary key attribute; how duplicate keys are
+            // handled depends on the provider.
+            provider.Connect(Settings.Default.DataSourceUser, Settings.Default.DataSourcePassword);
+            return provider.GetAllUsers();
         }
 
         private void BroadcastNotification(Boolean doTry, UnifiedSignatureServiceNotificationType unifiedSignatureServiceNotificationType, EMailSignatureItem eMailSignatureItem)
         {
-            // Unknown stays the value when doTry is true or the callback lookup fails. With
-            // Unknown, the client-type filter below lets every kind through.
-            var connectedClientManagerType = UnifiedSignatureServiceClientType.Unknown;
+            // Null (unknown) stays the value when doTry is true or the callback lookup fails.
+            // With null, the client-type filter below lets every kind through.
+            UnifiedSignatureServiceClientType? connectedClientManagerType = null;
             if (!doTry)
             {
                 // Outside a duplex call, OperationContext.Current or its callback channel may be
                 // unavailable. That failure is only logged here, so the broadcast continues with
-                // Unknown.
+                // null.
                 try
                 {
                     // The caller's client kind comes from its own callback channel, so this works
                     // only inside a duplex operation.
-                    connectedClientManagerType = OperationContext.Current.GetCallbackChannel<IUnifiedSignatureServiceCallback>().ClientType;
+                    var callerCallback = OperationContext.Current.GetCallbackChannel<IUnifiedSignatureServiceCallback>();
+                    connectedClientManagerType = ClientInformations.Find(client => client.UnifiedSignatureServiceClientInformationCallback == callerCallback)?.UnifiedSignatureServiceClientInformationClientType;
                 }
                 catch (Exception exception)
                 {
-                    Logger.Info(String.Format(StringPool.GetString(25318), StringPool.GetString(25331), exception.Message), (EventSeverity) ConstantPool.ReadInt32(2644));
+                    Logger.Instance.WriteException(exception, "BroadcastNotification: ", EventSeverity.Debug);
                 }
             }
 
@@ -143,28 +112,20 @@ namespace LordeTro.UnifiedSignature.Service.Models
             // the set that was checked.
             LogClientChanges();
 
-            Logger.Info(String.Format(StringPool.GetString(25354), StringPool.GetString(25331)), (EventSeverity) ConstantPool.ReadInt32(2648));
-
             // ClientInformations is walked in stored order. That order decides which qualifying
             // client is notified.
             foreach (var callbackClientInformation in ClientInformations)
             {
-                Logger.Info(String.Format(StringPool.GetString(25437), StringPool.GetString(25331), callbackClientInformation.ClientType, callbackClientInformation.Guid), (EventSeverity) ConstantPool.ReadInt32(2652));
-                var callbackChannel = callbackClientInformation.GetCallbackChannel();
-                // A client qualifies only if its channel is open and it has AutoConnect set. When
-                // the caller's kind is known and doTry is false, clients of the caller's kind are
-                // also skipped.
-                if (((ICommunicationObject) callbackChannel).State == CommunicationState.Opened && callbackClientInformation.AutoConnect && (doTry || connectedClientManagerType == UnifiedSignatureServiceClientType.Unknown || callbackChannel.ClientType != connectedClientManagerType))
+                var callbackChannel = callbackClientInformation.UnifiedSignatureServiceClientInformationCallback;
+                // A client qualifies only if its channel is open. When the caller's kind is known
+                // and doTry is false, clients of the caller's kind are also skipped.
+                if (((ICommunicationObject) callbackChannel).State == CommunicationState.Opened && (doTry || connectedClientManagerType == null || callbackClientInformation.UnifiedSignatureServiceClientInformationClientType != connectedClientManagerType))
                 {
-                    callbackChannel.UnifiedSignatureServiceNotificationCallback(unifiedSignatureServiceNotificationType, eMailSignatureItem);
-                    Logger.Info(String.Format(StringPool.GetString(25542), StringPool.GetString(25331), unifiedSignatureServiceNotificationType, callbackClientInformation.ClientType, callbackClientInformation.Guid), (EventSeverity) ConstantPool.ReadInt32(2684));
+                    callbackChannel.NotifyUpdate(unifiedSignatureServiceNotificationType, eMailSignatureItem);
+                    Logger.Instance.WriteToLogFile(String.Format("BroadcastNotification: {0} sent to {1} {2}.", unifiedSignatureServiceNotificationType, callbackClientInformation.UnifiedSignatureServiceClientInformationClientType, callbackClientInformation.UnifiedSignatureServiceClientInformationId), EventSeverity.Information);
                     // The loop stops at the first client that qualifies, so clients later in
                     // ClientInformations are not reached in this call.
                     return;
-                }
-                else
-                {
-                    Logger.Info(String.Format(StringPool.GetString(25633), StringPool.GetString(25331), callbackClientInformation.ClientType, callbackClientInformation.Guid), (EventSeverity) ConstantPool.ReadInt32(2688));
                 }
             }
         }
@@ -177,25 +138,19 @@ namespace LordeTro.UnifiedSignature.Service.Models
         {
             LogClientChanges();
 
-            Logger.Info(String.Format(StringPool.GetString(25881), StringPool.GetString(25974), usedServiceClientGuid), (EventSeverity) ConstantPool.ReadInt32(2692));
-
-            var unifiedSignatureServiceClientInformation = ClientInformations.Find(delegate (UnifiedSignatureServiceClientInformation clientInformation) { return clientInformation.Guid == usedServiceClientGuid; });
+            var unifiedSignatureServiceClientInformation = ClientInformations.Find(delegate (UnifiedSignatureServiceClientInformation clientInformation) { return clientInformation.UnifiedSignatureServiceClientInformationId == usedServiceClientGuid; });
             // An unregistered Guid throws here, before any channel is touched. The caller has to
             // handle this for clients that have already gone away.
-            if (unifiedSignatureServiceClientInformation == null) throw new ArgumentNullException(StringPool.GetString(25997));
+            if (unifiedSignatureServiceClientInformation == null) throw new ArgumentNullException(nameof(usedServiceClientGuid), "The client is not connected.");
 
-            Logger.Info(String.Format(StringPool.GetString(26102), StringPool.GetString(25974), unifiedSignatureServiceClientInformation.ClientType, unifiedSignatureServiceClientInformation.Guid), (EventSeverity) ConstantPool.ReadInt32(2696));
-
-            var callbackChannel = unifiedSignatureServiceClientInformation.GetCallbackChannel();
+            var callbackChannel = unifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationCallback;
             // A channel that is not open is skipped without an error. The notification is then
             // dropped for this client.
             if (((ICommunicationObject) callbackChannel).State == CommunicationState.Opened)
             {
-                callbackChannel.UnifiedSignatureServiceNotificationCallback(unifiedSignatureServiceNotificationType, eMailSignatureItem);
-                Logger.Info(String.Format(StringPool.GetString(26242), StringPool.GetString(25974), unifiedSignatureServiceNotificationType, unifiedSignatureServiceClientInformation.ClientType, unifiedSignatureServiceClientInformation.Guid), (EventSeverity) ConstantPool.ReadInt32(2724));
+                callbackChannel.NotifyUpdate(unifiedSignatureServiceNotificationType, eMailSignatureItem);
+                Logger.Instance.WriteToLogFile(String.Format("NotifySingleClient: {0} sent to {1} {2}.", unifiedSignatureServiceNotificationType, unifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationClientType, unifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId), EventSeverity.Information);
             }
-
-            Logger.Info(String.Format(StringPool.GetString(25633), StringPool.GetString(25974), unifiedSignatureServiceClientInformation.ClientType, unifiedSignatureServiceClientInformation.Guid), (EventSeverity) ConstantPool.ReadInt32(2728));
         }
     }
 }

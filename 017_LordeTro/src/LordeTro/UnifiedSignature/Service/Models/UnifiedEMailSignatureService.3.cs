@@ -1,14 +1,11 @@
 using System;
 using System.ServiceModel;
-using Core;
 using LordeTro.UnifiedSignature.Common.Classes;
-using LordeTro.UnifiedSignature.Common.Models.Comparers;
 using LordeTro.UnifiedSignature.Common.Models.Configuration;
 using LordeTro.UnifiedSignature.Common.Models.Status;
-using LordeTro.UnifiedSignature.Common.Models.Times;
 using LordeTro.UnifiedSignature.Service.Classes;
 using LordeTro.UnifiedSignature.Service.Interfaces;
-using LordeTro.UnifiedSignature.Service.Models.IoI;
+using LordeTro.UnifiedSignature.Service.Properties;
 using LordeTro.Shared.Infrastructure;
 
 namespace LordeTro.UnifiedSignature.Service.Models
@@ -20,193 +17,94 @@ namespace LordeTro.UnifiedSignature.Service.Models
 		/// client. Failures never escape as exceptions; they are turned into a failed response
 		/// carrying the exception message.
 		/// </summary>
-		[ServiceAccess(UnifiedSignatureServiceClientType.System)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
 		public UnifiedSignatureServiceOperationResponse SetUnifiedSignatureServiceConfiguration(
 			Guid connectingClientGuid,
 			UnifiedSignatureServiceConfiguration unifiedSignatureServiceConfiguration)
 		{
             // The call is logged before the access check, so rejected callers are recorded too.
-            this.WriteEvent(
-                this.GetType(),
-                this.GetEventID(9861, null, connectingClientGuid),
+            Logger.Instance.WriteToLogFile(
+                string.Format("SetUnifiedSignatureServiceConfiguration: requested by client {0}.", connectingClientGuid),
                 EventSeverity.Information);
 
 			try
 			{
 				// Access is checked before the argument is looked at, so an unauthorised caller
 				// gets the access fault even when it sends a null configuration.
-				if(!SignatureServiceHelper.CheckServiceClientAccess(
-					connectingClientGuid,
-					StringPool.GetString(10422)))
+				if(!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(
+					connectingClientGuid))
 				{
-					throw new FaultException(this.GetExceptionMessage(9, null));
+					throw new UnauthorizedAccessException();
 				}
 
-				if(null == unifiedSignatureServiceConfiguration)
+				// A null configuration, or one missing what its data source provider type needs, is
+				// refused before anything is written.
+				if(!UnifiedSignatureServiceConfiguration.IsValid(unifiedSignatureServiceConfiguration))
 				{
-					throw new FaultException(this.GetExceptionMessage(10, null));
+					throw new InvalidServiceConfigurationException();
 				}
 
 				// The configuration is written before anything is broadcast. If writing throws, no
 				// client is notified and the caller gets a failed response.
-				this.WriteUnifiedSignatureServiceConfigurationToRegister(
-					unifiedSignatureServiceConfiguration,
-					this.GetEventID(8, null));
+				Settings.Default.DataSourceProviderType = unifiedSignatureServiceConfiguration.DataSourceProviderType;
+				Settings.Default.DataSourceUser = unifiedSignatureServiceConfiguration.DataSourceUser;
+				Settings.Default.DataSourcePassword = unifiedSignatureServiceConfiguration.DataSourcePassword;
+				Settings.Default.MaxHighPerfomanceTestThreads = unifiedSignatureServiceConfiguration.MaximumConcurrentDownloads;
+				Settings.Default.LoggingLevel = unifiedSignatureServiceConfiguration.LoggingLevel;
+				Settings.Default.CustomDictionaryDefaultDictionary = unifiedSignatureServiceConfiguration.CustomDictionaryDefaultDictionary;
+				Settings.Default.DatabaseConnectionString = unifiedSignatureServiceConfiguration.DatabaseConnectionString;
+				Settings.Default.DatabaseUserExistsCommand = unifiedSignatureServiceConfiguration.DatabaseUserExistsCommand;
+				Settings.Default.DatabaseUserExpiredCommand = unifiedSignatureServiceConfiguration.DatabaseUserExpiredCommand;
+				Settings.Default.DatabaseUserLockedCommand = unifiedSignatureServiceConfiguration.DatabaseUserLockedCommand;
+				Settings.Default.DatabaseUserDisabledCommand = unifiedSignatureServiceConfiguration.DatabaseUserDisabledCommand;
+				Settings.Default.DatabaseGetPropertyCommand = unifiedSignatureServiceConfiguration.DatabaseGetPropertyCommand;
+				Settings.Default.DatabaseDefaultDictionary = unifiedSignatureServiceConfiguration.DatabaseDefaultDictionary;
+				Settings.Default.ActiveDirectoryDomainName = unifiedSignatureServiceConfiguration.ActiveDirectoryDomainName;
+				Settings.Default.ActiveDirectoryDomainDn = unifiedSignatureServiceConfiguration.ActiveDirectoryDomainDn;
+				Settings.Default.ActiveDirectoryServerFqdn = unifiedSignatureServiceConfiguration.ActiveDirectoryServerFqdn;
+				Settings.Default.ActiveDirectoryLdapPort = unifiedSignatureServiceConfiguration.ActiveDirectoryLdapPort;
+				Settings.Default.ActiveDirectoryUseSsl = unifiedSignatureServiceConfiguration.ActiveDirectoryUseSsl;
+				Settings.Default.ActiveDirectoryDefaultDictionary = unifiedSignatureServiceConfiguration.ActiveDirectoryDefaultDictionary;
+				Settings.Default.MicrosoftOnlineDefaultDictionary = unifiedSignatureServiceConfiguration.MicrosoftOnlineDefaultDictionary;
+				Settings.Default.Save();
 
 				// The lock keeps the broadcasts of one call together, so a concurrent call cannot
 				// interleave its settings with these and leave clients holding a mix of two
 				// configurations.
 				lock(configurationLock)
 				{
-					this.WriteEvent(
-						this.GetType(),
-						this.GetEventID(9, null),
+					Logger.Instance.WriteToLogFile(
+						"SetUnifiedSignatureServiceConfiguration: configuration saved, notifying the clients.",
 						EventSeverity.Information);
 
-					// Each setting goes out as its own message with its own event ID. If one send
-					// throws, the rest are skipped, while the stored configuration stays written
-					// and earlier messages stay delivered.
-					this.SendBroadcastedMessage(
-						this.GetEventID(10, null),
-						this.GetMessageNotification(unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(11, null),
-						this.GetPrivateDataCollectionToLDAPPurgeTimeRangeMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(12, null),
-						this.GetSignatureLogDataCollectionToLDAPPurgeTimeRangeMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(13, null),
-						this.GetSignaturePublicationPurgeTimeRangeMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(14, null),
-						this.GetSignaturesFileCollectionToApplicationDataPurgeTimeRangeMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(15, null),
-						this.GetUserXDocumentCollectionPurgeDateMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(16, null),
-						this.GetUserAttributesSynchronizationFromEmployeeDataSourceTimeRangeMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(17, null),
-						this.GetUserMappingCollectionPurgeTimeRangeMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(18, null),
-						this.GetEMailAddressProcessingPeriodMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(19, null),
-						this.GetSignaturePublicationDateMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(20, null),
-						this.GetSignatureLogSendingDateMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(21, null),
-						this.GetAdvertisingProcessingPeriodMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(22, null),
-						this.GetMarketingAdvertisingProcessingPeriodMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(23, null),
-						this.GetAdditionalAdvertisingProcessingPeriodMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(24, null),
-						this.GetAdditionalEventAdvertisingProcessingPeriodMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(25, null),
-						this.GetAdditionalSignatureEventProcessingPeriodMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(26, null),
-						this.GetSignaturePublicationTimeMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(27, null),
-						this.GetSignatureLogSendingTimeMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(28, null),
-						this.GetAdvertisingProcessingTimeMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(29, null),
-						this.GetMarketingAdvertisingProcessingTimeMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(30, null),
-						this.GetAdditionalAdvertisingProcessingTimeMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(31, null),
-						this.GetAdditionalEventAdvertisingProcessingTimeMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(32, null),
-						this.GetAdditionalSignatureEventProcessingTimeMessageNotification(
-							unifiedSignatureServiceConfiguration));
-
-					this.SendBroadcastedMessage(
-						this.GetEventID(33, null),
-						this.GetAdditionalGroupAdvertisingProcessingTimeMessageNotification(
-							unifiedSignatureServiceConfiguration));
+					// The clients are told once that the configuration changed; each reads what it
+					// needs again. If the send throws, the stored configuration stays written.
+					this.BroadcastNotification(
+						true,
+						UnifiedSignatureServiceNotificationType.EmailSignatureConfigurationChanged,
+						null);
 				}
 
 				// This completion event is written only when the store and every broadcast have
 				// finished without an exception.
-				this.WriteEvent(
-					this.GetType(),
-					this.GetEventID(34, null),
+				Logger.Instance.WriteToLogFile(
+					"SetUnifiedSignatureServiceConfiguration: completed.",
 					EventSeverity.Information);
 
 				return 
-					this.GetSetUnifiedSignatureServiceConfigurationSucceededResponse("");
+					new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Success, "");
 			}
 			catch(Exception exception)
 			{
                 // Any exception, including the access and null faults thrown above, ends here and
                 // becomes a failed response instead of a fault reaching the caller.
-                this.WriteEvent(
-					this.GetType(),
+                Logger.Instance.WriteException(
 					exception,
-					this.GetEventID(10542, null));
+					"SetUnifiedSignatureServiceConfiguration: ");
 
 				return 
-					this.GetSetUnifiedSignatureServiceConfigurationFailedResponse(
+					new UnifiedSignatureServiceOperationResponse(
+						UnifiedSignatureServiceOperationStatus.Failure,
 						exception.Message);
 			}
 		}
@@ -214,8 +112,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
 		/// <summary>
 		/// Either client type may call this. The access check below still decides per caller.
 		/// </summary>
-		[ServiceAccess(UnifiedSignatureServiceClientType.SignaturesWindowsClient)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.System)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
 		public UnifiedSignatureServiceOperationStatus RestartService(
 			Guid connectingClientGuid,
 			Guid clientGuidForRestart)
@@ -224,43 +122,37 @@ namespace LordeTro.UnifiedSignature.Service.Models
 			// rejected restart requests leave only the failure entry written in the catch block.
 			try
 			{
-				if(!SignatureServiceHelper.CheckServiceClientAccess(
-					connectingClientGuid,
-					StringPool.GetString(10501)))
+				if(!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(
+					connectingClientGuid))
 				{
-					throw new FaultException(this.GetExceptionMessage(9, null));
+					throw new UnauthorizedAccessException();
 				}
 
-				this.WriteEvent(
-					this.GetType(),
-					this.GetEventID(10789, null, clientGuidForRestart),
+				Logger.Instance.WriteToLogFile(
+					string.Format("RestartService: requested for client {0}.", clientGuidForRestart),
 					EventSeverity.Information);
 
 				// The restart notification carries no payload, and only the client identified by
 				// the given GUID is targeted.
 				this.NotifySingleClient(
-					UnifiedSignatureServiceNotificationType.Restart,
+					UnifiedSignatureServiceNotificationType.ServiceRestartRequested,
 					clientGuidForRestart,
 					null);
 
 				return 
-					UnifiedSignatureServiceOperationStatus.Succeeded;
+					UnifiedSignatureServiceOperationStatus.Success;
 			}
 			catch(Exception exception)
 			{
 				// Any failure, including an access fault or an error while notifying, is logged
 				// here with both the full exception and its message.
-				this.WriteEvent(
-					this.GetType(),
-					string.Concat(
-						StringPool.GetString(10676),
-						exception,
-						StringPool.GetString(9179),
-						exception.Message));
+				Logger.Instance.WriteException(
+					exception,
+					"RestartService: ");
                 // Callers get only a status value with no message, so the log entry is the only
                 // record of why the restart failed.
                 return 
-					UnifiedSignatureServiceOperationStatus.Failed;
+					UnifiedSignatureServiceOperationStatus.Failure;
 			}
 		}
 	}

@@ -3,11 +3,8 @@ using System.Data.Entity;
 using System.Linq;
 using System.Xml.Serialization;
 
-using Core ;
 using LordeTro.Shared.Infrastructure ;
 using LordeTro.UnifiedSignature.Common.Classes ;
-using LordeTro.UnifiedSignature.Common.Data ;
-using LordeTro.UnifiedSignature.Common.Models.Log ;
 using LordeTro.UnifiedSignature.Service.Classes ;
 using LordeTro.UnifiedSignature.Service.Interfaces ;
 using LordeTro.UnifiedSignature.Service.Models ;
@@ -18,27 +15,27 @@ namespace LordeTro.UnifiedSignature.Service.Models
     {
         #region -- Client services --
 
-        [ServiceAccess(UnifiedSignatureServiceClientType.SlaveInventoryAgent)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.SlaveOutlookAgent)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         public LordeTro.UnifiedSignature.Common.Models.Status.UnifiedSignatureServiceOperationResponse ApproveUnifiedSignatureServiceClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid)
         {
             try
             {
                 // The access check runs first so an unauthorised caller learns nothing about the
                 // target client.
-                if (!SignatureServiceHelper.CheckServiceClientAccess(connectingClientGuid, "10709"))
-                    throw new ServiceAccessViolationException() ;
+                if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid))
+                    throw new UnauthorizedAccessException() ;
 
                 // An empty GUID cannot match a stored client, so it is rejected before a context
                 // is opened.
                 if (unifiedSignatureServiceClientGuid == Guid.Empty)
                     throw new ArgumentOutOfRangeException("10782") ;
 
-                LordeTro.UnifiedSignature.Service.Classes.SystemOperations.Logger.WriteEvent(string.Format("10891", "11018", unifiedSignatureServiceClientGuid), EventSeverity.Verbose) ;
+                Logger.Instance.WriteToLogFile(string.Format("10891", "11018", unifiedSignatureServiceClientGuid), EventSeverity.Debug) ;
 
                 using (LordeTro.UnifiedSignature.Service.Classes.UnifiedEMailSignatureContext context = new LordeTro.UnifiedSignature.Service.Classes.UnifiedEMailSignatureContext())
                 {
-                    LordeTro.UnifiedSignature.Service.Classes.SystemOperations.Logger.WriteEvent(string.Format("11095", "11018", unifiedSignatureServiceClientGuid), EventSeverity.Verbose) ;
+                    Logger.Instance.WriteToLogFile(string.Format("11095", "11018", unifiedSignatureServiceClientGuid), EventSeverity.Debug) ;
 
                     var items = context.UnifiedSignatureServiceClients;
                     // The IP addresses are loaded here because the log entry below writes them
@@ -53,33 +50,27 @@ namespace LordeTro.UnifiedSignature.Service.Models
 
                     // A second approval is rejected as an error rather than treated as a no-op, so
                     // repeated calls return Failed.
-                    if (item.IsApproved)
+                    if (item.UnifiedSignatureServiceClientApproved)
                         throw new ArgumentOutOfRangeException("11317");
 
-                    LordeTro.UnifiedSignature.Service.Classes.SystemOperations.Logger.WriteEvent(string.Format("11424", "11018", item.UnifiedSignatureServiceClientIpAddresses), EventSeverity.Verbose) ;
+                    Logger.Instance.WriteToLogFile(string.Format("11424", "11018", item.UnifiedSignatureServiceClientIpAddresses), EventSeverity.Debug) ;
 
                     // Saved before the notice is sent, so a failure while notifying still leaves
                     // the client approved but returns Failed.
-                    item.IsApproved = true;                    
+                    item.UnifiedSignatureServiceClientApproved = true;                    
+                    item.UnifiedSignatureServiceClientLastState = UnifiedSignatureServiceClientState.Active;
                     context.SaveChanges();
 
-                    // The count is taken after saving, so it includes this client.
-                    int approvedClientsRemaining = ClientsRemaining(context);
-
-                    // Exchange agents and the master RIA service get no notice; Outlook and
-                    // inventory agents are also skipped by the inner test, so only the remaining
-                    // client types are notified.
-                    if ((item.UnifiedSignatureServiceClientType != UnifiedSignatureServiceClientType.SlaveExchangeAgent)
-                        && (item.UnifiedSignatureServiceClientType != UnifiedSignatureServiceClientType.MasterRiaService))
+                    // Transport agents (XtraBanner) and other clients get no notice, so only the
+                    // remaining client types are notified.
+                    if ((item.UnifiedSignatureServiceClientType != UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)
+                        && (item.UnifiedSignatureServiceClientType != UnifiedSignatureServiceClientType.UnifiedSignatureOther))
                     {
-                        if (
-                            (item.UnifiedSignatureServiceClientType != UnifiedSignatureServiceClientType.SlaveOutlookAgent)
-                            && (item.UnifiedSignatureServiceClientType != UnifiedSignatureServiceClientType.SlaveInventoryAgent))
-                            NotifySingleClient(UnifiedSignatureServiceNotificationType.CapabilityTableShareAvailable, unifiedSignatureServiceClientGuid, null);                            
+                            NotifySingleClient(UnifiedSignatureServiceNotificationType.UnifiedSignatureClientApproved, unifiedSignatureServiceClientGuid, null);                            
                     }
                 }
 
-                LordeTro.UnifiedSignature.Service.Classes.SystemOperations.Logger.WriteEvent(string.Format("11535", "11018", unifiedSignatureServiceClientGuid), EventSeverity.Verbose) ;
+                Logger.Instance.WriteToLogFile(string.Format("11535", "11018", unifiedSignatureServiceClientGuid), EventSeverity.Debug) ;
 
                 return new Common.Models.Status.UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Success, "");
             }
@@ -88,9 +79,9 @@ namespace LordeTro.UnifiedSignature.Service.Models
             {
                 // Every failure, including access violations and bad input, is logged before being
                 // returned.
-                LordeTro.UnifiedSignature.Service.Classes.SystemOperations.Logger.WriteException(exception, "11018");
+                Logger.Instance.WriteException(exception, "11018");
                 
-                return new Common.Models.Status.UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failed, exception.Message);
+                return new Common.Models.Status.UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure, exception.Message);
             }
         }
 

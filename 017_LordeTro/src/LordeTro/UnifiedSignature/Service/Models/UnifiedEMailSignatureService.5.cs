@@ -1,7 +1,6 @@
 using System;
 using System.Data.Entity;
 using System.Linq;
-using LordeTro.Exceptions;
 using LordeTro.Shared.Infrastructure;
 using LordeTro.UnifiedSignature.Common.Classes;
 using LordeTro.UnifiedSignature.Common.Interfaces;
@@ -14,8 +13,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
 {
 	public partial class UnifiedEMailSignatureService : IUnifiedEMailSignatureService
 	{
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureAdministrationAgentService)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureAdministrationWebService)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
 		public UnifiedSignatureServiceOperationResponse BlockUnifiedSignatureServiceClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid)
 		{
 			try
@@ -23,17 +22,15 @@ namespace LordeTro.UnifiedSignature.Service.Models
 				// Only a registered connecting client passes this check; any failure here, or
 				// below, is turned into a Failure response carrying the exception message instead
 				// of reaching the caller as an exception.
-				if (!_clientService.ConfirmRegisteredClient(connectingClientGuid, ServicesResources.msg_Operation_PerformingOperationNotPermitted)) throw new ServiceException();
+				if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid)) throw new UnauthorizedAccessException();
 				// An empty id is rejected before any audit entry is written or a context is
 				// created.
-				if (unifiedSignatureServiceClientGuid == Guid.Empty) throw new ArgumentOutOfRangeException(ServicesResources.err_Argument_IdentifierIsNotSet);
+				if (unifiedSignatureServiceClientGuid == Guid.Empty) throw new ArgumentOutOfRangeException(nameof(unifiedSignatureServiceClientGuid));
 
-				EventLogAuditLogWarningWrite(ServicesResources.eventLog_Client_Blocking, ServicesResources.eventLog_Event_RequestingClientGuid, unifiedSignatureServiceClientGuid);
+				Logger.Instance.WriteToLogFile(string.Format("BlockUnifiedSignatureServiceClient: blocking client {0}.", unifiedSignatureServiceClientGuid), EventSeverity.Warning);
 				var usEMailSignatureContext = new UnifiedEMailSignatureContext();
 				try
 				{
-					EventLogAuditLogWarningWrite(ServicesResources.eventLog_Event_RequestExecuting, ServicesResources.eventLog_Event_RequestingClientGuid, unifiedSignatureServiceClientGuid);
-
 					var clientsCollection = usEMailSignatureContext.UnifiedSignatureServiceClients;
 					// The IP addresses and installed version are loaded eagerly with the client;
 					// nothing in this method reads them after the query.
@@ -42,17 +39,17 @@ namespace LordeTro.UnifiedSignature.Service.Models
 						.Include(client => client.UnifiedSignatureServiceClientInstalledVersion)
 						.FirstOrDefault();
 
-					if (unifiedSignatureServiceClient == null) throw new ArgumentOutOfRangeException(ServicesResources.err_Client_NotFound);
-					// Blocking is judged by the enabled flag alone, so a second request for a
-					// disabled client returns a failure response rather than blocking it again.
-					if (!unifiedSignatureServiceClient.UnifiedSignatureServiceClientEnabled) throw new ArgumentOutOfRangeException(ServicesResources.err_Client_IsAlreadyBlocked);
+					if (unifiedSignatureServiceClient == null) throw new ArgumentOutOfRangeException(nameof(unifiedSignatureServiceClientGuid), "Unified Signature Service Client was not found.");
+					// Blocking is judged by the approved flag alone, so a second request for a
+					// blocked client returns a failure response rather than blocking it again.
+					if (!unifiedSignatureServiceClient.UnifiedSignatureServiceClientApproved) throw new ArgumentOutOfRangeException(nameof(unifiedSignatureServiceClientGuid), "Unified Signature Service Client is already blocked.");
 
-					EventLogAuditLogWarningWrite(ServicesResources.eventLog_Client_Disconnecting, ServicesResources.eventLog_Event_ClientGuid, unifiedSignatureServiceClient.UnifiedSignatureServiceClientId);
+					Logger.Instance.WriteToLogFile(string.Format("BlockUnifiedSignatureServiceClient: disconnecting client {0}.", unifiedSignatureServiceClient.UnifiedSignatureServiceClientId), EventSeverity.Warning);
 					//Disconnecting Signature Transfer Client;
 
-					unifiedSignatureServiceClient.UnifiedSignatureServiceClientEnabled = false;
-					unifiedSignatureServiceClient.UnifiedSignatureServiceClientStatus = UnifiedSignatureServiceClientStatus.Stopped;
-					unifiedSignatureServiceClient.UnifiedSignatureServiceClientState = UnifiedSignatureServiceClientState.Blocked;
+					unifiedSignatureServiceClient.UnifiedSignatureServiceClientApproved = false;
+					unifiedSignatureServiceClient.UnifiedSignatureServiceClientLastStatus = UnifiedSignatureServiceClientStatus.Blocked;
+					unifiedSignatureServiceClient.UnifiedSignatureServiceClientLastState = UnifiedSignatureServiceClientState.Blocked;
 
 					//Ensure Change for Database
 					usEMailSignatureContext.ChangeTracker.DetectChanges();
@@ -62,17 +59,15 @@ namespace LordeTro.UnifiedSignature.Service.Models
 					usEMailSignatureContext.SaveChanges();
 
 					// Only client types outside this list receive the blocked notification; the
-					// web and agent service types listed here are updated in the database but
-					// never notified.
+					// portal and other (service-side) types listed here are updated in the database
+					// but never notified.
 					switch (unifiedSignatureServiceClient.UnifiedSignatureServiceClientType)
 					{
-						case UnifiedSignatureServiceClientType.UnifiedSignatureEMailSignatureFormatterWebService:
-						case UnifiedSignatureServiceClientType.UnifiedSignatureManagementWebService:
-						case UnifiedSignatureServiceClientType.UnifiedSignatureAdministrationWebService:
-						case UnifiedSignatureServiceClientType.UnifiedSignatureAdministrationAgentService:
+						case UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal:
+						case UnifiedSignatureServiceClientType.UnifiedSignatureOther:
 							break;
 						default:
-							NotifySingleClient(UnifiedSignatureServiceNotificationType.UnifiedSignatureServiceClientBlocked,
+							NotifySingleClient(UnifiedSignatureServiceNotificationType.UnifiedSignatureClientBlocked,
 												unifiedSignatureServiceClientGuid,
 												null);
 							break;
@@ -84,12 +79,12 @@ namespace LordeTro.UnifiedSignature.Service.Models
 					if (usEMailSignatureContext != null) usEMailSignatureContext.Dispose();
 				}
 
-				EventLogAuditLogWarningWrite(ServicesResources.eventLog_Client_Blocked, ServicesResources.eventLog_Event_ClientGuid, unifiedSignatureServiceClientGuid);
+				Logger.Instance.WriteToLogFile(string.Format("BlockUnifiedSignatureServiceClient: client {0} blocked.", unifiedSignatureServiceClientGuid), EventSeverity.Warning);
 				return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Success, "");
 			}
 			catch (Exception exception)
 			{
-				EventLogExceptionWrite(exception);
+				Logger.Instance.WriteException(exception, "BlockUnifiedSignatureServiceClient: ");
 				return new UnifiedSignatureServiceOperationResponse(UnifiedSignatureServiceOperationStatus.Failure, exception.Message);
 			}
 		}

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Data.Entity;
 using System.Linq;
-using Core;
 using LordeTro.Shared.Infrastructure;
 using LordeTro.UnifiedSignature.Common.Classes;
 using LordeTro.UnifiedSignature.Common.Models.Client;
@@ -14,16 +12,16 @@ namespace LordeTro.UnifiedSignature.Service.Models
 {
     public partial class UnifiedEMailSignatureService : IUnifiedEMailSignatureService
     {
-        [ServiceAccess(UnifiedSignatureServiceClientType.WindowsApplication)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.PowershellEMailSignatureCreator)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturesServiceClientProxy)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
         public UnifiedSignatureServiceClientState GetUnifiedSignatureServiceClientState(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid)
         {
             try
             {
                 // The access check runs before argument validation, so a denied caller learns
                 // nothing about whether the requested id exists.
-                if (!SignatureServiceHelper.CheckServiceClientAccess(connectingClientGuid, ConfigurationManager.AppSettings["UnifiedSignatureClientProxyClientGuid"]))
+                if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid))
                 {
                     throw new UnauthorizedAccessException();
                 }
@@ -31,59 +29,49 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 // before the database is opened.
                 if (unifiedSignatureServiceClientGuid == Guid.Empty)
                 {
-                    throw new Exception(ConfigurationManager.AppSettings["ExceptionMessage_NullObject"]);
+                    throw new ArgumentOutOfRangeException(nameof(unifiedSignatureServiceClientGuid));
                 }
 
-                Logger.Instance.LogMessage(string.Format(
-                   ConfigurationManager.AppSettings["LogMessageText_LordeTro_Unifiedemailsignatures_GetUnifiedSignatureServiceClientState_RequestClientStateCheck"],
-                   ConfigurationManager.AppSettings["LogMessageType_Debug"], unifiedSignatureServiceClientGuid), EventSeverity.Information);
+                Logger.Instance.WriteToLogFile(string.Format("GetUnifiedSignatureServiceClientState: state of client {0} requested.", unifiedSignatureServiceClientGuid), EventSeverity.Information);
 
                 // Declared outside the using block so the entity can still be read after the
                 // context is disposed; only scalar properties are read there.
                 UnifiedSignatureServiceClient unifiedSignatureServiceClient;
                 using (var db = new UnifiedEMailSignatureContext())
                 {
-                    Logger.Instance.LogMessage(string.Format(
-                        ConfigurationManager.AppSettings["LogMessageText_ExecuteDatabaseQuery"],
-                        ConfigurationManager.AppSettings["LogMessageType_Debug"], unifiedSignatureServiceClientGuid),
-                        EventSeverity.Verbose);
+                    Logger.Instance.WriteToLogFile("Executing database query.", EventSeverity.Debug);
 
                     unifiedSignatureServiceClient =
                        db.UnifiedSignatureServiceClients
                            .FirstOrDefault(a => a.UnifiedSignatureServiceClientId == unifiedSignatureServiceClientGuid);
 
-                    // A missing row is thrown and turned into ServerError by the catch, so callers
+                    // A missing row is thrown and turned into Error by the catch, so callers
                     // cannot tell "not found" from a real fault.
                     if (unifiedSignatureServiceClient == null)
                     {
-                        throw new Exception(ConfigurationManager.AppSettings["ExceptionMessage_GetUnifiedSignatureServiceClientState_ClientStateNotFound"]);
+                        throw new Exception("Unified Signature Service Client was not found.");
                     }
                 }
 
-                Logger.Instance.LogMessage(string.Format(
-                    ConfigurationManager.AppSettings["LogMessageText_LordeTro_Unifiedemailsignatures_GetUnifiedSignatureServiceClientState_ClientStateQueried"],
-                    ConfigurationManager.AppSettings["LogMessageType_Debug"],
-                    unifiedSignatureServiceClientGuid,
-                    unifiedSignatureServiceClient.UnifiedSignatureServiceClientName,
-                    unifiedSignatureServiceClient.UnifiedSignatureServiceClientState), EventSeverity.Information);
+                Logger.Instance.WriteToLogFile(string.Format("GetUnifiedSignatureServiceClientState: client {0} ({1}) is {2}.", unifiedSignatureServiceClientGuid, unifiedSignatureServiceClient.UnifiedSignatureServiceClientName, unifiedSignatureServiceClient.UnifiedSignatureServiceClientLastState), EventSeverity.Information);
 
-                return unifiedSignatureServiceClient.UnifiedSignatureServiceClientState;
+                return unifiedSignatureServiceClient.UnifiedSignatureServiceClientLastState;
             }
             catch (Exception ex)
             {
-                Logger.Instance.LogException(ex, ConfigurationManager.AppSettings["LogMessageType_Debug"]);
-                return UnifiedSignatureServiceClientState.ServerError;
+                Logger.Instance.WriteException(ex, "UnifiedEMailSignatureService: ");
+                return UnifiedSignatureServiceClientState.Error;
             }
         }
 
-        [ServiceAccess(UnifiedSignatureServiceClientType.WindowsApplication)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturesServiceClientProxy)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
         public List<UnifiedSignatureServiceClient> GetUnifiedSignatureServiceClients(Guid connectingClientGuid)
         {
 
             try
             {
-                if (!SignatureServiceHelper.CheckServiceClientAccess(connectingClientGuid, ConfigurationManager.AppSettings["UnifiedSignatureClientProxyClientGuid"]))
+                if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid))
                 {
                     throw new UnauthorizedAccessException();
                 }
@@ -91,10 +79,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 List<UnifiedSignatureServiceClient> unifiedSignatureServiceClients;
                 using (var db = new UnifiedEMailSignatureContext())
                 {
-                    Logger.Instance.LogMessage(string.Format(
-                        ConfigurationManager.AppSettings["LogMessageText_ExecuteDatabaseQuery"],
-                        ConfigurationManager.AppSettings["LogMessageType_Debug"]),
-                        EventSeverity.Verbose);
+                    Logger.Instance.WriteToLogFile("Executing database query.", EventSeverity.Debug);
 
                     // The related collections are loaded eagerly because the context is disposed
                     // before the list is returned; lazy loading afterwards would fail once the
@@ -108,23 +93,18 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 // non-null so it stays distinct from the error result.
                 if (unifiedSignatureServiceClients.Count == 0)
                 {
-                    Logger.Instance.LogMessage(string.Format(
-                        ConfigurationManager.AppSettings["LogMessageText_LordeTro_Unifiedemailsignatures_GetUnifiedSignatureServiceClients_ClientsNotFound"],
-                        ConfigurationManager.AppSettings["LogMessageType_Debug"]), EventSeverity.Information);
+                    Logger.Instance.WriteToLogFile("GetUnifiedSignatureServiceClients: no clients found.", EventSeverity.Information);
                     return new List<UnifiedSignatureServiceClient>();
                 }
 
-                Logger.Instance.LogMessage(string.Format(
-                        ConfigurationManager.AppSettings["LogMessageText_LordeTro_Unifiedemailsignatures_GetUnifiedSignatureServiceClients_ClientsQueried"],
-                        ConfigurationManager.AppSettings["LogMessageType_Debug"],
-                        unifiedSignatureServiceClients.Count), EventSeverity.Information);
+                Logger.Instance.WriteToLogFile(string.Format("GetUnifiedSignatureServiceClients: {0} clients found.", unifiedSignatureServiceClients.Count), EventSeverity.Information);
 
 
                 return unifiedSignatureServiceClients;
             }
             catch (Exception ex)
             {
-                Logger.Instance.LogException(ex, ConfigurationManager.AppSettings["LogMessageType_Debug"]);
+                Logger.Instance.WriteException(ex, "UnifiedEMailSignatureService: ");
                 // Null is the only failure signal here, so callers must check for it before using
                 // the list.
                 return null;

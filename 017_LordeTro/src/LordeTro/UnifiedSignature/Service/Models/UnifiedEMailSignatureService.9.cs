@@ -2,14 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
-using Core;
-using LordeTro.Exceptions;
-using LordeTro.Exceptions.Classes;
-using LordeTro.Exceptions.Enumerations;
 using LordeTro.UnifiedSignature.Common.Classes;
 using LordeTro.UnifiedSignature.Service.Classes;
 using LordeTro.UnifiedSignature.Service.Interfaces;
-using LordeTro.UnifiedSignature.Common.Models;
 using LordeTro.UnifiedSignature.Common.Models.Client;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
 using EventSeverity = LordeTro.Shared.Infrastructure.EventSeverity;
@@ -17,34 +12,34 @@ using Logger = LordeTro.Shared.Infrastructure.Logger;
 
 namespace LordeTro.UnifiedSignature.Service.Models
 {
-    public class UnifiedEMailSignatureService : IUnifiedEMailSignatureService
+    public partial class UnifiedEMailSignatureService : IUnifiedEMailSignatureService
     {
         #region / Installer Loader Client Methods /
 
-        [ServiceAccess(UnifiedSignatureServiceClientType.InstallerLoader)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.Installer)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureTestTool)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureUpdater)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureInvoker)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureAdministrationTool)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementConsole)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         public void SendUnifiedSignatureServiceClientState(Guid connectingClientGuid, UnifiedSignatureServiceClientState unifiedSignatureServiceClientState, List<UnifiedSignatureServiceClientEMailSignature> unifiedSignatureServiceClientEMailSignatures = null)
         {
             try
             {
                 // Check if the issuing client guid is an empty guid.
-                if (connectingClientGuid == new Guid()) throw new UnifiedSignatureException(StringRepository.ServiceMessageIncomingClientHasEmptyGuid);
+                if (connectingClientGuid == new Guid()) throw new ArgumentException("The issuing client has an empty GUID.");
 
                 // Log task is starting.
-                Logger.Instance.Log(String.Concat(StringRepository.ServiceMessageSendClientStateStart, StringRepository.ServiceMessageGenericDevider, connectingClientGuid), EventSeverity.Information);
+                Logger.Instance.WriteToLogFile(String.Concat("SendUnifiedSignatureServiceClientState started", ": ", connectingClientGuid), EventSeverity.Information);
 
                 // Create a new database context.
                 var context = new UnifiedEMailSignatureContext();
                 try
                 {
                     // Log task status.
-                    Logger.Instance.Log(String.Concat(StringRepository.ServiceMessageGettingExistingUnifiedSignatureServiceClient, StringRepository.ServiceMessageGenericDevider, connectingClientGuid), EventSeverity.Information);
+                    Logger.Instance.WriteToLogFile(String.Concat("Getting the existing client", ": ", connectingClientGuid), EventSeverity.Information);
 
                     // Select the existing version.
                     var existingUnifiedSignatureServiceClient =
@@ -57,19 +52,19 @@ namespace LordeTro.UnifiedSignature.Service.Models
                         FirstOrDefault();
 
                     // Check if the client exists.
-                    if (existingUnifiedSignatureServiceClient == null) throw new UnifiedSignatureException(StringRepository.FaultReasonUnableToGetSpecificClient);
+                    if (existingUnifiedSignatureServiceClient == null) throw new ArgumentException("Unable to get the client.");
 
                     // Log task status.
-                    Logger.Instance.Log(String.Format(StringRepository.ServiceMessageStateUpdated, StringRepository.ServiceMessageGenericDevider, connectingClientGuid, existingUnifiedSignatureServiceClient.UnifiedSignatureServiceClientName, existingUnifiedSignatureServiceClient.UnifiedSignatureServiceClientStatus, unifiedSignatureServiceClientState), EventSeverity.Information);
+                    Logger.Instance.WriteToLogFile(String.Format("State updated{0}{1} ({2}), status {3}, state {4}.", ": ", connectingClientGuid, existingUnifiedSignatureServiceClient.UnifiedSignatureServiceClientName, existingUnifiedSignatureServiceClient.UnifiedSignatureServiceClientLastStatus, unifiedSignatureServiceClientState), EventSeverity.Information);
 
                     // Update the client state
-                    existingUnifiedSignatureServiceClient.UnifiedSignatureServiceClientState = unifiedSignatureServiceClientState;
+                    existingUnifiedSignatureServiceClient.UnifiedSignatureServiceClientLastState = unifiedSignatureServiceClientState;
 
                     // Update the last check in date time.
-                    existingUnifiedSignatureServiceClient.UnifiedSignatureServiceClientLastCheckIn = DateTime.Now;
+                    existingUnifiedSignatureServiceClient.UnifiedSignatureServiceClientLastSynched = DateTime.Now;
 
                     // Write the client status.
-                    SignatureServiceHelper.WriteClientStatus(connectingClientGuid, existingUnifiedSignatureServiceClient.UnifiedSignatureServiceClientStatus, unifiedSignatureServiceClientState, "", UnifiedSignatureServiceOperationStatus.Success);
+                    GlobalFunctions.LogStatusMessage(connectingClientGuid, existingUnifiedSignatureServiceClient.UnifiedSignatureServiceClientLastStatus, unifiedSignatureServiceClientState, "", UnifiedSignatureServiceOperationStatus.Success);
 
                     // Check if the client has e-mail signatures.
                     if (unifiedSignatureServiceClientEMailSignatures == null || unifiedSignatureServiceClientEMailSignatures.Count == 0)
@@ -121,8 +116,6 @@ namespace LordeTro.UnifiedSignature.Service.Models
                         // Set up the language of the existing e-mail signature.
                         existingUnifiedSignatureServiceClientEMailSignature.UnifiedSignatureServiceClientEMailSignatureLanguage = context.EMailSignatureLanguages.FirstOrDefault(m => m.EMailSignatueLanguageCode == unifiedSignatureServiceClientEMailSignature.UnifiedSignatureServiceClientEMailSignatureLanguage.EMailSignatueLanguageCode);
 
-                        // Update the version of the existing e-mail signature.
-                        existingUnifiedSignatureServiceClientEMailSignature.UnifiedSignatureServiceClientEMailSignatureVersion = unifiedSignatureServiceClientEMailSignature.UnifiedSignatureServiceClientEMailSignatureVersion;
                     }
 
                     // Detect changes.
@@ -142,7 +135,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
             }
             catch (Exception e)
             {
-                Logger.Instance.Log(e, StringRepository.ServiceMessageGenericDevider);
+                Logger.Instance.WriteException(e, "SendUnifiedSignatureServiceClientState: ");
             }
         }
 

@@ -1,22 +1,9 @@
 using System;
 using System.Net;
-using System.Net.Mail;
-using System.ServiceModel;
-using LordeTro.Signatures;
-using Infrastructure.DAL;
-using System.Net.NetworkInformation;
 using System.Collections.Generic;
-using LordeTro.Signatures.Common.Models;
-using Infrastructure.DAL.Repositories;
-using LordeTro.Exceptions.InformationExceptions;
-using LordeTro.UnifiedSignature.Common.Models;
+using LordeTro.Shared.Infrastructure;
 using LordeTro.UnifiedSignature.Common.Models.Client;
-using LordeTro.UnifiedSignature.Service.Models;
-using LordeTro.Signatures.Common.Models.EConsultation;
-using LordeTro.UnifiedSignature.Common.Models.UnifiedEMailSignature;
-using LordeTro.UnifiedSignature.Common.Models.UnifiedEMailSignature.Filters;
 using LordeTro.UnifiedSignature.Service.Interfaces;
-using LordeTro.UnifiedSignature.Service.Handlers;
 
 namespace LordeTro.UnifiedSignature.Service.Models
 {
@@ -31,21 +18,25 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// </summary>
         public UnifiedEMailSignatureService()
         {
-            Log4Neter.Info(string.Format(LogMessage.Construction, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.FullName));
+            Logger.Instance.WriteToLogFile(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.FullName, EventSeverity.Debug);
 
-            Log4Neter.DebugFormat("开始初始化配置变量...".LogFormat());
+            Logger.Instance.WriteToLogFile("开始初始化配置变量...", EventSeverity.Debug);
             // The host name is read once per service instance, so a later rename of the machine is
             // not picked up by an instance already created.
             this.CurrentHostName = Dns.GetHostName();
             // 30 seconds as whole milliseconds: TimeSpan.FromSeconds(30d).TotalMilliseconds is
             // 30000.0, cast to int 30000.
             this.RequestTimeoutMilliseconds = (int)(TimeSpan.FromSeconds(30d).TotalMilliseconds);
-            Log4Neter.DebugFormat("初始化配置变量结束。".LogFormat());
+            Logger.Instance.WriteToLogFile("初始化配置变量结束。", EventSeverity.Debug);
         }
         #endregion
 
         #region - 变量 -
         private static readonly object configurationLock = new object();
+
+        private string CurrentHostName { get; set; }
+
+        private int RequestTimeoutMilliseconds { get; set; }
 
         /// <summary>
         /// Static, so every service instance shares one client list. List&lt;T&gt; is not

@@ -25,7 +25,7 @@ namespace LordeTro.UnifiedSignature.ServiceHost.Classes
                 // Reload rereads the configuration file so the address and ports below are
                 // current.
                 Settings.Default.Reload();
-                _unifiedSignatureClient.UnifiedSignatureClientType = UnifiedSignatureServiceClientType.UnifiedSignatureServiceWindowsServiceHost;
+                _unifiedSignatureClient.UnifiedSignatureClientType = UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost;
                 _unifiedSignatureClient.UnifiedSignatureClientName = "Unified Signature Service Windows Service Host";
                 _unifiedSignatureClient.UnifiedSignatureClientServiceAddress = Settings.Default.UnifiedSignatureServiceAddress;
                 _unifiedSignatureClient.UnifiedSignatureClientServicePort = Settings.Default.UnifiedSignatureServicePort;

@@ -1,0 +1,434 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.Text;
+using LordeTro.Shared.Infrastructure;
+using LordeTro.Shared.Infrastructure.Helpers;
+using LordeTro.Shared.Infrastructure.Models;
+using LordeTro.Signatures.Common.Classes;
+using LordeTro.Signatures.Common.Models;
+using LordeTro.UnifiedSignature.Common.Classes;
+using LordeTro.UnifiedSignature.Common.Interfaces;
+using LordeTro.UnifiedSignature.Common.Models.Client;
+using LordeTro.UnifiedSignature.Common.Models.Configuration;
+using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
+using LordeTro.UnifiedSignature.Common.Models.FileIO;
+using LordeTro.UnifiedSignature.Common.Models.Status;
+using LordeTro.UnifiedSignature.Service.Interfaces;
+using LordeTro.UnifiedSignature.Service.Models;
+using Xunit;
+
+namespace UnifiedSignature.Tests
+{
+    /// <summary>
+    /// Opens the signature service (017) and its file transfer, in the AppDomain the fixture makes
+    /// for them (its own configuration file: the database connection string).
+    /// </summary>
+    public sealed class SignatureServiceRunner : MarshalByRefObject
+    {
+        private ServiceHost _service;
+        private ServiceHost _fileTransfer;
+
+        public void Open(int servicePort, int fileTransferPort)
+        {
+            _service = new ServiceHost(typeof(UnifiedEMailSignatureService));
+            _service.AddServiceEndpoint(typeof(IUnifiedEMailSignatureService), SignatureServiceFixture.Binding(), SignatureServiceFixture.ServiceAddress(servicePort));
+            _service.Open();
+            _fileTransfer = new ServiceHost(typeof(UnifiedEMailSignatureFileTransfer));
+            _fileTransfer.AddServiceEndpoint(typeof(IUnifiedEMailSignatureFileTransfer), SignatureServiceFixture.Binding(), SignatureServiceFixture.FileTransferAddress(fileTransferPort));
+            _fileTransfer.Open();
+        }
+
+        public void Close()
+        {
+            _service.Abort();
+            _fileTransfer.Abort();
+        }
+    }
+
+    /// <summary>Records what the service pushes to a subscribed client.</summary>
+    [CallbackBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]
+    public sealed class ServiceCallback : IUnifiedSignatureServiceCallback
+    {
+        private readonly BlockingCollection<Tuple<UnifiedSignatureServiceNotificationType, EMailSignatureItem>> _received =
+            new BlockingCollection<Tuple<UnifiedSignatureServiceNotificationType, EMailSignatureItem>>();
+
+        public void NotifyUpdate(UnifiedSignatureServiceNotificationType unifiedSignatureServiceNotificationType, EMailSignatureItem modifiedEmailSignatureItem)
+        {
+            _received.Add(Tuple.Create(unifiedSignatureServiceNotificationType, modifiedEmailSignatureItem));
+        }
+
+        public Tuple<UnifiedSignatureServiceNotificationType, EMailSignatureItem> Next()
+        {
+            Tuple<UnifiedSignatureServiceNotificationType, EMailSignatureItem> item;
+            Assert.True(_received.TryTake(out item, TimeSpan.FromSeconds(20)), "no notification arrived");
+            return item;
+        }
+    }
+
+    /// <summary>A client connected to the service the way the 011 client connects: duplex, subscribed.</summary>
+    public sealed class ServiceConnection
+    {
+        public readonly ServiceCallback Callback = new ServiceCallback();
+        public readonly IUnifiedEMailSignatureService Service;
+        public readonly UnifiedSignatureServiceClientInformation Information;
+
+        public ServiceConnection(int port, string name, UnifiedSignatureServiceClientType type)
+        {
+            Service = new DuplexChannelFactory<IUnifiedEMailSignatureService>(new InstanceContext(Callback), SignatureServiceFixture.Binding(),
+                SignatureServiceFixture.ServiceAddress(port)).CreateChannel();
+            Information = Service.Subscribe(new UnifiedSignatureServiceClientInformation
+            {
+                UnifiedSignatureServiceClientInformationName = name,
+                UnifiedSignatureServiceClientInformationClientType = type,
+                UnifiedSignatureServiceClientInformationVersion = new Version(1, 2, 3),
+                UnifiedSignatureServiceClientOperatingSystem = "Linux",
+                UnifiedSignatureServiceClientInformationHostName = Environment.MachineName
+            });
+        }
+
+        public Guid Id => Information.UnifiedSignatureServiceClientInformationId;
+    }
+
+    /// <summary>
+    /// The service in its own AppDomain, with its database and signature store in a fresh folder,
+    /// the directory (slapd), the management portal and an Outlook add-in subscribed.
+    /// </summary>
+    public sealed class SignatureServiceFixture : IDisposable
+    {
+        public readonly string Root = Path.Combine(Path.GetTempPath(), "SignatureService" + Guid.NewGuid().ToString("N"));
+        public readonly SlapdDirectory Directory = new SlapdDirectory();
+        public readonly int ServicePort = FreePort();
+        public readonly int FileTransferPort = FreePort();
+        public readonly ServiceConnection Portal;
+        public readonly ServiceConnection AddIn;
+        public readonly IUnifiedEMailSignatureFileTransfer Files;
+        private readonly string _domainName = "UnifiedSignatureService" + Guid.NewGuid().ToString("N");
+        private readonly AppDomain _domain;
+        private readonly SignatureServiceRunner _runner;
+
+        public SignatureServiceFixture()
+        {
+            System.IO.Directory.CreateDirectory(Root);
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("LordeTroSignaturesBasePath")))
+            {
+                Environment.SetEnvironmentVariable("LordeTroSignaturesBasePath", Path.Combine(Root, "ProgramData"));
+            }
+            var config = Path.Combine(Root, "service.config");
+            File.WriteAllText(config, "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><connectionStrings>" +
+                                      "<add name=\"USConnectionString\" connectionString=\"Data Source=" + Path.Combine(Root, "us.sqlite") + "\" providerName=\"Mono.Data.Sqlite\" />" +
+                                      "</connectionStrings></configuration>");
+            // The domain's name names the folder Mono keeps its saved user settings in; a fresh one
+            // starts from the defaults and is deleted afterwards.
+            _domain = AppDomain.CreateDomain(_domainName, null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+            _runner = (SignatureServiceRunner)_domain.CreateInstanceAndUnwrap(typeof(SignatureServiceRunner).Assembly.FullName, typeof(SignatureServiceRunner).FullName);
+            _runner.Open(ServicePort, FileTransferPort);
+            Portal = new ServiceConnection(ServicePort, "Portal " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal);
+            AddIn = new ServiceConnection(ServicePort, "AddIn " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn);
+            Files = new ChannelFactory<IUnifiedEMailSignatureFileTransfer>(Binding(), FileTransferAddress(FileTransferPort)).CreateChannel();
+        }
+
+        public static Binding Binding() => new CustomBinding(new BinaryMessageEncodingBindingElement(),
+            new TcpTransportBindingElement { MaxReceivedMessageSize = int.MaxValue, MaxBufferSize = int.MaxValue });
+
+        public static string ServiceAddress(int port) => string.Format("net.tcp://localhost:{0}/UnifiedSignaturesService", port);
+
+        public static string FileTransferAddress(int port) => string.Format("net.tcp://localhost:{0}/UnifiedSignatureServiceFileTranfer", port);
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>The placeholders of the signatures: each reads the directory attribute (or custom dictionary key) named.</summary>
+        public static DataSourceUserAttributes Placeholders() => new DataSourceUserAttributes
+        {
+            { "Email", UnifiedSignature.Tests.Placeholders.Attribute(1, "mail", primary: true) },
+            { "DisplayName", UnifiedSignature.Tests.Placeholders.Attribute(2, "displayName") },
+            { "Title", UnifiedSignature.Tests.Placeholders.Attribute(3, "title") }
+        };
+
+        /// <summary>The data source is the directory (slapd); the custom dictionary has the same placeholders.</summary>
+        public UnifiedSignatureServiceConfiguration Configuration(DataSourceProviderType type = DataSourceProviderType.ActiveDirectory) => new UnifiedSignatureServiceConfiguration
+        {
+            DataSourceProviderType = type,
+            DataSourceUser = SlapdDirectory.AdminName,
+            DataSourcePassword = SlapdDirectory.Password,
+            MaximumConcurrentDownloads = 4,
+            LoggingLevel = EventSeverity.Information,
+            ActiveDirectoryDomainName = Directory.Host + ":" + Directory.Port,
+            ActiveDirectoryDomainDn = SlapdDirectory.DomainDn,
+            ActiveDirectoryServerFqdn = Directory.Host,
+            ActiveDirectoryLdapPort = Directory.Port,
+            ActiveDirectoryDefaultDictionary = Placeholders(),
+            CustomDictionaryDefaultDictionary = Placeholders()
+        };
+
+        /// <summary>Uploads a file of a signature, named as the 011 client names it, and returns its record.</summary>
+        public EMailSignatureFile Upload(EMailSignature signature, string fileName, UnifiedSignatureServiceEmailSignatureFileType type, string content)
+        {
+            var bytes = Encoding.UTF8.GetBytes(content);
+            var file = new EMailSignatureFile
+            {
+                EMailSignatureItemId = Guid.NewGuid(),
+                EMailSignatureId = signature.EMailSignatureItemId,
+                EMailSignatureName = signature.EMailSignatureName,
+                EMailSignatureLanguageCode = signature.EMailSignatureLanguage.EMailSignatueLanguageCode,
+                EMailSignatureFileName = fileName,
+                EMailSignatureFileType = type,
+                EMailSignatureFileLength = bytes.Length,
+                EMailSignatureFileMd5Hash = General.GetFileMd5Hash(new MemoryStream(bytes))
+            };
+            var response = Files.UploadFile(new EMailSignatureRemoteFileInfo
+            {
+                EMailSignatureRemoteFileInfoParameters = new EMailSignatureFileTransferParameters
+                {
+                    DocumentFullName = signature.EMailSignatureName + "_" + file.EMailSignatureLanguageCode + "/" + fileName,
+                    RemoteFileLength = bytes.Length,
+                    EMailSignatureDocumentWorkspaceGUID = signature.EMailSignatureItemId,
+                    EMailSignatureDocumentVersionGUID = file.EMailSignatureItemId
+                },
+                EMailSignatureRemoteFileInfoClientInformation = new EMailSignatureFileTransferClientInformation { ClientGUID = Portal.Id },
+                EMailSignatureRemoteFileInfoFileByteStream = new MemoryStream(bytes)
+            });
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success.GetEnumDescription(), response.EMailSignatureFileTransferOperationResponseResult);
+            signature.EMailSignatureFiles.Add(file);
+            return file;
+        }
+
+        /// <summary>A new signature of the portal, stored through UpdateEmailSignature, with an HTML file.</summary>
+        public EMailSignature StoreSignature(string name, string html)
+        {
+            var signature = new EMailSignature
+            {
+                EMailSignatureItemId = Guid.NewGuid(),
+                EMailSignatureName = name,
+                EMailSignatureLanguage = Portal.Service.GetEmailSignatureLanguage(Portal.Id, "en-US"),
+                EMailSignatureFiles = new List<EMailSignatureFile>(),
+                EMailSignatureConfigurationGroups = new List<EMailSignatureGroup>(),
+                EMailSignatureConfigureForNewEmails = true
+            };
+            signature.EMailSignatureConfigurationGroups.Add(new EMailSignatureGroup("Sales") { EMailSignatureId = signature.EMailSignatureItemId });
+            Upload(signature, name + ".htm", UnifiedSignatureServiceEmailSignatureFileType.HtmlFile, html);
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success,
+                Portal.Service.UpdateEmailSignature(Portal.Id, signature).UnifiedSignatureServiceOperationResponseOperationStatus);
+            return signature;
+        }
+
+        public void Dispose()
+        {
+            _runner.Close();
+            AppDomain.Unload(_domain);
+            Directory.Dispose();
+            System.IO.Directory.Delete(Root, true);
+            var settings = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+            foreach (var saved in System.IO.Directory.GetDirectories(settings).SelectMany(d => System.IO.Directory.GetDirectories(d, _domainName + "*")))
+            {
+                System.IO.Directory.Delete(saved, true);
+            }
+        }
+    }
+
+    public class SignatureServiceTests : IClassFixture<SignatureServiceFixture>
+    {
+        private const string Html = "<html><body><p><b>[[DisplayName]]</b><br>[[Title]]<br>[[Email]]</p>" +
+                                    "<p>LordeTro Ltd, 1 High Street, London EC1A 1BB, United Kingdom, registered in England and Wales. Please consider the environment before printing this e-mail.</p></body></html>";
+
+        private readonly SignatureServiceFixture _fixture;
+
+        public SignatureServiceTests(SignatureServiceFixture fixture)
+        {
+            _fixture = fixture;
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Portal.SetUnifiedSignatureServiceConfiguration(PortalId, _fixture.Configuration())
+                .UnifiedSignatureServiceOperationResponseOperationStatus);
+        }
+
+        private IUnifiedEMailSignatureService Portal => _fixture.Portal.Service;
+
+        private Guid PortalId => _fixture.Portal.Id;
+
+        [Fact]
+        public void SubscribeAndWarmUp_RegistersTheClientsAndServesTheLanguages()
+        {
+            Assert.True(_fixture.Portal.Information.UnifiedSignatureServiceClientInformationApproved);
+            Assert.NotEqual(Guid.Empty, PortalId);
+            Portal.WarmUp();
+            Assert.True(Portal.TestState());
+            Assert.True(_fixture.Files.TestState());
+            Assert.Contains(Portal.GetEmailSignatureLanguages(PortalId), l => l.EMailSignatueLanguageCode == "de-DE");
+            Assert.Equal("English (United States)", Portal.GetEmailSignatureLanguage(PortalId, "en-US").EMailSignatueLanguageName);
+            // A client that never subscribed is refused.
+            Assert.Null(Portal.GetEmailSignatureLanguages(Guid.NewGuid()));
+        }
+
+        [Fact]
+        public void GetAndSetServiceConfiguration_SavesTheConfigurationAndRefusesAnIncompleteOne()
+        {
+            var configuration = _fixture.Configuration(DataSourceProviderType.CustomDictionary);
+            configuration.MaximumConcurrentDownloads = 7;
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success,
+                Portal.SetUnifiedSignatureServiceConfiguration(PortalId, configuration).UnifiedSignatureServiceOperationResponseOperationStatus);
+
+            var read = Portal.GetUnifiedSignatureServiceConfiguration(PortalId);
+            Assert.Equal(DataSourceProviderType.CustomDictionary, read.DataSourceProviderType);
+            Assert.Equal(7, read.MaximumConcurrentDownloads);
+            Assert.Equal("title", read.CustomDictionaryDefaultDictionary["Title"].PlaceHolderValue);
+            Assert.Equal(DataSourceProviderType.CustomDictionary, Portal.GetConfiguredDataSourceProviderType(PortalId));
+
+            configuration.DataSourceUser = "";
+            var refused = Portal.SetUnifiedSignatureServiceConfiguration(PortalId, configuration);
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Failure, refused.UnifiedSignatureServiceOperationResponseOperationStatus);
+            Assert.Equal("Invalid service configuration.", refused.UnifiedSignatureServiceOperationResponseOperationResult);
+        }
+
+        [Fact]
+        public void SignatureWithFiles_IsListedUpdatedPublishedUnpublishedDownloadedAndRemoved()
+        {
+            // Adding is behind the licence, which the licensing library refuses; an empty name is
+            // refused before that.
+            var unnamed = new EMailSignature { EMailSignatureItemId = Guid.NewGuid(), EMailSignatureName = "", EMailSignatureLanguage = new EMailSignatureLanguage("en-US", "English") };
+            Assert.Equal("Invalid E-Mail signature.", Portal.AddNewEmailSignature(PortalId, unnamed).UnifiedSignatureServiceOperationResponseOperationResult);
+            var added = Portal.AddNewEmailSignature(PortalId, new EMailSignature { EMailSignatureItemId = Guid.NewGuid(), EMailSignatureName = "Added", EMailSignatureLanguage = new EMailSignatureLanguage("en-US", "English") });
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Failure, added.UnifiedSignatureServiceOperationResponseOperationStatus);
+            Assert.Contains("no licensed module", added.UnifiedSignatureServiceOperationResponseOperationResult);
+
+            // UpdateEmailSignature stores a signature that is not stored yet.
+            var signature = _fixture.StoreSignature("Lifecycle", Html);
+            var logo = _fixture.Upload(signature, "logo.png", UnifiedSignatureServiceEmailSignatureFileType.ImageFile, new string('x', 400));
+            signature.EMailSignatureConfigureForReplyForward = true;
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Portal.UpdateEmailSignature(PortalId, signature).UnifiedSignatureServiceOperationResponseOperationStatus);
+
+            var stored = Portal.GetEmailSignature(PortalId, signature.EMailSignatureItemId);
+            Assert.Equal(2, stored.EMailSignatureFiles.Count);
+            Assert.True(stored.EMailSignatureConfigureForReplyForward);
+            Assert.Equal("Sales", stored.EMailSignatureConfigurationGroups.Single().EMailSignatureGroupIdentifier);
+            Assert.Contains(Portal.GetEMailSignatures(PortalId), s => s.EMailSignatureItemId == signature.EMailSignatureItemId);
+
+            Assert.True(Portal.EmailSignatureFileExists(PortalId, logo));
+            Assert.Equal(logo.EMailSignatureFileMd5Hash, Portal.GetServerFileHash(logo));
+            Assert.Equal(400, _fixture.Files.GetServerFileLength(logo));
+            var download = _fixture.Files.DownloadFile(new EMailSignatureDownloadRequest
+            {
+                EMailSignatureDownloadRequestParameters = new EMailSignatureFileTransferParameters { DocumentFullName = "Lifecycle_en-US/logo.png" },
+                EMailSignatureDownloadRequestClientInformation = new EMailSignatureFileTransferClientInformation { ClientGUID = _fixture.AddIn.Id }
+            });
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success.GetEnumDescription(), download.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseResult);
+            Assert.Equal(new string('x', 400), new StreamReader(download.EMailSignatureRemoteFileInfoFileByteStream).ReadToEnd());
+            _fixture.Files.DownloadCompleted();
+
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Portal.PublishEmailSignature(PortalId, signature.EMailSignatureItemId).UnifiedSignatureServiceOperationResponseOperationStatus);
+            Assert.True(Portal.GetEmailSignature(PortalId, signature.EMailSignatureItemId).EMailSignatureIsPublished);
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Portal.UnPublishEmailSignature(PortalId, signature.EMailSignatureItemId).UnifiedSignatureServiceOperationResponseOperationStatus);
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Failure, Portal.UnPublishEmailSignature(PortalId, signature.EMailSignatureItemId).UnifiedSignatureServiceOperationResponseOperationStatus);
+
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Portal.RemoveEmailSignature(PortalId, signature.EMailSignatureItemId).UnifiedSignatureServiceOperationResponseOperationStatus);
+            Assert.Null(Portal.GetEmailSignature(PortalId, signature.EMailSignatureItemId));
+        }
+
+        [Fact]
+        public void ClientAdministration_BlocksApprovesReportsAndRemovesAClient()
+        {
+            var client = new ServiceConnection(_fixture.ServicePort, "Login " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient);
+
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Portal.BlockUnifiedSignatureServiceClient(PortalId, client.Id).UnifiedSignatureServiceOperationResponseOperationStatus);
+            Assert.Equal(UnifiedSignatureServiceNotificationType.UnifiedSignatureClientBlocked, client.Callback.Next().Item1);
+            Assert.Equal(UnifiedSignatureServiceClientState.Blocked, Portal.GetUnifiedSignatureServiceClientState(PortalId, client.Id));
+            Assert.Equal(UnifiedSignatureServiceClientStatus.Blocked, Portal.GetUnifiedSignatureServiceClientStatus(PortalId, client.Id));
+            Assert.Null(client.Service.GetEMailSignatures(client.Id));
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Failure, Portal.BlockUnifiedSignatureServiceClient(PortalId, client.Id).UnifiedSignatureServiceOperationResponseOperationStatus);
+
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Portal.ApproveUnifiedSignatureServiceClient(PortalId, client.Id).UnifiedSignatureServiceOperationResponseOperationStatus);
+            Assert.Equal(UnifiedSignatureServiceNotificationType.UnifiedSignatureClientApproved, client.Callback.Next().Item1);
+            Assert.Equal(UnifiedSignatureServiceClientState.Active, Portal.GetUnifiedSignatureServiceClientState(PortalId, client.Id));
+
+            // The client reports its status and the signatures it holds.
+            var signature = _fixture.StoreSignature("Reported", Html);
+            client.Service.SendUnifiedSignatureServiceClientStatus(client.Id, UnifiedSignatureServiceClientStatus.EmailSignatureConfigurationSucceeded);
+            client.Service.SendUnifiedSignatureServiceClientState(client.Id, UnifiedSignatureServiceClientState.Active, new List<UnifiedSignatureServiceClientEMailSignature>
+            {
+                new UnifiedSignatureServiceClientEMailSignature
+                {
+                    UnifiedSignatureServiceClientEMailSignatureId = Guid.NewGuid(),
+                    UnifiedSignatureServiceClientEMailSignatureItemId = signature.EMailSignatureItemId,
+                    UnifiedSignatureServiceClientEMailSignatureName = signature.EMailSignatureName,
+                    UnifiedSignatureServiceClientEMailSignatureLanguage = signature.EMailSignatureLanguage
+                }
+            });
+            Assert.Equal(UnifiedSignatureServiceClientStatus.EmailSignatureConfigurationSucceeded, Portal.GetUnifiedSignatureServiceClientStatus(PortalId, client.Id));
+            var listed = Portal.GetUnifiedSignatureServiceClients(PortalId).Single(c => c.UnifiedSignatureServiceClientId == client.Id);
+            Assert.Equal("Reported", listed.UnifiedSignatureServiceClientEmailSignatures.Single().UnifiedSignatureServiceClientEMailSignatureName);
+            Assert.Equal("1.2.3", listed.UnifiedSignatureServiceClientInstalledVersion.UnifiedSignatureServiceClientVersionVersion);
+
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Portal.RemoveUnifiedSignatureServiceClient(PortalId, client.Id).UnifiedSignatureServiceOperationResponseOperationStatus);
+            Assert.DoesNotContain(Portal.GetUnifiedSignatureServiceClients(PortalId), c => c.UnifiedSignatureServiceClientId == client.Id);
+            Assert.Equal(UnifiedSignatureServiceClientState.Error, Portal.GetUnifiedSignatureServiceClientState(PortalId, client.Id));
+        }
+
+        [Fact]
+        public void PreloadedValuesAndSignatureForUser_ComeFromTheCustomDictionaryAndTheDirectory()
+        {
+            var signature = _fixture.StoreSignature("ForUser", Html);
+            var custom = new Dictionary<string, string> { { "mail", "eve@example.com" }, { "displayName", "Eve Example" }, { "title", "Buyer" } };
+            var fromDictionary = Portal.GetEmailSignatureForUser(PortalId, signature.EMailSignatureItemId, "eve", DataSourceProviderType.CustomDictionary, custom);
+            Assert.Contains("<b>Eve Example</b><br>Buyer<br>eve@example.com", fromDictionary.EMailSignatureUserHtml);
+
+            var preloaded = Portal.GetEmailSignaturePreloadedValuesForUser(PortalId, "ann.smith", DataSourceProviderType.ActiveDirectory);
+            Assert.Equal("Sales Manager", preloaded["Title"].PlaceHolderValue);
+            Assert.Equal("ann.smith@lordetro.local", preloaded["Email"].PlaceHolderValue);
+            var fromDirectory = Portal.GetEmailSignatureForUser(PortalId, signature.EMailSignatureItemId, "ann.smith", DataSourceProviderType.ActiveDirectory, null);
+            Assert.Contains("<b>Ann Smith</b><br>Sales Manager<br>ann.smith@lordetro.local", fromDirectory.EMailSignatureUserHtml);
+            Assert.True(Portal.ShouldConfigureEmailSignatureForUser(PortalId, signature, "ann.smith", DataSourceProviderType.ActiveDirectory));
+            Assert.False(Portal.ShouldConfigureEmailSignatureForUser(PortalId, signature, "carl.brown", DataSourceProviderType.ActiveDirectory));
+            Assert.Contains("ann.smith@lordetro.local", Portal.GetAllUsers(PortalId, Guid.Empty).Keys);
+            // A user the directory does not hold gets no values.
+            Assert.Null(Portal.GetEmailSignaturePreloadedValuesForUser(PortalId, "nobody", DataSourceProviderType.ActiveDirectory));
+        }
+
+        [Fact]
+        public void SignatureOnClient_UnconfigureAndRedownloadReachTheClientConfigureStaysBehindTheLicence()
+        {
+            var signature = _fixture.StoreSignature("OnClient", Html);
+            var addIn = _fixture.AddIn;
+
+            var configure = Portal.ConfigureEmailSignatureOnClient(PortalId, addIn.Id, signature);
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Failure, configure.UnifiedSignatureServiceOperationResponseOperationStatus);
+            Assert.Contains("ResourceDecompressor", configure.UnifiedSignatureServiceOperationResponseOperationResult);
+
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Portal.UnConfigureEmailSignatureOnClient(PortalId, addIn.Id, signature).UnifiedSignatureServiceOperationResponseOperationStatus);
+            var unconfigure = addIn.Callback.Next();
+            Assert.Equal(UnifiedSignatureServiceNotificationType.EmailSignatureRemovalRequested, unconfigure.Item1);
+            Assert.Equal(signature.EMailSignatureItemId, unconfigure.Item2.EMailSignatureItemId);
+
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Portal.RedownloadEmailSignatureOnClient(PortalId, addIn.Id, signature).UnifiedSignatureServiceOperationResponseOperationStatus);
+            Assert.Equal(UnifiedSignatureServiceNotificationType.EmailSignatureRedownloadRequested, addIn.Callback.Next().Item1);
+
+            // A client that is not connected cannot be reached.
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Failure, Portal.RedownloadEmailSignatureOnClient(PortalId, Guid.NewGuid(), signature).UnifiedSignatureServiceOperationResponseOperationStatus);
+        }
+
+        [Fact]
+        public void LicenceOperations_RefuseEveryLicence()
+        {
+            Assert.False(Portal.IsLicenseValidated("Base"));
+            Assert.NotEqual(LicenseInfo.Status.Valid, Portal.GetLicenseInfo("Signatures").LicenseStatusCode);
+            var all = Portal.GetAllLicensesInfo();
+            Assert.Equal(new[] { "Base", "Signatures" }, all.Keys.OrderBy(k => k));
+            Assert.All(all.Values, l => Assert.NotEqual(LicenseInfo.Status.Valid, l.LicenseStatusCode));
+            Assert.NotEqual(LicenseInfo.Status.Valid, Portal.ReplaceLicense("AAAABBBBCCCCDDDD").LicenseStatusCode);
+            Assert.True(Portal.RemoveLicense("Base"));
+            Assert.False(Portal.IsLicenseValidated("Base"));
+            Assert.False(string.IsNullOrEmpty(Portal.GetMachineCode()));
+        }
+    }
+}
