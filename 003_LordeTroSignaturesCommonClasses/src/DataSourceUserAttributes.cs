@@ -67,7 +67,7 @@ namespace LordeTro.Signatures.Common.Classes
                     while (xmlReader.Read() && !(xmlReader.NodeType == XmlNodeType.EndElement && xmlReader.LocalName == GetType().Name))
                     {
                         // process all the elements including the type for this dictionary
-                        if (xmlReader.NodeType != XmlNodeType.EndElement)
+                        if (xmlReader.NodeType == XmlNodeType.Element)
                         {
                             var sqlColumnName = xmlReader["PlaceHolder"];
                             if (sqlColumnName == null)

@@ -448,8 +448,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                         "OpenUnifiedSignatureService: "),
                     EventSeverity.Information);
 
-                UnifiedSignatureServiceClientState stateCheck2 = Instance.UnifiedSignatureServiceClient.GetUnifiedSignatureServiceClientState(
-                    Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId, Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId);
+                bool stateCheck2 = Instance.UnifiedSignatureServiceClient.TestState();
                 // TestState is the final round trip; if it throws, the catch below logs and rethrows,
                 // and the channel stays assigned but unusable.
                 Instance.UnifiedSignatureServiceClient.TestState();
@@ -736,7 +735,10 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     EventSeverity.Information);
                 return;
             }
-            _notificationDelegate(unifiedSignatureServiceNotificationType, modifiedeEMailSignatureItem);
+            // Handed to a pool thread: under Mono a handler that calls the service back from the
+            // callback thread never receives its reply.
+            var notificationDelegate = _notificationDelegate;
+            System.Threading.ThreadPool.QueueUserWorkItem(state => notificationDelegate(unifiedSignatureServiceNotificationType, modifiedeEMailSignatureItem));
         }
 
         /// <summary>
@@ -777,7 +779,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     String.Format("{0}Warming up and initializing database.",
                         "Warmup: "),
                                                                    EventSeverity.Information);
-                UnifiedSignatureServiceClient.GetUnifiedSignatureServiceClientState(Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId, Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId);
+                UnifiedSignatureServiceClient.TestState();
                 Boolean fileTransferState = UnifiedSignatureServiceFileTransferClient.TestState();
                 // The file store and action singletons are only bound after both channels pass
                 // validation, so a failed warmup leaves these properties unset.
@@ -844,9 +846,7 @@ namespace LordeTro.UnifiedSignature.Client.Models
                         {
                             // Returns the service's answer as-is, so an open but unsubscribed
                             // channel yields false without reconnecting.
-                            UnifiedSignatureServiceClientState subscribedState = UnifiedSignatureServiceClient.GetUnifiedSignatureServiceClientState(
-                                Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId, Instance.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId);
-                            return subscribedState == UnifiedSignatureServiceClientState.Active || subscribedState == UnifiedSignatureServiceClientState.Blocked;
+                            return UnifiedSignatureServiceClient.TestState();
                         }
                         catch (Exception ex)
                         {
