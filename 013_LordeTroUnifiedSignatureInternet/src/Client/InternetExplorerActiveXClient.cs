@@ -79,7 +79,7 @@ namespace LordeTro.UnifiedSignature.InternetExplorerActiveX.Client
                 // Start Unified Signature ActiveX Client
                 //
                 _unifiedSignatureClient = UnifiedSignatureClient.Instance;
-                _unifiedSignatureClient.UnifiedSignatureClientType = UnifiedSignatureServiceClientType.InternetExplorerActiveX;
+                _unifiedSignatureClient.UnifiedSignatureClientType = UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX;
                 _unifiedSignatureClient.UnifiedSignatureClientName = "U-BTech Unified Signature Service Internet Explorer ActiveX";
                 Logger.Instance.WriteToLogFile("ActiveX instance was created successfully.");
             }
@@ -256,7 +256,7 @@ namespace LordeTro.UnifiedSignature.InternetExplorerActiveX.Client
                 //
                 _unifiedSignatureClient.UnifiedSignatureClientActions.
                     SendUnifiedSignatureServiceClientState(
-                    UnifiedSignatureServiceClientState.EMailSignatureConfigurationSucceeded,
+                    UnifiedSignatureServiceClientState.Active,
                     _unifiedSignatureClient.UnifiedSignatureClientActions.
                     GetConfiguredClientEmailSignaturesForService());
 

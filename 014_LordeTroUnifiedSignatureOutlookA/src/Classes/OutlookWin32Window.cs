@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms; 
 
@@ -17,7 +18,16 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Classes
             // passed in.
             string windowCaption = windowObject.GetType().InvokeMember("Caption", BindingFlags.GetProperty, null, windowObject, null).ToString();
             // If no matching window is found, Handle is IntPtr.Zero.
-            Handle = FindWindow("rctrl_renwnd32\0", windowCaption);
+            try
+            {
+                Handle = FindWindow("rctrl_renwnd32\0", windowCaption);
+            }
+            catch (TypeLoadException)
+            {
+                // No Win32 FindWindow here (Mono): the open form with that caption is the window.
+                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == windowCaption);
+                Handle = form != null ? form.Handle : IntPtr.Zero;
+            }
         }
     }
 }

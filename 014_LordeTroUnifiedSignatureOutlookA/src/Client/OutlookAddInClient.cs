@@ -793,7 +793,7 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
 
                 // Reports every signature now configured for this client, not just the one
                 // toggled.
-                _unifiedSignatureClient.UnifiedSignatureClientActions.SendUnifiedSignatureServiceClientState(UnifiedSignatureServiceClientState.Configuring, _unifiedSignatureClient.UnifiedSignatureClientActions.GetConfiguredClientEmailSignaturesForService());
+                _unifiedSignatureClient.UnifiedSignatureClientActions.SendUnifiedSignatureServiceClientState(UnifiedSignatureServiceClientState.Active, _unifiedSignatureClient.UnifiedSignatureClientActions.GetConfiguredClientEmailSignaturesForService());
             }
             catch (Exception ex)
             {
@@ -804,7 +804,7 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
                 // Same enable rule as the drop-down handler. The button stays disabled for
                 // automatically configured signatures unless the provider is Database,
                 // DotNetCoreActiveDirectory, DotNetCoreLdap or None.
-                if (!_selectedUnifiedSignatureClientEMailSignature.EMailSignatureAutomaticallyConfigure || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Database || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.DotNetCoreActiveDirectory || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.DotNetCoreLdap || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.None)
+                if (!_selectedUnifiedSignatureClientEMailSignature.EMailSignatureAutomaticallyConfigure || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Database || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ActiveDirectory || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ActiveDirectoryPreloaded || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Invalid)
                 {
                     adxRibbonButtonConfigure.Enabled = true;
                 }
@@ -821,7 +821,7 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
         {
             // The preview folder lives under the temp path, in a subfolder named after the client
             // type's enum description.
-            var emailSignaturesPreviewPath = Path.Combine(Path.GetTempPath(), UnifiedSignatureServiceClientType.OutlookAddIn.GetEnumDescription(), "SignaturePreview");
+            var emailSignaturesPreviewPath = Path.Combine(Path.GetTempPath(), UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn.GetEnumDescription(), "SignaturePreview");
 
             try
             {
@@ -916,14 +916,14 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
 
             Dictionary<string, PlaceHolderPreloadedValue> peMailSignaturePreloadedUserValues = null;
 
-            if (_unifiedSignatureClient.UnifiedSignatureClientWindowsIdentity != null && _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.None)
+            if (_unifiedSignatureClient.UnifiedSignatureClientWindowsIdentity != null && _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.Invalid)
             {
                 peMailSignaturePreloadedUserValues = _unifiedSignatureClient.UnifiedSignatureClientActions.GetEmailSignaturePreloadedValuesForUser(_unifiedSignatureClient.UnifiedSignatureClientWindowsIdentity.Name, _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType);
             }
 
             // A provider is configured but it returned no values for this user. A reconnect is
             // started and the empty signature is returned.
-            if (_unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.None && (peMailSignaturePreloadedUserValues == null || peMailSignaturePreloadedUserValues.Count == 0))
+            if (_unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.Invalid && (peMailSignaturePreloadedUserValues == null || peMailSignaturePreloadedUserValues.Count == 0))
             {
                 AdxRibbonButtonReconnectOnClick(sender, adxRibbonButtonReconnect, true);
                 return eMailSignature;
@@ -932,7 +932,7 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
             // Reloads settings so values saved by the user details dialog are used.
             Settings.Default.Reload();
 
-            if (_unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.None && peMailSignaturePreloadedUserValues != null && peMailSignaturePreloadedUserValues.Count > 0)
+            if (_unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.Invalid && peMailSignaturePreloadedUserValues != null && peMailSignaturePreloadedUserValues.Count > 0)
             {
                 foreach (string placeholder in peMailSignaturePreloadedUserValues.Keys)
                 {
@@ -1028,14 +1028,14 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
 
                 Dictionary<string, PlaceHolderPreloadedValue> peMailSignaturePreloadedUserValues = null;
 
-                if (_unifiedSignatureClient.UnifiedSignatureClientWindowsIdentity != null && _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.None)
+                if (_unifiedSignatureClient.UnifiedSignatureClientWindowsIdentity != null && _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.Invalid)
                 {
                     peMailSignaturePreloadedUserValues = _unifiedSignatureClient.UnifiedSignatureClientActions.GetEmailSignaturePreloadedValuesForUser(_unifiedSignatureClient.UnifiedSignatureClientWindowsIdentity.Name, _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType);
                 }
 
                 // A configured provider that returns no values for the user gives no form and no
                 // message.
-                if (_unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.None && (peMailSignaturePreloadedUserValues == null || peMailSignaturePreloadedUserValues.Count == 0))
+                if (_unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.Invalid && (peMailSignaturePreloadedUserValues == null || peMailSignaturePreloadedUserValues.Count == 0))
                 {
                     return;
                 }
@@ -1045,7 +1045,7 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
                     int i = 0;
                     var textBoxes = new List<TextBox>();
 
-                    if (_unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.None && peMailSignaturePreloadedUserValues != null && peMailSignaturePreloadedUserValues.Count > 0)
+                    if (_unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType != DataSourceProviderType.Invalid && peMailSignaturePreloadedUserValues != null && peMailSignaturePreloadedUserValues.Count > 0)
                     {
                         // Provider-backed path. Rows follow the order of the preloaded values'
                         // keys.
@@ -1207,7 +1207,7 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
                                 adxRibbonButtonConfigure.Caption = "Configure";
                             }
 
-                            if (!_selectedUnifiedSignatureClientEMailSignature.EMailSignatureAutomaticallyConfigure || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Database || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.DotNetCoreActiveDirectory || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.DotNetCoreLdap || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.None)
+                            if (!_selectedUnifiedSignatureClientEMailSignature.EMailSignatureAutomaticallyConfigure || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Database || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ActiveDirectory || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ActiveDirectoryPreloaded || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Invalid)
                             {
                                 adxRibbonButtonConfigure.Enabled = true;
                             }
@@ -1319,7 +1319,7 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
                         switch (_unifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes[placeholder].PlaceHolderType)
                         {
                             // Plain strings need only be non-blank.
-                            case PlaceHolderType.String:
+                            case PlaceHolderType.StringWithNumbers:
                                 break;
 
                             case PlaceHolderType.StringWithoutNumbers:
@@ -1330,7 +1330,7 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
 
                                 break;
 
-                            case PlaceHolderType.LandingPhonePlaceHolderType:
+                            case PlaceHolderType.LocalPhoneNumber:
                                 if (!System.Text.RegularExpressions.Regex.IsMatch(customDictionary[placeholder], PlaceHolderDictionaryValue.LocalTelephoneNumber))
                                 {
                                     return false;
@@ -1338,7 +1338,7 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
 
                                 break;
 
-                            case PlaceHolderType.CellPhonePlaceHolderType:
+                            case PlaceHolderType.InternationalPhoneNumber:
                                 if (!System.Text.RegularExpressions.Regex.IsMatch(customDictionary[placeholder], PlaceHolderDictionaryValue.InternationalTelephoneNumber))
                                 {
                                     return false;
@@ -1346,7 +1346,7 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
 
                                 break;
 
-                            case PlaceHolderType.EmailAddressPlaceHolderType:
+                            case PlaceHolderType.EmailAddress:
                                 if (!System.Text.RegularExpressions.Regex.IsMatch(customDictionary[placeholder], PlaceHolderDictionaryValue.EmailAddressPattern))
                                 {
                                     return false;
@@ -1545,7 +1545,7 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
 
                 // A shared singleton. Reconnect re-applies these settings to the same instance.
                 _unifiedSignatureClient = UnifiedSignatureClient.Instance;
-                _unifiedSignatureClient.UnifiedSignatureClientType = UnifiedSignatureServiceClientType.OutlookAddIn;
+                _unifiedSignatureClient.UnifiedSignatureClientType = UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn;
                 _unifiedSignatureClient.UnifiedSignatureClientName = "U-BTech Unified Signature Service Microsoft Outlook Add-In";
                 _unifiedSignatureClient.UnifiedSignatureClientServiceAddress = Settings.Default.UnifiedSignatureServiceAddress;
                 _unifiedSignatureClient.UnifiedSignatureClientServicePort = Settings.Default.UnifiedSignatureServicePort;
@@ -1626,7 +1626,7 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
                 _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType = _unifiedSignatureClient.UnifiedSignatureClientActions.GetConfiguredDataSourceProviderType();
 
                 // User details can be edited only for these provider types.
-                if (_unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.None || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Database || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.DotNetCoreActiveDirectory || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.DotNetCoreLdap)
+                if (_unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Invalid || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Database || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ActiveDirectory || _unifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ActiveDirectoryPreloaded)
                 { 
                     adxRibbonButtonUserDetails.Enabled = true; 
                 }
