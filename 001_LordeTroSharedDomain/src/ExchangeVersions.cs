@@ -15,6 +15,7 @@ namespace LordeTro.Shared.Domain
         ExchangeServer2007Sp3,
         ExchangeServer2010,
         ExchangeServer2010Sp1,
+        ExchangeServer2010Sp2,
         ExchangeServer2013,
         ExchangeServer2013Sp1,
         ExchangeServer2016,

@@ -19,7 +19,9 @@ namespace LordeTro.Shared.Domain
         NonExchangeUser,
         NonExchangeContact,
         NonExchangeGroup,
-        MailNonUniversalGroup
+        MailNonUniversalGroup,
+        Computer,
+        AdditionalServiceAccount
     }
 
     /// <summary>
@@ -60,6 +62,8 @@ namespace LordeTro.Shared.Domain
         TeamMailbox,
         GroupMailbox,
         RoomList,
-        SchedulingMailbox
+        SchedulingMailbox,
+        Computer,
+        RemoteDiscoveryMailbox
     }
 }

@@ -133,6 +133,12 @@ namespace System.DirectoryServices.Protocols
             {
                 throw Translate(ex);
             }
+            finally
+            {
+                // One connection per request: a Novell connection left open when the server goes away
+                // can crash the process from its reader thread under Mono. The next request binds again.
+                Dispose();
+            }
             return response;
         }
 

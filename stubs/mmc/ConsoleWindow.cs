@@ -21,6 +21,85 @@ namespace Mmc
         private readonly bool _extends;
         private readonly List<DirectoryObject> _objects;
         private readonly List<SnapInBase> _snapIns = new List<SnapInBase>();
+        private readonly List<Type> _menuExtensionTypes = new List<Type>();
+        private readonly Dictionary<Type, object> _menuExtensions = new Dictionary<Type, object>();
+        private readonly HashSet<SnapInBase> _initializedSheets = new HashSet<SnapInBase>();
+
+        // IExtendContextMenu extensions get the selected objects (DSOBJECTNAMES in an IDataObject);
+        // their items go to the "New" and "All Tasks" sections, and a click calls Command.
+        private void AddMenuExtensionItems(List<Section> sections, List<DirectoryObject> selected)
+        {
+            foreach (var type in _menuExtensionTypes)
+            {
+                object extension;
+                if (!_menuExtensions.TryGetValue(type, out extension))
+                {
+                    try { extension = Activator.CreateInstance(type, true); }
+                    catch (Exception ex) { ReportSnapInError(this, ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex); continue; }
+                    _menuExtensions[type] = extension;
+                }
+                var iface = type.GetInterfaces().FirstOrDefault(i => i.Name == "IExtendContextMenu");
+                if (iface == null) continue;
+                var addMenuItems = iface.GetMethod("AddMenuItems");
+                var command = iface.GetMethod("Command");
+                var data = new DsDataObject(DirectoryObject.DsObjectNames(selected));
+                var items = new List<object>();
+                var callback = new MenuCallbackProxy(addMenuItems.GetParameters()[1].ParameterType, items).GetTransparentProxy();
+                var args = new object[] { data, callback, 2 | 4 };
+                try { addMenuItems.Invoke(extension, args); }
+                catch (TargetInvocationException ex) { ReportSnapInError(this, ex.InnerException); continue; }
+                foreach (var item in items)
+                {
+                    var t = item.GetType();
+                    string name = (string)t.GetField("Name").GetValue(item);
+                    int id = (int)t.GetField("CommandID").GetValue(item);
+                    uint point = (uint)t.GetField("InsertionPointID").GetValue(item);
+                    string title = (point & 0xF) == 1 ? "New" : "All Tasks";
+                    var section = sections.FirstOrDefault(x => x.Title == title);
+                    if (section == null) { section = new Section { Title = title }; sections.Add(section); }
+                    var target = extension;
+                    section.Entries.Add(new Entry { Text = name, ImageIndex = -1, Invoke = () =>
+                    {
+                        try { command.Invoke(target, new object[] { id, new DsDataObject(DirectoryObject.DsObjectNames(selected)) }); }
+                        catch (TargetInvocationException ex) { ReportSnapInError(this, ex.InnerException); }
+                    } });
+                }
+            }
+        }
+
+        private sealed class MenuCallbackProxy : System.Runtime.Remoting.Proxies.RealProxy
+        {
+            private readonly List<object> _items;
+            public MenuCallbackProxy(Type type, List<object> items) : base(type) { _items = items; }
+            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg)
+            {
+                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)msg;
+                if (call.MethodName == "AddItem") _items.Add(call.Args[0]);
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(null, call.Args, call.ArgCount, call.LogicalCallContext, call);
+            }
+        }
+
+        private sealed class DsDataObject : System.Runtime.InteropServices.ComTypes.IDataObject
+        {
+            private readonly byte[] _names;
+            public DsDataObject(byte[] names) { _names = names; }
+            private static bool IsNames(System.Runtime.InteropServices.ComTypes.FORMATETC format) { return format.cfFormat == (short)DataFormats.GetFormat("DSOBJECTNAMES").Id; }
+            public void GetData(ref System.Runtime.InteropServices.ComTypes.FORMATETC format, out System.Runtime.InteropServices.ComTypes.STGMEDIUM medium)
+            {
+                if (!IsNames(format)) throw new System.Runtime.InteropServices.COMException("DV_E_FORMATETC", unchecked((int)0x80040064));
+                var memory = System.Runtime.InteropServices.Marshal.AllocHGlobal(_names.Length);
+                System.Runtime.InteropServices.Marshal.Copy(_names, 0, memory, _names.Length);
+                medium = new System.Runtime.InteropServices.ComTypes.STGMEDIUM { tymed = System.Runtime.InteropServices.ComTypes.TYMED.TYMED_HGLOBAL, unionmember = memory };
+            }
+            public int QueryGetData(ref System.Runtime.InteropServices.ComTypes.FORMATETC format) { return IsNames(format) ? 0 : unchecked((int)0x80040064); }
+            public void GetDataHere(ref System.Runtime.InteropServices.ComTypes.FORMATETC format, ref System.Runtime.InteropServices.ComTypes.STGMEDIUM medium) { throw new NotSupportedException(); }
+            public int GetCanonicalFormatEtc(ref System.Runtime.InteropServices.ComTypes.FORMATETC formatIn, out System.Runtime.InteropServices.ComTypes.FORMATETC formatOut) { throw new NotSupportedException(); }
+            public void SetData(ref System.Runtime.InteropServices.ComTypes.FORMATETC formatIn, ref System.Runtime.InteropServices.ComTypes.STGMEDIUM medium, bool release) { throw new NotSupportedException(); }
+            public System.Runtime.InteropServices.ComTypes.IEnumFORMATETC EnumFormatEtc(System.Runtime.InteropServices.ComTypes.DATADIR direction) { throw new NotSupportedException(); }
+            public int DAdvise(ref System.Runtime.InteropServices.ComTypes.FORMATETC pFormatetc, System.Runtime.InteropServices.ComTypes.ADVF advf, System.Runtime.InteropServices.ComTypes.IAdviseSink adviseSink, out int connection) { throw new NotSupportedException(); }
+            public void DUnadvise(int connection) { throw new NotSupportedException(); }
+            public int EnumDAdvise(out System.Runtime.InteropServices.ComTypes.IEnumSTATDATA enumAdvise) { throw new NotSupportedException(); }
+        }
         private readonly List<ScopeNode> _primaryNodes = new List<ScopeNode>();
 
         private readonly TreeView _tree = new TreeView { Dock = DockStyle.Fill, HideSelection = false };
@@ -130,6 +209,8 @@ namespace Mmc
             {
                 foreach (var type in _snapInTypes)
                 {
+                    // a class that is no SnapInBase is a COM context-menu extension (IExtendContextMenu).
+                    if (!typeof(SnapInBase).IsAssignableFrom(type)) { _menuExtensionTypes.Add(type); continue; }
                     _snapIns.Add((SnapInBase)Activator.CreateInstance(type, true));
                 }
             }
@@ -150,6 +231,8 @@ namespace Mmc
 
             foreach (var snapIn in _snapIns)
             {
+                // MMC loads a property-sheet extension when its pages are first asked for.
+                if (snapIn is PropertySheetExtension) continue;
                 Run(snapIn, snapIn.DoInitialize);
             }
             RebuildImages();
@@ -439,6 +522,7 @@ namespace Mmc
                     var selection = new Section { Title = selected.Count == 1 ? selected[0].Name : "Selected objects" };
                     selection.Entries.Add(new Entry { Text = "Properties", ImageIndex = -1, Invoke = ShowObjectProperties });
                     sections.Add(selection);
+                    AddMenuExtensionItems(sections, selected);
                 }
             }
             else if (node != null)
@@ -621,6 +705,7 @@ namespace Mmc
             var pages = new PropertyPageCollection();
             foreach (var extension in _snapIns.OfType<PropertySheetExtension>())
             {
+                if (_initializedSheets.Add(extension)) Run(extension, extension.DoInitialize);
                 SetDsObjectNames(extension.SharedData, selected);
                 Run(extension, () => extension.DoAddPropertyPages(pages));
             }

@@ -5,20 +5,17 @@ using System.Text;
 using LordeTro.Mmc.Interfaces;
 using LordeTro.Mmc.Models;
 using System.Runtime.InteropServices;
-using ActiveDs;
 using System.Management.Automation;
 using Microsoft.ManagementConsole;
 using System.Management.Automation.Runspaces;
 using Microsoft.ManagementConsole.Advanced;
 using LordeTro.ExchangeTasks.Interfaces;
 using System.Windows.Forms;
-using LordeTro.ExchangeTasks.Helpers;
 using System.ComponentModel.Design;
 using LordeTro.Shared.Domain;
 using LordeTro.ExchangeTasks2013.AducSnapin.Models;
 using LordeTro.ExchangeTasks.Models;
 using LordeTro.ExchangeTasks.Models.CustomTasks;
-using LordeTro.ExchangeTasks.Models.ConfigurationManifest;
 using LordeTro.ExchangeTasks.Forms;
 using System.Reflection;
 using LordeTro.ExchangeTasks2013.AducSnapin.PropertyPages;
@@ -27,7 +24,6 @@ using System.Data;
 using LordeTro.Shared.Domain.Models;
 using System.ServiceModel;
 using LordeTro.Shared.Domain.Models.ObjectSearchers;
-using LordeTro.Shared.Domain.Exchange;
 using LordeTro.Shared.Infrastructure;
 using LordeTro.Shared.Domain.Helpers;
 
@@ -97,7 +93,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             bool isExchangeLicensed = _appHost.LicenseManager.ValidateLicense("GPO", false);
             // Tasks are enabled when the policy is Enabled or Unset, so only another setting hides
             // the task items.
-            bool enableTasks = GroupPolicy.CheckPolicySetting(isExchangeLicensed, @"\Tasks", @"Enable Tasks Engine") == GroupPolicySettings.Enabled || GroupPolicy.CheckPolicySetting(isExchangeLicensed, @"\Tasks", @"Enable Tasks Engine") == GroupPolicySettings.Unset;
+            bool enableTasks = GroupPolicy.CheckPolicySetting(isExchangeLicensed, @"\Tasks", @"Enable Tasks Engine") == GroupPolicySettings.Enabled || GroupPolicy.CheckPolicySetting(isExchangeLicensed, @"\Tasks", @"Enable Tasks Engine") == GroupPolicySettings.NotConfigured;
 
             try
             {
@@ -110,8 +106,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                 // Group and the plural container classes count as having children. Only then is
                 // the Child Objects item offered.
                 bool hasChildObjects = selectedObjects.Objects.Any(aducObj => aducObj.Type == ObjectClasses.Group
-                    || aducObj.Type == ObjectClasses.Users || aducObj.Type == ObjectClasses.Contacts || aducObj.Type == ObjectClasses.Computers
-                     || aducObj.Type == ObjectClasses.ExternalUsers);
+                    || aducObj.Type == ObjectClasses.Container);
 
                 if ((pInsertionAllowed & (uint)MmcCtxMenu.CCM_INSERTIONALLOWED_TASK) != 0)
                 {
@@ -168,7 +163,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             }
             catch (Exception ex)
             {
-                _appHost.Ui.ShowException(@"AducContextMenuExtension.AddMenuItems", ex, EventSeverity.Fatal);
+                _appHost.Ui.ShowException(@"AducContextMenuExtension.AddMenuItems", ex, EventSeverity.Critical);
             }
         }
 
@@ -205,7 +200,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             }
             catch (Exception ex)
             {
-                _appHost.Ui.ShowException(@"AducContextMenuExtension.Command", ex, EventSeverity.Fatal);
+                _appHost.Ui.ShowException(@"AducContextMenuExtension.Command", ex, EventSeverity.Critical);
             }
             finally
             {
@@ -236,7 +231,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                         }
                         // A single user, group, computer or external user in the selection
                         // switches the form to Selection scope. Otherwise it opens in New scope.
-                        if (o.Type == LordeTro.Shared.Domain.ObjectClasses.User || o.Type == LordeTro.Shared.Domain.ObjectClasses.Group || o.Type == LordeTro.Shared.Domain.ObjectClasses.Computer || o.Type == LordeTro.Shared.Domain.ObjectClasses.ExternalUser)
+                        if (o.Type == LordeTro.Shared.Domain.ObjectClasses.User || o.Type == LordeTro.Shared.Domain.ObjectClasses.Group || o.Type == LordeTro.Shared.Domain.ObjectClasses.Computer)
                         {
                             isGroupOrUser = true;
                         }
@@ -244,7 +239,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                         o.DisplayName = o.Id;
                         selectedObjectsList.Add(o);
                     }
-                    CustomTasksForm f1 = new CustomTasksForm(isGroupOrUser ? TaskScope.Selection : TaskScope.New, "", selectedObjectsList, _exchangeConnection, _appHost, "", isGroupOrUser);
+                    CustomTasksForm f1 = new CustomTasksForm(isGroupOrUser ? TaskScope.Recipient : TaskScope.New, "", selectedObjectsList, _exchangeConnection, _appHost, "", isGroupOrUser);
                     f1.ShowDialog();
                     break;
                 case ContextMenuCommands.ChildObjects:
@@ -257,7 +252,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                         o.DisplayName = o.Id;
                         selectedObjectsList.Add(o);
                     }
-                    CustomTasksForm f2 = new CustomTasksForm(TaskScope.Selection, "", selectedObjectsList, _exchangeConnection, _appHost, "", true, new GetExpandedObjectDelegate(GetExpandedObject));
+                    CustomTasksForm f2 = new CustomTasksForm(TaskScope.Recipient, "", selectedObjectsList, _exchangeConnection, _appHost, "", true, new GetExpandedObjectDelegate(GetExpandedObject));
                     f2.ShowDialog();
                     break;
                 case ContextMenuCommands.NewObjects:
@@ -272,7 +267,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                         o.DisplayName = o.Id;
                         selectedObjectsList.Add(o);
                     }
-                    CustomTasksForm f = new CustomTasksForm(TaskScope.New, "New", selectedObjectsList, _exchangeConnection, _appHost);
+                    CustomTasksForm f = new CustomTasksForm(TaskScope.New, "New", selectedObjectsList, _exchangeConnection, _appHost, "");
                     f.ShowDialog();
                     break;
                 case ContextMenuCommands.Reports:
@@ -317,11 +312,11 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             if (aducObj.Type == ObjectClasses.Group)
             {
                 // Group children are the objects whose memberOf equals the stripped Id.
-                searcher = new ActiveDirectorySearcher(UniqueIdFormat.Name, string.Format(@"(&(objectClass=*)(memberOf={0}))", alias), "", 1000, "");
+                searcher = new ActiveDirectorySearcher(UniqueIdFormat.DistinguishedName, string.Format(@"(&(objectClass=*)(memberOf={0}))", alias), "", 1000, "");
             }
-            else if (aducObj.Type == ObjectClasses.Users || aducObj.Type == ObjectClasses.Computers || aducObj.Type == ObjectClasses.Contacts || aducObj.Type == ObjectClasses.ExternalUsers)
+            else if (aducObj.Type == ObjectClasses.Container)
             {
-                searcher = new ActiveDirectorySearcher(UniqueIdFormat.Name, "", "", 1000, aducObj.Id);
+                searcher = new ActiveDirectorySearcher(UniqueIdFormat.DistinguishedName, "", "", 1000, aducObj.Id);
             }
             else
             {
@@ -409,7 +404,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             if ((uFlags & 0x00000001) != 0)
                 return 0;
             bool isExchangeLicensed = _appHost.LicenseManager.ValidateLicense("GPO", false);
-            bool enableTasks = GroupPolicy.CheckPolicySetting(isExchangeLicensed, @"\Tasks", @"Enable Tasks Engine") == GroupPolicySettings.Enabled || GroupPolicy.CheckPolicySetting(isExchangeLicensed, @"\Tasks", @"Enable Tasks Engine") == GroupPolicySettings.Unset;
+            bool enableTasks = GroupPolicy.CheckPolicySetting(isExchangeLicensed, @"\Tasks", @"Enable Tasks Engine") == GroupPolicySettings.Enabled || GroupPolicy.CheckPolicySetting(isExchangeLicensed, @"\Tasks", @"Enable Tasks Engine") == GroupPolicySettings.NotConfigured;
 
             if (!enableTasks)
                 return 0;
@@ -428,8 +423,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             }
 
             bool hasChildObjects = _selectedObjects.Objects.Any(aducObj => aducObj.Type == ObjectClasses.Group
-                || aducObj.Type == ObjectClasses.Users || aducObj.Type == ObjectClasses.Contacts || aducObj.Type == ObjectClasses.Computers
-                || aducObj.Type == ObjectClasses.ExternalUsers);
+                || aducObj.Type == ObjectClasses.Container);
 
             // Add a new item to the context menu extension
             MENUITEMINFO firstMenuItem = new MENUITEMINFO();
@@ -540,7 +534,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             }
             catch (Exception ex)
             {
-                _appHost.Ui.ShowException(@"AducContextMenuExtension.InvokeCommand", ex, EventSeverity.Fatal);
+                _appHost.Ui.ShowException(@"AducContextMenuExtension.InvokeCommand", ex, EventSeverity.Critical);
                 // The error is shown first, then E_FAIL is returned to the caller so the
                 // invocation is reported as failed. The finally block still closes the connection.
                 Marshal.ThrowExceptionForHR(NativeMethods.E_FAIL);

@@ -58,7 +58,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             if (GroupPolicy.CheckPolicySetting(_appHost.LicenseManager.ValidateLicense("GPO", false), "\\General", "Debug mode on") == GroupPolicySettings.Enabled)
             {
                 // Debug mode enabled via Group Policy
-                Logger.Instance.MinimumSeverity = EventSeverity.Verbose;
+                Logger.Instance.MinimumSeverity = EventSeverity.Debug;
             }
             else
             {
@@ -150,12 +150,15 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
 		private void InitializeWcfServer()
         {
             _exchangeTasksService = new ExchangeTasksService(_appHost.MailboxCount);
-			Uri nampedPipeUri = new Uri(string.Format("net.pipe://localhost/ub{0}", System.Diagnostics.Process.GetCurrentProcess().Id));
+			// Mono's WCF cannot carry a duplex NetNamedPipeBinding, so the same contract goes over TCP on
+			// localhost, on a port taken from the process id as the pipe name was.
+			int processId = System.Diagnostics.Process.GetCurrentProcess().Id;
+			Uri nampedPipeUri = new Uri(string.Format("net.tcp://localhost:{0}/ub{1}", 49152 + (processId % 16384), processId));
 			// Hosting an existing instance sends every call to this one service object.
 			_host = new ServiceHost(_exchangeTasksService, nampedPipeUri);
 			// Size quotas are raised to the maximum so large command results are not rejected. The
 			// unlimited receive timeout keeps idle sessions open.
-			var binding = new NetNamedPipeBinding
+			var binding = new NetTcpBinding
 			{
 				MaxReceivedMessageSize = int.MaxValue,
 				ReaderQuotas = { MaxStringContentLength = int.MaxValue },
@@ -182,7 +185,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                     var exchangeTasksNode = child as ExchangeTasksNode;
                     if (exchangeTasksNode != null)
                     {
-                        exchangeTasksNode.SetPowerShellService(_exchangeTasksService, _appHost);
+                        exchangeTasksNode.SetPowerShellService(_exchangeTasksService, _appHost, _exchangeConnection);
                     }
 
                     // Replaces the "(Connecting...)" display name set in OnInitialize.

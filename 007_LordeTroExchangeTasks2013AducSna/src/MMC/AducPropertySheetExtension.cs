@@ -8,6 +8,7 @@ using System.Runtime.InteropServices.ComTypes;
 using System.Windows.Forms;
 using LordeTro.Shared.Domain;
 using LordeTro.Shared.Domain.Helpers;
+using LordeTro.Shared.Domain.Models;
 using LordeTro.Shared.Infrastructure;
 using Microsoft.ManagementConsole;
 using Microsoft.ManagementConsole.Advanced;
@@ -73,7 +74,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             if (GroupPolicy.CheckPolicySetting(_appHost.LicenseManager.ValidateLicense("GPO", false), "\\General", "Debug mode on") == GroupPolicySettings.Enabled)
             {
                 // Debug mode enabled via Group Policy
-                Logger.Instance.MinimumSeverity = EventSeverity.Verbose;
+                Logger.Instance.MinimumSeverity = EventSeverity.Debug;
             }
             else
             {
@@ -164,7 +165,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             {
                 if (type == typeof(PropertySheetMemberOf))
                 {
-                    if (selectedObjects.Count == 1 && selectedObjects.Objects.First().RecipientDisplayType != RecipientType.User)
+                    if (selectedObjects.Count == 1 && selectedObjects.Objects.First().RecipientDisplayType != RecipientType.NonExchangeUser)
                     {
                         // Skip the 'MemberOf' tab when editing a single non-user object
                         continue;

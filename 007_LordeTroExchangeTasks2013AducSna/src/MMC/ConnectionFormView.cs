@@ -131,8 +131,8 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
 
             // On-premises connections use a different icon pair from the other connection types in
             // each state: connecting, connected and disconnected.
-            _scopeNode.ImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremises ? 8 : 2;
-            _scopeNode.SelectedImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremises ? 8 : 2;
+            _scopeNode.ImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 8 : 2;
+            _scopeNode.SelectedImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 8 : 2;
             _scopeNode.DisplayName = string.Format("(Connecting...) {0}", Connection.Name);
 
             // Index 0 holds the Connect action. It is removed here and replaced by either
@@ -160,8 +160,8 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                 {
                     _scopeNode.DisplayName = Connection.Name;
                     ActionsPaneItems.Insert(0, new SyncAction("Disconnect", "Disconnect from Exchange", 14, "Disconnect"));
-                    _scopeNode.ImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremises ? 9 : 3;
-                    _scopeNode.SelectedImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremises ? 9 : 3;
+                    _scopeNode.ImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 9 : 3;
+                    _scopeNode.SelectedImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 9 : 3;
                     // The disconnect handler is subscribed only after a successful connect, so
                     // later connection failures reset the node.
                     _scopeNode.SubscribeConnectionFailure(OnDisconnected);
@@ -171,8 +171,8 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                     DisplayErrors();
                     _scopeNode.DisplayName = Connection.Name;
                     ActionsPaneItems.Insert(0, new SyncAction("Connect", "Connect to Exchange", 13, "Connect"));
-                    _scopeNode.ImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremises ? 10 : 4;
-                    _scopeNode.SelectedImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremises ? 10 : 4;
+                    _scopeNode.ImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
+                    _scopeNode.SelectedImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
                 }
 
                 // Refresh must run on the thread that owns the control. Invoke moves the call
@@ -230,8 +230,8 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                 _scopeNode.DisplayName = Connection.Name;
                 ActionsPaneItems.Insert(0, new SyncAction("Connect", "Connect to Exchange", 13, "Connect"));
 
-                _scopeNode.ImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremises ? 10 : 4;
-                _scopeNode.SelectedImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremises ? 10 : 4;
+                _scopeNode.ImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
+                _scopeNode.SelectedImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
 
                 _scopeNode.IsConnected = false;
             }

@@ -9,7 +9,6 @@ using LordeTro.ExchangeTasks.Forms;
 using LordeTro.ExchangeTasks.Interfaces;
 using LordeTro.ExchangeTasks.Models;
 using LordeTro.Shared.Infrastructure.Interfaces;
-using LordeTro.ExchangeTasks2013.AducSnapin.Forms;
 using LordeTro.ExchangeTasks2013.AducSnapin.Interfaces;
 using LordeTro.ExchangeTasks2013.AducSnapin.Models;
 using LordeTro.ExchangeTasks2013.AducSnapin.Properties;
@@ -61,7 +60,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                 // them to 8/2 while connecting and 9/3 once connected.
                 this.ImageIndex = Connection.ConnectionType == ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
                 this.SelectedImageIndex =  Connection.ConnectionType == ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
-                this.EnabledStandardVerbs = StandardVerbs.Refresh;
+                this.EnabledStandardVerbs = StandardVerbs.Refresh | StandardVerbs.Delete;
 
                 if (connection.ConnectionType == ExchangeTasks.ConnectionType.OnPremise)
                 {
@@ -262,7 +261,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
         {
             // Only OnPremiseRemote and Exchange2007 connections are checked against the schema;
             // all other types are left unchanged.
-            if (connection.ConnectionType != LordeTro.ExchangeTasks.ConnectionType.OnPremiseRemote && connection.ConnectionType != LordeTro.ExchangeTasks.ConnectionType.Exchange2007) return;
+            if (connection.ConnectionType != LordeTro.ExchangeTasks.ConnectionType.OnPremise) return;
 
             try
             {
@@ -279,14 +278,14 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                     // OnPremiseRemote; without one the type stays as it is.
                     if (exchangeSchema.Properties["rangeUpper"].Value != null)
                     {
-                        connection.ConnectionType = ExchangeTasks.ConnectionType.OnPremiseRemote;
+                        connection.ConnectionType = ExchangeTasks.ConnectionType.OnPremise;
                     }
                 }
                 catch (DirectoryServicesCOMException)
                 {
                    // When reading the schema version object fails, the connection is treated as
                    // Exchange2007.
-                   connection.ConnectionType = ExchangeTasks.ConnectionType.Exchange2007;
+                   connection.ConnectionType = ExchangeTasks.ConnectionType.OnPremise;
                 }
             }
             catch (Exception ex)

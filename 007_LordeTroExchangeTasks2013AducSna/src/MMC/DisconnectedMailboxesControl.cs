@@ -144,7 +144,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
       {
         // A database filter replaces the whole command, so when both names are given the database
         // wins. This command is pinned to Exchange2010SP2 rather than the configured version.
-        runningCmdlet = new CmdletCommand(string.Empty, "Get-MailBoxStatistics -Database:\"*\" | Where-Object {$_.DisconnectDate -ne $null}", "Show Disconnected Mailboxes", ExchangeVersions.Exchange2010SP2);
+        runningCmdlet = new CmdletCommand(string.Empty, "Get-MailBoxStatistics -Database:\"*\" | Where-Object {$_.DisconnectDate -ne $null}", "Show Disconnected Mailboxes", ExchangeVersions.ExchangeServer2010Sp2);
         // Each "*" in the template is replaced by the escaped name. The template has only the one
         // inside the quotes, so the script block is left alone.
         runningCmdlet.CmdletText = @"Get-MailBoxStatistics -Database:""*"" | Where-Object {$_.DisconnectDate -ne $null}".Replace("*", EscapeForPowerShell(databaseName));
@@ -398,7 +398,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
         {
           // From Exchange 2010 SP1 on, the database name alone is enough. Older servers need
           // "server\database", for example "MBX01\DB01".
-          var database = ((int)cmdlet.ObjectServerVersion >= (int)ExchangeVersions.Exchange2010SP1) ? item.SubItems[1].Text : string.Format("{0}\\{1}", comboBoxStatisticsServer.Text, item.SubItems[1].Text);
+          var database = ((int)cmdlet.ObjectServerVersion >= (int)ExchangeVersions.ExchangeServer2010Sp1) ? item.SubItems[1].Text : string.Format("{0}\\{1}", comboBoxStatisticsServer.Text, item.SubItems[1].Text);
           var connectDialog = ConnectMailboxParameters.GetConnectMailboxParameters(this, item.Text, cmdlet, _exchangeConnection, false, _ui);
 
           // Abort stops the loop for the remaining selected mailboxes. Cancel skips only the
@@ -450,7 +450,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             // A fresh command per item keeps the parameter values of one mailbox from carrying
             // over to the next.
             var cmdlet = new CmdletCommand(string.Empty, "Remove-Mailbox", "Remove-Mailbox", Settings.Default.ExchangeVersion);
-            var database = ((int)cmdlet.ObjectServerVersion >= (int)ExchangeVersions.Exchange2010SP1) ? item.SubItems[1].Text : string.Format("{0}\\{1}", comboBoxStatisticsServer.Text, item.SubItems[1].Text);
+            var database = ((int)cmdlet.ObjectServerVersion >= (int)ExchangeVersions.ExchangeServer2010Sp1) ? item.SubItems[1].Text : string.Format("{0}\\{1}", comboBoxStatisticsServer.Text, item.SubItems[1].Text);
             cmdlet.CmdletParameters["Database"].CmdletParameterValue = database;
             cmdlet.CmdletParameters["StoreMailboxIdentity"].CmdletParameterValue = item.Tag;
             RunCmdlet(cmdlet);
@@ -517,7 +517,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
       listViewNoFlickerMailboxes.Items.Clear();
 
       // Without a database name, the command keeps its default text and runs as created.
-      var runningCmdlet = new CmdletCommand(string.Empty, "Cleanup Agent by Database", "Clean Mailbox Databases", ExchangeVersions.Exchange2010SP2);
+      var runningCmdlet = new CmdletCommand(string.Empty, "Cleanup Agent by Database", "Clean Mailbox Databases", ExchangeVersions.ExchangeServer2010Sp2);
 
       if (!string.IsNullOrEmpty(comboBoxStatisticsDatabase.Text))
         runningCmdlet.CmdletText = @"Get-MailboxDatabase ""*"" | Clean-MailboxDatabase".Replace("*", EscapeForPowerShell(comboBoxStatisticsDatabase.Text));
@@ -532,7 +532,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
       Enabled = false;
       listViewNoFlickerMailboxes.Items.Clear();
 
-      var runningCmdlet = new CmdletCommand(string.Empty, "Cleanup Agent by Database", "Clean Mailbox Databases", ExchangeVersions.Exchange2010SP2);
+      var runningCmdlet = new CmdletCommand(string.Empty, "Cleanup Agent by Database", "Clean Mailbox Databases", ExchangeVersions.ExchangeServer2010Sp2);
 
       if (!string.IsNullOrEmpty(comboBoxStatisticsDatabase.Text))
         runningCmdlet.CmdletText = @"Get-MailboxDatabase ""*"" | Clean-MailboxDatabase".Replace("*", EscapeForPowerShell(comboBoxStatisticsDatabase.Text));
@@ -550,7 +550,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
       Enabled = false;
       listViewNoFlickerMailboxes.Items.Clear();
 
-      var runningCmdlet = new CmdletCommand(string.Empty, "Clean All Mailbox Databases", "Clean Mailbox Databases", ExchangeVersions.Exchange2010SP2);
+      var runningCmdlet = new CmdletCommand(string.Empty, "Clean All Mailbox Databases", "Clean Mailbox Databases", ExchangeVersions.ExchangeServer2010Sp2);
 
       RunCmdlet(runningCmdlet);
       ButtonRefreshClick(sender, e);

@@ -7,7 +7,6 @@ using LordeTro.ExchangeTasks.Interfaces;
 using LordeTro.ExchangeTasks.Models;
 using LordeTro.Forms.Forms;
 using LordeTro.Shared.Infrastructure;
-using LordeTro.ExchangeTasks2013.AducSnapin.Forms;
 using LordeTro.ExchangeTasks2013.AducSnapin.Interfaces;
 using LordeTro.ExchangeTasks2013.AducSnapin.Models;
 using LordeTro.ExchangeTasks2013.AducSnapin.Properties;
@@ -22,7 +21,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
     internal sealed class ExchangeTasksNode : ScopeNode
     {
         private IExchangeTasksHost _appHost;
-		private readonly IExchangeConnection _exchangeConnection;
+		private IExchangeConnection _exchangeConnection;
 		private MmcUserInteraction _ui;
 		private ConnectionCollection _connections;
 		private IRemotePowerShellService _remotePowerShellService;
@@ -56,13 +55,14 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
         }
 
         /// <summary>
-        /// Replaces the host given to the constructor; nodes created earlier keep the values they
-        /// were given.
+        /// Replaces the host and the connection given to the constructor (the connection exists only
+        /// once the service is open); nodes created earlier keep the values they were given.
         /// </summary>
-        public void SetPowerShellService(IRemotePowerShellService remotePowerShellService, IExchangeTasksHost appHost)
+        public void SetPowerShellService(IRemotePowerShellService remotePowerShellService, IExchangeTasksHost appHost, IExchangeConnection exchangeConnection)
         {
             this._remotePowerShellService = remotePowerShellService;
             this._appHost = appHost;
+            this._exchangeConnection = exchangeConnection;
         }
 
         protected override void OnSyncAction(SyncAction action, SyncStatus status)
@@ -81,7 +81,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                             {
                                 // Only one non-Office 365 connection is allowed; a second
                                 // on-premises one is refused before anything is saved.
-                                if (settings.ConnectionType != LordeTro.ExchangeTasks.ConnectionType.Office365 && this._connections.ContainsOnPremiseConnection)
+                                if (settings.ConnectionType != LordeTro.ExchangeTasks.ConnectionType.Online && this._connections.ContainsOnPremiseConnection)
                                 {
                                     this._ui.ShowMessage(null, Resources.MESSAGE_ONPREM_CONNECTION_EXISTS, EventSeverity.Warning, false);
                                     return;

@@ -146,12 +146,12 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                         RecipientTypeDetails = RecipientTypeDetails.Computer;
                         break;
                     case ObjectClasses.User:
-                        RecipientDisplayType = RecipientType.User;
-                        RecipientTypeDetails = RecipientTypeDetails.User;
+                        RecipientDisplayType = RecipientType.NonExchangeUser;
+                        RecipientTypeDetails = RecipientTypeDetails.NonExchangeUser;
                         break;
                     case ObjectClasses.Group:
-                        RecipientDisplayType = RecipientType.Group;
-                        RecipientTypeDetails = RecipientTypeDetails.Group;
+                        RecipientDisplayType = RecipientType.NonExchangeGroup;
+                        RecipientTypeDetails = RecipientTypeDetails.NonExchangeGroup;
                         break;
                 }
 

@@ -69,10 +69,11 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                 // ToInt64 keeps the address arithmetic correct for 64-bit pointers.
                 IntPtr classIntPtr = new IntPtr(intPtr.ToInt64() + classOffset);
                 IntPtr nameIntPtr = new IntPtr(intPtr.ToInt64() + nameOffset);
-                // PtrToStringAuto reads a null-terminated string, Unicode on Windows.
-                string objClass = Marshal.PtrToStringAuto(classIntPtr);
+                // DSOBJECTNAMES strings are always UTF-16; PtrToStringAuto reads that only on
+                // Windows (under Mono on Linux it reads UTF-8), so they are read as Unicode.
+                string objClass = Marshal.PtrToStringUni(classIntPtr);
                 aducObject.Type = objClass.ToObjectClass();
-                aducObject.Id = Marshal.PtrToStringAuto(nameIntPtr);
+                aducObject.Id = Marshal.PtrToStringUni(nameIntPtr);
                 _aducObjects.Add(aducObject);
             }
         }

@@ -21,7 +21,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
 
         internal bool ContainsOnPremiseConnection
         {
-            get { return SettingsCollection.Any(b => b.ConnectionType == ConnectionType.OnPremiseExchange || b.ConnectionType == ConnectionType.WmiLocalhost || b.ConnectionType == ConnectionType.Shell2Online || b.ConnectionType == ConnectionType.Shell2OnPrem); }
+            get { return SettingsCollection.Any(b => b.ConnectionType == ConnectionType.OnPremise || b.ConnectionType == ConnectionType.Hybrid); }
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                 Id = instanceId;
                 // An infinite ReceiveTimeout keeps the session from faulting while it sits idle
                 // between callbacks. The size limits let large result lists through.
-                var binding = new System.ServiceModel.NetNamedPipeBinding()
+                var binding = new System.ServiceModel.NetTcpBinding()
                 {
                     MaxReceivedMessageSize = int.MaxValue,
                     ReaderQuotas =
@@ -59,7 +59,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
 
                 var factory = new System.ServiceModel.DuplexChannelFactory<IRemotePowerShellService>(this,
                                                        binding,
-                                                       new System.ServiceModel.EndpointAddress("net.pipe://localhost/ub" + processId + "/ExchangeTasksService"));
+                                                       new System.ServiceModel.EndpointAddress(string.Format("net.tcp://localhost:{0}/ub{1}/ExchangeTasksService", 49152 + (processId % 16384), processId)));
                 // MaxItemsInObjectGraph is a per-operation serializer setting, so it must be
                 // raised on every contract operation before the channel is created.
                 foreach (var op in factory.Endpoint.Contract.Operations)
@@ -95,8 +95,11 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
             if (client == null) return;
             // Calling Close on a Faulted channel throws, so only an open or opening channel is
             // closed. A null proxy, as left by a failed constructor, returns early.
+            // Mono's WCF never completes the close handshake of a TCP session channel (Close waits
+            // for the service's end record until it times out), so the channel is aborted: the
+            // socket closes at once and the service drops the session.
             if (client.State == System.ServiceModel.CommunicationState.Opened || client.State == System.ServiceModel.CommunicationState.Opening)
-                client.Close();
+                client.Abort();
         }
 
         /// <summary>
@@ -146,16 +149,16 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
         {
             // Permission-only connections search through Get-Recipient on the helper service
             // instead of querying the directory directly.
-            if (ConnectionType == ConnectionType.PermissionOnlyExchangeOnline || ConnectionType == ConnectionType.PermissionOnlyExchangeOnPremise)
+            if (ConnectionType == ConnectionType.DirSyncNativeSchema || ConnectionType == ConnectionType.DirSyncExtendedSchema)
             {
                 return GetSearcherByCommand("Get-Recipient");
             }
-            return new ActiveDirectorySearcher(UniqueIdFormat.Default, "(&(|(&(objectCategory=person)(objectClass=user))(objectCategory=group)(objectClass=contact))(proxyAddresses=*)(name={0}))", "", 1000);
+            return new ActiveDirectorySearcher(UniqueIdFormat.DistinguishedName, "(&(|(&(objectCategory=person)(objectClass=user))(objectCategory=group)(objectClass=contact))(proxyAddresses=*)(name={0}))", "", 1000);
         }
 
         public IObjectSearcher GetSearcherExchangeObjectType(RecipientType type)
         {
-            if (ConnectionType == ConnectionType.PermissionOnlyExchangeOnline || ConnectionType == ConnectionType.PermissionOnlyExchangeOnPremise)
+            if (ConnectionType == ConnectionType.DirSyncNativeSchema || ConnectionType == ConnectionType.DirSyncExtendedSchema)
             {
                 return GetSearcherByCommand(string.Format("{0} -{1}:{2}", "Get-Recipient", "RecipientType", type.ToRecipientTypeString()));
             }
@@ -164,13 +167,13 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
             // filter.
             switch (type)
             {
-                case RecipientType.User:
+                case RecipientType.NonExchangeUser:
                     command = "(&(&(objectCategory=person)(objectClass=user))(proxyAddresses=*)(homeMDB=*)(|(name={0})(sAMAccountName={0})(mailNickname={0})))";
                     break;
-                case RecipientType.Contact:
+                case RecipientType.NonExchangeContact:
                     command = "(&(|(&(objectCategory=person)(objectClass=user))(objectCategory=group)(objectClass=contact))(proxyAddresses=*)(name={0}))";
                     break;
-                case RecipientType.Group:
+                case RecipientType.NonExchangeGroup:
                     command = "(&(|(&(objectCategory=person)(objectClass=user))(objectCategory=group)(objectClass=contact))(proxyAddresses=*)(name={0}))";
                     break;
                 case RecipientType.DynamicDistributionGroup:
@@ -184,12 +187,12 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                     command = "(&(|(&(objectCategory=person)(objectClass=user))(objectCategory=group)(objectClass=contact))(proxyAddresses=*)(name={0}))";
                     break;
             }
-            return new ActiveDirectorySearcher(UniqueIdFormat.Default, command, "", 1000);
+            return new ActiveDirectorySearcher(UniqueIdFormat.DistinguishedName, command, "", 1000);
         }
 
         public IObjectSearcher GetSearcherExchangeObjectTypes(IEnumerable<RecipientType> types)
         {
-            if (ConnectionType == ConnectionType.PermissionOnlyExchangeOnline || ConnectionType == ConnectionType.PermissionOnlyExchangeOnPremise)
+            if (ConnectionType == ConnectionType.DirSyncNativeSchema || ConnectionType == ConnectionType.DirSyncExtendedSchema)
             {
                 var commandParameters = string.Empty;
                 // With no types, the command is "Get-Recipient " with no parameter. With two
@@ -205,7 +208,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                 commandParameters = commandParameters.TrimEnd(',');
                 return GetSearcherByCommand(string.Format("{0} {1}", "Get-Recipient", commandParameters));
             }
-            return new ActiveDirectorySearcher(UniqueIdFormat.Default, types, "", 1000);
+            return new ActiveDirectorySearcher(UniqueIdFormat.DistinguishedName, types, "", 1000);
         }
         public IObjectSearchResult GetObjectByName(string searchName)
         {
@@ -253,7 +256,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
             var resultRecipients = RunCmdlet(cmd, true).ToList();
             if (resultRecipients.Count != 1)
             {
-                return new ObjectSearchResult(ObjectClasses.Undefined, searchName, "", "");
+                return new ObjectSearchResult(ObjectClasses.Unknown, searchName, "", "");
             }
 
             var recipient = new AducObject();
@@ -333,12 +336,12 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
             // unsupported type or an unknown connection type.
             if (exObject == null) return null;
             var identity = exObject.Id;
-            if (ConnectionType == ConnectionType.ExchangeOnline || ConnectionType == ConnectionType.ExchangeOnPremise)
+            if (ConnectionType == ConnectionType.Online || ConnectionType == ConnectionType.OnPremise)
             {
                 var cmd = new CmdletCommand(identity, "Get-SingleRecipient", "Get-SingleRecipient", ExchangeTasks.Properties.Settings.Default.ExchangeVersion);
                 return RunCmdlet(cmd, true);
             }
-            else if (ConnectionType == ConnectionType.PermissionOnlyExchangeOnline || ConnectionType == ConnectionType.PermissionOnlyExchangeOnPremise)
+            else if (ConnectionType == ConnectionType.DirSyncNativeSchema || ConnectionType == ConnectionType.DirSyncExtendedSchema)
             {
                 var guid = string.Empty;
                 var id = exObject.Id;
@@ -369,7 +372,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                     }
                     Logger.Instance.WriteToLogFile(string.Format("GetRecipientProperties 2: {0}", userName));
                 }
-                else if (exObject.Type == ObjectClasses.OrganizationalUnit)
+                else if (exObject.Type == ObjectClasses.OrganizationUnit)
                 {
                     // Contacts and groups skip the Msol lookup and use the guid string as the
                     // identity.

@@ -165,7 +165,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
             // matching ValidateLicense.
             if (name == "Base" && !_mailboxUnit.IsValid)
             {
-                result.LicenseStatusCode = LicenseInfo.Status.Exception;
+                result.LicenseStatusCode = LicenseInfo.Status.GenericFailure;
                 result.LicenseStatusMessage = "Mailbox Count Exceeded";
             }
 
@@ -187,7 +187,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
 
         		if (kp.Key == "Base" && !_mailboxUnit.IsValid)
         		{
-        			info.LicenseStatusCode = LicenseInfo.Status.Exception;
+        			info.LicenseStatusCode = LicenseInfo.Status.GenericFailure;
         			info.LicenseStatusMessage = "Mailbox Count Exceeded";
         		}
 				
@@ -203,7 +203,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
             var result = CryptoLicensingHelper.ReplaceLicense(licenseCodeOrSerial, ProductInfo.LicenseModules, _licenses, this);
             // Only the licensed quantity is recomputed from the new base licence. The counted
             // mailboxes are kept.
-            if (result.LicenseStatusCode == LicenseInfo.Status.OK && _licenses.ContainsKey("Base") && _mailboxUnit != null)
+            if (result.LicenseStatusCode == LicenseInfo.Status.Valid && _licenses.ContainsKey("Base") && _mailboxUnit != null)
             {
                 _mailboxUnit.QuantityLicensed = GetMailboxLimitByFeature(_licenses["Base"]);
             }

@@ -78,7 +78,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
             try
             {
                 var callback = OperationContext.Current.GetCallbackChannel<IRemotePowerShellCallback>();
-                if (!_subscribers.Contains(callback))
+                if (!_subscribers.Any(s => IsSameClient(s, callback)))
                 {
                     _subscribers.Add(callback);
                 }
@@ -100,9 +100,9 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
             try
             {
                 var callback = OperationContext.Current.GetCallbackChannel<IRemotePowerShellCallback>();
-                if (_subscribers.Contains(callback))
+                if (_subscribers.Any(s => IsSameClient(s, callback)))
                 {
-                    _subscribers.Remove(callback);
+                    _subscribers.RemoveAll(s => IsSameClient(s, callback));
                 }
 
                 return true;
@@ -128,7 +128,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                 }
 
                 var callback = OperationContext.Current.GetCallbackChannel<IRemotePowerShellCallback>();
-                if (!_subsriberConnectionFailure.Contains(callback))
+                if (!_subsriberConnectionFailure.Any(s => IsSameClient(s, callback)))
                 {
                     _subsriberConnectionFailure.Add(callback);
                 }
@@ -140,6 +140,15 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                 Logger.Instance.WriteException(ex, "SubscribeConnectionFailure");
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Mono's WCF hands out a new callback proxy on every call, so a client is known by its
+        /// session rather than by the proxy object.
+        /// </summary>
+        static bool IsSameClient(IRemotePowerShellCallback subscriber, IRemotePowerShellCallback callback)
+        {
+            return ((IContextChannel)subscriber).SessionId == ((IContextChannel)callback).SessionId;
         }
 
         public IEnumerable<PsObj> RunCmdlet(CmdletCommand command, bool checkConnection, string instanceId = null)
@@ -329,8 +338,8 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                     return ConnectOnpremise(connection);
                 case ConnectionType.Hybrid:
                     return ConnectHybrid(connection);
-                case ConnectionType.Dirsync:
-                case ConnectionType.HybridDirsync:
+                case ConnectionType.DirSyncNativeSchema:
+                case ConnectionType.DirSyncExtendedSchema:
                     return ConnectDirSync(connection);
             }
 
@@ -364,14 +373,14 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                         psExecutor.ConnectExchangeOnPremise(
                             _mainConnection.ServerName,
                             _mainConnection.UserName,
-                            _mainConnection.Password.DecryptBytes());
+                            CredManUtils.DecryptBytes(_mainConnection.Password));
                     }
                     else
                     {
                         psExecutor.ConnectExchangeOnPremise(
                             _mainConnection.ServerName,
                             _mainConnection.SecondaryUserName,
-                            _mainConnection.SecondaryPassword.DecryptBytes());
+                            CredManUtils.DecryptBytes(_mainConnection.SecondaryPassword));
                     }
                 }
                 else
@@ -410,7 +419,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
 
                 psExecutor.ConnectExchangeOnline(
                     connection.UserName,
-                    connection.Password == null ? "" : connection.Password.DecryptBytes());
+                    connection.Password == null ? "" : CredManUtils.DecryptBytes(connection.Password));
 
                 if (psExecutor.IsExchangeConnected)
                 {
@@ -449,14 +458,13 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
 
                 psExecutor.ConnectExchangeOnline(
                     connection.UserName,
-                    connection.Password == null ? "" : connection.Password.DecryptBytes());
+                    connection.Password == null ? "" : CredManUtils.DecryptBytes(connection.Password));
 
                 if (psExecutor.IsExchangeConnected)
                 {
                     psExecutor.ConnectMsolService(
                         connection.UserName,
-                        connection.Password == null ? "" : connection.Password.DecryptBytes(),
-                        useModuleSession: true);
+                        connection.Password == null ? "" : CredManUtils.DecryptBytes(connection.Password));
                     return true;
                 }
 
@@ -485,8 +493,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
             {
                 psExecutor.ConnectMsolService(
                     connection.UserName,
-                    connection.Password == null ? "" : connection.Password.DecryptBytes(),
-                    useModuleSession: true);
+                    connection.Password == null ? "" : CredManUtils.DecryptBytes(connection.Password));
                 return true;
             }
             return false;
@@ -537,14 +544,14 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                                 psExecutor.ConnectExchangeOnPremise(
                                         _mainConnection.ServerName,
                                         _mainConnection.UserName,
-                                        _mainConnection.Password == null ? "" : _mainConnection.Password.DecryptBytes());
+                                        _mainConnection.Password == null ? "" : CredManUtils.DecryptBytes(_mainConnection.Password));
                             }
                             else
                             {
                                 psExecutor.ConnectExchangeOnPremise(
                                         _mainConnection.ServerName,
                                         _mainConnection.SecondaryUserName,
-                                        _mainConnection.SecondaryPassword == null ? "" : _mainConnection.SecondaryPassword.DecryptBytes());
+                                        _mainConnection.SecondaryPassword == null ? "" : CredManUtils.DecryptBytes(_mainConnection.SecondaryPassword));
                             }
                         }
 
@@ -589,7 +596,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
         public ConnectionType GetConnectionType()
         {
             if (_mainConnection == null)
-                return ConnectionType.Undefined;
+                return ConnectionType.None;
             return _mainConnection.ConnectionType;
         }
         #endregion

@@ -237,7 +237,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                             _searchCmdlet.CmdletName == "Get-AcceptedDomain"))
                     {
                         searchResult = new ObjectSearchResult(
-                            ObjectClasses.Undefined,
+                            ObjectClasses.Unknown,
                             emsObj.ToString(),
                             emsObj.ToString());
                     }
@@ -255,7 +255,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                             continue;
                         }
 
-                        var rcptType = RecipientType.Undefined;
+                        var rcptType = RecipientType.Unknown;
                         // Objects without a RecipientType are never filtered by type.
                         if (emsObj["RecipientType"] != null)
                         {
@@ -267,20 +267,20 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                             }
                         }
 
-                        var objectClass = ObjectClasses.Undefined;
-                        if (rcptType != RecipientType.Undefined)
+                        var objectClass = ObjectClasses.Unknown;
+                        if (rcptType != RecipientType.Unknown)
                         {
                             // When the parsed type has no object class, the raw RecipientType
                             // string is mapped instead.
                             objectClass = emsObj["RecipientType"].ToRecipientType().ToObjectClass();
-                            if (objectClass == ObjectClasses.Undefined)
+                            if (objectClass == ObjectClasses.Unknown)
                             {
                                 objectClass = emsObj["RecipientType"].ToObjectClass();
                             }
                         }
                         else if (emsObj.TypeNames.Any(s => s.EndsWith("Policy")))
                         {
-                            objectClass = ObjectClasses.PermissionPolicy;
+                            objectClass = ObjectClasses.Policy;
                         }
                         else if (emsObj.TypeNames.Any(s => s.EndsWith("OrganizationalUnit")))
                         {
@@ -291,7 +291,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                             }
                             else
                             {
-                                objectClass = ObjectClasses.OrganizationalUnit;
+                                objectClass = ObjectClasses.OrganizationUnit;
                             }
                         }
 

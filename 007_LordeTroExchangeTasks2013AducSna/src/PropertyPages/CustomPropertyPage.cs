@@ -33,13 +33,13 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.PropertyPages
     /// </summary>
     public IExchangeObject RefreshObjectProperties()
     {
-      if (_aducObject == null || _aducObject.RecipientDisplayType == RecipientType.Invalid)
+      if (_aducObject == null || _aducObject.RecipientDisplayType == RecipientType.Unknown)
       {
         return null;
       }
 
       var command = new CmdletCommand(_aducObject.Id, "Get-SingleRecipient", "Get-SingleRecipient", ExchangeTasks.Properties.Settings.Default.ExchangeVersion);
-      var results = _exchangeConnection.RunCmdlet(command, addConnectionParam: true, user: null);
+      var results = _exchangeConnection.RunCmdlet(command, checkConnection: true, instanceId: null);
 
       foreach (var r in results)
       {
@@ -100,7 +100,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.PropertyPages
     {
       // The control is asked to apply only when Dirty. An Error result returns false, which
       // refuses the apply.
-      if (Dirty && _control.ApplyChanges() == NotifyResult.Error)
+      if (Dirty && _control.ApplyChanges() == NotifyResult.Invalid)
       {
         return false;
       }

@@ -59,8 +59,8 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.UserControls
       // user-configurable. Every other setting leaves it disabled. The licence result is passed to
       // each policy lookup.
       var policyEnabled = GroupPolicy.CheckPolicySetting(isLicensed, @"\Tasks", "Enable Tasks Engine")
-        == GroupPolicySettings.GroupPolicyControlled_Enabled || GroupPolicy.CheckPolicySetting(isLicensed, @"\Tasks", "Enable Tasks Engine")
-        == GroupPolicySettings.GroupPolicyControlled_UserConfigurable;
+        == GroupPolicySettings.Enabled || GroupPolicy.CheckPolicySetting(isLicensed, @"\Tasks", "Enable Tasks Engine")
+        == GroupPolicySettings.NotConfigured;
 
       buttonExchangeTasks.Enabled = policyEnabled;
 
@@ -89,7 +89,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.UserControls
       // propagating into the console.
       try
       {
-        var taskForm = new CustomTasksForm(TaskScope.Objects, "", _selectedObjects, _exchangeConnection, _appHost, "", true, null);
+        var taskForm = new CustomTasksForm(TaskScope.Recipient, "", _selectedObjects, _exchangeConnection, _appHost, "", true, null);
         taskForm.ShowDialog();
       }
       catch (Exception ex)

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 
+using LordeTro.ExchangeTasks;
 using LordeTro.ExchangeTasks.Forms;
 using LordeTro.ExchangeTasks.Interfaces;
 using LordeTro.Forms.Models;
@@ -27,7 +28,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.UserControls
     private Label labelSelectedObjectsCountTitle;
     private Label labelSelectedObjectsCountValue;
     private DataGridView dgvSelectedObjects;
-    private Forms.UserControls.DataGridViewObjectType.DataGridViewObjectTypeColumn ObjectTypeIconColumn;
+    private global::LordeTro.Forms.UserControls.DataGridViewObjectType.DataGridViewObjectTypeColumn ObjectTypeIconColumn;
     private DataGridViewTextBoxColumn ObjectTypeNameColumn;
     private DataGridViewTextBoxColumn DnColumn;
 
@@ -94,7 +95,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.UserControls
       labelSelectedObjectsCountTitle = new Label();
       labelSelectedObjectsCountValue = new Label();
       dgvSelectedObjects = new DataGridView();
-      ObjectTypeIconColumn = new Forms.UserControls.DataGridViewObjectType.DataGridViewObjectTypeColumn();
+      ObjectTypeIconColumn = new global::LordeTro.Forms.UserControls.DataGridViewObjectType.DataGridViewObjectTypeColumn();
       ObjectTypeNameColumn = new DataGridViewTextBoxColumn();
       DnColumn = new DataGridViewTextBoxColumn();
       ((System.ComponentModel.ISupportInitialize)dgvSelectedObjects).BeginInit();

@@ -19,7 +19,7 @@ namespace LordeTro.XtraBanner.CpServiceHost.Classes
 
                 Properties.Settings.Default.Reload();
 
-                _unifiedSignatureClient.UnifiedSignatureClientType = UnifiedSignatureServiceClientType.ExportAgentHost;
+                _unifiedSignatureClient.UnifiedSignatureClientType = UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient;
                 _unifiedSignatureClient.UnifiedSignatureClientName = "Unified Signature Service Windows Service Host";
                 _unifiedSignatureClient.UnifiedSignatureClientServiceAddress = Properties.Settings.Default.UnifiedSignatureServiceAddress;
                 _unifiedSignatureClient.UnifiedSignatureClientServicePort = Properties.Settings.Default.UnifiedSignatureServicePort;

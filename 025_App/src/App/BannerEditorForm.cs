@@ -2,8 +2,10 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using LordeTro.Mmc;
+using LordeTro.Shared.Infrastructure;
 using LordeTro.XtraBanner.Common;
 using LordeTro.XtraBanner.Common.Models.Campaigns;
+using Properties = LordeTro.XtraBanner.MMC.Properties;
 
 namespace App
 {
@@ -98,24 +100,24 @@ namespace App
                             {
                                 var imageBanner = (ImageBanner)banner;
                                 form.optImage.Checked = true;
-                                form.lblImagePath.Text = imageBanner.OriginalPath;
+                                form.lblImagePath.Text = imageBanner.FileLocation;
                                 // Tag holds the full path used for upload and for the returned
                                 // banner. Text is only displayed, with ellipsis, and is what the
                                 // empty check tests.
-                                form.lblImagePath.Tag = imageBanner.OriginalPath;
-                                form.txtImageUrl.Text = imageBanner.Url;
-                                form.m_image = imageBanner.ImageName;
+                                form.lblImagePath.Tag = imageBanner.FileLocation;
+                                form.txtImageUrl.Text = imageBanner.Link;
+                                form.m_image = imageBanner.FileName;
                             }
                             else if (banner is TextBanner)
                             {
                                 var textBanner = (TextBanner)banner;
                                 form.optText.Checked = true;
-                                form.txtTop.Text = textBanner.Top;
-                                form.txtBottom.Text = textBanner.Bottom;
-                                form.txtExpanded.Text = textBanner.Expanded;
-                                form.txtTextUrl.Text = textBanner.Url;
+                                form.txtTop.Text = textBanner.Title;
+                                form.txtBottom.Text = textBanner.Line1;
+                                form.txtExpanded.Text = textBanner.Line2;
+                                form.txtTextUrl.Text = textBanner.Link;
                             }
-                            form.chbUpdated.Checked = banner.Updated;
+                            form.chbUpdated.Checked = banner.HidePoweredBy;
                         }
                     }
                     // ValidateForm needs the position for the upload, so it must be set before
@@ -150,7 +152,7 @@ namespace App
             catch (Exception ex)
             {
                 // Any failure is logged and reported to the caller as null, the same as a cancel.
-                SnapInLogs.Exception(SnapInLogs.MethodName, ex, "Error while editing the balloon banner.");
+                Logger.Instance.WriteException(ex, "Error while editing the balloon banner.");
             }
             return null;
         }
@@ -305,7 +307,7 @@ namespace App
             catch (Exception ex)
             {
                 // An exception during validation counts as invalid, so the dialog stays open.
-                SnapInLogs.Exception(SnapInLogs.MethodName, ex, "Error while validating the balloon banner.");
+                Logger.Instance.WriteException(ex, "Error while validating the balloon banner.");
                 return false;
             }
         }
@@ -356,7 +358,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                SnapInLogs.Exception(SnapInLogs.MethodName, ex, "Error while selecting the balloon image.");
+                Logger.Instance.WriteException(ex, "Error while selecting the balloon image.");
             }
         }
 

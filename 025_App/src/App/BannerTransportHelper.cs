@@ -2,6 +2,9 @@ using App;
 using System;
 using System.Windows.Forms;
 using LordeTro.Shared.Infrastructure;
+using LordeTro.Shared.Domain.Helpers;
+using LordeTro.XtraBanner.MMC.Models;
+using LordeTro.XtraBanner.MMC.Properties;
 
 namespace App
 {
@@ -54,7 +57,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger logger = ULog.Logger;
+                Logger logger = Logger.Instance;
                 string[] array = new string[6];
                 array[0] = "ListHelper.";
                 array[1] = ex.Message;
@@ -62,7 +65,7 @@ namespace App
                 array[3] = ex.StackTrace;
                 array[4] = "  ";
                 array[5] = ex.Source;
-                logger.Log(ULog.FormatLog(array), EventSeverity.Error);
+                logger.WriteToLogFile(string.Concat(array), EventSeverity.Error);
                 // Any exception during the scan is logged and reported as "no duplicate", so a
                 // failed check never blocks the caller.
                 return false;
@@ -73,40 +76,33 @@ namespace App
         {
             try
             {
-                CryptHelper.GuardFileIntegrity(ULog.Logger, "  ", EventSeverity.Information);
-                new Registry().Load();
-                if (string.IsNullOrEmpty(new Registry().CheckIntegrity()))
-                {
-                    HelperMethods.Log(Formatter.SetMemoryInfo("IsImagesEnough", "Registry integrity checking", "HashStr Value", "  "));
-                }
-                else
-                {
-                    HelperMethods.Log(Formatter.SetMemoryInfo("IsImagesEnough", "Registry integrity checking", new Registry().CheckIntegrity(), (object)new Registry().Port));
-                }
-                CryptHelper.GuardFileIntegrity(ULog.Logger, string.Concat("About to check registry", BannerTransportHelper.EndPointAddress), EventSeverity.Information);
-                // The form is shown only when no address is set; the check below still runs with
-                // whatever EndPointAddress holds afterwards.
+                // The file and registry integrity checks (CryptHelper, Registry.CheckIntegrity) only
+                // logged; the connection settings are the snap-in's settings.
+                Settings.Default.Reload();
+                Logger.Instance.WriteToLogFile(string.Concat("About to check registry", BannerTransportHelper.EndPointAddress), EventSeverity.Information);
+                // When no address is set it is made from the saved settings (the connection form,
+                // out of the build, made it there); the check below runs with that address.
                 if (string.IsNullOrEmpty(BannerTransportHelper.EndPointAddress))
                 {
-                    new ConfigurationPointForm();
+                    BannerTransportHelper.EndPointAddress = string.Format(EndPointAddressFormat, "net.tcp", Settings.Default.CpHost, Settings.Default.CpPort);
                 }
                 string serverName = string.Empty;
                 // A failed ServerName lookup is swallowed, leaving serverName empty rather than
                 // aborting initialization.
                 try
                 {
-                    serverName = HelperMethods.GetSetting("ServerName");
+                    serverName = CredManUtils.ReadCred(Settings.Default.CpHost);
                 }
                 catch
                 {
                 }
                 // Returns true only when SignHelper returns null; any non-null result counts as
                 // failure. Without UseCredentials the machine and server names are passed as null.
-                return (new Registry().UseCredentials ? ApplicationHelper.SignHelper(BannerTransportHelper.EndPointAddress, new Registry().MachineName, serverName) : ApplicationHelper.SignHelper(BannerTransportHelper.EndPointAddress, null, null)) == null;
+                return (Settings.Default.CpUseAltCred ? ConfigurationPointProxy.OpenTransportRulesService(BannerTransportHelper.EndPointAddress, Settings.Default.CpUser, serverName) : ConfigurationPointProxy.OpenTransportRulesService(BannerTransportHelper.EndPointAddress, null, null)) == null;
             }
             catch (Exception ex)
             {
-                Logger logger = ULog.Logger;
+                Logger logger = Logger.Instance;
                 string[] array = new string[6];
                 array[0] = "ApplicationException.";
                 array[1] = ex.Message;
@@ -114,7 +110,7 @@ namespace App
                 array[3] = ex.StackTrace;
                 array[4] = "  ";
                 array[5] = ex.Source;
-                logger.Log(ULog.FormatLog(array), EventSeverity.Error);
+                logger.WriteToLogFile(string.Concat(array), EventSeverity.Error);
                 return false;
             }
         }
@@ -123,12 +119,12 @@ namespace App
         {
             try
             {
-                HelperMethods.Log(hashStr);
-                return ApplicationHelper.SignHelper(hashStr, machineName, serverName);
+                Logger.Instance.WriteToLogFile(hashStr);
+                return ConfigurationPointProxy.OpenTransportRulesService(hashStr, machineName, serverName);
             }
             catch (Exception ex)
             {
-                Logger logger = ULog.Logger;
+                Logger logger = Logger.Instance;
                 string[] array = new string[6];
                 array[0] = "ApplicationException.";
                 array[1] = ex.Message;
@@ -136,7 +132,7 @@ namespace App
                 array[3] = ex.StackTrace;
                 array[4] = "  ";
                 array[5] = ex.Source;
-                logger.Log(ULog.FormatLog(array), EventSeverity.Error);
+                logger.WriteToLogFile(string.Concat(array), EventSeverity.Error);
                 // On failure the stack trace is returned in place of the SignHelper result, so
                 // callers cannot tell the two apart by type.
                 return ex.StackTrace;

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 using Microsoft.ManagementConsole;
-using LordeTro.Forms.Common;
 using LordeTro.Shared.Infrastructure;
 using LordeTro.XtraBanner.Common;
 using LordeTro.XtraBanner.MMC.MMC;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using LordeTro.Shared.Infrastructure.Classes;
+using LordeTro.XtraBanner.MMC.Models;
 using LordeTro.Shared.Infrastructure.Interfaces;
 using LordeTro.Shared.Infrastructure.Models;
 
@@ -15,29 +15,29 @@ namespace App
         {
             // A null, empty or whitespace-only name is treated as the default module.
             moduleName = string.IsNullOrWhiteSpace(moduleName) ? "LordeTro.XtraBanner.Core" : moduleName;
-            return LicenseRegistry.Instance.ValidateLicense(moduleName);
+            return ConfigurationPointProxy.ClientProxy.IsLicenseValidated(moduleName);
         }
 
         public IEnumerable<LicenseUnit> GetLicensedUnits(string moduleName)
         {
             moduleName = string.IsNullOrWhiteSpace(moduleName) ? "LordeTro.XtraBanner.Core" : moduleName;
-            return LicenseRegistry.Instance.GetLicenseInfo(moduleName).Units;
+            return ConfigurationPointProxy.ClientProxy.GetLicenseInfo(moduleName).LicenseUnits;
         }
 
         public LicenseInfo GetLicenseInfo(string moduleName)
         {
             moduleName = string.IsNullOrWhiteSpace(moduleName) ? "LordeTro.XtraBanner.Core" : moduleName;
-            return LicenseRegistry.Instance.GetLicenseInfo(moduleName);
+            return ConfigurationPointProxy.ClientProxy.GetLicenseInfo(moduleName);
         }
 
         public IDictionary<string, LicenseInfo> GetAllLicensesInfo()
         {
-            return LicenseRegistry.Instance.GetAllLicensesInfo();
+            return ConfigurationPointProxy.ClientProxy.GetAllLicensesInfo();
         }
 
         public LicenseInfo ReplaceLicense(string licenseCodeOrSerial)
         {
-            return LicenseRegistry.Instance.ReplaceLicense(licenseCodeOrSerial);
+            return ConfigurationPointProxy.ClientProxy.ReplaceLicense(licenseCodeOrSerial);
 
         }
 
@@ -46,7 +46,7 @@ namespace App
         /// </summary>
         public string RemoveLicense(string moduleName)
         {
-            var result = LicenseRegistry.Instance.RemoveLicense(moduleName);
+            var result = ConfigurationPointProxy.ClientProxy.RemoveLicense(moduleName);
 
             // Turns an empty or whitespace-only registry result into null, so callers only have to
             // check for null.
@@ -55,7 +55,7 @@ namespace App
         
         public string GetMachineCode()
         {
-            return LicenseRegistry.Instance.GetMachineCode();
+            return ConfigurationPointProxy.ClientProxy.GetMachineCode();
         }
     }
 }

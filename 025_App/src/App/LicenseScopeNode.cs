@@ -30,7 +30,7 @@ namespace App
         internal LicenseScopeNode()
         {
             var version = Assembly.GetExecutingAssembly().GetName().Version;
-            var name = AppNameHelper.Name;
+            var name = LocalizedResources.PRODUCT_NAME;
             var description = Resources.PluginDescription;
 
             var modules = new List<LicenseModule>();
@@ -39,7 +39,7 @@ namespace App
             modules.Add(new LicenseModule { Name = Resources.XTBLicenseAdvancedReporting, DisplayName = Resources.XTBLicenseAdvancedReporting });
 
             _productInfo = new ProductInfo(version, name, description, null, modules, "", Resources.ProductIdentifier);
-            DisplayName = AppNameHelper.Name;
+            DisplayName = LocalizedResources.PRODUCT_NAME;
         }
 
 
@@ -54,15 +54,15 @@ namespace App
             status.ReportProgress(0, 4, Resources.ConnectingToWebServices);
             try
             {
-                LordeTroToolkitHelper.Connection.SetConnectionOptions();
+                Settings.Default.Reload();
                 // Existing children are dropped before either connect path runs, so a failed
                 // connection never leaves stale site nodes.
                 Children.Clear();
                 // When already connected but no web-services host name is set, the connection
                 // dialog is shown first; otherwise the nodes are loaded directly with the stored
                 // settings.
-                if (LordeTroToolkitHelper.Connection.IsConnected &&
-                    string.IsNullOrEmpty(LordeTroToolkitHelper.Connection.WebServicesHostName))
+                if (ConfigurationPointProxy.VerifyConfigurationPoint() &&
+                    string.IsNullOrEmpty(Settings.Default.CpHost))
                 {
                     UpdateChildNodes(status);
                 }
@@ -73,10 +73,10 @@ namespace App
             }
             catch (Exception x)
             {
-                Logger.Instance.Debug(string.Concat(new[]
+                Logger.Instance.WriteToLogFile(string.Concat(new[]
                 {
                     @"OnExpand", x.Source, Resources.LogMessageSeparator, x.Message, Resources.LogStackTraceSeparator, x.StackTrace
-                }));
+                }), EventSeverity.Debug);
                 Close();
             }
 
@@ -121,10 +121,10 @@ namespace App
             }
             catch (Exception x)
             {
-                Logger.Instance.Debug(string.Concat(new[]
+                Logger.Instance.WriteToLogFile(string.Concat(new[]
                 {
                     @"OnSyncAction", x.Source, Resources.LogMessageSeparator, x.Message, Resources.LogStackTraceSeparator, x.StackTrace
-                }));
+                }), EventSeverity.Debug);
                 // Any failure in an action handler leaves the node in the "not connected" view
                 // rather than surfacing the exception to the console.
                 ShowEmptyView();
@@ -158,9 +158,8 @@ namespace App
             // types are ignored.
             switch (type)
             {
-                case NotificationType.Added:
-                case NotificationType.Updated:
-                case NotificationType.Removed:
+                case NotificationType.GlobalConfigurationChange:
+                case NotificationType.ApplicationLicenseChange:
                     break;
                 default:
                     return;
@@ -223,9 +222,9 @@ namespace App
                     // items.
                     Close();
 
-                    var permissions = Data.Resource.Instance.GlobalPermissions;
+                    var permissions = ConfigurationPointProxy.ClientProxy.GlobalPermissions;
 
-                    if (permissions.Contains(GlobalPermission.ClientCacheMonitoring))
+                    if (permissions.Contains(GlobalPermission.ShowConnections))
                     {
                         ActionsPaneItems.Add(new SyncAction(ActionTags.ClientInformation + Resources.ActionEllipsis,
                                                             Resources.ClientInformationDescription,
@@ -233,7 +232,7 @@ namespace App
                                                             ActionTags.ClientInformation));
                     }
 
-                    if (permissions.Contains(GlobalPermission.GeneralSettings))
+                    if (permissions.Contains(GlobalPermission.ShowGlobalConfig))
                     {
                         ActionsPaneItems.Add(new SyncAction(ActionTags.SecuritySettings + Resources.ActionEllipsis,
                                                             Resources.SecuritySettingsDescription,
@@ -256,13 +255,13 @@ namespace App
                         status.ReportProgress(2, 4, Resources.LoadingLicense);
                     }
 
-                    var license = Data.Resource.Instance.GetLicense(Resources.XTBLicenseAdvancedCampaign);
+                    var license = ConfigurationPointProxy.ClientProxy.GetLicenseInfo(Resources.XTBLicenseAdvancedCampaign);
                     if (license != null)
                     {
                         // An evaluation license must be renewed before sites are loaded; if the
                         // renewal dialog is not confirmed with OK the node keeps its actions but
                         // shows no sites.
-                        if (license.IsEvalLicense && !RenewEvaluation())
+                        if (license.IsEvaluationLicense && !RenewEvaluation())
                         {
                             return true;
                         }
@@ -273,7 +272,7 @@ namespace App
                         status.ReportProgress(3, 4, Resources.LoadingSites);
                     }
 
-                    var response = Data.Resource.Instance.Sites;
+                    var response = ConfigurationPointProxy.ClientProxy.GetSites();
                     var sites = response as IEnumerable<Site>;
                     // A null response and one that is not a site sequence (for example an error
                     // value) are treated the same, as "not connected".
@@ -283,7 +282,7 @@ namespace App
                         return true;
                     }
 
-                    DisplayName = string.Format(Resources.ServerDisplayName, AppNameHelper.Name, LordeTroToolkitHelper.Connection.ServerName);
+                    DisplayName = string.Format(Resources.ServerDisplayName, LocalizedResources.PRODUCT_NAME, Settings.Default.CpHost);
                     Children.Clear();
 
                     // Create a sites scope nodes for each site
@@ -297,6 +296,7 @@ namespace App
                         formView.ViewType = typeof(CampaignInfoFormView);
                         formView.ControlType = typeof(CampaignInfoFormControl);
                         formView.Tag = site.Id;
+                        scopeNode.LanguageIndependentName = site.Id;
 
                         scopeNode.ViewDescriptions.Clear();
                         scopeNode.ViewDescriptions.Add(formView);
@@ -310,7 +310,7 @@ namespace App
                                 site.Id,
                                 site.Name,
                                 _productInfo,
-                                site.Url,
+                                site.Status,
                                 type);
                             scopeNode.Children.Add(node);
                         }
@@ -328,19 +328,19 @@ namespace App
                 // Fault and communication errors are shown to the user; any other exception is
                 // only logged, and all three return false so the caller falls back to the Connect
                 // action.
-                Logger.Instance.Write(ActionText.WebServicesSeemsToBeDown + x.Message, EventSeverity.Error);
+                Logger.Instance.WriteToLogFile(ActionText.WebServicesSeemsToBeDown + x.Message, EventSeverity.Error);
                 ShowInConsole(x.Message, MessageBoxIcon.Exclamation);
                 return false;
             }
             catch (CommunicationException x)
             {
-                Logger.Instance.Write(ActionText.WebServicesSeemsToBeDown + x.Message, EventSeverity.Error);
+                Logger.Instance.WriteToLogFile(ActionText.WebServicesSeemsToBeDown + x.Message, EventSeverity.Error);
                 ShowInConsole(x.Message, MessageBoxIcon.Exclamation);
                 return false;
             }
             catch (Exception x)
             {
-                Logger.Instance.Error(x, ActionText.WebServicesConnectionProblem);
+                Logger.Instance.WriteException(x, ActionText.WebServicesConnectionProblem);
                 return false;
             }
             return true;
@@ -349,10 +349,10 @@ namespace App
         internal void ShowEmptyView()
         {
             Children.Clear();
-            DisplayName = string.Concat(AppNameHelper.Name, Resources.NotConnectedSuffix);
+            DisplayName = string.Concat(LocalizedResources.PRODUCT_NAME, Resources.NotConnectedSuffix);
 
             var messageView = new MessageViewDescription();
-            messageView.DisplayName = AppNameHelper.Name;
+            messageView.DisplayName = LocalizedResources.PRODUCT_NAME;
             messageView.Title = Resources.EmptyViewTitle;
             messageView.BodyText = Resources.EmptyViewText;
             messageView.IconId = MessageViewIcon.Information;
@@ -367,7 +367,7 @@ namespace App
             // An empty or null message is replaced by a generic error text so the dialog is never
             // blank.
             mesageBox.Text = !string.IsNullOrEmpty(message) ? message : Resources.UnknownError;
-            mesageBox.Caption = AppNameHelper.Name;
+            mesageBox.Caption = LocalizedResources.PRODUCT_NAME;
             mesageBox.Buttons = MessageBoxButtons.OK;
             mesageBox.Icon = icon;
             mesageBox.DefaultButton = MessageBoxDefaultButton.Button1;
@@ -376,14 +376,14 @@ namespace App
 
         internal void ShowLicenseError()
         {
-            Logger.Instance.WriteEvent(Resources.InvalidLicense, EventSeverity.Error, 1);
-            Logger.Instance.Write(Resources.InvalidLicense, EventSeverity.Error);
+            Logger.Instance.WriteToEventViewer(Resources.InvalidLicense, EventSeverity.Error, 1);
+            Logger.Instance.WriteToLogFile(Resources.InvalidLicense, EventSeverity.Error);
             ShowInConsole(Resources.InvalidLicenseMessage, MessageBoxIcon.Error);
         }
 
         private void UpdateChildNodes(AsyncStatus status)
         {
-            var connectForm = new ConfigurationPointForm();
+            var connectForm = HiddenTableForms.Create("ConfigurationPointForm");
             if (SnapIn.Console.ShowDialog(connectForm) == DialogResult.OK)
             {
                 if (UpdateNodes(status))
@@ -397,7 +397,7 @@ namespace App
 
         void ApplyGeneralSettings()
         {
-            var response = Data.Resource.Instance.GetGlobalConfig(true);
+            var response = ConfigurationPointProxy.ClientProxy.GetGlobalConfig(true);
 
             // GetGlobalConfig returns either a GlobalConfig or an error value whose text is shown
             // to the user.
@@ -407,29 +407,29 @@ namespace App
                 return;
             }
 
-            var license = Data.Resource.Instance.GetLicense(Resources.XTBLicenseAdvancedCampaign);
+            var license = ConfigurationPointProxy.ClientProxy.GetLicenseInfo(Resources.XTBLicenseAdvancedCampaign);
 
             // Settings cannot be edited without a sites unit on the campaign license, because its
             // quantity caps the number of sites the form allows.
-            if (license == null || license.Units == null ||
-                !license.Units.Any(unit => unit.Name == Resources.SitesLicenseUnitName))
+            if (license == null || license.LicenseUnits == null ||
+                !license.LicenseUnits.Any(unit => unit.Name == Resources.SitesLicenseUnitName))
             {
                 ShowInConsole(Resources.NoSiteLicense, MessageBoxIcon.Exclamation);
                 return;
             }
 
-            var maxSites = license.Units.First(unit => unit.Name == Resources.SitesLicenseUnitName).Quantity;
+            var maxSites = license.LicenseUnits.First(unit => unit.Name == Resources.SitesLicenseUnitName).QuantityLicensed;
             var globalConfig = (GlobalConfig)response;
             // The form opens read-only when the user lacks the GeneralSettings permission,
             // although the action itself is only offered to users who have it.
-            var readOnly = !Data.Resource.Instance.GlobalPermissions.Contains(GlobalPermission.GeneralSettings);
+            var readOnly = !ConfigurationPointProxy.ClientProxy.GlobalPermissions.Contains(GlobalPermission.ModifyGlobalConfig);
 
             var settingsForm = new SiteSettingsForm(globalConfig, maxSites, readOnly);
 
             if (SnapIn.Console.ShowDialog(settingsForm) == DialogResult.OK)
             {
-                var globalConfiguration = settingsForm.GlobalConfig;
-                var message = Data.Resource.Instance.PersistData(globalConfiguration);
+                var globalConfiguration = settingsForm.ConfigData;
+                var message = ConfigurationPointProxy.ClientProxy.SetGlobalConfig(globalConfiguration);
 
                 // PersistData reports success with an empty string; any other text is an error
                 // shown to the user.
@@ -446,7 +446,7 @@ namespace App
 
         void ApplySecuritySettings()
         {
-            var response = Data.Resource.Instance.GetGlobalConfig(true);
+            var response = ConfigurationPointProxy.ClientProxy.GetGlobalConfig(true);
 
             // Unlike the general settings path, only a string response counts as an error here;
             // any other non-GlobalConfig value would fail the cast below.
@@ -466,13 +466,13 @@ namespace App
 
             // Editing security needs its own SecuritySettings permission, separate from the
             // GeneralSettings permission that makes this action visible.
-            var readOnly = !Data.Resource.Instance.GlobalPermissions.Contains(GlobalPermission.SecuritySettings);
+            var readOnly = !ConfigurationPointProxy.ClientProxy.GlobalPermissions.Contains(GlobalPermission.ModifyPermissions);
             var securityForm = new SecurityPermissionsForm(globalConfig.Security, readOnly);
 
             if (SnapIn.Console.ShowDialog(securityForm) == DialogResult.OK)
             {
-                GlobalSecurityConfiguration globalSecurity = securityForm.GlobalSecurity;
-                var message = Data.Resource.Instance.PersistData(globalSecurity);
+                GlobalSecurityConfiguration globalSecurity = securityForm.SecurityConfig;
+                var message = ConfigurationPointProxy.ClientProxy.SetGlobalSecurity(globalSecurity);
 
                 if (message != string.Empty)
                 {
@@ -483,60 +483,60 @@ namespace App
 
         void SpliteConnect(string filter = "")
         {
-            if (!Data.Resource.Instance.UpdateEnabled(Resources.XTBLicenseAdvancedCampaign))
+            if (!ConfigurationPointProxy.ClientProxy.IsLicenseValidated(Resources.XTBLicenseAdvancedCampaign))
             {
                 ShowLicenseError();
                 return;
             }
 
-            IEnumerable<ClientInfo> sites = Data.Resource.Instance.GetSites(filter);
+            IEnumerable<ClientInfo> sites = ConfigurationPointProxy.ClientProxy.GetConnectedAgents(filter);
 
             if (sites != null)
             {
                 // The first client carrying a non-empty status is treated as an error report from
                 // the server: its text is shown and the list dialog is skipped.
-                var site = sites.FirstOrDefault(i => !i.Status.Equals(string.Empty));
+                var site = sites.FirstOrDefault(i => i.ClientType == ClientType.Error);
 
                 if (site != null)
                 {
-                    ShowInConsole(site.Status, MessageBoxIcon.Information);
+                    ShowInConsole(site.UserName, MessageBoxIcon.Information);
                     sites = null;
                 }
             }
 
             if (sites != null)
             {
-                var clientInfoForm = new ClientInfoForm(sites);
+                var clientInfoForm = HiddenTableForms.Create("ClientInfoForm");
                 var result = SnapIn.Console.ShowDialog(clientInfoForm);
             }
         }
 
         bool RenewEvaluation()
         {
-            Logger.Instance.Write(Resources.RenewLicenseStarted, EventSeverity.Information);
+            Logger.Instance.WriteToLogFile(Resources.RenewLicenseStarted, EventSeverity.Information);
 
             var licenseManager = new LicenseManager();
 
             // A fresh LicenseManager must find the campaign license locally; without it the
             // product installation is considered broken and renewal stops.
-            if (licenseManager.GetLicense(Resources.XTBLicenseAdvancedCampaign) == null)
+            if (licenseManager.GetLicenseInfo(Resources.XTBLicenseAdvancedCampaign) == null)
             {
                 ShowInConsole(Resources.InvalidProductConfigurationPleaseReinstall, MessageBoxIcon.Exclamation);
                 return false;
             }
 
-            Logger.Instance.Write(string.Format(Resources.RenewLicenseFound, Resources.XTBLicenseAdvancedCampaign), EventSeverity.Information);
+            Logger.Instance.WriteToLogFile(string.Format(Resources.RenewLicenseFound, Resources.XTBLicenseAdvancedCampaign), EventSeverity.Information);
 
-            var userInteraction = new MmcUserInteraction(SnapIn.Console, AppNameHelper.Name, Resources.ProductIcon);
+            var userInteraction = new MmcUserInteraction(SnapIn.Console, LocalizedResources.PRODUCT_NAME, Resources.ProductIcon);
 
-            Logger.Instance.Write(Resources.RenewLicenseInteractionCreated, EventSeverity.Information);
+            Logger.Instance.WriteToLogFile(Resources.RenewLicenseInteractionCreated, EventSeverity.Information);
 
-            var readOnly = !Data.Resource.Instance.GlobalPermissions.Contains(GlobalPermission.ManageLicense);
+            var readOnly = !ConfigurationPointProxy.ClientProxy.GlobalPermissions.Contains(GlobalPermission.SetLicense);
 
-            Logger.Instance.Write(string.Format(Resources.RenewLicenseReadOnly, readOnly), EventSeverity.Information);
+            Logger.Instance.WriteToLogFile(string.Format(Resources.RenewLicenseReadOnly, readOnly), EventSeverity.Information);
 
             var renewLicense = new LicensingForm(licenseManager, _productInfo, userInteraction, readOnly);
-            Logger.Instance.Write(Resources.RenewLicenseFormCreated, EventSeverity.Information);
+            Logger.Instance.WriteToLogFile(Resources.RenewLicenseFormCreated, EventSeverity.Information);
 
             var result = SnapIn.Console.ShowDialog(renewLicense);
 

@@ -4,7 +4,8 @@ using System.Linq;
 using LordeTro.Shared.Domain;
 using LordeTro.Shared.Domain.Interfaces;
 using LordeTro.Shared.Domain.Models.ObjectSearchers;
-using LordeTro.Shared.Infrastructure.Classes;
+using LordeTro.Shared.Infrastructure;
+using LordeTro.XtraBanner.MMC.Models;
 using LordeTro.Signatures.Common.Classes;
 
 namespace App
@@ -86,7 +87,7 @@ namespace App
                 _addSearchResultsDelegate = addSearchResultsDelegate;
                 
                 Dictionary<string, DataSourceUserAttributes> dataSourcesInfo =
-                    LicenseRegistry.Instance.GetDataSourcesInfo(_scope, true).Result;
+                    ConfigurationPointProxy.ClientProxy.GetSignatureDataSourceAndStatus(_scope, true).DataSource;
                 
                 if (null == dataSourcesInfo || !dataSourcesInfo.Any())
                     return;
@@ -104,13 +105,11 @@ namespace App
                     }
 
                     var searchResult = new ObjectSearchResult();
-                    searchResult.ClassType = ObjectClasses.XtraBanner;
+                    searchResult.ClassType = ObjectClasses.User;
 
                     searchResult.SetObjectName(dataSource.Key);
                     
                     searchResult.SetFullName(dataSource.Key);
-
-                    searchResult.ConnectionId = dataSource.Value.ConnectionId;
 
                     IObjectSearchResult result = searchResult;
                     
@@ -146,7 +145,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                InternalTrace.WriteException(LoggerFactory.ErrorLogCategory, ex, Messages.SearchError);
+                Logger.Instance.WriteException(ex, Messages.SearchError);
             }
             finally
             {

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using LordeTro.Forms.Forms;
 using LordeTro.Forms.Interfaces;
 using LordeTro.Shared.Domain;
 using LordeTro.Shared.Domain.Interfaces;
@@ -275,7 +276,7 @@ namespace App
                 // the following label edit or selection actions.
                 this.RecipientsListView.SelectedItems.Clear();
 
-                int imageIndex = userType != UserType.User ? EmbeddedBinaryReader.ReadInt32(17196) : EmbeddedBinaryReader.ReadInt32(17200);
+                int imageIndex = userType != UserType.MailUser ? EmbeddedBinaryReader.ReadInt32(17196) : EmbeddedBinaryReader.ReadInt32(17200);
 
                 // Create the list view item.
                 var lvi = new ListViewItem();
@@ -308,7 +309,7 @@ namespace App
             {
                 // Failures are logged and swallowed, so a bad entry never closes the dialog or
                 // reaches the caller.
-                LoggerFactory.GetLogger().LogException(ex, EmbeddedStringReader.ReadInternedString(41434), EventSeverity.Error);
+                Logger.Instance.WriteException(ex, EmbeddedStringReader.ReadInternedString(41434), EventSeverity.Error);
             }
         }
 
@@ -319,7 +320,7 @@ namespace App
         /// <param name="e">The description of the event that has taken place.</param>
         private void AddUserButton_Click(object sender, EventArgs e)
         {
-            this.AddRecipient(UserType.User, Resources.NewUserName, EmbeddedBinaryReader.ReadInt32(17212) != 0);
+            this.AddRecipient(UserType.MailUser, Resources.NewUserName, EmbeddedBinaryReader.ReadInt32(17212) != 0);
         }
 
         /// <summary>
@@ -348,7 +349,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                LoggerFactory.GetLogger().LogException(ex, EmbeddedStringReader.ReadInternedString(41509), EventSeverity.Error);
+                Logger.Instance.WriteException(ex, EmbeddedStringReader.ReadInternedString(41509), EventSeverity.Error);
             }
         }
 
@@ -375,7 +376,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                LoggerFactory.GetLogger().LogException(ex, EmbeddedStringReader.ReadInternedString(41574), EventSeverity.Error);
+                Logger.Instance.WriteException(ex, EmbeddedStringReader.ReadInternedString(41574), EventSeverity.Error);
             }
         }
 
@@ -458,9 +459,9 @@ namespace App
                 {
                     // Items without a UserType tag fall back to User rather than failing the whole
                     // save.
-                    UserType userType = lvi.Tag is UserType ? (UserType)lvi.Tag : UserType.User;
+                    UserType userType = lvi.Tag is UserType ? (UserType)lvi.Tag : UserType.MailUser;
                     var recipient = new Recipient();
-                    recipient.Name = lvi.Text;
+                    recipient.Address = lvi.Text;
                     recipient.Type = userType;
 
                     this.recipients.Add(recipient);
@@ -473,7 +474,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                LoggerFactory.GetLogger().LogException(ex, EmbeddedStringReader.ReadInternedString(41643), EventSeverity.Error);
+                Logger.Instance.WriteException(ex, EmbeddedStringReader.ReadInternedString(41643), EventSeverity.Error);
             }
         }
 
@@ -499,7 +500,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                LoggerFactory.GetLogger().LogException(ex, EmbeddedStringReader.ReadInternedString(41704), EventSeverity.Error);
+                Logger.Instance.WriteException(ex, EmbeddedStringReader.ReadInternedString(41704), EventSeverity.Error);
             }
         }
 
@@ -541,17 +542,17 @@ namespace App
             this.searchResults = new List<IObjectSearchResult>();
             try
             {
-                // Existing names are read from the stored rule, not from this unsaved list view.
-                IEnumerable<string> existingNames = RuleRepository.Instance.GetRecipientNames(this.tableName);
+                // The directory scopes of the site the search may run in.
+                IEnumerable<string> existingNames = ConfigurationPointProxy.ClientProxy.GetSearchScopes(this.tableName);
 
-                var searcher = new RemoteObjectSearcher(EmbeddedBinaryReader.ReadInt32(17436) != 0, this.tableName, UniqueIdFormat.None, this.recipientTypes, string.Empty, EmbeddedBinaryReader.ReadInt32(17444));
+                var searcher = new RemoteObjectSearcher(EmbeddedBinaryReader.ReadInt32(17436) != 0, this.tableName, UniqueIdFormat.SmtpAddress, this.recipientTypes, string.Empty, EmbeddedBinaryReader.ReadInt32(17444));
 
-                this.searchResults.AddRange(RemoteObjectSearcher.FindRemoteObject(this, searcher, EmbeddedBinaryReader.ReadInt32(17448) != 0, existingNames));
+                this.searchResults.AddRange(ObjectSearchForm.GetObjects(this, searcher, EmbeddedBinaryReader.ReadInt32(17448) != 0, existingNames));
 
                 foreach (IObjectSearchResult searchResult in this.searchResults)
                 {
                     // Each result's object class decides the recipient type and its icon.
-                    UserType userType = UserTypeMapper.FromObjectClass(searchResult.ObjectClass);
+                    UserType userType = UserTypeMapper.FromObjectClass(searchResult.Type);
                     var lvi = new ListViewItem();
                     lvi.Text = searchResult.DisplayName;
                     lvi.Tag = userType;
@@ -567,7 +568,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                LoggerFactory.GetLogger().LogException(ex, EmbeddedStringReader.ReadInternedString(41923), EventSeverity.Error);
+                Logger.Instance.WriteException(ex, EmbeddedStringReader.ReadInternedString(41923), EventSeverity.Error);
             }
         }
 
@@ -583,7 +584,7 @@ namespace App
             foreach (Recipient r in this.recipients)
             {
                 var lvi = new ListViewItem();
-                lvi.Text = r.Name;
+                lvi.Text = r.Address;
                 lvi.ImageIndex = RecipientImages.GetImageIndex(r.Type);
                 lvi.Tag = r.Type;
 
@@ -666,7 +667,7 @@ namespace App
                     pastedCount += EmbeddedBinaryReader.ReadInt32(17496);
                     // The pasted text is processed at once as a finished label edit rather than
                     // opening an editor for each line. Every pasted line is added as a user.
-                    this.AddRecipient(UserType.User, fItem, EmbeddedBinaryReader.ReadInt32(17504) != 0);
+                    this.AddRecipient(UserType.MailUser, fItem, EmbeddedBinaryReader.ReadInt32(17504) != 0);
                 }
             }
 

@@ -9,7 +9,8 @@ using LordeTro.Exceptions;
 using LordeTro.Mmc;
 using LordeTro.XtraBanner.Common;
 using LordeTro.XtraBanner.Common.Models.Security;
-using LordeTro.XtraBanner.MMC.Common;
+using LordeTro.Forms.Forms;
+using LordeTro.XtraBanner.MMC.Models;
 using LordeTro.XtraBanner.MMC.Properties;
 using LordeTro.XtraBanner.MMC.ViewModels;
 
@@ -77,7 +78,7 @@ namespace App {
             if (isReadOnly) {
                 // Read-only mode disables every editing button and OK, so the dialog can only be
                 // closed by Cancel and ShowRuleDialog then returns null.
-                this.InitializeForm();
+                this.SetReadOnly();
                 buttonAddRole.Enabled = false;
                 buttonRemoveRole.Enabled = false;
                 buttonAddUser.Enabled = false;
@@ -104,7 +105,7 @@ namespace App {
                     return null;
                 }
             } catch (Exception ex) {
-                UserNotifier.NotifyError(VisionUser.GetUserName(), ex, Resources.RuleDescriptionLoadingError);
+                Logger.Instance.WriteException(ex, Resources.RuleDescriptionLoadingError);
                 return null;
             }
         }
@@ -128,7 +129,7 @@ namespace App {
             cbPermissions.Items.Clear();
             // Lists every RulePermission value and checks those the rule already holds.
             foreach (RulePermission rulePermission in Enum.GetValues(typeof (RulePermission))) {
-                int index = cbPermissions.Items.Add(new RulePermissionViewModel(rulePermission), ruleSecurityGroup.RulePermissions.Contains(rulePermission));
+                int index = cbPermissions.Items.Add(new RulePermissionViewModel(rulePermission), ruleSecurityGroup.Permissions.Contains(rulePermission));
             }
             cbPermissions.DisplayMember = EmbeddedStringReader.ReadInternedString(18331);
 
@@ -148,12 +149,12 @@ namespace App {
             RulePermission rulePermission = ((RulePermissionViewModel) cbPermissions.Items[e.Index]).Permission;
             if (e.NewValue == CheckState.Checked) {
                 // The Contains check keeps each permission in the rule at most once.
-                if (!ruleSecurityGroup.RulePermissions.Contains(rulePermission)) {
-                    ruleSecurityGroup.RulePermissions.Add(rulePermission);
+                if (!ruleSecurityGroup.Permissions.Contains(rulePermission)) {
+                    ruleSecurityGroup.Permissions.Add(rulePermission);
                 }
             }
-            else if(ruleSecurityGroup.RulePermissions.Contains(rulePermission)) {
-                bool isSuccess = ruleSecurityGroup.RulePermissions.Remove(rulePermission);
+            else if(ruleSecurityGroup.Permissions.Contains(rulePermission)) {
+                bool isSuccess = ruleSecurityGroup.Permissions.Remove(rulePermission);
             }
         }
 
@@ -202,27 +203,27 @@ namespace App {
                 return;
             }
             try {
-                IEnumerable<string> realms = SecurityRealmProvider.Instance.GetTrustedRealms(_realm);
+                IEnumerable<string> realms = ConfigurationPointProxy.ClientProxy.GetSearchScopes(_realm);
                 // The searcher and the trusted realms both come from this dialog's realm.
-                IObjectSearcher searcher = ObjectSearcherFactory.Create(true, _realm, UniqueIdFormat.Wildcard, null, "", 0);
-                foreach (IObjectSearchResult r in ObjectPickerDialog.ShowDialog(this, searcher, true, realms))
+                IObjectSearcher searcher = new RemoteObjectSearcher(true, _realm, UniqueIdFormat.DomainBackSlashLoginName, null, "", 0);
+                foreach (IObjectSearchResult r in ObjectSearchForm.GetObjects(this, searcher, true, realms))
                 {
-                    string memberEntryId = r.Identifier;
-                    string accountName = r.Name;
+                    string memberEntryId = r.Id;
+                    string accountName = r.DisplayName;
                     // Results with an empty identifier are skipped.
                     if (memberEntryId == string.Empty) {
                         continue;
                     }
                     // Members are matched by security identifier, so picking someone already in
                     // the rule adds nothing.
-                    if (ruleSecurityGroup.SecurityMembers.Any(x=> x.SecurityIdentifier == memberEntryId)) {
+                    if (ruleSecurityGroup.Members.Any(x=> x.Name == memberEntryId)) {
                         continue;
                     }
                     MemberType memberType;
                     // Any object type other than Organization or Group is stored as a User.
-                    if (r.ObjectType == ObjectType.Organization)
-                        memberType = MemberType.Organization;
-                    else if (r.ObjectType == ObjectType.Group)
+                    if (r.Type == ObjectClasses.OrganizationUnit)
+                        memberType = MemberType.DirectoryGroup;
+                    else if (r.Type == ObjectClasses.Group)
                         memberType = MemberType.Group;
                     else
                         memberType = MemberType.User;
@@ -233,7 +234,7 @@ namespace App {
             } catch (Exception ex) {
                 // A search failure is logged and shown, but the dialog stays open and members
                 // added before the failure are kept.
-                UserNotifier.NotifyCloudError(VisionUser.GetUserName(), ex, Resources.SelectUsersLoadError, EventSeverity.Error);
+                Logger.Instance.WriteException(ex, Resources.SelectUsersLoadError, EventSeverity.Error);
                 DialogResult dialogResult = MessageBox.Show(ex.Message, Resources.SelectUsersError, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
@@ -248,7 +249,7 @@ namespace App {
             }
             if (e.ColumnIndex == userImageColumn.Index) {
                 var securityMember = dataGridViewUsers.Rows[e.RowIndex].DataBoundItem as SecurityMember;
-                e.Value = SecurityMemberIcons.GetIcon(securityMember);
+                e.Value = MemberImages.GetImage(securityMember);
             }
         }
 
@@ -260,7 +261,7 @@ namespace App {
             List<RuleSecurityGroup> rules = RuleConfig;
             string emptyString = string.Empty;
             foreach (RuleSecurityGroup r in rules) {
-                if (!r.CheckEmpty(ref emptyString)) {
+                if (!r.IsValid(out emptyString)) {
                     DialogResult dialogResult = MessageBox.Show(this, emptyString, Resources.ValidatableMsg,
                             MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     return true;

@@ -77,11 +77,11 @@ namespace App {
 
                 // Set some scopenode properties.
                 switch (siteStatus) {
-                    case SiteStatus.Active: {
+                    case SiteStatus.Enrich: {
                             ImageIndex = (int)Images.Status;
                         }
                         break;
-                    case SiteStatus.Archived: {
+                    case SiteStatus.Ignore: {
                             ImageIndex = (int)Images.Status_Archived;
                         }
                         break;
@@ -99,8 +99,8 @@ namespace App {
                 // Add a UserControl as the selectrule formview for selecting rule.
                 var rulesSelectionFormViewDescription = new FormViewDescription();
                 rulesSelectionFormViewDescription.DisplayName = base.DisplayName;
-                rulesSelectionFormViewDescription.ViewType = typeof(RulesSelectionFormView);
-                rulesSelectionFormViewDescription.ControlType = typeof(RulesSelectionControl);
+                rulesSelectionFormViewDescription.ViewType = HiddenTableForms.ViewType("RulesSelectionFormView");
+                rulesSelectionFormViewDescription.ControlType = HiddenTableForms.ViewType("RulesSelectionControl");
                 FormViewDescription viewDescription = rulesSelectionFormViewDescription;
                 // Clearing first leaves the rule-selection form as the node's only view, which
                 // DefaultIndex 0 then selects.
@@ -111,7 +111,7 @@ namespace App {
 
             }
             catch (Exception ex) {
-                Logger.GetLogger().Error(string.Concat(new[] { Resources.ErrorInitializingScope, ex.Message, " Exception Trace : ", ex.StackTrace, " Source : ", ex.Source }));
+                Logger.Instance.WriteToLogFile(string.Concat(new[] { Resources.ErrorInitializingScope, ex.Message, " Exception Trace : ", ex.StackTrace, " Source : ", ex.Source }), EventSeverity.Error);
             }
         }
         #endregion
@@ -127,7 +127,7 @@ namespace App {
                 ((LicenseScopeNode)Parent).ShowEmptyView();
             }
             catch (Exception ex) {
-                Logger.GetLogger().Error(string.Concat(new[] { Resources.ErrorWhileSettingUpSelectRuleFormView, ex.Message, " Exception Trace : ", ex.StackTrace, " Source : ", ex.Source }));
+                Logger.Instance.WriteToLogFile(string.Concat(new[] { Resources.ErrorWhileSettingUpSelectRuleFormView, ex.Message, " Exception Trace : ", ex.StackTrace, " Source : ", ex.Source }), EventSeverity.Error);
             }
         }
     }

@@ -5,13 +5,14 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using LordeTro.Forms;
-using LordeTro.Infrastructure.Logging;
 using LordeTro.Mmc;
 using LordeTro.Shared.Domain;
 using LordeTro.Shared.Domain.Interfaces;
 using LordeTro.Shared.Infrastructure;
 using LordeTro.XtraBanner.Common;
 using LordeTro.XtraBanner.Common.Models.Security;
+using LordeTro.Forms.Forms;
+using LordeTro.XtraBanner.MMC.Models;
 using LordeTro.XtraBanner.MMC.Properties;
 using LordeTro.XtraBanner.MMC.ViewModels;
 
@@ -92,7 +93,7 @@ namespace App
 
             foreach (GlobalPermission value in Enum.GetValues(typeof(GlobalPermission)))
             {
-                listBoxValidations.Items.Add(new GlobalPermissionViewModel(value), group.ValidationPolicies.Contains(value));
+                listBoxValidations.Items.Add(new GlobalPermissionViewModel(value), group.Permissions.Contains(value));
             }
 
             listBoxValidations.DisplayMember = EmbeddedStringReader.ReadInternedString(18331);
@@ -111,7 +112,7 @@ namespace App
             if (group == null)
                 return;
 
-            var permission = ((GlobalPermissionViewModel)listBoxValidations.Items[e.Index]).PermissionValue;
+            var permission = ((GlobalPermissionViewModel)listBoxValidations.Items[e.Index]).Permission;
 
             if (permission == default(GlobalPermission))
             {
@@ -121,14 +122,14 @@ namespace App
 
             else if ((int)e.NewValue == EmbeddedBinaryReader.ReadInt32(2456))
             {
-                if (!(group.ValidationPolicies.Contains(permission)))
+                if (!(group.Permissions.Contains(permission)))
                 {
-                    group.ValidationPolicies.Add(permission);
+                    group.Permissions.Add(permission);
                 }
 
                 if ((int)permission == EmbeddedBinaryReader.ReadInt32(2460) || (int)permission == EmbeddedBinaryReader.ReadInt32(2464) || (int)permission == EmbeddedBinaryReader.ReadInt32(2468))
                 {
-                    if (!(group.ValidationPolicies.Contains((GlobalPermission)EmbeddedBinaryReader.ReadInt32(2472))))
+                    if (!(group.Permissions.Contains((GlobalPermission)EmbeddedBinaryReader.ReadInt32(2472))))
                     {
                         SetValidationPolicies((GlobalPermission)EmbeddedBinaryReader.ReadInt32(2476), EmbeddedBinaryReader.ReadInt32(2480) != 0);
                         return;
@@ -137,9 +138,9 @@ namespace App
             }
             else
             {
-                if (group.ValidationPolicies.Contains(permission))
+                if (group.Permissions.Contains(permission))
                 {
-                    group.ValidationPolicies.Remove(permission);
+                    group.Permissions.Remove(permission);
                 }
 
                 if ((int)permission == EmbeddedBinaryReader.ReadInt32(2484))
@@ -157,7 +158,7 @@ namespace App
             {
                 var permissionViewModel = listBoxValidations.Items[i] as GlobalPermissionViewModel;
 
-                if (permissionViewModel != null && permissionViewModel.PermissionValue == validationPermission)
+                if (permissionViewModel != null && permissionViewModel.Permission == validationPermission)
                 {
                     if (listBoxValidations.GetItemChecked(i) != checkedValue)
                     {
@@ -184,8 +185,8 @@ namespace App
         void Button2_Click(object sender, EventArgs e)
         {
             var group = new GlobalSecurityGroup(EmbeddedStringReader.ReadInternedString(18404));
-            group.ValidationPolicies.Add((GlobalPermission)EmbeddedBinaryReader.ReadInt32(2528));
-            group.ValidationPolicies.Add((GlobalPermission)EmbeddedBinaryReader.ReadInt32(2532));
+            group.Permissions.Add((GlobalPermission)EmbeddedBinaryReader.ReadInt32(2528));
+            group.Permissions.Add((GlobalPermission)EmbeddedBinaryReader.ReadInt32(2532));
 
             bindingSource1.Add(group);
         }
@@ -220,13 +221,13 @@ namespace App
 
             try
             {
-                IEnumerable<string> attributes = ObjectSearchSettings.Instance.GetAttributes("");
-                IObjectSearcher searcher = ObjectSearcherFactory.Create(EmbeddedBinaryReader.ReadInt32(2560) != 0, "", (UniqueIdFormat)EmbeddedBinaryReader.ReadInt32(2564), null, "", EmbeddedBinaryReader.ReadInt32(2568));
+                IEnumerable<string> attributes = ConfigurationPointProxy.ClientProxy.GetSearchScopes("");
+                IObjectSearcher searcher = new RemoteObjectSearcher(EmbeddedBinaryReader.ReadInt32(2560) != 0, "", (UniqueIdFormat)EmbeddedBinaryReader.ReadInt32(2564), null, "", EmbeddedBinaryReader.ReadInt32(2568));
 
-                foreach (IObjectSearchResult result in ObjectPicker.ShowDialog(this, searcher, EmbeddedBinaryReader.ReadInt32(2572) != 0, attributes))
+                foreach (IObjectSearchResult result in ObjectSearchForm.GetObjects(this, searcher, EmbeddedBinaryReader.ReadInt32(2572) != 0, attributes))
                 {
-                    string name = result.Name;
-                    string uniqueId = result.UniqueId;
+                    string name = result.DisplayName;
+                    string uniqueId = result.Id;
 
                     if (name != string.Empty)
                     {
@@ -234,11 +235,11 @@ namespace App
                         {
                             MemberType memberType;
 
-                            if ((int)result.ObjectClass == EmbeddedBinaryReader.ReadInt32(2576))
+                            if ((int)result.Type == EmbeddedBinaryReader.ReadInt32(2576))
                             {
                                 memberType = (MemberType)EmbeddedBinaryReader.ReadInt32(2580);
                             }
-                            else if ((int)result.ObjectClass == EmbeddedBinaryReader.ReadInt32(2584))
+                            else if ((int)result.Type == EmbeddedBinaryReader.ReadInt32(2584))
                             {
                                 memberType = (MemberType)EmbeddedBinaryReader.ReadInt32(2588);
                             }
@@ -255,7 +256,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Instance.LogException(ex, EmbeddedStringReader.ReadInternedString(18421), (EventSeverity)EmbeddedBinaryReader.ReadInt32(2596));
+                Logger.Instance.WriteException(ex, EmbeddedStringReader.ReadInternedString(18421), (EventSeverity)EmbeddedBinaryReader.ReadInt32(2596));
                 MessageBox.Show(ex.Message, EmbeddedStringReader.ReadInternedString(18500), (MessageBoxButtons)EmbeddedBinaryReader.ReadInt32(2600), (MessageBoxIcon)EmbeddedBinaryReader.ReadInt32(2604));
             }
         }

@@ -5,11 +5,12 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using LordeTro.Forms.UI;
+using LordeTro.Shared.Infrastructure;
 using LordeTro.XtraBanner.Common;
 using LordeTro.XtraBanner.Common.Models.Campaigns;
 using LordeTro.XtraBanner.Common.Models.Signatures;
-using LordeTro.XtraBanner.Common.Localized;
+using LordeTro.XtraBanner.MMC.Models;
+using LordeTro.XtraBanner.MMC.Properties;
 
 namespace App
 {
@@ -49,7 +50,7 @@ namespace App
             {
                 // The combo starts disabled in the designer and is enabled only when at least one
                 // signature loads; on failure _signatures stays null.
-                this._signatures = XtraBannerSignatureHelper.Current.GetAllFromRepository(addressName);
+                this._signatures = ConfigurationPointProxy.ClientProxy.GetEmailSignaturesForSite(addressName);
                 this.cbo_Signatures.DataSource = this._signatures;
                 if (this._signatures != null)
                 {
@@ -65,10 +66,10 @@ namespace App
             {
                 txt_Version.Visible = false;
                 Application.DoEvents();
-                var result = MessageBoxEx.Show(
+                var result = MessageBox.Show(
                     this, Resources.LOAD_FAILED, Resources.Title, 
                     MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
-                Logger.Current.Error(ex, "Signature banner dialog error.");
+                Logger.Instance.WriteException(ex, "Signature banner dialog error.");
             }
             this.Icon = Resources.Signature_Icon;
             this.Text = title;
@@ -102,8 +103,8 @@ namespace App
                     // is no longer in the repository leaves no selection. If loading failed,
                     // _signatures is null and the resulting exception is caught and logged below,
                     // returning null.
-                    dialog.cbo_Signatures.SelectedItem = dialog._signatures.FirstOrDefault(item => item.LicensePlateServiceGuid == model.SignatureGuid);
-                    dialog.cbo_Signatures.Tag = dialog._signatures.FirstOrDefault(item => item.LicensePlateServiceGuid == model.SignatureGuid);
+                    dialog.cbo_Signatures.SelectedItem = dialog._signatures.FirstOrDefault(item => item.XtraBannerSignatureId == model.SignatureBannerId);
+                    dialog.cbo_Signatures.Tag = dialog._signatures.FirstOrDefault(item => item.XtraBannerSignatureId == model.SignatureBannerId);
                 }
 
                 if (dialog.ShowDialog(owner) == DialogResult.OK)
@@ -114,8 +115,8 @@ namespace App
                         return null;
                     }
                     // The signature's last-modified time is stored as the banner's version.
-                    var selectedSignatureVersion = selected.LastModifiedTime;
-                    var imagePath = selected.XtraBannerImagePath.FirstOrDefault();
+                    var selectedSignatureVersion = selected.XtraBannerSignatureLastChanged;
+                    var imagePath = selected.XtraBannerSignatureFiles.FirstOrDefault();
 
                     var imageFolder = string.Empty;
                     if (!string.IsNullOrEmpty(imagePath))
@@ -136,21 +137,20 @@ namespace App
 
                     // A new entry is always built and returned; the passed-in banner is left
                     // untouched.
-                    var newModel = CampaignsHelper.AddNewSignature();
-                    newModel.SignatureGuid = ((XtraBannerSignature)dialog.cbo_Signatures.SelectedItem).LicensePlateServiceGuid;
-                    newModel.ImagePaths = selected.XtraBannerImagePath;
-                    newModel.SignerName = selected.XtraBannerName;
-                    newModel.BeginAt = beginAt;
-                    newModel.IsUsed = true;
-                    newModel.SignatureVersion = selectedSignatureVersion;
-                    newModel.ImageFolder = imageFolder;
+                    var newModel = new SignatureBanner();
+                    newModel.SignatureBannerId = ((XtraBannerSignature)dialog.cbo_Signatures.SelectedItem).XtraBannerSignatureId;
+                    newModel.SignatureImages = selected.XtraBannerSignatureFiles;
+                    newModel.SignatureBannerHtmlContent = selected.XtraBannerSignatureHtmlContent;
+                    newModel.AbsolutePosition = beginAt;
+                    newModel.SignatureImageHashes = selected.XtraBannerSignatureFileHashes;
+                    newModel.SignatureBannerPreviewFolder = imageFolder;
 
                     return newModel;
                 }
             }
             catch (Exception ex)
             {
-                Logger.Current.Error(ex, "Failed to select the signature banner.");
+                Logger.Instance.WriteException(ex, "Failed to select the signature banner.");
             }
             return null;
         }
@@ -173,7 +173,7 @@ namespace App
             {
                 hint = hint + Resources.SAVE_SUCCESSFULLY + "\r\n" + _tooltip.GetToolTip(this.pic_PreViewSignature);
             }
-            var result = MessageBoxEx.Show(
+            var result = MessageBox.Show(
                 this, Resources.Hit_SAVE + hint, Resources.Title,
                 MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
             this.DialogResult = DialogResult.None;
@@ -193,7 +193,7 @@ namespace App
                 {
                     var selectedSignature = this.cbo_Signatures.SelectedItem as XtraBannerSignature;
 
-                    if (selectedSignature != null && selectedSignature.LicensePlateServiceGuid != Guid.Empty)
+                    if (selectedSignature != null && selectedSignature.XtraBannerSignatureId != Guid.Empty)
                     {
                         this.pic_PreViewSignature.Visible = false;
                         dialogResult = true;
@@ -214,7 +214,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Current.Error(ex, "Signature banner dialog error.");
+                Logger.Instance.WriteException(ex, "Signature banner dialog error.");
                 // A failure in the check lets the dialog close instead of trapping the user in it.
                 return true;
             }
@@ -225,19 +225,19 @@ namespace App
             var selected = this.cbo_Signatures.SelectedItem as XtraBannerSignature;
             // An item with an empty GUID counts as no signature and shows dashes, matching the
             // check in ConfirmDialogClosing.
-            if (selected == null || selected.LicensePlateServiceGuid == Guid.Empty)
+            if (selected == null || selected.XtraBannerSignatureId == Guid.Empty)
             {
                 this.raw_Size.Text = "-";
                 this.obj_FileSize.Text = "-";
                 this.bos_FileSize.Text = "-";
                 return;
             }
-            this.raw_Size.Text = selected.Size;
-            var imageCount = selected.XtraBannerImagePath.Count;
+            this.raw_Size.Text = selected.XtraBannerSignatureSize.ToString();
+            var imageCount = selected.XtraBannerSignatureFiles.Count;
             this.obj_FileSize.Text = imageCount.ToString();
             // Integer division truncates to whole KB, so 2047 bytes shows as 1 and anything under
             // 1024 bytes shows as 0.
-            var fileSize = selected.FileSize / 1024;
+            var fileSize = selected.XtraBannerSignatureSize / 1024;
             this.bos_FileSize.Text = fileSize.ToString();
             // Tag mirrors the current selection; SelectSignatureBanner reads SelectedItem, not
             // Tag.

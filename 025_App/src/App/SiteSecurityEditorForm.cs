@@ -6,11 +6,12 @@ using System.Linq;
 using System.Windows.Forms;
 using LordeTro.Mmc;
 using LordeTro.Forms;
-using LordeTro.Signatures.Common;
 using LordeTro.XtraBanner.Common;
 using LordeTro.XtraBanner.Common.Models.Security;
 using LordeTro.XtraBanner.MMC.ViewModels;
-using LordeTro.XtraBanner.MMC.Workers;
+using LordeTro.Forms.Forms;
+using LordeTro.XtraBanner.MMC.Models;
+using Properties = LordeTro.XtraBanner.MMC.Properties;
 using LordeTro.Shared.Domain;
 using LordeTro.Shared.Domain.Interfaces;
 using LordeTro.Shared.Infrastructure;
@@ -31,8 +32,6 @@ namespace App
         #region  Constructors
         internal SiteSecurityEditorForm(SiteSecurityConfiguration mySecurityConfig, string uniqueId, bool readOnly)
         {
-            ThemeHelper.ApplyTheme(this, ThemeHelper.GetConsoleTheme());
-
             InitializeComponent();
 
             Text = string.Format(StringResources.Sites_SitePermissions_Title, uniqueId);
@@ -77,7 +76,7 @@ namespace App
             clbPermissions.Items.Clear();
             foreach (SitePermission permission in Enum.GetValues(typeof(SitePermission)))
             {
-                clbPermissions.Items.Add(new SitePermissionViewModel(permission), group.Permits.Contains(permission));
+                clbPermissions.Items.Add(new SitePermissionViewModel(permission), group.Permissions.Contains(permission));
             }
             clbPermissions.DisplayMember = "DisplayName";
 
@@ -99,9 +98,9 @@ namespace App
                 return;
 
             var permit = ((SitePermissionViewModel) clbPermissions.Items[e.Index]).Permission;
-            if (permit == SitePermission.NoAccess)
+            if (permit == SitePermission.Connect)
             {
-                // NoAccess can never be unticked. Forcing NewValue keeps it checked whatever the
+                // Connect can never be unticked. Forcing NewValue keeps it checked whatever the
                 // user does.
                 e.NewValue = CheckState.Checked;
 
@@ -110,61 +109,61 @@ namespace App
 
             if (e.NewValue == CheckState.Checked)
             {
-                if (!group.Permits.Contains(permit))
-                    group.Permits.Add(permit);
+                if (!group.Permissions.Contains(permit))
+                    group.Permissions.Add(permit);
 
-                // Each of these needs both browse permissions. Ticking one ticks PermitBrowseSite
-                // and PermitBrowseSiteRoot through the handler.
-                if (permit == SitePermission.PermitDeleteIisSite ||
-                    permit == SitePermission.PermitReadIisSite ||
-                    permit == SitePermission.PermitCommitIisSite ||
-                    permit == SitePermission.PermitCommitSitePreview ||
-                    permit == SitePermission.PermitEditOwWebsite ||
-                    permit == SitePermission.PermitDeleteOwWebsite)
+                // Each of these needs both rule lists. Ticking one ticks ShowRulesList and
+                // ShowSignatureRules through the handler.
+                if (permit == SitePermission.ShowSiteConfig ||
+                    permit == SitePermission.ModifySiteConfig ||
+                    permit == SitePermission.ModifyPermissions ||
+                    permit == SitePermission.ShowConnections ||
+                    permit == SitePermission.ModifyRule ||
+                    permit == SitePermission.DeleteRule)
                 {
-                    if (!group.Permits.Contains(SitePermission.PermitBrowseSite))
-                        PermitSubs(SitePermission.PermitBrowseSite, true);
+                    if (!group.Permissions.Contains(SitePermission.ShowRulesList))
+                        PermitSubs(SitePermission.ShowRulesList, true);
 
-                    if (!group.Permits.Contains(SitePermission.PermitBrowseSiteRoot))
-                        PermitSubs(SitePermission.PermitBrowseSiteRoot, true);
+                    if (!group.Permissions.Contains(SitePermission.ShowSignatureRules))
+                        PermitSubs(SitePermission.ShowSignatureRules, true);
                 }
-                // Read and commit also need PermitDeleteIisSite. For example, ticking
-                // PermitReadIisSite ticks the two browse boxes first, then the delete box.
-                if (permit == SitePermission.PermitReadIisSite ||
-                    permit == SitePermission.PermitCommitIisSite)
+                // Modifying the configuration or the security also needs ShowSiteConfig. For
+                // example, ticking ModifySiteConfig ticks the two rule lists first, then ShowSiteConfig.
+                if (permit == SitePermission.ModifySiteConfig ||
+                    permit == SitePermission.ModifyPermissions)
                 {
-                    if (!group.Permits.Contains(SitePermission.PermitDeleteIisSite))
+                    if (!group.Permissions.Contains(SitePermission.ShowSiteConfig))
                     {
-                        PermitSubs(SitePermission.PermitDeleteIisSite, true);
+                        PermitSubs(SitePermission.ShowSiteConfig, true);
                         return;
                     }
                 }
             }
             else
             {
-                if (group.Permits.Contains(permit))
+                if (group.Permissions.Contains(permit))
                 {
-                    group.Permits.Remove(permit);
+                    group.Permissions.Remove(permit);
                 }
 
                 // Unticking either browse permission unticks everything that depends on it. Each
                 // PermitSubs call re-enters the handler, so the cascades below run again for every
                 // item.
-                if (permit == SitePermission.PermitBrowseSite ||
-                    permit == SitePermission.PermitBrowseSiteRoot)
+                if (permit == SitePermission.ShowRulesList ||
+                    permit == SitePermission.ShowSignatureRules)
                 {
-                    PermitSubs(SitePermission.PermitDeleteIisSite, false);
-                    PermitSubs(SitePermission.PermitReadIisSite, false);
-                    PermitSubs(SitePermission.PermitCommitIisSite, false);
-                    PermitSubs(SitePermission.PermitCommitSitePreview, false);
-                    PermitSubs(SitePermission.PermitEditOwWebsite, false);
-                    PermitSubs(SitePermission.PermitDeleteOwWebsite, false);
+                    PermitSubs(SitePermission.ShowSiteConfig, false);
+                    PermitSubs(SitePermission.ModifySiteConfig, false);
+                    PermitSubs(SitePermission.ModifyPermissions, false);
+                    PermitSubs(SitePermission.ShowConnections, false);
+                    PermitSubs(SitePermission.ModifyRule, false);
+                    PermitSubs(SitePermission.DeleteRule, false);
                 }
                 // Removing delete drops read and commit, the reverse of the rule above.
-                if (permit == SitePermission.PermitDeleteIisSite)
+                if (permit == SitePermission.ShowSiteConfig)
                 {
-                    PermitSubs(SitePermission.PermitReadIisSite, false);
-                    PermitSubs(SitePermission.PermitCommitIisSite, false);
+                    PermitSubs(SitePermission.ModifySiteConfig, false);
+                    PermitSubs(SitePermission.ModifyPermissions, false);
                 }
             }
         }
@@ -217,9 +216,9 @@ namespace App
         {
             // A new group starts with the browse pair and read.
             var group = new SiteSecurityGroup(StringResources.Sites_SitePermissions_NewGroup);
-            group.Permits.Add(SitePermission.PermitBrowseSite);
-            group.Permits.Add(SitePermission.PermitBrowseSiteRoot);
-            group.Permits.Add(SitePermission.PermitReadIisSite);
+            group.Permissions.Add(SitePermission.ShowRulesList);
+            group.Permissions.Add(SitePermission.ShowSignatureRules);
+            group.Permissions.Add(SitePermission.ModifySiteConfig);
             GroupsBindingSource.Add(group);
         }
 
@@ -254,33 +253,33 @@ namespace App
 
             try
             {
-                IEnumerable<string> names = DomainInformation.Current.GetDomainNames(this._uniqueId);
+                IEnumerable<string> names = ConfigurationPointProxy.ClientProxy.GetSearchScopes(this._uniqueId);
                 // The picker lets the user select several entries at once. Each result is filtered
                 // below.
-                IObjectSearcher uniqueIdSearcher = new UniqueIdSearcher(false, this._uniqueId, UniqueIdFormat.CanonicalName, null, "", 0);
-                foreach (var item in ObjectPicker.ShowDialog(this, uniqueIdSearcher, true, names))
+                IObjectSearcher uniqueIdSearcher = new RemoteObjectSearcher(false, this._uniqueId, UniqueIdFormat.DomainBackSlashLoginName, null, "", 0);
+                foreach (var item in ObjectSearchForm.GetObjects(this, uniqueIdSearcher, true, names))
                 {
                     var model = new
                     {
-                        UniqueId = item.Name,
-                        AdUri = item.Uri
+                        UniqueId = item.DisplayName,
+                        AdUri = item.Id
                     };
                     // Results with an empty name are skipped.
                     if (model.UniqueId == string.Empty)
                         continue;
                     // A member whose UniqueId is already in the group is not added twice.
-                    if (group.Members.Any(m => m.UniqueId == model.UniqueId))
+                    if (group.Members.Any(m => m.Name == model.UniqueId))
                         continue;
                     MemberType memberType;
-                    // Any result type other than user or group is stored as a computer.
-                    if (item.ResultType == ObjectResultType.User)
+                    // Any result type other than user or group is stored as a user.
+                    if (item.Type == ObjectClasses.User)
                         memberType = MemberType.User;
-                    else if (item.ResultType == ObjectResultType.Group)
+                    else if (item.Type == ObjectClasses.Group)
                         memberType = MemberType.Group;
                     else
-                        memberType = MemberType.Computer;
+                        memberType = MemberType.User;
 
-                    var newMember = SecurityMember.Create(memberType, model.UniqueId, model.AdUri);
+                    var newMember = new SecurityMember(memberType, model.UniqueId, model.AdUri);
                     // Adding through the binding source puts the member into the group's Members
                     // list and refreshes the grid.
                     MembersBindingSource.Add(newMember);
@@ -288,7 +287,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                CommonEventSource.Log.Exception(ex, StringResources.Sites_SitePermissions_CommittingWPacks,
+                Logger.Instance.WriteException(ex, StringResources.Sites_SitePermissions_CommittingWPacks,
                     EventSeverity.Error);
                 DialogResult dr = MessageBox.Show(ex.Message, StringResources.Sites_SitePermissions_CommittingWPacks,
                     MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -434,7 +434,7 @@ namespace App
 			// 
 			// _siteIdColumn0
 			// 
-			this._siteIdColumn0.DataPropertyName = "SiteId";
+			this._siteIdColumn0.DataPropertyName = "Id";
 			this._siteIdColumn0.FillWeight = 100F;
 			this._siteIdColumn0.HeaderText = "站点ID";
 			this._siteIdColumn0.MaxInputLength = 64;
@@ -456,7 +456,7 @@ namespace App
 			// _isMainColumn0
 			// 
 			this._isMainColumn0.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.AllCells;
-			this._isMainColumn0.DataPropertyName = "IsMain";
+			this._isMainColumn0.DataPropertyName = "IsDefault";
 			this._isMainColumn0.HeaderText = "主站点";
 			this._isMainColumn0.Name = "_isMainColumn0";
 			this._isMainColumn0.ReadOnly = true;
@@ -465,7 +465,7 @@ namespace App
 			// _siteApplicationIdColumn0
 			// 
 			this._siteApplicationIdColumn0.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.AllCells;
-			this._siteApplicationIdColumn0.DataPropertyName = "AppId";
+			this._siteApplicationIdColumn0.DataPropertyName = "Name";
 			this._siteApplicationIdColumn0.HeaderText = "AppId";
 			this._siteApplicationIdColumn0.Name = "_siteApplicationIdColumn0";
 			this._siteApplicationIdColumn0.ReadOnly = true;
@@ -474,7 +474,7 @@ namespace App
 			// _applicationIdColumn0
 			// 
 			this._applicationIdColumn0.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.AllCells;
-			this._applicationIdColumn0.DataPropertyName = "ApplicationId";
+			this._applicationIdColumn0.DataPropertyName = "SenderDomainsString";
 			dataGridViewCellStyle6.WrapMode = System.Windows.Forms.DataGridViewTriState.True;
 			this._applicationIdColumn0.DefaultCellStyle = dataGridViewCellStyle6;
 			this._applicationIdColumn0.FillWeight = 50F;

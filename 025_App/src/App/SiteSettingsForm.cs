@@ -23,7 +23,7 @@ namespace App
 		{
 			InitializeComponent();
 
-			_userInteraction = new MmcUserInteraction(null, AssemblyInfo.AssemblyName);
+			_userInteraction = new MmcUserInteraction(null, LocalizedResources.PRODUCT_NAME);
 
 			_specificAllowableMaximum = specificAllowableMaximum;
 
@@ -35,9 +35,9 @@ namespace App
 			RebindGrid();
 
 			_deflatedMarginNumericUpDown.DataBindings.Clear();
-			_deflatedMarginNumericUpDown.DataBindings.Add("Value", configData.Configs, "DeflatedMargin");
+			_deflatedMarginNumericUpDown.DataBindings.Add("Value", configData.Analytics, "DaysBack");
 			_pooledTimeSpanNumericUpDown.DataBindings.Clear();
-			_pooledTimeSpanNumericUpDown.DataBindings.Add("Value", configData.Configs, "PooledTimeSpan");
+			_pooledTimeSpanNumericUpDown.DataBindings.Add("Value", configData.Analytics, "FetchInterval");
 
 			_readOnly = readOnly;
 
@@ -72,7 +72,7 @@ namespace App
 				message = string.Concat(message, Environment.NewLine, "提示：", _toolTip.GetToolTip(_siteUnloadedImage));
 			}
 
-			MessageBox.Show(this, message, AssemblyInfo.AssemblyName,
+			MessageBox.Show(this, message, LocalizedResources.PRODUCT_NAME,
 				MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
 
 			DialogResult = DialogResult.OK;
@@ -91,17 +91,17 @@ namespace App
 				isInvalid = true;
 				ShowInvalidPrompt("至少需要配置一个站点");
 			}
-			else if (ConfigData.Sites.Count(s => s.EnableSmtp) > 1)
+			else if (ConfigData.Sites.Count(s => s.IsDefault) > 1)
 			{
 				isInvalid = true;
 				ShowInvalidPrompt("只允许一个站点启用 SMTP");
 			}
-			else if (ConfigData.Sites.Any(s => string.IsNullOrEmpty(s.AppId) || string.IsNullOrEmpty(s.AppKey)))
+			else if (ConfigData.Sites.Any(s => string.IsNullOrEmpty(s.Id) || string.IsNullOrEmpty(s.Name)))
 			{
 				isInvalid = true;
 				ShowInvalidPrompt("存在配置不完整的站点");
 			}
-			else if (ConfigData.Sites.Count() != ConfigData.Sites.Select(s => s.AppId).Distinct().Count())
+			else if (ConfigData.Sites.Count() != ConfigData.Sites.Select(s => s.Id).Distinct().Count())
 			{
 				isInvalid = true;
 				ShowInvalidPrompt("存在重复的站点标识");
@@ -122,7 +122,7 @@ namespace App
 			// This check runs after the else-if chain, not inside it, so an over-limit Business
 			// count is reported even when an earlier check already failed; its prompt then
 			// replaces the tooltip text set there.
-			int specificCount = ConfigData.Sites.Count(s => s.SiteType == SiteType.Business);
+			int specificCount = ConfigData.GetActiveSitesCount();
 
 			if (specificCount > _specificAllowableMaximum)
 			{
@@ -142,7 +142,8 @@ namespace App
 
 		private IEnumerable<string> GetDuplicatedSenderNames()
 		{
-			var totalSmtpSenderNames = ConfigData.Sites.Where(cs => cs.EnableSmtp).SelectMany(cs => cs.SmtpDomains).Select(sd => sd.SenderName);
+			// The sender domains of the sites other than the default one (which takes all other domains).
+			var totalSmtpSenderNames = ConfigData.Sites.Where(cs => !cs.IsDefault).SelectMany(cs => cs.SenderDomains).Select(sd => sd.Fqdn);
 
 			// Returning early skips grouping when there are no SMTP senders or none repeat. The
 			// query is deferred, so each Count re-enumerates the sites.
@@ -178,7 +179,7 @@ namespace App
 				return;
 			}
 
-			if (!_userInteraction.AskQuestion(null, "你确定要删除选中的站点配置信息么",
+			if (!_userInteraction.GetYesNo(null, "你确定要删除选中的站点配置信息么",
 				EventSeverity.Warning))
 			{
 				return;
@@ -258,13 +259,13 @@ namespace App
 						return;
 					}
 
-					if (site.SiteStatus == SiteStatus.Normal)
+					if (site.Status == SiteStatus.Enrich)
 					{
 						e.Value = Resources.StatusAllowed;
 						return;
 					}
 
-					if (site.SiteStatus == SiteStatus.Suppressed)
+					if (site.Status == SiteStatus.Ignore)
 					{
 						e.Value = Resources.StatusCaution;
 						return;

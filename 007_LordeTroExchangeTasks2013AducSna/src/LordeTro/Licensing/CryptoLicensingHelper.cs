@@ -13,7 +13,7 @@ namespace LordeTro.Licensing
         {
             return new LicenseInfo
             {
-                FeaturesMap = license.Features,
+                FeaturesMap = (LicenseInfo.Features)license.Features,
                 IsEvaluationLicense = license.IsEvaluationLicense(),
                 IsEvaluationExpired = license.IsEvaluationExpired(),
                 HasMaxUsageDays = license.HasMaxUsageDays,
@@ -43,7 +43,7 @@ namespace LordeTro.Licensing
             // including when the module list is empty.
             LicenseInfo result = new LicenseInfo
             {
-                LicenseStatusCode = LicenseInfo.Status.GeneralFailure,
+                LicenseStatusCode = LicenseInfo.Status.GenericFailure,
                 LicenseStatusMessage = "General failure.",
             };
             // Process licenses for supplied modules
@@ -76,7 +76,7 @@ namespace LordeTro.Licensing
                         // whole replacement.
                         if (serialValidationResult == SerialValidationResult.Invalid)
                         {
-                            result.LicenseStatusCode = LicenseInfo.Status.AlreadyActivated;
+                            result.LicenseStatusCode = LicenseInfo.Status.SerialCodeInvalid;
                             result.LicenseStatusMessage = string.Format("Replacing the license failed: {0}", result.LicenseStatusCode);
                             continue;
                         }
@@ -95,7 +95,7 @@ namespace LordeTro.Licensing
                         Logger.Instance.WriteToEventViewer("ReplaceLicense: " + message, EventSeverity.Information, 1);
                         Logger.Instance.WriteToLogFile("ReplaceLicense: " + message, EventSeverity.Information);
                         // Fill result
-                        result.LicenseStatusCode = LicenseInfo.Status.LicenseCodeIdentical;
+                        result.LicenseStatusCode = LicenseInfo.Status.IdenticalLicnese;
                         result.LicenseStatusMessage = message;
                         return result;
                     }
@@ -118,7 +118,7 @@ namespace LordeTro.Licensing
                                 if (!hasInvalidUnit)
                                 {
                                     hasInvalidUnit = true;
-                                    result.LicenseStatusCode = LicenseInfo.Status.NotEnouthUnitCount;
+                                    result.LicenseStatusCode = LicenseInfo.Status.UnitCountExceeded;
                                     result.LicenseStatusMessage = "Supplied license is invalid because a licensed limit was exceeded:";
                                 }
                                 // With 5 licensed and 7 counted for a unit named "mailbox", this
@@ -150,7 +150,7 @@ namespace LordeTro.Licensing
                     {
                         // Reached only for a valid licence that has no activation, machine
                         // binding, expiry, usage, runtime or evaluation restriction.
-                        result.LicenseStatusCode = LicenseInfo.Status.ActivationRequired;
+                        result.LicenseStatusCode = LicenseInfo.Status.ActivationFailed;
                         result.LicenseStatusMessage = "Cannot use unrestricted license without activation.";
                         return result;
                     }
@@ -164,7 +164,7 @@ namespace LordeTro.Licensing
                         // Rebuilt after saving so the result reflects the new licence values.
                         result = currentLicense.ToLicenseInfo();
                         result.LicenseStatusMessage = "Supplied license is valid.";
-                        result.LicenseStatusCode = LicenseInfo.Status.LicenseReplaceSucceeded;
+                        result.LicenseStatusCode = LicenseInfo.Status.Valid;
                         return result;
                     }
                     // Relies on LicenseInfo.Status sharing numeric values with LicenseStatus.
@@ -172,7 +172,7 @@ namespace LordeTro.Licensing
                     result.LicenseStatusMessage = "";
                     // Only this status lets the next module be tried; any other status ends
                     // processing.
-                    if (result.LicenseStatusCode == LicenseInfo.Status.AlreadyActivated)
+                    if (result.LicenseStatusCode == LicenseInfo.Status.SerialCodeInvalid)
                     {
                         continue;
                     }
@@ -180,6 +180,23 @@ namespace LordeTro.Licensing
                 }
             }
             return result;
+        }
+
+        /// <summary>
+        /// A licence code is Base64; characters a paste brings along (breaks, spaces, quotes) are
+        /// dropped.
+        /// </summary>
+        private static string RemoveNonBase64Chars(this string text)
+        {
+            var kept = new System.Text.StringBuilder(text.Length);
+            foreach (var c in text)
+            {
+                if ((c >= 'A' && c <= 'Z') || (c >= 'a' && c <= 'z') || (c >= '0' && c <= '9') || c == '+' || c == '/' || c == '=')
+                {
+                    kept.Append(c);
+                }
+            }
+            return kept.ToString();
         }
     }
 }

@@ -5,7 +5,6 @@ using LordeTro.Exceptions;
 using LordeTro.Shared.Domain;
 using LordeTro.Shared.Domain.Models.ObjectSearchers;
 using LordeTro.Shared.Infrastructure.Models;
-using LordeTro.UnifiedSignature.Client.Remote;
 using LordeTro.UnifiedSignature.Common;
 using LordeTro.XtraBanner.Common;
 using LordeTro.XtraBanner.Common.Interfaces;

@@ -8,6 +8,7 @@ using LordeTro.Shared.Infrastructure;
 using LordeTro.Shared.Infrastructure.Models;
 using LordeTro.XtraBanner.Common.Models.Config;
 using LordeTro.XtraBanner.CpServiceLib.Models;
+using LicenseState = LordeTro.Shared.Infrastructure.Models.LicenseInfo.Status;
 
 namespace LordeTro.XtraBanner.CpServiceLib.Licensing
 {
@@ -173,7 +174,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Licensing
                 return null;
             }
 
-            var isValidLicense = license.Status == LicenseState.Success;
+            var isValidLicense = license.Status == LicenseState.Valid;
 
             LicenseInfo licenseInfo = GetLicenseInfo(module.Name);
 
@@ -235,7 +236,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Licensing
                 if (!failedValidation)
                 {
                     failedValidation = true;
-                    licenseInfo.LicenseStatusCode = LicenseInfo.Status.InvalidByCounter;
+                    licenseInfo.LicenseStatusCode = LicenseInfo.Status.UnitCountExceeded;
                     licenseInfo.LicenseStatusMessage = "Currently installed license is invalid because a licensed limit was exceeded:";
                 }
 
@@ -251,7 +252,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Licensing
             }
 
             licenseInfo.LicenseStatusMessage = "Currently installed license is valid.";
-            licenseInfo.LicenseStatusCode = LicenseInfo.Status.Success;
+            licenseInfo.LicenseStatusCode = LicenseInfo.Status.Valid;
             Logger.Instance.WriteToLogFile($"Module: {module.Name} has an active license. Status: {license.Status}", EventSeverity.Warning);
             return licenseInfo;
         }

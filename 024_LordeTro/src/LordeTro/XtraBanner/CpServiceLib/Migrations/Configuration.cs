@@ -18,7 +18,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Migrations
         /// </summary>
         protected override void Seed(SqlStatsCountContext context)
         {
-            Logger.Instance.WriteToLogFile("Configuration.Seed: creating missing indexes", EventSeverity.Verbose);
+            Logger.Instance.WriteToLogFile("Configuration.Seed: creating missing indexes", EventSeverity.Debug);
 
             int nrOfCreatedIndeces = 0;
             
@@ -48,12 +48,12 @@ namespace LordeTro.XtraBanner.CpServiceLib.Migrations
             // Zero means every index already existed or could not be created.
             if (nrOfCreatedIndeces == 0)
             {
-                Logger.Instance.WriteToLogFile("Configuration.Seed: index creation was not required.", EventSeverity.Verbose);
+                Logger.Instance.WriteToLogFile("Configuration.Seed: index creation was not required.", EventSeverity.Debug);
             }
             else 
             {
                 Logger.Instance.WriteToLogFile(string.Format("Configuration.Seed: successfully created {0} missing indexes in database {1}.", 
-                                                             nrOfCreatedIndeces, context.Database.Connection.Database), EventSeverity.Info);
+                                                             nrOfCreatedIndeces, context.Database.Connection.Database), EventSeverity.Information);
             }
         }
 

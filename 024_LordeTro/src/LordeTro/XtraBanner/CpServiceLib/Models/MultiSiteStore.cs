@@ -72,8 +72,9 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             _dataSources = new Dictionary<string, DataSourceCache>();
             _global = new GlobalConfig();
             _serializer = new XmlSerializer(typeof (GlobalConfig));
-            _basePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData).TrimEnd('\\') +
-                        "\\Northwind Labs\\";
+            // The data folder comes from the host's configuration; empty keeps the common application data folder.
+            _basePath = Path.Combine(string.IsNullOrEmpty(Settings.Default.DataFolder) ? Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) : Settings.Default.DataFolder,
+                        "Northwind Labs") + Path.DirectorySeparatorChar;
             if (!Directory.Exists(_basePath))
             {
                 Directory.CreateDirectory(_basePath);
@@ -83,7 +84,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             if (File.Exists(_xmlFilePath))
             {
                 Logger.Instance.WriteToLogFile("MultiSiteStore: loading global configuration from file.",
-                                               EventSeverity.Verbose);
+                                               EventSeverity.Debug);
                 _global = LoadGlobalConfigFromFile();
                 // Rules are only loaded when the global XML already exists. On a first run or a
                 // legacy import, PatternDetectionRules stays null until SetPatternDetectionRules
@@ -319,7 +320,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         {
             // The trailing separator is part of the returned value, for example
             // "...\XtraBanner-0000\GoogleKeys\".
-            return Path.Combine(GetSiteFolderPath(siteId), GoogleKeysFolderName) + "\\";
+            return Path.Combine(GetSiteFolderPath(siteId), GoogleKeysFolderName) + Path.DirectorySeparatorChar;
         }
 
         public string GetSiteFolderPath(string siteId)
@@ -348,9 +349,9 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 Path.Combine(path, ImagesFolderName), _global.IsWorkgroup);
 
             Configs.Add(site.Id, configStore);
-            Logger.Instance.WriteToLogFile("MultiSiteStore: creating statistics store instance for site " + site.Id, EventSeverity.Verbose); 
+            Logger.Instance.WriteToLogFile("MultiSiteStore: creating statistics store instance for site " + site.Id, EventSeverity.Debug); 
             var statsStore = new SqlStatsCountStore.SqlStatsCountStore(site.Id);
-            Logger.Instance.WriteToLogFile("MultiSiteStore: statistics store instance created for site " + site.Id, EventSeverity.Verbose);
+            Logger.Instance.WriteToLogFile("MultiSiteStore: statistics store instance created for site " + site.Id, EventSeverity.Debug);
             Stats.Add(site.Id, statsStore);
 
             string googleKeyFilePath = GetGoogleKeysPath(site.Id);
@@ -359,12 +360,12 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 Directory.CreateDirectory(googleKeyFilePath);
             }
 
-            Logger.Instance.WriteToLogFile("MultiSiteStore: creating directory store instance for site " + site.Id, EventSeverity.Verbose);
+            Logger.Instance.WriteToLogFile("MultiSiteStore: creating directory store instance for site " + site.Id, EventSeverity.Debug);
 
             var directoryStore = new XmlDirectoryStore(Path.Combine(path,
                                                                     Resources.CONFIGURATION_DIRECTORY_XML_FILE));
 
-            Logger.Instance.WriteToLogFile("MultiSiteStore: directory store instance created for site " + site.Id, EventSeverity.Verbose);
+            Logger.Instance.WriteToLogFile("MultiSiteStore: directory store instance created for site " + site.Id, EventSeverity.Debug);
             Directories.Add(site.Id, directoryStore);
         }
 
@@ -534,8 +535,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             var rules = Enumerable.Empty<PatternDetectionRule>();
             try
             {
-                string sitePatternDetectionRulesFile = string.Format(@"{0}\PatternDetectionRules_{1}.json",
-                                                                     GetSiteFolderPath(site.Id), site.Id);
+                string sitePatternDetectionRulesFile = string.Format("{0}{2}PatternDetectionRules_{1}.json",
+                                                                     GetSiteFolderPath(site.Id), site.Id, Path.DirectorySeparatorChar);
                 if (!File.Exists(sitePatternDetectionRulesFile))
                 {
                     Logger.Instance.WriteToLogFile(
@@ -567,7 +568,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                                       rule.RtfEnforcement, rule.TextEnforcement, rule.ForwardEnforcement,
                                       rule.ReplyEnforcement) +
                         string.Format(" Version: {0}; Enabled: {1};", rule.Version, rule.IsEnabled),
-                        EventSeverity.Verbose);
+                        EventSeverity.Debug);
                 }
             }
             catch (Exception ex)

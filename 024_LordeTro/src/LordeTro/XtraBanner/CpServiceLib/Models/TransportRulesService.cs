@@ -106,12 +106,12 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             {
                 if (!_isBaseLicenseValidated) return rulesList;
                 CheckVersionCompatibility(siteId);
-                var hasTransportRulePermission = CheckSiteAuthorization(SitePermission.ViewOutboundOrgWideRules, siteId, false);
-                var hasSignatureRulePermission = CheckSiteAuthorization(SitePermission.ViewSignatureRules, siteId, false);
+                var hasTransportRulePermission = CheckSiteAuthorization(SitePermission.ShowRulesList, siteId, false);
+                var hasSignatureRulePermission = CheckSiteAuthorization(SitePermission.ShowSignatureRules, siteId, false);
 
                 var rules = MultiSiteStore.Instance.Configs[siteId].GetRules().ToList();
 
-                var transportRulesList = rules.Where(x => x.RuleType == RuleType.TransportRule);
+                var transportRulesList = rules.Where(x => x.RuleType == RuleType.BannerRule);
                 var signatureRulesList = rules.Where(x => x.RuleType == RuleType.SignatureRule);
                 if (hasTransportRulePermission)
                     rulesList.AddRange(transportRulesList);
@@ -136,10 +136,10 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
 
                 rule = MultiSiteStore.Instance.Configs[siteId].GetRule(ruleId);
 
-                if (rule.RuleType == RuleType.TransportRule)
-                    CheckSiteAuthorization(SitePermission.ViewOutboundOrgWideRules, siteId);
+                if (rule.RuleType == RuleType.BannerRule)
+                    CheckSiteAuthorization(SitePermission.ShowRulesList, siteId);
                 else if (rule.RuleType == RuleType.SignatureRule)
-                    CheckSiteAuthorization(SitePermission.ViewSignatureRules, siteId);
+                    CheckSiteAuthorization(SitePermission.ShowSignatureRules, siteId);
 
                 if (rule == null)
                     Logger.Instance.WriteToLogFile(
@@ -158,10 +158,10 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             try
             {
                 if (!_isBaseLicenseValidated) return;
-                if (bannerRule.RuleType == RuleType.TransportRule)
-                    CheckSiteAuthorization(SitePermission.CreateOutboundOrgWideRules, siteId);
+                if (bannerRule.RuleType == RuleType.BannerRule)
+                    CheckSiteAuthorization(SitePermission.AddRule, siteId);
                 else if (bannerRule.RuleType == RuleType.SignatureRule)
-                    CheckSiteAuthorization(SitePermission.CreateSignatureRules, siteId);
+                    CheckSiteAuthorization(SitePermission.CreateSignatureRule, siteId);
 
                 MultiSiteStore.Instance.Configs[siteId].AddRule(bannerRule);
                 NotifyAll(false, NotificationType.RuleChange, siteId);
@@ -180,12 +180,12 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 if (!_isBaseLicenseValidated) return;
                 // remove rule if some of the current user's security groups have been granted a "RemoveRule"
                 var rules = GetRules(siteId).Where(x => listGuids.ToList().Contains(x.RuleId));
-                if (rules.Any(x => x.RuleType == RuleType.TransportRule))
-                    if (!CheckSiteAuthorization(SitePermission.DeleteAnyOutboundOrgWideRule, siteId, false))
+                if (rules.Any(x => x.RuleType == RuleType.BannerRule))
+                    if (!CheckSiteAuthorization(SitePermission.DeleteRule, siteId, false))
                         CheckRuleAuthorization(RulePermission.RemoveRule, siteId, listGuids);
 
                 if (rules.Any(x => x.RuleType == RuleType.SignatureRule))
-                    if (!CheckSiteAuthorization(SitePermission.DeleteAnySignatureRule, siteId, false))
+                    if (!CheckSiteAuthorization(SitePermission.DeleteSignatureRule, siteId, false))
                         CheckRuleAuthorization(RulePermission.RemoveRule, siteId, listGuids);
 
                 MultiSiteStore.Instance.Configs[siteId].RemoveRules(listGuids);
@@ -208,14 +208,14 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             try
             {
                 if (!_isBaseLicenseValidated) return;
-                if (bannerRule.RuleType == RuleType.TransportRule)
+                if (bannerRule.RuleType == RuleType.BannerRule)
                 {
-                    if (!CheckSiteAuthorization(SitePermission.ModifyAnyOutboundOrgWideRule, siteId, false))
+                    if (!CheckSiteAuthorization(SitePermission.ModifyRule, siteId, false))
                         CheckRuleAuthorization(RulePermission.ModifyRule, siteId, new[] {bannerRule.RuleId});
                 }
                 else if (bannerRule.RuleType == RuleType.SignatureRule)
                 {
-                    if (!CheckSiteAuthorization(SitePermission.ModifyAnySignatureRule, siteId, false))
+                    if (!CheckSiteAuthorization(SitePermission.ModifySignatureRule, siteId, false))
                         CheckRuleAuthorization(RulePermission.ModifyRule, siteId, new[] {bannerRule.RuleId});
                 }
 
@@ -237,12 +237,12 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 if (!_isBaseLicenseValidated) return;
                 var rules = GetRules(siteId).Where(x => listRuleIds.ToList().Contains(x.RuleId));
 
-                if (rules.Any(x => x.RuleType == RuleType.TransportRule))
-                    if (!CheckSiteAuthorization(SitePermission.ModifyAnyOutboundOrgWideRule, siteId, false))
+                if (rules.Any(x => x.RuleType == RuleType.BannerRule))
+                    if (!CheckSiteAuthorization(SitePermission.ModifyRule, siteId, false))
                         CheckRuleAuthorization(RulePermission.ModifyRule, siteId, listRuleIds);
 
                 if (rules.Any(x => x.RuleType == RuleType.SignatureRule))
-                    if (!CheckSiteAuthorization(SitePermission.ModifyAnySignatureRule, siteId, false))
+                    if (!CheckSiteAuthorization(SitePermission.ModifySignatureRule, siteId, false))
                         CheckRuleAuthorization(RulePermission.ModifyRule, siteId, listRuleIds);
 
                 MultiSiteStore.Instance.Configs[siteId].ChangeRulesState(listRuleIds, enabled);
@@ -262,12 +262,12 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 if (!_isBaseLicenseValidated) return;
                 var rules = GetRules(siteId).Where(x => ruleIdList.ToList().Contains(x.RuleId));
 
-                if (rules.Any(x => x.RuleType == RuleType.TransportRule))
-                    if (!CheckSiteAuthorization(SitePermission.ModifyAnyOutboundOrgWideRule, siteId, false))
+                if (rules.Any(x => x.RuleType == RuleType.BannerRule))
+                    if (!CheckSiteAuthorization(SitePermission.ModifyRule, siteId, false))
                         CheckRuleAuthorization(RulePermission.ModifyRule, siteId, ruleIdList);
 
                 if (rules.Any(x => x.RuleType == RuleType.SignatureRule))
-                    if (!CheckSiteAuthorization(SitePermission.ModifyAnySignatureRule, siteId, false))
+                    if (!CheckSiteAuthorization(SitePermission.ModifySignatureRule, siteId, false))
                         CheckRuleAuthorization(RulePermission.ModifyRule, siteId, ruleIdList);
 
                 MultiSiteStore.Instance.Configs[siteId].ChangeRulesPriority(ruleIdList, increasePriority);
@@ -293,10 +293,10 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                     return remoteFile;
                 }
 
-                if (!CheckGlobalAuthorization(GlobalPermission.ViewAnySite, false))
+                if (!CheckGlobalAuthorization(GlobalPermission.GetAgentDataAllSites, false))
                 {
-                    if (!CheckSiteAuthorization(SitePermission.ViewOutboundOrgWideRules, request.SiteId, false))
-                        CheckSiteAuthorization(SitePermission.ViewSignatureRules, request.SiteId);
+                    if (!CheckSiteAuthorization(SitePermission.ShowRulesList, request.SiteId, false))
+                        CheckSiteAuthorization(SitePermission.ShowSignatureRules, request.SiteId);
                 }
 
                 Logger.Instance.WriteToLogFile($"DownloadFile: Site={request.SiteId}, Name={request.FileName}");
@@ -364,8 +364,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                     return remoteFile;
                 }
 
-                if (!CheckSiteAuthorization(SitePermission.ModifyAnyOutboundOrgWideRule, request.SiteId, false))
-                    CheckSiteAuthorization(SitePermission.ModifyAnySignatureRule, request.SiteId);
+                if (!CheckSiteAuthorization(SitePermission.ModifyRule, request.SiteId, false))
+                    CheckSiteAuthorization(SitePermission.ModifySignatureRule, request.SiteId);
 
                 Logger.Instance.WriteToLogFile(
                     $"UploadFile: Site={request.SiteId}, Name={request.Parameters.FileName}, Size={request.Parameters.Length} bytes");
@@ -396,7 +396,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         {
             try
             {
-                CheckGlobalAuthorization(GlobalPermission.ViewPermissions);
+                CheckGlobalAuthorization(GlobalPermission.ShowGlobalConfig);
 
                 if (moduleName.ToLower() == "base")
                     return _isBaseLicenseValidated;
@@ -417,7 +417,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             {
                 Logger.Instance.WriteToLogFile(string.Format("Getting License Info For Module: {0}", moduleName));
 
-                CheckGlobalAuthorization(GlobalPermission.ViewPermissions);
+                CheckGlobalAuthorization(GlobalPermission.ShowGlobalConfig);
                 return Licensing.Licensing.Instance.GetLicenseInfo(moduleName);
             }
             catch (Exception ex)
@@ -431,7 +431,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         {
             try
             {
-                CheckGlobalAuthorization(GlobalPermission.ViewPermissions);
+                CheckGlobalAuthorization(GlobalPermission.ShowGlobalConfig);
                 return Licensing.Licensing.Instance.GetAllLicensesInfo();
             }
             catch (Exception ex)
@@ -445,7 +445,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         {
             try
             {
-                CheckGlobalAuthorization(GlobalPermission.ManageLicense);
+                CheckGlobalAuthorization(GlobalPermission.SetLicense);
                 var removed = Licensing.Licensing.Instance.RemoveLicense(moduleName);
                 NotifyAll(false, NotificationType.ApplicationLicenseChange, "");
 
@@ -462,11 +462,11 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         {
             try
             {
-                if (!CheckGlobalAuthorization(GlobalPermission.ManageLicense, false))
+                if (!CheckGlobalAuthorization(GlobalPermission.SetLicense, false))
                 {
                     return new LicenseInfo()
                            {
-                               LicenseStatusCode = LicenseInfo.Status.NotAuthorized,
+                               LicenseStatusCode = LicenseInfo.Status.GenericFailure, // LicenseInfo.Status has no NotAuthorized
                                LicenseStatusMessage = "You do not have the required permission to add or replace application license."
                            };
                 }
@@ -491,7 +491,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         {
             try
             {
-                CheckGlobalAuthorization(GlobalPermission.ViewPermissions);
+                CheckGlobalAuthorization(GlobalPermission.ShowGlobalConfig);
                 return Licensing.Licensing.Instance.GetMachineCode();
             }
             catch (Exception ex)
@@ -517,7 +517,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                     var start = DateTime.UtcNow;
 
                     // only fetch for enabled sites (ignore maintenance/disabled sites)
-                    if (site.Status != SiteStatus.Enabled && !site.IsDefault)
+                    if (site.Status != SiteStatus.Enrich && !site.IsDefault)
                     {
                         Logger.Instance.WriteToLogFile(
                             string.Format("{0}: Site '{1}' status is '{2}', skipping.",
@@ -595,14 +595,14 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
 
         public int GetEmailSignaturesFetchInterval(string siteId)
         {
-            CheckSiteAuthorization(SitePermission.VIewSignatureRules, siteId);
+            CheckSiteAuthorization(SitePermission.ShowSignatureRules, siteId);
             
             return MultiSiteStore.Instance.Configs[siteId].GetSiteConfig().SignatureServiceConfig.SignatureServiceSignaturesRefreshInterval;
         }
 
         public int GetDataSourceContentsFetchInterval(string siteId)
         {
-            CheckSiteAuthorization(SitePermission.VIewSignatureRules, siteId);
+            CheckSiteAuthorization(SitePermission.ShowSignatureRules, siteId);
 
             return MultiSiteStore.Instance.Configs[siteId].GetSiteConfig().SignatureServiceConfig.SignatureServiceDataSourceRefreshInterval;
         }
@@ -617,7 +617,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             foreach (var site in MultiSiteStore.Instance.GetGlobalConfig().Sites)
             {                
                 // only fetch for enabled sites (ignore maintenance/disabled sites)
-                if (site.Status != SiteStatus.Enabled)
+                if (site.Status != SiteStatus.Enrich)
                 {
                     Logger.Instance.WriteToLogFile(
                         $"{MethodBase.GetCurrentMethod().Name}: Site status is '{site.Status}'), skipping.");
@@ -633,7 +633,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 if (false == config.IsFetchedDirectory) continue;
 
                 // notify clients if the directory was refreshed successfully                
-                if (config.Mode == DirectoryType.OfficeDirectory)
+                if (config.Mode == DirectoryType.Msol)
                 {
                     // fetch from O365 directory
                     var fetch = new MsolFetcher();
@@ -668,7 +668,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             // Prepare email signature list for update (only when the Signature Service is enabled. Otherwise, it's a no-op.)
             if (_unifiedSignatureServiceFetchingEmailSignatures || string.IsNullOrEmpty(siteId)) { return; }
 
-            CheckSiteAuthorization(SitePermission.ModifySiteConfiguration, siteId);
+            CheckSiteAuthorization(SitePermission.ModifySiteConfig, siteId);
 
             Logger.Instance.WriteToLogFile($"{MethodBase.GetCurrentMethod().Name}: Starting to fetch email signatures to multi-site store for site {siteId}.");
 
@@ -743,7 +743,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         {
             if (_unifiedSignatureServiceFetchingDataSourceContents || string.IsNullOrEmpty(siteId)) { return; }
 
-            CheckSiteAuthorization(SitePermission.ModifySiteConfiguration, siteId);
+            CheckSiteAuthorization(SitePermission.ModifySiteConfig, siteId);
 
             Logger.Instance.WriteToLogFile($"{MethodBase.GetCurrentMethod().Name}: Starting to fetch data source contents from multi-site store for site {siteId}.");
 
@@ -841,7 +841,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
 
         public DirectoryCache GetDirectoryStatus(string siteId)
         {
-            CheckSiteAuthorization(SitePermission.VIewSignatureRules, siteId);
+            CheckSiteAuthorization(SitePermission.ShowSignatureRules, siteId);
             if (!MultiSiteStore.Instance.Directories.ContainsKey(siteId))
                 return new DirectoryCache();
             return MultiSiteStore.Instance.Directories[siteId].GetSyncStatus();
@@ -849,7 +849,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
 
         public DataSourceCache GetSignatureDataSourceAndStatus(string siteId, bool includeData = false)
         {
-            CheckSiteAuthorization(SitePermission.VIewSignatureRules, siteId);
+            CheckSiteAuthorization(SitePermission.ShowSignatureRules, siteId);
 
             Logger.Instance.WriteToLogFile($"{MethodBase.GetCurrentMethod().Name}: Starting to fetch data source contents from multi-site store for site {siteId}.");
 
@@ -871,7 +871,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
 
         public IEnumerable<PatternDetectionRule> GetPatternDetectionRules(string siteId)
         {
-            CheckSiteAuthorization(SitePermission.VIewSignatureRules, siteId);
+            CheckSiteAuthorization(SitePermission.ShowSignatureRules, siteId);
 
             Logger.Instance.WriteToLogFile($"{MethodBase.GetCurrentMethod().Name}: Starting to fetch pattern detection rules from multi-site store for site {siteId}.");
 
@@ -883,7 +883,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         
         public IEnumerable<XtraBannerSignature> GetEmailSignaturesForSite(string siteId)
         {
-            CheckSiteAuthorization(SitePermission.ViewSignatureRules, siteId);
+            CheckSiteAuthorization(SitePermission.ShowSignatureRules, siteId);
             
             Logger.Instance.WriteToLogFile($"{MethodBase.GetCurrentMethod().Name}: Starting to fetch email signatures from multi-site store for site {siteId}.");
 
@@ -898,7 +898,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             var permissions = new List<SitePermission>();
             foreach (var globalSecurityGroup
                 in MultiSiteStore.Instance.GetGlobalConfig().Security.Groups
-                    .Where(g => g.Permissions.Contains(GlobalPermission.ManageAnySite)))
+                    .Where(g => g.Permissions.Contains(GlobalPermission.ManageAllSites)))
             {
                 foreach (var securityMember in globalSecurityGroup.Members)
                 {
@@ -945,11 +945,11 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             try
             {
                 if (!basicOnly)
-                    CheckSiteAuthorization(SitePermission.VIewSignatureRules, siteId);
+                    CheckSiteAuthorization(SitePermission.ShowSignatureRules, siteId);
 
                 if (includeRules)
-                    if (!CheckSiteAuthorization(SitePermission.ViewOutboundOrgWideRules, siteId, false))
-                        CheckSiteAuthorization(SitePermission.ViewSignatureRules, siteId);
+                    if (!CheckSiteAuthorization(SitePermission.ShowRulesList, siteId, false))
+                        CheckSiteAuthorization(SitePermission.ShowSignatureRules, siteId);
 
                 var data = new SiteConfig();
                 var config = MultiSiteStore.Instance.Configs[siteId].GetSiteConfig();
@@ -965,9 +965,9 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
 
                 var rules = MultiSiteStore.Instance.Configs[siteId].GetRules().ToList();
                 data.Rules = new List<Rule>();
-                if (includeRules && CheckSiteAuthorization(SitePermission.ViewOutboundOrgWideRules, siteId, false))
-                    data.Rules.AddRange(rules.Where(x => x.RuleType == RuleType.TransportRule));
-                if (includeRules && CheckSiteAuthorization(SitePermission.ViewSignatureRules, siteId, false))
+                if (includeRules && CheckSiteAuthorization(SitePermission.ShowRulesList, siteId, false))
+                    data.Rules.AddRange(rules.Where(x => x.RuleType == RuleType.BannerRule));
+                if (includeRules && CheckSiteAuthorization(SitePermission.ShowSignatureRules, siteId, false))
                     data.Rules.AddRange(rules.Where(x => x.RuleType == RuleType.SignatureRule));
 
                 if (includeSecurity)
@@ -989,7 +989,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         {            
             try
             {
-                CheckSiteAuthorization(SitePermission.ModifySiteConfiguration, siteId);
+                CheckSiteAuthorization(SitePermission.ModifySiteConfig, siteId);
 
                 MultiSiteStore.Instance.Configs[siteId].SetConfiguration(config, null);
 
@@ -1016,7 +1016,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         {
             try
             {
-                CheckSiteAuthorization(SitePermission.ModifySiteSecurity, siteId);
+                CheckSiteAuthorization(SitePermission.ModifyPermissions, siteId);
 
                 MultiSiteStore.Instance.Configs[siteId].SetConfiguration(null, securityConfig);
                 NotifyAll(false, NotificationType.SecurityChange, siteId);
@@ -1032,9 +1032,9 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         {            
             try
             {
-                if (!CheckGlobalAuthorization(GlobalPermission.ViewAnySite, false))
-                    if (!CheckGlobalAuthorization(GlobalPermission.ViewStatistics, false))
-                        CheckSiteAuthorization(SitePermission.ViewSiteConfiguration, siteId);
+                if (!CheckGlobalAuthorization(GlobalPermission.GetAgentDataAllSites, false))
+                    if (!CheckGlobalAuthorization(GlobalPermission.GetAgentData, false))
+                        CheckSiteAuthorization(SitePermission.ShowSiteConfig, siteId);
 
                 MultiSiteStore.Instance.Configs[siteId].AddOrUpdateExcludedRecipient(address);
                 NotifyAll(true, NotificationType.ConfigurationChange, siteId);
@@ -1052,7 +1052,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             {
                 if (!_isBaseLicenseValidated)
                     return;
-                CheckGlobalAuthorization(GlobalPermission.ViewStatistics);
+                CheckGlobalAuthorization(GlobalPermission.GetAgentData);
 
                 // separate the records by siteId
                 var recordsBySite = messageRecords.GroupBy(o => o.SiteId).ToDictionary(g => g.Key, g => g.ToList());
@@ -1078,8 +1078,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             {
                 if (!_isBaseLicenseValidated)
                     return new List<CampaignStats>();
-                if (!CheckSiteAuthorization(SitePermission.ViewOutboundOrgWideRules, siteId, false))
-                    CheckSiteAuthorization(SitePermission.ViewSignatureRules, siteId);
+                if (!CheckSiteAuthorization(SitePermission.ShowRulesList, siteId, false))
+                    CheckSiteAuthorization(SitePermission.ShowSignatureRules, siteId);
 
                 return MultiSiteStore.Instance.Stats[siteId].GetCampaignStatsWithClicks(campaignIds);
             }
@@ -1097,8 +1097,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 if (!_isBaseLicenseValidated)
                     return new List<CampaignStats>();
 
-                if (!CheckSiteAuthorization(SitePermission.ViewOutboundOrgWideRules, siteId, false))
-                    CheckSiteAuthorization(SitePermission.ViewSignatureRules, siteId);
+                if (!CheckSiteAuthorization(SitePermission.ShowRulesList, siteId, false))
+                    CheckSiteAuthorization(SitePermission.ShowSignatureRules, siteId);
 
                 var cachedRuleStats = _cachedRuleStats;
                 if (cachedRuleStats == null || !cachedRuleStats.ContainsKey(siteId))
@@ -1134,7 +1134,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
 
                 var currentCallback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
 
-                var currentUser = new WindowsPrincipal(Thread.CurrentPrincipal.Identity as WindowsIdentity);
+                var currentUser = new WindowsPrincipal(Thread.CurrentPrincipal.Identity as WindowsIdentity ?? WindowsIdentity.GetAnonymous());
                 clientInfo.UserName = currentUser.Identity.Name;
 
                 var prop =
@@ -1143,7 +1143,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 clientInfo.IpAddress = prop != null ? prop.Address : "?";
 
                 // check if we've been granted the permission to view any site
-                var canViewAnySite = CheckGlobalAuthorization(GlobalPermission.ViewAnySite, false, true);
+                var canViewAnySite = CheckGlobalAuthorization(GlobalPermission.GetAgentDataAllSites, false, true);
                 var hasAccessToAllSites = true;
                 var siteList = string.Empty;
                 if (!canViewAnySite)
@@ -1153,7 +1153,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                     // check site access
                     foreach (var s in MultiSiteStore.Instance.GetGlobalConfig().Sites.Select(s => s.Id))
                     {
-                        if (CheckSiteAuthorization(SitePermission.ViewSiteConfiguration, s, false, true))
+                        if (CheckSiteAuthorization(SitePermission.ShowSiteConfig, s, false, true))
                             siteBuilder.Append(s + ",");
                         else
                             hasAccessToAllSites = false;
@@ -1247,8 +1247,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                     return new List<ClientInfo>();
                 var isGlobal = string.IsNullOrEmpty(siteId);
                 if (isGlobal)
-                    CheckGlobalAuthorization(GlobalPermission.ViewModuleMonitoring);
-                else CheckSiteAuthorization(SitePermission.ViewSiteMonitoring, siteId);
+                    CheckGlobalAuthorization(GlobalPermission.ShowConnections);
+                else CheckSiteAuthorization(SitePermission.ShowConnections, siteId);
 
                 // remove closed connections first (if any)
                 RemoveClosedConnections();
@@ -1368,8 +1368,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             string selectedScope)
         {
             if (string.IsNullOrEmpty(siteId))
-                CheckGlobalAuthorization(GlobalPermission.ViewPermissions);
-            else CheckSiteAuthorization(SitePermission.ViewSiteConfiguration, siteId);
+                CheckGlobalAuthorization(GlobalPermission.ShowGlobalConfig);
+            else CheckSiteAuthorization(SitePermission.ShowSiteConfig, siteId);
 
             // default and security side operations read directory from LDAP
             var isDefaultSite = string.IsNullOrEmpty(siteId) ||
@@ -1380,7 +1380,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             {
                 // force active directory/local user search when asking from security side
                 directoryType = MultiSiteStore.Instance.GetGlobalConfig().IsWorkgroup
-                    ? DirectoryType.LocalUsers
+                    ? DirectoryType.None
                     : DirectoryType.ActiveDirectory;
             }
             else
@@ -1394,7 +1394,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             {
                 if (recipientTypes != null && recipientTypes.Any())
                     objectSearcher = new ActiveDirectorySearcher(uniqueIdFormat, recipientTypes, filter, maxResults, selectedScope);
-                else objectSearcher = new ActiveDirectorySearcher(uniqueIdFormat, ActiveDirectorySearcher.CommonObjectTypes.User, filter, maxResults, selectedScope);
+                else objectSearcher = new ActiveDirectorySearcher(uniqueIdFormat, ActiveDirectorySearcher.CommonObjectTypes.UsersGroups, filter, maxResults, selectedScope);
 
                 if (!isDefaultSite)
                 {
@@ -1449,7 +1449,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             {
                 foreach (var site in MultiSiteStore.Instance.GetGlobalConfig().Sites)
                 {
-                    if (CheckSiteAuthorization(SitePermission.ViewSiteConfiguration, site.Id, false))
+                    if (CheckSiteAuthorization(SitePermission.ShowSiteConfig, site.Id, false))
                         ret.Add(site);
                 }
             }
@@ -1467,7 +1467,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         {
             try
             {
-                CheckGlobalAuthorization(GlobalPermission.ManageModule);
+                CheckGlobalAuthorization(GlobalPermission.ShowGlobalConfig);
 
                 var ret = new GlobalConfig()
                           {
@@ -1493,7 +1493,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         {
             try
             {
-                CheckGlobalAuthorization(GlobalPermission.ModifyGlobalConfiguration);
+                CheckGlobalAuthorization(GlobalPermission.ModifyGlobalConfig);
 
                 var limit = Licensing.Licensing.Instance.GetSiteLimitByFeature(null);
 
@@ -1516,7 +1516,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         {
             try
             {
-                CheckGlobalAuthorization(GlobalPermission.ManageSecurity);
+                CheckGlobalAuthorization(GlobalPermission.ModifyPermissions);
                 MultiSiteStore.Instance.SetSecurityConfig(secConfig);
                 NotifyAll(true, NotificationType.GlobalConfigurationChange, "");
             }
@@ -1528,27 +1528,27 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         }
         public RecipientType GetUserType(string emailAddress, string siteId)
         {
-            CheckSiteAuthorization(SitePermission.ViewSiteConfiguration, siteId);
+            CheckSiteAuthorization(SitePermission.ShowSiteConfig, siteId);
 
             var config = MultiSiteStore.Instance.GetGlobalConfig().Sites.FirstOrDefault(s => s.Id == siteId);
             var directoryConfig = MultiSiteStore.Instance.Configs[siteId].GetSiteConfig().DirectoryConfig;
 
             if (directoryConfig.IsModeNone)
             {
-                if (!emailAddress.Contains("@")) return RecipientType.User;
+                if (!emailAddress.Contains("@")) return RecipientType.MailUser;
 
                 var domain = emailAddress.Split('@')[1];
-                return config != null && config.IsFqdnInSite(domain) ? RecipientType.Internal : RecipientType.User;
+                return config != null && config.IsFqdnInSite(domain) ? RecipientType.UserMailbox : RecipientType.MailUser;
             }
 
             if (directoryConfig.IsFetchedDirectory)
             {
-                if (!emailAddress.Contains("@")) return RecipientType.User;
+                if (!emailAddress.Contains("@")) return RecipientType.MailUser;
                 var item =
                     MultiSiteStore.Instance.Directories[siteId].GetItems()
                         .FirstOrDefault(u => u.IsMatching(emailAddress));
                 if (item != null) return item.RecipientType;
-                return RecipientType.User;
+                return RecipientType.MailUser;
             }
             else
                 return AdFunctions.GetObjectTypeByEmailAddress(emailAddress);
@@ -1557,28 +1557,28 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         public IEnumerable<string> GetSearchScopes(string siteId)
         {
             if (string.IsNullOrEmpty(siteId))
-                CheckGlobalAuthorization(GlobalPermission.ViewPermissions);
-            else CheckSiteAuthorization(SitePermission.ViewSiteConfiguration, siteId);
+                CheckGlobalAuthorization(GlobalPermission.ShowGlobalConfig);
+            else CheckSiteAuthorization(SitePermission.ShowSiteConfig, siteId);
             
             return MultiSiteStore.Instance.DomainsList;
         }
 
         public AgentData GetAgentData()
         {
-            CheckGlobalAuthorization(GlobalPermission.ViewStatistics);
-            var viewAnySite = CheckGlobalAuthorization(GlobalPermission.ViewAnySite, false);
+            CheckGlobalAuthorization(GlobalPermission.GetAgentData);
+            var viewAnySite = CheckGlobalAuthorization(GlobalPermission.GetAgentDataAllSites, false);
 
             var data = new AgentData();
 
             foreach (var site in MultiSiteStore.Instance.GetGlobalConfig().Sites
                 .OrderBy(s => s.IsDefault))
             {
-                if (!viewAnySite && !CheckSiteAuthorization(SitePermission.ViewSiteConfiguration, site.Id, false)) continue;
+                if (!viewAnySite && !CheckSiteAuthorization(SitePermission.ShowSiteConfig, site.Id, false)) continue;
                 
                 var c = MultiSiteStore.Instance.Configs[site.Id].GetSiteConfig();
 
                 // only retrieve rules for enabled sites
-                if (_isBaseLicenseValidated && site.Status == SiteStatus.Enabled)
+                if (_isBaseLicenseValidated && site.Status == SiteStatus.Enrich)
                 {
                     c.Rules = MultiSiteStore.Instance.Configs[site.Id].GetRules().ToList();
                 }
@@ -1589,7 +1589,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                         };
 
                 // only fetch directory for enabled sites
-                if (site.Status == SiteStatus.Enabled)
+                if (site.Status == SiteStatus.Enrich)
                 {                    
                     d.Directory = GetAgentRelatedDirectory(d);
                 }
@@ -1603,10 +1603,10 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
 
         public AgentSiteData GetAgentSiteData(string siteId)
         {
-            CheckGlobalAuthorization(GlobalPermission.ViewStatistics);
+            CheckGlobalAuthorization(GlobalPermission.GetAgentData);
 
-            if (!CheckGlobalAuthorization(GlobalPermission.ViewAnySite, false))
-                CheckSiteAuthorization(SitePermission.ViewSiteConfiguration, siteId);
+            if (!CheckGlobalAuthorization(GlobalPermission.GetAgentDataAllSites, false))
+                CheckSiteAuthorization(SitePermission.ShowSiteConfig, siteId);
             
             var c = MultiSiteStore.Instance.Configs[siteId].GetSiteConfig();
 
@@ -1785,8 +1785,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         /// <returns>True if the user has been granted the given permission, False otherwise.</returns>
         private static bool CheckSiteAuthorization(SitePermission permission, string siteId, bool throwFaultExceptions = true, bool bypassSubscriptionCheck = false)
         {
-            if (CheckGlobalAuthorization(GlobalPermission.ManageAnySite, false)) return true;
-            var currentUser = new WindowsPrincipal(ServiceSecurityContext.Current.WindowsIdentity);
+            if (CheckGlobalAuthorization(GlobalPermission.ManageAllSites, false)) return true;
+            var currentUser = new WindowsPrincipal(ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetAnonymous());
 
             var prop =
                 OperationContext.Current.IncomingMessageProperties[RemoteEndpointMessageProperty.Name] as
@@ -1888,7 +1888,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
 
         private static bool CheckGlobalAuthorization(GlobalPermission permission, bool throwFaultExceptions = true, bool bypassSubscriptionCheck = false)
         {
-            var currentUser = new WindowsPrincipal(ServiceSecurityContext.Current.WindowsIdentity);
+            var currentUser = new WindowsPrincipal(ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetAnonymous());
 
             var prop =
                 OperationContext.Current.IncomingMessageProperties[RemoteEndpointMessageProperty.Name] as
@@ -1983,7 +1983,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         /// <returns>True if the user has been granted the given permission, False otherwise.</returns>
         private static bool CheckRuleAuthorization(RulePermission permission, string siteId, IEnumerable<Guid> ruleIds, bool throwFaultExceptions = true, bool bypassSubscriptionCheck = false)
         {
-            var currentUser = new WindowsPrincipal(ServiceSecurityContext.Current.WindowsIdentity);
+            var currentUser = new WindowsPrincipal(ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetAnonymous());
 
             var prop =
                 OperationContext.Current.IncomingMessageProperties[RemoteEndpointMessageProperty.Name] as
@@ -2023,7 +2023,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 var msg =
                     string.Format(
                         "Authorization Failure: the user {0} is not authorized to perform this action. \nA \"{1}\" permission is required for performing this action.",
-                        currentUser.Identity.Name, permission.GetEnumDescription());
+                        currentUser.Identity.Name, Common.EnumExtensions.GetEnumDescription(permission));
                 Logger.Instance.WriteToLogFile(msg,
                     throwFaultExceptions ? EventSeverity.Warning : EventSeverity.Information);
                 if (throwFaultExceptions)
@@ -2151,7 +2151,16 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                                     if (notifyCaller || currentHashCode == -1 ||
                                         currentCallback.GetHashCode() != currentHashCode)
                                     {
-                                        currentCallback.NotifyUpdate(notificationType, siteId);
+                                        try
+                                        {
+                                            currentCallback.NotifyUpdate(notificationType, siteId);
+                                        }
+                                        catch (ObjectDisposedException)
+                                        {
+                                            // Mono: the channel of a client gone without unsubscribing still reads Opened; aborting it drops the subscriber
+                                            ((ICommunicationObject)currentCallback).Abort();
+                                            return;
+                                        }
                                         Logger.Instance.WriteToLogFile($"{nameof(NotifyAll)}: sent notification of type {notificationType} for site [{siteId}] to {clientInfo.ClientType}: {clientInfo.HostName} / {clientInfo.UserName}");
                                     }
                                 });
@@ -2184,7 +2193,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         /// <returns></returns>
         private static bool IsCurrentUserMemberOf(SecurityMember member)
         {
-            var currentUser = new WindowsPrincipal(ServiceSecurityContext.Current.WindowsIdentity);
+            var currentUser = new WindowsPrincipal(ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetAnonymous());
             switch (member.Type)
             {
                 case MemberType.User:
@@ -2193,7 +2202,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                     if (currentUser.IsInRole(member.Name))
                         return true;
                     break;
-                case MemberType.Builtin:
+                case MemberType.BuiltInGroup:
                     if (member.Name=="ADMINS" && currentUser.IsInRole(WindowsBuiltInRole.Administrator))
                         return true;
                     if (member.Name == "USERS" && currentUser.IsInRole(WindowsBuiltInRole.User))

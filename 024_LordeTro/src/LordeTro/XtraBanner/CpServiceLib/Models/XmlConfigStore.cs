@@ -15,6 +15,7 @@ using LordeTro.XtraBanner.Common.Models.Rules;
 using LordeTro.XtraBanner.Common.Models.Security;
 using LordeTro.XtraBanner.CpServiceLib.Interfaces;
 using LordeTro.XtraBanner.CpServiceLib.Properties;
+using Rule = LordeTro.XtraBanner.Common.Models.Rules.Rule;
 
 #endregion
 
@@ -150,7 +151,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                     // A default config is created first so it is kept whenever the legacy import
                     // is absent or fails.
                     _configData = new SiteConfig(true);
-                    _configData.DirectoryConfig.Mode = isWorkgroup ? DirectoryType.None : DirectoryType.LDAP;
+                    _configData.DirectoryConfig.Mode = isWorkgroup ? DirectoryType.None : DirectoryType.ActiveDirectory;
 
                     if (File.Exists(legacyXmlFilePath))
                     {
@@ -183,7 +184,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 bool configFileDirty = false;
 
                 // Active Directory not applicable in Workgroup mode
-                if (_isWorkgroup && _configData.DirectoryConfig.Mode == DirectoryType.LDAP)
+                if (_isWorkgroup && _configData.DirectoryConfig.Mode == DirectoryType.ActiveDirectory)
                 {
                     configFileDirty = true;
                     _configData.DirectoryConfig.Mode = DirectoryType.None;

@@ -219,7 +219,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             // Two separate clock reads, so attempt and success times may differ slightly from each
             // other and from the item timestamp.
             _directoryData.LastSuccessfulSync = DateTime.Now;
-            Logger.Instance.WriteToLogFile("XmlDirectoryStore.AddOrUpdateItems: " + _directoryData.LastResult, EventSeverity.None);
+            Logger.Instance.WriteToLogFile("XmlDirectoryStore.AddOrUpdateItems: " + _directoryData.LastResult, EventSeverity.Debug);
 
             // The file is rewritten even when nothing changed, which also persists the new status
             // text and times.

@@ -12,7 +12,7 @@ namespace LordeTro.XtraBanner.MMC.MMC
 	using LordeTro.XtraBanner.Common.Models.Campaigns;
 	using LordeTro.XtraBanner.Common.Models.Config;
 	using LordeTro.XtraBanner.Common.Models.Rules;
-	using LordeTro.XtraBanner.MMC.Services;
+	using LordeTro.XtraBanner.MMC.Models;
 
 	public class CampaignInfoFormView : FormView
 	{
@@ -45,13 +45,13 @@ namespace LordeTro.XtraBanner.MMC.MMC
 			}
 			catch (CommunicationException comEx)
 			{
-				EventLogger.Instance.WriteWarning(comEx, MMCResource.msgManagementCenterSiteNotAccessible, EventSeverity.Error);
+				Logger.Instance.WriteException(comEx, MMCResource.msgManagementCenterSiteNotAccessible, EventSeverity.Error);
 
 				ShowMessageForm(comEx.Message, MessageBoxIcon.Warning);
 			}
 			catch (Exception ex)
 			{
-				EventLogger.Instance.WriteError(ex, MMCResource.msgManagementCenterSiteNotAccessible);
+				Logger.Instance.WriteException(ex, MMCResource.msgManagementCenterSiteNotAccessible);
 			}
 		}
 
@@ -79,11 +79,11 @@ namespace LordeTro.XtraBanner.MMC.MMC
 				this.SelectionData.Clear();
 				this.SelectionData.DisplayName = "Campaign rules";
 
-				var rules = ResourceServiceClient.Proxy.GetRules(this.campaignKey);
+				var rules = ConfigurationPointProxy.ClientProxy.GetBannerRules(this.campaignKey);
 				// An empty rule list may end the load with a warning, and then no rows are added.
 				if (!rules.Any())
 				{
-					if (!ResourceServiceClient.Proxy.Equals(MMCResource.msgDialogLoadFailedFromService))
+					if (!ConfigurationPointProxy.ClientProxy.Equals(MMCResource.msgDialogLoadFailedFromService))
 					{
 						ShowLoadFailed();
 						return;
@@ -97,10 +97,10 @@ namespace LordeTro.XtraBanner.MMC.MMC
 					var listViewItem = new ListViewItem();
 					// The whole group is kept on the row so later handlers can get at its rules.
 					listViewItem.Tag = item;
-					listViewItem.Text = item.First().RuleType.ToDescription();
+					listViewItem.Text = item.First().RuleType.GetEnumDescription();
 					
 					listViewItem.SubItems.Add((item.Select(m => m).Count()).ToString(MMCResource.strCountPattern));
-					listViewItem.SubItems.Add((item.Select(m => m).Count(r => r.IsActive)).ToString(MMCResource.strCountPattern));
+					listViewItem.SubItems.Add((item.Select(m => m).Count(r => r.Enabled)).ToString(MMCResource.strCountPattern));
 					// Counts every campaign reference across the group's rules, so a campaign
 					// reached by two rules of this type adds two.
 					listViewItem.SubItems.Add((item.SelectMany(r => r.Campaigns).Count()).ToString(MMCResource.strCountPattern));
@@ -109,14 +109,14 @@ namespace LordeTro.XtraBanner.MMC.MMC
 			}
 			catch (Exception ex)
 			{
-				EventLogger.Instance.WriteError(ex, MMCResource.msgManagementCenterSiteNotAccessible);
+				Logger.Instance.WriteException(ex, MMCResource.msgManagementCenterSiteNotAccessible);
 			}
 		}
 
 		private void ShowLoadFailed()
 		{
-			EventLogger.Instance.WriteLog(MMCResource.msgDialogLoadFailedFromService, EventSeverity.Error, 0);
-			EventLogger.Instance.WriteAudit(MMCResource.msgDialogLoadFailedFromService, EventSeverity.Error);
+			Logger.Instance.WriteToEventViewer(MMCResource.msgDialogLoadFailedFromService, EventSeverity.Error, 0);
+			Logger.Instance.WriteToLogFile(MMCResource.msgDialogLoadFailedFromService, EventSeverity.Error);
 
 			this.ShowMessageForm(MMCResource.msgDialogLoadFailedFromService, MessageBoxIcon.Warning);
 		}

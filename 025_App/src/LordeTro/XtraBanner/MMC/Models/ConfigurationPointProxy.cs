@@ -110,8 +110,11 @@ namespace LordeTro.XtraBanner.MMC.Models
                 // Reliable sessions keep the duplex session alive so the service can push
                 // NotifyUpdate. The one minute inactivity timeout faults the session if neither
                 // side sends anything for that long.
-                bindings.ReliableSession.Enabled = true;
-                bindings.ReliableSession.InactivityTimeout = TimeSpan.FromMinutes(1);
+                if (bindings.ReliableSession != null) // null under Mono, which has no reliable session
+                {
+                    bindings.ReliableSession.Enabled = true;
+                    bindings.ReliableSession.InactivityTimeout = TimeSpan.FromMinutes(1);
+                }
 
                 _clientProxy._pipeProxy = new TransportRulesServiceClient(context, bindings, new EndpointAddress(endPointAddress));
 
@@ -177,7 +180,8 @@ namespace LordeTro.XtraBanner.MMC.Models
                 {
                     MaxReceivedMessageSize = 2147483646L
                 };
-                bindings.ReliableSession.Enabled = true;
+                if (bindings.ReliableSession != null) // null under Mono, which has no reliable session
+                    bindings.ReliableSession.Enabled = true;
                 // The address is read from the old client after Abort. Endpoint data stays
                 // readable after abort.
                 var address = _pipeProxy.Endpoint.Address;
@@ -1177,11 +1181,11 @@ namespace LordeTro.XtraBanner.MMC.Models
         }
 
         /// <summary>
-        /// RecipientType.None stands for not connected, a fault, or an unknown address alike.
+        /// RecipientType.Unknown stands for not connected, a fault, or an unknown address alike.
         /// </summary>
         internal RecipientType GetUserType(string emailAddress, string siteId)
         {
-            var userType = RecipientType.None;
+            var userType = RecipientType.Unknown;
 
             if (_isConnected)
             {

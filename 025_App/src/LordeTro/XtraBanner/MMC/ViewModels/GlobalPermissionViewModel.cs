@@ -17,7 +17,7 @@ namespace LordeTro.XtraBanner.MMC.ViewModels
 
 		public string DisplayName
 		{
-			get { return EnumString.Description(permission); }
+			get { return permission.FriendlyName(); }
 		}
 
         public GlobalPermission Permission

@@ -14,9 +14,9 @@ namespace LordeTro.XtraBanner.MMC.ViewModels
 
 		public string DisplayName
 		{
-			// The explicit cast to Enum selects the Enum-based overload of EnumString.Description;
-			// the text comes from the permission's description.
-			get { return EnumString.Description((Enum)permission); }
+			// The explicit cast to Enum selects the Enum extension GetEnumDescription; the text comes
+			// from the permission's description.
+			get { return ((Enum)permission).GetEnumDescription(); }
 		}
 
         public RulePermission Permission

@@ -100,7 +100,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.DirFetch
                                 {
                                     DisplayName = displayName,
                                     SmtpAddress = address,
-                                    RecipientType = isLicensed ? RecipientType.Office365User : RecipientType.Office365UnlicensedUser
+                                    RecipientType = isLicensed ? RecipientType.UserMailbox : RecipientType.MailUser
                                 });
                                 fetchCount++;
                             }
@@ -242,7 +242,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.DirFetch
 
                 // Items are written sorted by display name; the result is Success only when the
                 // store reports success.
-                retVal = dirStore.AddOrUpdateItems(directoryItems.OrderBy(u => u.DisplayName)) ? FetchResult.Success : FetchResult.Failed;
+                retVal = dirStore.AddOrUpdateItems(directoryItems.OrderBy(u => u.DisplayName)) ? FetchResult.SuccessWithChanges : FetchResult.Failed;
             }
             catch (Exception ex)
             {

@@ -28,6 +28,11 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.LegacyConfig
 		/// <summary>
 		/// keyword to be removed from subject parameter
 		/// </summary>
-		RemovableKeywords
+		RemovableKeywords,
+
+		/// <summary>
+		/// parameter applying to all messages (legacy rules skip it when converting)
+		/// </summary>
+		All
 	}
 }

@@ -65,7 +65,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.LegacyConfig
             if (!Permissions.Contains(Permission.DeleteRule))
                 group.Permissions.Remove(SitePermission.DeleteRule);
             if (!Permissions.Contains(Permission.ModifyGlobalConfig))
-                group.Permissions.Remove(SitePermission.ModifyGlobalConfig);
+                group.Permissions.Remove(SitePermission.ModifySiteConfig);
             if (!Permissions.Contains(Permission.ModifyPermissions))
                 group.Permissions.Remove(SitePermission.ModifyPermissions);
             if (!Permissions.Contains(Permission.ModifyRule))
@@ -73,7 +73,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.LegacyConfig
             if (!Permissions.Contains(Permission.ShowConnections))
                 group.Permissions.Remove(SitePermission.ShowConnections);
             if (!Permissions.Contains(Permission.ShowGlobalConfig))
-                group.Permissions.Remove(SitePermission.ShowGlobalConfig);
+                group.Permissions.Remove(SitePermission.ShowSiteConfig);
             if (!Permissions.Contains(Permission.ShowRulesList))
                 group.Permissions.Remove(SitePermission.ShowRulesList);
 
@@ -105,8 +105,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.LegacyConfig
             // are removed together when it is missing.
             if (!Permissions.Contains(Permission.AgentOperations))
             {
-                group.Permissions.Remove(GlobalPermission.StartAgent);
-                group.Permissions.Remove(GlobalPermission.StopAgent);
+                group.Permissions.Remove(GlobalPermission.GetAgentData);
+                group.Permissions.Remove(GlobalPermission.GetAgentData);
             }
             if (!Permissions.Contains(Permission.ModifyPermissions))
                 group.Permissions.Remove(GlobalPermission.ModifyPermissions);

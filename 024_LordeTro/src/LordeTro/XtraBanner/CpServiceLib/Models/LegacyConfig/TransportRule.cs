@@ -84,7 +84,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.LegacyConfig
                 StartDate = StartDate,
                 EndDate = EndDate,
                 Campaigns = Campaigns.Select(c => c.ToCampaign()).ToList(),
-                RuleType = RuleType.Received
+                RuleType = RuleType.BannerRule
             };
 
             //Add conditions
@@ -167,12 +167,12 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.LegacyConfig
             else if (value.StartsWith("U:"))
             {
                 recipient.Address = value.Remove(0, 2).ToLower();
-                recipient.Type = UserType.User;
+                recipient.Type = UserType.MailUser;
             }
             else if (value.StartsWith("D:"))
             {
                 recipient.Address = value.Remove(0, 2).ToLower();
-                recipient.Type = UserType.Distribution;
+                recipient.Type = UserType.Group;
             }
             else if (value.StartsWith("G:"))
             {
@@ -184,7 +184,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.LegacyConfig
                 // With no known prefix the value counts as an external address and is kept whole,
                 // only lowercased.
                 recipient.Address = value.ToLower();
-                recipient.Type = UserType.External;
+                recipient.Type = UserType.Contact;
             }
             return recipient;
         }

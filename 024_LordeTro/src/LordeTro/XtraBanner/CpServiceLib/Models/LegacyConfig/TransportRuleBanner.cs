@@ -53,8 +53,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.LegacyConfig
                         return VerticalPosition.Bottom;
                     // There is no MiddleCenter case, so only the left and right middle positions
                     // map to Middle.
-                    case AbsolutePosition.MiddleLeft:
-                    case AbsolutePosition.MiddleRight:
+                    case AbsolutePosition.SideLeft:
+                    case AbsolutePosition.SideRight:
                         return VerticalPosition.Middle;
                     default:
                         return VerticalPosition.Top;
@@ -72,11 +72,11 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.LegacyConfig
                 {
                     case AbsolutePosition.TopLeft:
                     case AbsolutePosition.BottomLeft:
-                    case AbsolutePosition.MiddleLeft:
+                    case AbsolutePosition.SideLeft:
                         return HorizontalPosition.Left;
                     case AbsolutePosition.TopRight:
                     case AbsolutePosition.BottomRight:
-                    case AbsolutePosition.MiddleRight:
+                    case AbsolutePosition.SideRight:
                         return HorizontalPosition.Right;
                     case AbsolutePosition.BottomCenter:
                     case AbsolutePosition.TopCenter:

@@ -160,7 +160,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.SqlStatsCountStore
                     tableName, column1Name, p.ParameterName, column2Name, p2.ParameterName);
                 var res = existsCommand.ExecuteScalar();
                 // if counter does not exist -> create it
-                if (res == null || (int)res < 1)
+                if (res == null || Convert.ToInt32(res) < 1)
                 {
                     var parameters = new Dictionary<string, object>() { { column1Name, column1Value },
                         { column2Name, column2Value }, { "Counter", 1 }};
@@ -212,7 +212,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.SqlStatsCountStore
                     tableName, columnName1, p.ParameterName, columnName2, p2.ParameterName);
                 var res = existsCommand.ExecuteScalar();
                 // if entry does not exist -> create it
-                if (res == null || (int)res < 1)
+                if (res == null || Convert.ToInt32(res) < 1)
                 {
                     var parameters = new Dictionary<string, object>() { { columnName1, columnValue1 },
                         { columnName2, columnValue2 }, { columnName3, clickCount } };
