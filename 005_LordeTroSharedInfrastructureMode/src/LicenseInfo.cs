@@ -92,6 +92,7 @@ namespace LordeTro.Shared.Infrastructure.Models
             LicenseServerMachineCodeInvalid = 1 << 25,
             UnitCountExceeded = 1 << 26,
             IdenticalLicnese = 1 << 27,
+            NotAuthorized = 1 << 28,
             /// <summary>
             /// Composite of bits 0 through 25 except bit 1.
             /// </summary>
@@ -156,5 +157,20 @@ namespace LordeTro.Shared.Infrastructure.Models
         public DateTime DateExpires { get; set; }
 
         public List<LicenseUnit> LicenseUnits { get; set; }
+
+        /// <summary>
+        /// Fields a licence file carries besides the counters (XtraBanner's licences).
+        /// </summary>
+        public string BaseInfo { get; set; }
+        public string BannerAreas { get; set; }
+        public string MacAddress { get; set; }
+        public int MonitorCount { get; set; }
+        public bool NotExternalDisplayFlag { get; set; }
+        public string CompanyName { get; set; }
+        public string CpSerialNo { get; set; }
+        public bool HasLicenseServerLicense { get; set; }
+        public string RouterIpAddress { get; set; }
+        public string ClientProductId { get; set; }
+        public string ProductVersion { get; set; }
     }
 }

@@ -144,15 +144,8 @@ namespace System.DirectoryServices.Protocols
 
         public void Dispose()
         {
-            try
-            {
-                if (_connection != null && _connection.Connected)
-                    _connection.Disconnect();
-            }
-            catch (System.NullReferenceException)
-            {
-                // Mono's Novell.Directory.Ldap now and then fails inside Disconnect; the socket is closed anyway.
-            }
+            if (_connection != null)
+                NovellConnectionCloser.Close(_connection);
             _connection = null;
             _bound = false;
         }

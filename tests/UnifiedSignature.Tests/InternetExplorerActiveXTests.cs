@@ -5,8 +5,10 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using LordeTro.Forms.Forms;
+using LordeTro.Signatures.Common.Classes;
 using LordeTro.UnifiedSignature.Common.Classes;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
+using LordeTro.UnifiedSignature.Common.Models.FileIO;
 using LordeTro.UnifiedSignature.InternetExplorerActiveX.Client;
 using Xunit;
 
@@ -52,8 +54,8 @@ namespace UnifiedSignature.Tests
     /// <summary>
     /// The service double of the client tests serving a published signature, and Outlook's
     /// signatures folder (%APPDATA%\Microsoft\Signatures) and the client's store under a fresh folder.
-    /// The control's client type is not admitted to the operations it calls by the service's (017)
-    /// access table, so the control is run against the double.
+    /// The service's (017) access table admits the control's client type only to some of the operations
+    /// it calls (not the data source type nor file downloads), so the control is run against the double.
     /// </summary>
     public sealed class ActiveXPageFixture : IDisposable
     {
@@ -136,6 +138,45 @@ namespace UnifiedSignature.Tests
             Assert.Equal("event: " + seen[0].Substring("message: ".Length), seen[1]);
             // Nothing was configured, so nothing is reported.
             Assert.Equal(states, _fixture.Service.States.Count);
+        }
+    }
+
+    /// <summary>The service's (017) access table for the browser control's client type.</summary>
+    public class BrowserControlAccessTests : IClassFixture<SignatureServiceFixture>
+    {
+        private readonly SignatureServiceFixture _fixture;
+
+        public BrowserControlAccessTests(SignatureServiceFixture fixture)
+        {
+            _fixture = fixture;
+        }
+
+        [Fact]
+        public void BrowserControlClientType_IsAdmittedWhereTheAccessTableNamesTheBrowserAndRefusedElsewhere()
+        {
+            var portal = _fixture.Portal;
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, portal.Service.SetUnifiedSignatureServiceConfiguration(portal.Id, _fixture.Configuration())
+                .UnifiedSignatureServiceOperationResponseOperationStatus);
+            var signature = _fixture.StoreSignature("Browser", "<html><body><p><b>[[DisplayName]]</b><br>[[Title]]<br>[[Email]]</p>" +
+                "<p>LordeTro Ltd, 1 High Street, London EC1A 1BB, United Kingdom, registered in England and Wales. Please consider the environment before printing this e-mail.</p></body></html>");
+            var control = new ServiceConnection(_fixture.ServicePort, "Browser " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX);
+
+            // Admitted: the signatures and the signature built for a user.
+            Assert.Contains(control.Service.GetEMailSignatures(control.Id), s => s.EMailSignatureItemId == signature.EMailSignatureItemId);
+            var custom = new Dictionary<string, string> { { "mail", "eve@example.com" }, { "displayName", "Eve Example" }, { "title", "Buyer" } };
+            Assert.Contains("<b>Eve Example</b>", control.Service.GetEmailSignatureForUser(control.Id, signature.EMailSignatureItemId, "eve",
+                DataSourceProviderType.CustomDictionary, custom).EMailSignatureUserHtml);
+
+            // Refused: the configured data source type (answered as Invalid) and the download of a file.
+            Assert.Equal(DataSourceProviderType.ActiveDirectory, portal.Service.GetConfiguredDataSourceProviderType(portal.Id));
+            Assert.Equal(DataSourceProviderType.Invalid, control.Service.GetConfiguredDataSourceProviderType(control.Id));
+            var download = _fixture.Files.DownloadFile(new EMailSignatureDownloadRequest
+            {
+                EMailSignatureDownloadRequestParameters = new EMailSignatureFileTransferParameters { DocumentFullName = "Browser_en-US/Browser.htm" },
+                EMailSignatureDownloadRequestClientInformation = new EMailSignatureFileTransferClientInformation { ClientGUID = control.Id }
+            });
+            Assert.Equal(new UnauthorizedAccessException().Message, download.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseResult);
+            _fixture.Files.DownloadCompleted();
         }
     }
 }

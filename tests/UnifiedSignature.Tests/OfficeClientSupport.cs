@@ -353,7 +353,7 @@ namespace UnifiedSignature.Tests
         }
     }
 
-    /// <summary>A driver in a fresh AppDomain, unloaded with it.</summary>
+    /// <summary>A driver in a fresh AppDomain, left loaded when done (see OfficeClientServiceFixture.Dispose).</summary>
     public sealed class OfficeClientDomain<T> : IDisposable where T : OfficeClientDriver
     {
         private readonly AppDomain _domain;
@@ -371,7 +371,6 @@ namespace UnifiedSignature.Tests
         {
             var name = _domain.FriendlyName;
             Driver.Stop();
-            try { AppDomain.Unload(_domain); } catch (CannotUnloadAppDomainException) { }
             OfficeClientDisplay.DeleteSavedSettings(name);
         }
     }

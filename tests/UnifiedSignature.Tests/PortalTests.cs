@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Web.UI;
 using LordeTro.Signatures.Common.Classes;
 using LordeTro.Signatures.Common.Models;
 using LordeTro.UnifiedSignature.Common.Models.Configuration;
@@ -54,6 +56,23 @@ namespace UnifiedSignature.Tests
             Assert.Equal(5, urls.Count);
             foreach (var url in urls)
                 Assert.True(File.Exists(Path.Combine(siteRoot, url.TrimStart('~', '/'))), url);
+        }
+
+        [Fact]
+        public void PreviewConfigureButton_RegistersTheBrowserControlsConfigureSignatureCall()
+        {
+            // The preview site's (016) details page writes the script that hands the signature and
+            // the user's values to the browser control (013).
+            var page = new LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures.SignatureDetails();
+            var signatureGuid = Guid.NewGuid().ToString();
+            page.GetType().GetMethod("ConfigureSignature", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(string), typeof(Dictionary<string, string>) }, null)
+                .Invoke(page, new object[] { signatureGuid, new Dictionary<string, string> { { "Company", "A, B" }, { "Title", "Manager" } } });
+
+            var script = new StringWriter();
+            typeof(ClientScriptManager).GetMethod("WriteClientScriptBlocks", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(page.ClientScript, new object[] { new HtmlTextWriter(script) });
+            Assert.Contains("unifiedSignatureClient.Initialize(", script.ToString());
+            Assert.Contains(string.Format("unifiedSignatureClient.ConfigureSignature(\"\", \"{0}\", \"Company:A&#44; B,Title:Manager\");", signatureGuid), script.ToString());
         }
 
         internal static string RepositoryRoot()

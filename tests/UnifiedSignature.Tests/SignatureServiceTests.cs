@@ -229,7 +229,8 @@ namespace UnifiedSignature.Tests
         public void Dispose()
         {
             _runner.Close();
-            AppDomain.Unload(_domain);
+            // The domain stays loaded, as the office clients' does: unloading it under Mono while
+            // WCF's listener threads wind down crashes the runtime.
             Directory.Dispose();
             System.IO.Directory.Delete(Root, true);
             var settings = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);

@@ -387,6 +387,10 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 // binds the same way.
                 customBinding.Elements.Add(tcpBE);
 
+                // A channel opened before is let go: left open, each holds a session of the service,
+                // and once the service's sessions are used up a new Open waits for one.
+                Instance.UnifiedSignatureServiceClient?.Abort();
+
                 try
                 {
                     // Prefers the "NetTCPService" endpoint from the config file; the constructor
@@ -534,6 +538,9 @@ namespace LordeTro.UnifiedSignature.Client.Models
                 // Encoder first, transport last, the order WCF requires for a custom binding.
                 customBinding.Elements.Add(binaryMEBE);
                 customBinding.Elements.Add(tcpBE);
+
+                // As above: a channel opened before is let go.
+                Instance.UnifiedSignatureServiceFileTransferClient?.Abort();
 
                 try
                 {

@@ -1136,6 +1136,9 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     if (transferOperation.EMailSignatureFileTransferOperationResponseResult !=
                         UnifiedSignatureServiceOperationStatus.Success.GetEnumDescription())
                     {
+                        // The service took a download slot for this call; give it back.
+                        UnifiedSignatureClient.Instance.UnifiedSignatureServiceFileTransferClient.DownloadCompleted();
+
                         // Report the failed download.
                         UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.FileDownloadFailed);
 
@@ -1184,6 +1187,9 @@ namespace LordeTro.UnifiedSignature.Client.Models
                     if (transferOperation.EMailSignatureFileTransferOperationResponseResult !=
                         UnifiedSignatureServiceOperationStatus.Success.GetEnumDescription())
                     {
+                        // The service took a download slot for this call; give it back.
+                        UnifiedSignatureClient.Instance.UnifiedSignatureServiceFileTransferClient.DownloadCompleted();
+
                         // Report the failed download.
                         UnifiedSignatureClientActions.Instance.SendUnifiedSignatureServiceClientStatus(UnifiedSignatureServiceClientStatus.FileDownloadFailed);
 

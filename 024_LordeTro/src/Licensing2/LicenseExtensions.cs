@@ -12,19 +12,18 @@ namespace Licensing2
         internal static LicenseInfo BuildLicenseInfo(this License2 licenseInfoFile)
         {
             LicenseInfo result = new LicenseInfo();
-            // Lines commented out: LicenseInfo (005) has no member for these licence fields.
-            // result.BaseInfo = licenseInfoFile.BaseInfo;
-            // result.BannerAreas = licenseInfoFile.BannerAreas;
+            result.BaseInfo = licenseInfoFile.BaseInfo;
+            result.BannerAreas = licenseInfoFile.BannerAreas;
             result.IsEvaluationLicense = licenseInfoFile.IsTrialVersion;
-            // result.MacAddress = licenseInfoFile.MacAddress;
-            // result.MonitorCount = licenseInfoFile.MonitorCount;
-            // result.NotExternalDisplayFlag = licenseInfoFile.NotExternalDisplayFlag;
-            // result.CompanyName = licenseInfoFile.CompanyName;
-            // result.CpSerialNo = licenseInfoFile.CpSerialNo;
-            // result.HasLicenseServerLicense = licenseInfoFile.HasLicenseServerLicense;
-            // result.RouterIpAddress = licenseInfoFile.RouterIpAddress;
-            // result.ClientProductId = licenseInfoFile.ClientProductId;
-            // result.ProductVersion = licenseInfoFile.ProductVersion;
+            result.MacAddress = licenseInfoFile.MacAddress;
+            result.MonitorCount = licenseInfoFile.MonitorCount;
+            result.NotExternalDisplayFlag = licenseInfoFile.NotExternalDisplayFlag;
+            result.CompanyName = licenseInfoFile.CompanyName;
+            result.CpSerialNo = licenseInfoFile.CpSerialNo;
+            result.HasLicenseServerLicense = licenseInfoFile.HasLicenseServerLicense;
+            result.RouterIpAddress = licenseInfoFile.RouterIpAddress;
+            result.ClientProductId = licenseInfoFile.ClientProductId;
+            result.ProductVersion = licenseInfoFile.ProductVersion;
             result.DateExpires = licenseInfoFile.ExpireTime;
             result.MaxUsageDays = licenseInfoFile.TrialDays;
             return result;

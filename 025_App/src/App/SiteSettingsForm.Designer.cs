@@ -85,7 +85,6 @@ namespace App
 			// 
 			// _bottomPanel
 			// 
-			this._bottomPanel.AutoSize = true;
 			this._bottomPanel.Controls.Add(this._cancelButton);
 			this._bottomPanel.Controls.Add(this._okButton);
 			this._bottomPanel.Dock = System.Windows.Forms.DockStyle.Bottom;

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.DirectoryServices;
+using System.DirectoryServices.AccountManagement;
 using LordeTro.UnifiedSignature.Common.Classes;
+using LordeTro.UnifiedSignature.Common.Models.Configuration;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
 
 namespace LordeTro.UnifiedSignature.Portal.Models.Utilities
@@ -21,7 +23,7 @@ namespace LordeTro.UnifiedSignature.Portal.Models.Utilities
             var path = string.Format("LDAP://{0}:{1}/{2}", configuration.ActiveDirectoryServerFqdn, configuration.ActiveDirectoryLdapPort, configuration.ActiveDirectoryDomainDn);
             using (var searchRoot = string.IsNullOrEmpty(configuration.DataSourceUser)
                        ? new DirectoryEntry(path)
-                       : new DirectoryEntry(path, configuration.DataSourceUser, configuration.DataSourcePassword,
+                       : new DirectoryEntry(path, AccountDn(configuration), configuration.DataSourcePassword,
                            configuration.ActiveDirectoryUseSsl ? AuthenticationTypes.SecureSocketsLayer : AuthenticationTypes.Secure))
             using (var searcher = new DirectorySearcher(searchRoot, string.Format("(&(objectClass=group)(sAMAccountName={0}))", EscapeFilterValue(samAccountNameFilter))))
             {
@@ -34,6 +36,20 @@ namespace LordeTro.UnifiedSignature.Portal.Models.Utilities
 
                 return results.ToEMailSignatureGroupsAndMembers();
             }
+        }
+
+        /// <summary>
+        /// The configured account as a distinguished name: Mono's DirectoryEntry binds with the user
+        /// name as it is given (an LDAP simple bind takes a DN), where Windows also takes the account
+        /// name; the account is found as the data source provider finds it.
+        /// </summary>
+        private static string AccountDn(UnifiedSignatureServiceConfiguration configuration)
+        {
+            if (configuration.DataSourceUser.Contains("=")) return configuration.DataSourceUser;
+            var options = configuration.ActiveDirectoryUseSsl ? ContextOptions.Negotiate | ContextOptions.SecureSocketLayer : ContextOptions.Negotiate;
+            using (var context = new PrincipalContext(ContextType.Domain, configuration.ActiveDirectoryDomainName, configuration.ActiveDirectoryDomainDn, options, configuration.DataSourceUser, configuration.DataSourcePassword))
+            using (var user = UserPrincipal.FindByIdentity(context, IdentityType.SamAccountName, configuration.DataSourceUser))
+                return user?.DistinguishedName ?? configuration.DataSourceUser;
         }
 
         /// <summary>Escapes the characters that would change the LDAP filter, keeping "*" as the wildcard.</summary>

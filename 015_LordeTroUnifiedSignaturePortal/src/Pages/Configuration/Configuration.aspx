@@ -1,8 +1,9 @@
 <%@ Page Language="C#" MasterPageFile="~/Pages/SiteMaster.master" Inherits="LordeTro.UnifiedSignature.Portal.Pages.Configuration.Configuration" %>
+<%-- SelectedIndexChanged: Mono's DropDownList raises no TextChanged. --%>
 <asp:Content ContentPlaceHolderID="BodyContentPlaceHolder" runat="server">
     <h3>Data source</h3>
     <table class="form">
-        <tr><td>Provider:</td><td><asp:DropDownList ID="ddlDataProvider" runat="server" AutoPostBack="true" OnTextChanged="ddlDataProvider_OnTextChanged" /></td></tr>
+        <tr><td>Provider:</td><td><asp:DropDownList ID="ddlDataProvider" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlDataProvider_OnTextChanged" /></td></tr>
         <tr><td>User:</td><td><asp:TextBox ID="txtDataSourceUser" runat="server" Width="350" /></td></tr>
         <tr><td>Password:</td><td><asp:TextBox ID="txtDataSourcePassword" runat="server" TextMode="Password" Width="350" OnPreRender="txtDataSourcePassword_OnPreRender" /></td></tr>
         <tr><td>Maximum concurrent downloads:</td><td><asp:TextBox ID="txtMaximumConcurrentDownloads" runat="server" Width="60" /></td></tr>

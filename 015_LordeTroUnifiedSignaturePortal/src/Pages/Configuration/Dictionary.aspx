@@ -1,8 +1,9 @@
 <%@ Page Language="C#" MasterPageFile="~/Pages/SiteMaster.master" Inherits="LordeTro.UnifiedSignature.Portal.Pages.Configuration.Dictionary" %>
+<%-- SelectedIndexChanged: Mono's DropDownList raises no TextChanged. --%>
 <asp:Content ContentPlaceHolderID="BodyContentPlaceHolder" runat="server">
     <p>Provider: <asp:Label ID="lblProvider" runat="server" /></p>
     <table class="form">
-        <tr><td>Placeholder:</td><td><asp:DropDownList ID="ddlPlaceHolderItems" runat="server" AutoPostBack="true" OnTextChanged="ddlPlaceHolderItems_OnTextChanged" />
+        <tr><td>Placeholder:</td><td><asp:DropDownList ID="ddlPlaceHolderItems" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlPlaceHolderItems_OnTextChanged" />
             <asp:Label ID="lblPrimaryKey" runat="server" Text="Primary key" Visible="false" /></td></tr>
         <tr><td>Key:</td><td><asp:TextBox ID="txtKey" runat="server" Width="250" /></td></tr>
         <tr><td>Type:</td><td><asp:DropDownList ID="ddlKeyType" runat="server" /></td></tr>

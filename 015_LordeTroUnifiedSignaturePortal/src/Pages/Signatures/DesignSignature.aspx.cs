@@ -176,8 +176,12 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                 // "en". The same name/code pair also names the local folder below.
                 var emailHtmlFileName = String.Format("{0}_{1}.htm", _eMailSignature.EMailSignatureName, _eMailSignature.EMailSignatureLanguage.EMailSignatueLanguageCode);
 
-                var newUnifiedSignatureEmailSignatureFileInfo = new EMailSignatureFile(emailHtmlFileName, false, 1)
+                // Until the HTML is saved its length is that of the edited text (a file of 208 bytes
+                // or fewer is no valid signature file, and has no local path).
+                var newUnifiedSignatureEmailSignatureFileInfo = new EMailSignatureFile
                 {
+                    EMailSignatureFileName = emailHtmlFileName,
+                    EMailSignatureFileLength = System.Text.Encoding.UTF8.GetByteCount(hfHtmlContentExport.Value),
                     EMailSignatureId = _eMailSignature.EMailSignatureItemId,
                     EMailSignatureFileType = Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.HtmlFile,
                     EMailSignatureLanguageCode = _eMailSignature.EMailSignatureLanguage.EMailSignatueLanguageCode,

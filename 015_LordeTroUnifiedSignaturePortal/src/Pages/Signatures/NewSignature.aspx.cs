@@ -231,7 +231,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                 switch (_configuration.DataSourceProviderType)
                 {
                     case DataSourceProviderType.MicrosoftOnline:
-                        _primaryKeyExists = _configuration.CustomDictionaryDefaultDictionary.IsPrimaryKeyExists();
+                        _primaryKeyExists = _configuration.MicrosoftOnlineDefaultDictionary.IsPrimaryKeyExists();
                         break;
                     case DataSourceProviderType.CustomDictionary:
                         _primaryKeyExists = _configuration.CustomDictionaryDefaultDictionary.IsPrimaryKeyExists();
@@ -242,7 +242,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                         break;
                     case DataSourceProviderType.ActiveDirectory:
                     case DataSourceProviderType.ActiveDirectoryPreloaded:
-                        _primaryKeyExists = _configuration.MicrosoftOnlineDefaultDictionary.IsPrimaryKeyExists();
+                        _primaryKeyExists = _configuration.ActiveDirectoryDefaultDictionary.IsPrimaryKeyExists();
                         break;
                 }
 

@@ -160,6 +160,9 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                     var filePrefixName = Guid.NewGuid() + ".htm";
                     var tempFilePath = System.IO.Path.Combine(signaturesPath, filePrefixName);
                     System.IO.File.Copy(filePath, tempFilePath);
+                    // Mono's copy keeps the signature file's access time, and the clean-up below
+                    // would take a copy made now for an old one.
+                    System.IO.File.SetLastAccessTimeUtc(tempFilePath, DateTime.UtcNow);
 
                     // Copy throws on failure, so this check only matters if the file is removed
                     // between the copy and the check.

@@ -466,7 +466,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 {
                     return new LicenseInfo()
                            {
-                               LicenseStatusCode = LicenseInfo.Status.GenericFailure, // LicenseInfo.Status has no NotAuthorized
+                               LicenseStatusCode = LicenseInfo.Status.NotAuthorized,
                                LicenseStatusMessage = "You do not have the required permission to add or replace application license."
                            };
                 }
