@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Management.Automation;
+using System.Security.Authentication;
 using System.Threading;
 using LordeTro.Shared.Domain;
 using LordeTro.Shared.Domain.Helpers;
@@ -98,6 +99,18 @@ namespace Shared.Tests
             var ex = Assert.Throws<ApplicationException>(() => executor.ConnectExchangeOnPremise("nosuch.contoso.local"));
             Assert.Contains("nosuch.contoso.local", ex.Message);
             Assert.False(executor.IsExchangeConnected);
+        }
+
+        [Fact]
+        public void ConnectExchangeOnline_WithCredential_RunsCmdlets_EmptyPasswordRefused()
+        {
+            var executor = PowerShellExecutor.GetInstance("test-" + Guid.NewGuid());
+            Assert.Throws<AuthenticationException>(() => executor.ConnectExchangeOnline("admin@vx.onmicrosoft.com", ""));
+            Assert.False(executor.IsExchangeConnected);
+
+            executor.ConnectExchangeOnline("admin@vx.onmicrosoft.com", "Secret1");
+            Assert.True(executor.IsExchangeOnlineConnected);
+            Assert.Equal("John Smith", GetMailbox(executor, "jsmith")["Name"]);
         }
 
         [Fact]

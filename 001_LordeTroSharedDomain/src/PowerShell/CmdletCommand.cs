@@ -99,8 +99,8 @@ namespace LordeTro.Shared.Domain.PowerShell
         {
             { "Set-ExecutionPolicy", new Definition { RequiresSnapin = false, Min = Oldest, IdentityParameter = null, Parameters = new[] { "ExecutionPolicy", "Scope", "Force", "ErrorAction" } } },
             { "Connect-ExchangeServer", new Definition { RequiresSnapin = false, Min = E2010, IdentityParameter = null, Parameters = new[] { "Auto", "ServerFQDN", "Credential" } } },
-            { "ConnectExchangeOnline", new Definition { RequiresSnapin = false, Min = Oldest, IdentityParameter = null, Parameters = new[] { "Credential" } } },
-            { "ConnectMsolService", new Definition { RequiresSnapin = false, Min = Oldest, IdentityParameter = null, Parameters = new[] { "Credential" } } },
+            { "ConnectExchangeOnline", new Definition { Text = "Connect-ExchangeOnline", RequiresSnapin = false, Min = Oldest, IdentityParameter = null, Parameters = new[] { "Credential" } } },
+            { "ConnectMsolService", new Definition { Text = "Connect-MsolService", RequiresSnapin = false, Min = Oldest, IdentityParameter = null, Parameters = new[] { "Credential" } } },
             { "Get-SingleRecipient", new Definition { Text = "Get-Recipient" } },
             { "Get-Recipient", new Definition { Parameters = new[] { "RecipientPreviewFilter", "OrganizationalUnit", "PropertySet", "ResultSize" } } },
             { "Get-User", new Definition { Parameters = new[] { "RecipientTypeDetails", "OrganizationalUnit", "ResultSize" } } },

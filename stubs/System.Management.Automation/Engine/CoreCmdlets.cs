@@ -1,7 +1,8 @@
 // Stand-in for the PowerShell cmdlets the project's scripts use (Where-Object, Select-Object, the
 // variable cmdlets, Write-*, Get-Content, Get-/Import-Module, the execution policy) and for the
 // connection commands of the Exchange management shell: Connect-ExchangeServer and the remote
-// session cmdlets, which connect to the servers the recipient store lists.
+// session cmdlets, which connect to the servers the recipient store lists, and Connect-ExchangeOnline
+// and Connect-MsolService, for which the store's organisation is the online one (no service is contacted).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -28,6 +29,7 @@ namespace System.Management.Automation.StandIn
             { "Set-ExecutionPolicy", SetExecutionPolicy },
             { "Get-ExecutionPolicy", c => c.Output.Add(c.Engine.Session.ExecutionPolicy) },
             { "Connect-ExchangeServer", ConnectExchangeServer },
+            { "Connect-ExchangeOnline", ConnectExchangeOnline }, { "Connect-MsolService", ConnectMsolService },
             { "New-PSSession", NewPSSession }, { "Import-PSSession", ImportPSSession },
             { "Get-PSSession", GetPSSession }, { "Remove-PSSession", RemovePSSession }
         };
@@ -260,6 +262,34 @@ namespace System.Management.Automation.StandIn
             OpenSession(context, server, "Microsoft.Exchange");
             context.Engine.Session.ExchangeImported = true;
             WithHost(context, ui => ui.WriteLine("Connected to " + (server.Text("Fqdn") ?? server.Text("Name")) + "."));
+        }
+
+        /// <summary>An online sign-in needs a credential with a user name and a password.</summary>
+        private static bool SignsIn(CmdletContext context)
+        {
+            var credential = ScriptEngine.Unwrap(context.Get("Credential")) as PSCredential;
+            return credential != null && !string.IsNullOrEmpty(credential.UserName) && credential.Password.Length > 0;
+        }
+
+        /// <summary>Opens a session to the store's organisation as Connect-ExchangeServer -Auto does; a refused sign-in is written as remoting writes it.</summary>
+        private static void ConnectExchangeOnline(CmdletContext context)
+        {
+            if (!SignsIn(context))
+            {
+                context.WriteError("Connecting to remote server failed with the following error message : Access is denied. For more information, see the about_Remote_Troubleshooting Help topic.",
+                    "AccessDenied,PSSessionOpenFailed", ErrorCategory.OpenError, null);
+                return;
+            }
+            context.Named["Auto"] = true;
+            ConnectExchangeServer(context);
+        }
+
+        /// <summary>Signs in to the store's organisation (nothing else of MSOnline is played); a refused sign-in is a terminating error.</summary>
+        private static void ConnectMsolService(CmdletContext context)
+        {
+            if (!SignsIn(context))
+                throw new RuntimeException("Authentication Error: Bad username or password.",
+                    "Microsoft.Online.Administration.Automation.MicrosoftOnlineException", ErrorCategory.PermissionDenied, null);
         }
 
         private static void NewPSSession(CmdletContext context)
