@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
+using System.DirectoryServices;
 using System.IO;
 using System.Linq;
 using LordeTro.Signatures.Common.Classes;
 using LordeTro.Signatures.Common.Models;
+using LordeTro.UnifiedSignature.Common.Classes;
+using LordeTro.UnifiedSignature.Service.Models;
 using Xunit;
 
 namespace UnifiedSignature.Tests
@@ -81,6 +84,20 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void ShowGroupMembers_ListsTheMembersOfADirectoryGroup()
+        {
+            // As the portal's group search finds a group (objectClass top, group, ...) and its members.
+            using (var root = new DirectoryEntry("LDAP://" + _directory.Host + ":" + _directory.Port + "/" + SlapdDirectory.DomainDn))
+            using (var searcher = new DirectorySearcher(root, "(&(objectClass=group)(sAMAccountName=Sales))"))
+            {
+                var sales = searcher.FindAll().ToEMailSignatureGroupsAndMembers().Single();
+
+                Assert.Equal("Sales team", sales.EMailSignatureGroupDescription);
+                Assert.Equal(new[] { "Ann Smith", "Bob Jones" }, sales.EMailSignatureGroupMembers.Select(m => m.EMailSignatureGroupMemberName).OrderBy(n => n));
+            }
+        }
+
+        [Fact]
         public void DirectoryProvider_WrongPassword_FailsTheQuery()
         {
             Assert.ThrowsAny<Exception>(() => Connect("wrong").UserExists("ann.smith"));
@@ -145,6 +162,34 @@ namespace UnifiedSignature.Tests
             Assert.Equal(new[] { "ann@lordetro.local" }, provider.GetAllUsers().Keys);
             provider.Disconnect();
             Assert.False(provider.ProviderConnected);
+        }
+
+        [Fact]
+        public void ConfigurationDatabaseAndMicrosoftOnline_DefaultDictionariesNameWhatTheirProvidersRead()
+        {
+            // The service's settings, as it hands them to the configuration page and builds its providers from them.
+            var settings = Activator.CreateInstance(typeof(UnifiedEMailSignatureService).Assembly.GetType("LordeTro.UnifiedSignature.Service.Properties.Settings"), true);
+            var database = (DataSourceUserAttributes)settings.GetType().GetProperty("DatabaseDefaultDictionary").GetValue(settings);
+            var microsoftOnline = (DataSourceUserAttributes)settings.GetType().GetProperty("MicrosoftOnlineDefaultDictionary").GetValue(settings);
+            Assert.True(microsoftOnline.IsPrimaryKeyExists());
+            Assert.Equal("WindowsEmailAddress,DisplayName,Title,Phone", microsoftOnline.ConvertDataSourceUserAttributesToString());
+
+            var connectionString = "Data Source=" + Path.Combine(Path.GetTempPath(), "Users" + Guid.NewGuid().ToString("N") + ".sqlite");
+            using (var connection = DbProviderFactories.GetFactory("Mono.Data.Sqlite").CreateConnection())
+            {
+                connection.ConnectionString = connectionString;
+                connection.Open();
+                Execute(connection, "create table Users (Email text, DisplayName text, Title text, Phone text)");
+                Execute(connection, "insert into Users values (@p0, @p1, @p2, @p3)", "ann@lordetro.local", "Ann Smith", "Sales Manager", "+44 20 7946 0001");
+            }
+            var provider = new DatabaseDataSourceProvider(connectionString, "select * from Users where Email = '{0}'", null, null, null,
+                "select * from Users where Email = '{0}'", database) { ProviderInvariantName = "Mono.Data.Sqlite" };
+            provider.Connect("reader", "");
+
+            var ann = provider.GetAllUsers()["ann@lordetro.local"];
+            Assert.Equal("Sales Manager", ann["Title"].PlaceHolderDefaultValue);
+            Assert.Equal("+44 20 7946 0001", ann["Phone"].PlaceHolderDefaultValue);
+            provider.Disconnect();
         }
 
         [Fact]

@@ -75,12 +75,79 @@ namespace UnifiedSignature.Tests
             Assert.Contains(string.Format("unifiedSignatureClient.ConfigureSignature(\"\", \"{0}\", \"Company:A&#44; B,Title:Manager\");", signatureGuid), script.ToString());
         }
 
+        [Fact]
+        public void DesignThenDetails_TheDetailsPageFindsTheDesignedHtmlAtOnce()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "PortalDesign" + Guid.NewGuid().ToString("N"));
+            var basePath = Environment.GetEnvironmentVariable("LordeTroSignaturesBasePath");
+            Environment.SetEnvironmentVariable("LordeTroSignaturesBasePath", root);
+            var domain = AppDomain.CreateDomain("PortalClient" + Guid.NewGuid().ToString("N"), null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
+            try
+            {
+                using (var service = new SignatureServiceDouble())
+                {
+                    var signature = new LordeTro.UnifiedSignature.Common.Models.EMailSignature.EMailSignature
+                    {
+                        EMailSignatureItemId = Guid.NewGuid(),
+                        EMailSignatureName = "Sales",
+                        EMailSignatureLanguage = new LordeTro.UnifiedSignature.Common.Models.EMailSignature.EMailSignatureLanguage("EN", "English"),
+                        EMailSignatureFiles = new List<LordeTro.UnifiedSignature.Common.Models.EMailSignature.EMailSignatureFile>()
+                    };
+                    service.AddFile(signature, "logo.png", LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.ImageFile, true, Png.Concat(new byte[300]).ToArray());
+                    service.Signatures.Add(signature);
+                    var portal = (PortalClientDriver)domain.CreateInstanceAndUnwrap(typeof(PortalClientDriver).Assembly.FullName, typeof(PortalClientDriver).FullName);
+                    portal.Connect(service.ServicePort, service.FileTransferPort);
+                    Assert.Null(portal.DetailsHtml(signature.EMailSignatureItemId));
+
+                    // The design page uploads the signature's HTML file and updates the (unpublished) signature with it.
+                    var html = "<html><body><p>[[DisplayName]]</p><img src=\"Sales_EN/logo.png\" alt=\"logo\"><p>Sales, Example Ltd., 1 High Street, London EC1A 1BB, United Kingdom. Please consider the environment before printing this e-mail.</p></body></html>";
+                    service.AddFile(signature, "Sales_EN.htm", LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.HtmlFile, false, Encoding.UTF8.GetBytes(html));
+
+                    Assert.Equal(html, portal.DetailsHtml(signature.EMailSignatureItemId));
+                }
+            }
+            finally
+            {
+                OfficeClientDisplay.DeleteSavedSettings(domain.FriendlyName);
+                Environment.SetEnvironmentVariable("LordeTroSignaturesBasePath", basePath);
+                try { Directory.Delete(root, true); } catch (IOException) { }
+            }
+        }
+
         internal static string RepositoryRoot()
         {
             var directory = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             while (directory != null && !File.Exists(Path.Combine(directory.FullName, "LordeTro.slnx")))
                 directory = directory.Parent;
             return directory?.FullName ?? throw new DirectoryNotFoundException("LordeTro.slnx");
+        }
+    }
+
+    /// <summary>
+    /// The management portal's 011 client, in an AppDomain of its own (the client is one instance per
+    /// process), doing what the portal's pages do with it.
+    /// </summary>
+    public sealed class PortalClientDriver : MarshalByRefObject
+    {
+        public void Connect(int servicePort, int fileTransferPort)
+        {
+            var client = LordeTro.UnifiedSignature.Client.Models.UnifiedSignatureClient.Instance;
+            client.UnifiedSignatureClientType = LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal;
+            client.UnifiedSignatureClientName = "Portal Tests";
+            client.UnifiedSignatureClientServicePort = servicePort;
+            client.UnifiedSignatureClientFileTransferServicePort = fileTransferPort;
+            client.Warmup();
+        }
+
+        /// <summary>As the details page: loads the signature, then reads its HTML file where the client keeps it (null if none).</summary>
+        public string DetailsHtml(Guid signatureId)
+        {
+            var actions = LordeTro.UnifiedSignature.Client.Models.UnifiedSignatureClient.Instance.UnifiedSignatureClientActions;
+            var html = actions.GetEMailSignature(signatureId, false).EMailSignatureFiles
+                .FirstOrDefault(f => f.EMailSignatureFileType == LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.HtmlFile);
+            var path = html == null ? null : actions.GetLocalEmailSignatureFileFullName(html);
+            return path != null && File.Exists(path) ? File.ReadAllText(path) : null;
         }
     }
 }

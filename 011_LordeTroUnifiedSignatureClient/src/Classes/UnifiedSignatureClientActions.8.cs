@@ -153,8 +153,10 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 							Logger.Instance.WriteToLogFile(methodBaseName + "Download for email signature " + existingUnifiedSignatureClientEMailSignature.EMailSignatureName + " with GUID " + existingUnifiedSignatureClientEMailSignature.EMailSignatureItemId + ": " + signatureDownloadResponse.UnifiedSignatureServiceOperationResponseOperationStatus);
 						}
 
+						// Download the service email signature's resources (a file here with the same length and hash is kept)
 						// Signature failed to be downloaded and there are no local files we can fall back to, simply don't stamp signature but log file error
-						if (existingUnifiedSignatureClientEMailSignature.EMailSignatureFiles.Any(emsf => !System.IO.File.Exists(UnifiedSignatureClientFileStore.Instance.GetLocalEmailSignatureFileFullName(emsf))))
+						if (DownloadEMailSignature(eMailSignature, false, true).UnifiedSignatureServiceOperationResponseOperationStatus != UnifiedSignatureServiceOperationStatus.Success &&
+							eMailSignature.EMailSignatureFiles.Any(emsf => !System.IO.File.Exists(UnifiedSignatureClientFileStore.Instance.GetLocalEmailSignatureFileFullName(emsf))))
 						{
 							// Return from method
 							return;

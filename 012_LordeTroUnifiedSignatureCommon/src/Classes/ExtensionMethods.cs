@@ -104,12 +104,12 @@ namespace LordeTro.UnifiedSignature.Common.Classes
 
                         Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_ADGROUPGROUPNAMEVALUE, methodName, newItem.EMailSignatureGroupName), EventSeverity.Debug);
 
-                        // Description, ManagedBy and Members are filled only when objectClass has
-                        // exactly one value and it equals GROUPCLASS. Otherwise they keep their
-                        // defaults, and the record is still added to the result.
+                        // Description, ManagedBy and Members are filled only when one of the
+                        // objectClass values (a group carries several, e.g. top and group) equals
+                        // GROUPCLASS. Otherwise they keep their defaults, and the record is still
+                        // added to the result.
                         if (searchResults[index].Properties[Resources.AD_OBJECTCLASS] != null &&
-                            searchResults[index].Properties[Resources.AD_OBJECTCLASS].Count == 1 &&
-                            searchResults[index].Properties[Resources.AD_OBJECTCLASS][0].ToString() == Resources.GROUPCLASS)
+                            searchResults[index].Properties[Resources.AD_OBJECTCLASS].Contains(Resources.GROUPCLASS))
                         {
                             newItem.EMailSignatureGroupDescription = searchResults[index].Properties[Resources.AD_DESCRIPTION] != null &&
                                                   searchResults[index].Properties[Resources.AD_DESCRIPTION].Count == 1 ?
@@ -129,6 +129,13 @@ namespace LordeTro.UnifiedSignature.Common.Classes
                                 searchResults[index].Properties[Resources.AD_MEMBER].Count > 0)
                             {
                                 Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_GROUPMEMBERSCOUNT, methodName, searchResults[index].Properties[Resources.AD_MEMBER].Count), EventSeverity.Debug);
+                                // Members are read on the server the group was found on: the group's path
+                                // up to its distinguished name ("LDAP://" when it names no server). Mono
+                                // takes the DN of a path without a server ("LDAP://<dn>") for a host name.
+                                string groupPath = searchResults[index].Path;
+                                string serverPath = groupPath.EndsWith(newItem.EMailSignatureGroupDistinguishedName, StringComparison.OrdinalIgnoreCase)
+                                    ? groupPath.Substring(0, groupPath.Length - newItem.EMailSignatureGroupDistinguishedName.Length)
+                                    : string.Format(Resources.LDAP_PATH_FORMAT, string.Empty);
                                 // Each value is a member's distinguished name. Every one costs a
                                 // separate directory bind in ToEMailSignatureGroupMember, so a
                                 // group with 500 members makes 500 lookups.
@@ -137,7 +144,7 @@ namespace LordeTro.UnifiedSignature.Common.Classes
                                     Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_GROUPMEMBERSVALUE, methodName, newItem.EMailSignatureGroupCn, item), EventSeverity.Debug); 
                                     // The group's own distinguished name is passed along so that
                                     // each member record can point back to its parent group.
-                                    EMailSignatureGroupMember newMemberItem = item.ToEMailSignatureGroupMember(newItem.EMailSignatureGroupDistinguishedName);
+                                    EMailSignatureGroupMember newMemberItem = item.ToEMailSignatureGroupMember(newItem.EMailSignatureGroupDistinguishedName, serverPath);
                                     // A null means the member lookup failed and was logged there.
                                     // That member is skipped and the rest of the group is still
                                     // built.
@@ -181,12 +188,15 @@ namespace LordeTro.UnifiedSignature.Common.Classes
         /// <param name="groupDistinguishedName">
         /// The distinguished name of the parent group.
         /// </param>
+        /// <param name="serverPath">
+        /// The path of the server the parent group was found on ("LDAP://host:port/" or "LDAP://").
+        /// </param>
         /// <returns>
         /// The <see cref="EMailSignatureGroupMember" /> that is filled from the <paramref name="distinguishedName"/>.
         /// </returns>
         [SuppressMessage("Microsoft.Security", "CA2122:DoNotIndirectlyExposeMethodsWithLinkDemands", Justification = "The next Link Demand is acceptabe in this case, this should be fully trusted!")]
         [SuppressMessage("Microsoft.Security", "CA5122:PInvokeDeclarationsShouldBeSafeCritical", Justification = "The next Link Demand is acceptabe in this case, this should be fully trusted!")]
-        private static EMailSignatureGroupMember ToEMailSignatureGroupMember(this string distinguishedName, string groupDistinguishedName)
+        private static EMailSignatureGroupMember ToEMailSignatureGroupMember(this string distinguishedName, string groupDistinguishedName, string serverPath)
         {
             // The record is created before the try. A result is returned only when every step
             // inside the try has completed.
@@ -204,7 +214,7 @@ namespace LordeTro.UnifiedSignature.Common.Classes
                 // The entry binds to the directory on first property access, so a path that cannot
                 // be reached or is unknown fails on the Properties read below. That failure still
                 // ends in the null return.
-                using (DirectoryEntry directoryObject = new DirectoryEntry(string.Format(Resources.LDAP_PATH_FORMAT, distinguishedName)))
+                using (DirectoryEntry directoryObject = new DirectoryEntry(serverPath + distinguishedName))
                 {
                     Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_GROUPMEMBERSVALUE, methodName, groupDistinguishedName, distinguishedName), EventSeverity.Debug);
                     result.EMailSignatureGroupMemberCn = directoryObject.Properties[Resources.AD_CN] != null && directoryObject.Properties[Resources.AD_CN].Count == 1 ?

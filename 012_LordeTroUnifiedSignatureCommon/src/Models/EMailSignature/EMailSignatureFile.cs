@@ -30,7 +30,7 @@ namespace LordeTro.UnifiedSignature.Common.Models.EMailSignature
 
             // Each constructed file gets a fresh id, so two files built from the same name and
             // length still get different ids.
-            EMailSignatureId = Guid.NewGuid();
+            EMailSignatureItemId = Guid.NewGuid();
 
             EMailSignatureFileName = eMailSignatureFileName;
             

@@ -542,10 +542,6 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                     throw new Exception("UserAttributes are empty");
                 }
 
-                // The current attribute dictionary is merged in before the form values are copied
-                // over the configuration.
-                this._configuration = DictionaryHandler.UpdateConfiguration(this._configuration, this._currentUserAttributes);
-
                 // Parse the selected value
                 DataSourceProviderType dataSourceProviderType = (DataSourceProviderType)Enum.Parse(typeof(DataSourceProviderType), this.ddlDataProvider.SelectedValue, true);
 
@@ -559,6 +555,9 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                 EventSeverity eventSeverity = (EventSeverity)Enum.Parse(typeof(EventSeverity), this.ddlLoggingLevel.SelectedValue, true);
 
                 this._configuration.DataSourceProviderType = dataSourceProviderType;
+                // The current attribute dictionary (the chosen provider's) is put in that provider's
+                // slot before the form values are copied over the configuration.
+                this._configuration = DictionaryHandler.UpdateConfiguration(this._configuration, this._currentUserAttributes);
                 this._configuration.LoggingLevel = eventSeverity;
                 // The password is resolved once, so a blank field saves the stored password
                 // unchanged.

@@ -180,6 +180,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                 // or fewer is no valid signature file, and has no local path).
                 var newUnifiedSignatureEmailSignatureFileInfo = new EMailSignatureFile
                 {
+                    EMailSignatureItemId = Guid.NewGuid(),
                     EMailSignatureFileName = emailHtmlFileName,
                     EMailSignatureFileLength = System.Text.Encoding.UTF8.GetByteCount(hfHtmlContentExport.Value),
                     EMailSignatureId = _eMailSignature.EMailSignatureItemId,

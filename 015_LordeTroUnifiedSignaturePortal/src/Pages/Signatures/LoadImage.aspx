@@ -9,6 +9,7 @@
     <form id="form1" runat="server">
         <asp:Panel ID="pnlNoImages" runat="server" Visible="false">The signature has no image files.</asp:Panel>
         <asp:ListView ID="lvImages" runat="server">
+            <LayoutTemplate><asp:PlaceHolder ID="itemPlaceholder" runat="server" /></LayoutTemplate>
             <ItemTemplate>
                 <div style="margin-bottom: 10px;">
                     <img src='<%# Eval("ImageStream") %>' alt='<%# Eval("ImageName") %>' style="max-width: 200px;" /><br />

@@ -23,7 +23,7 @@ namespace LordeTro.UnifiedSignature.Portal.Areas.Admin.Controllers
             model.MenuItems.Add(new SideBarModel.MenuItem() { Title = "Signatures", FontIconClass = "fa-edit", Url = "#", Order = 2, SubItems = new System.Collections.Generic.List<SideBarModel.MenuItem>()
                                                                                                   {
                                                                                                       new SideBarModel.MenuItem() { Title = "All Signatures", FontIconClass = "fa-circle-o", Url = "../Pages/Signatures/Signatures", Order = 1 },
-                                                                                                      new SideBarModel.MenuItem() { Title = "New Signature", FontIconClass = "fa-circle-o", Url = "../Pages/Signatures/Signature", Order = 2 }
+                                                                                                      new SideBarModel.MenuItem() { Title = "New Signature", FontIconClass = "fa-circle-o", Url = "../Pages/Signatures/NewSignature", Order = 2 }
                                                                                                   } });
             model.MenuItems.Add(new SideBarModel.MenuItem() { Title = "Clients", FontIconClass = "ion ion-ios-people-outline", Url = "../Pages/Clients/Clients", Order = 3 });
             model.MenuItems.Add(new SideBarModel.MenuItem() { Title = "Settings", FontIconClass = "fa-gear", Url = "#", Order = 4, SubItems = new System.Collections.Generic.List<SideBarModel.MenuItem>()

@@ -222,7 +222,7 @@ namespace LordeTro.UnifiedSignature.Service.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        [global::System.Configuration.DefaultSettingValueAttribute("<DataSourceUserAttributes><UserAttribute PlaceHolder=\"Email\" Value=\"1,Email,2,True,,2,,2,, 4, True, True\" /><UserAttribute PlaceHolder=\"DisplayName\" Value=\"2,DisplayName,2,True,,2,,2,, 1, True, False\" /><UserAttribute PlaceHolder=\"Title\" Value=\"3,Title,2,False,,2,,2,, 1, False, False\" /><UserAttribute PlaceHolder=\"Phone\" Value=\"4,Phone,2,False,Tel: ,2,,2,, 3, False, False\" /></DataSourceUserAttributes>")]
         public string DatabaseDefaultDictionaryXml {
             get {
                 return ((string)(this["DatabaseDefaultDictionaryXml"]));
@@ -246,7 +246,7 @@ namespace LordeTro.UnifiedSignature.Service.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        [global::System.Configuration.DefaultSettingValueAttribute("<DataSourceUserAttributes><UserAttribute PlaceHolder=\"Email\" Value=\"1,WindowsEmailAddress,2,True,,2,,2,, 4, True, True\" /><UserAttribute PlaceHolder=\"DisplayName\" Value=\"2,DisplayName,2,True,,2,,2,, 1, True, False\" /><UserAttribute PlaceHolder=\"Title\" Value=\"3,Title,2,False,,2,,2,, 1, False, False\" /><UserAttribute PlaceHolder=\"Phone\" Value=\"4,Phone,2,False,Tel: ,2,,2,, 3, False, False\" /></DataSourceUserAttributes>")]
         public string MicrosoftOnlineDefaultDictionaryXml {
             get {
                 return ((string)(this["MicrosoftOnlineDefaultDictionaryXml"]));
