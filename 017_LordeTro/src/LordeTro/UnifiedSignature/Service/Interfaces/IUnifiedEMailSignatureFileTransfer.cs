@@ -20,7 +20,7 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// download.
         /// </summary>
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         [OperationContract(IsOneWay = false)]
         EMailSignatureFileTransferOperationResponse UploadFile(EMailSignatureRemoteFileInfo request);
 
@@ -30,15 +30,15 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// meaning.
         /// </summary>
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
         [OperationContract(IsOneWay = false)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
         EMailSignatureRemoteFileInfo DownloadFile(EMailSignatureDownloadRequest request);
 
         /// <summary>
@@ -46,13 +46,13 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// </summary>
         [OperationContract(IsOneWay = false)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
         long GetServerFileLength(EMailSignatureFile eMailSignatureFile);
 
         /// <summary>
@@ -61,26 +61,26 @@ namespace LordeTro.UnifiedSignature.Service.Interfaces
         /// </summary>
         [OperationContract(IsOneWay = true)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
         void DownloadCompleted();
 
         /// <summary>
         /// A false return and a failed call are separate outcomes for the caller.
         /// </summary>
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
         [OperationContract(IsOneWay = false)]
         bool TestState();
     }

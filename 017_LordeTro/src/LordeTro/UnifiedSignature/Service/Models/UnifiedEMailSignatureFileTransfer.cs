@@ -25,8 +25,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// <summary>
         /// Each ServiceAccess attribute names one client type allowed to call this operation.
         /// </summary>
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         public Common.Models.FileIO.EMailSignatureFileTransferOperationResponse UploadFile(Common.Models.FileIO.EMailSignatureRemoteFileInfo request)
         {
             Common.Models.FileIO.EMailSignatureFileTransferOperationResponse response = new Common.Models.FileIO.EMailSignatureFileTransferOperationResponse();
@@ -84,15 +84,15 @@ namespace LordeTro.UnifiedSignature.Service.Models
             }
         }
 
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
         [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
         public Common.Models.FileIO.EMailSignatureRemoteFileInfo DownloadFile(Common.Models.FileIO.EMailSignatureDownloadRequest request)
         {
             Common.Models.FileIO.EMailSignatureRemoteFileInfo response = new Common.Models.FileIO.EMailSignatureRemoteFileInfo();
@@ -191,14 +191,14 @@ namespace LordeTro.UnifiedSignature.Service.Models
             }
         }
 
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
         public long GetServerFileLength(Common.Models.EMailSignature.EMailSignatureFile eMailSignatureFile)
         {
             try
@@ -222,14 +222,14 @@ namespace LordeTro.UnifiedSignature.Service.Models
             }
         }
 
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
         public void DownloadCompleted()
         {
             // This is the only place count is lowered, so each started download needs exactly one
@@ -237,14 +237,14 @@ namespace LordeTro.UnifiedSignature.Service.Models
             count -= 1;
         }
 
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
         [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+        [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
         public bool TestState()
         {
             // Always true; clients can call this to see whether the service answers.

@@ -12,7 +12,7 @@ using System.Data.Entity;
 namespace LordeTro.UnifiedSignature.Service.Models {
     public partial class UnifiedEMailSignatureService : IUnifiedEMailSignatureService {
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         public UnifiedSignatureServiceOperationResponse AddNewEmailSignature(Guid connectingClientGuid, EMailSignature eMailSignature) {
             try {
                 Logger.Instance.WriteToLogFile(string.Format("{0}: requested by client {1}.", "AddNewEmailSignature", connectingClientGuid), EventSeverity.Information);

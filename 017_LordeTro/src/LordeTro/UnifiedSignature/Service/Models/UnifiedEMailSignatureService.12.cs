@@ -15,8 +15,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// <summary>
         /// Only these two client types are listed for this operation.
         /// </summary>
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         public UnifiedSignatureServiceOperationResponse UpdateEmailSignature(Guid connectingClientGuid, EMailSignature eMailSignature)
         {
             try

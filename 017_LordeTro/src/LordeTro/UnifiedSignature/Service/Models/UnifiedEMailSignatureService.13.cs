@@ -19,7 +19,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// caller against the client registry before doing anything.
         /// </summary>
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         public UnifiedSignatureServiceOperationResponse RemoveEmailSignature(Guid connectingClientGuid, Guid eMailSignatureGuid)
         {
             try

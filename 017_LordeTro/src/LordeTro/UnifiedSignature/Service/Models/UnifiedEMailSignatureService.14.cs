@@ -18,7 +18,7 @@ namespace LordeTro.UnifiedSignature.Service.Models {
         #region Methods
 
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         public UnifiedSignatureServiceOperationResponse PublishEmailSignature(Guid connectingClientGuid,
             Guid eMailSignatureGuid) {
             try {

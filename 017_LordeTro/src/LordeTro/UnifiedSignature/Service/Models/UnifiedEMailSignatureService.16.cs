@@ -20,13 +20,13 @@ public partial class UnifiedEMailSignatureService : IUnifiedEMailSignatureServic
     /// Each attribute lists one client type allowed to call this method; all three methods list the
     /// same eight types.
     /// </summary>
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
     [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
     [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
     public bool EmailSignatureFileExists(Guid connectingClientGuid, EMailSignatureFile eMailSignatureFile)
     {
@@ -70,13 +70,13 @@ public partial class UnifiedEMailSignatureService : IUnifiedEMailSignatureServic
         }
     }
 
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
     [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
     [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
     public Dictionary<string,PlaceHolderPreloadedValue> GetEmailSignaturePreloadedValuesForUser(Guid connectingClientGuid, 
         string eMailSignatureUsername, DataSourceProviderType unifiedSignatureServiceDataSourceProviderType)
@@ -101,14 +101,14 @@ public partial class UnifiedEMailSignatureService : IUnifiedEMailSignatureServic
         }
     }
 
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
     [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
     [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
+    [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
     public EMailSignature GetEmailSignatureForUser(Guid connectingClientGuid, Guid eMailSignatureGuid, 
         string eMailSignatureUsername, DataSourceProviderType unifiedSignatureServiceDataSourceProviderType, Dictionary<string, string> customDictionary = null)
     {

@@ -23,8 +23,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// past the attribute check further down, so adding or removing a client type here changes
         /// who may call it.
         /// </summary>
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         public UnifiedSignatureServiceOperationResponse ConfigureEmailSignatureOnClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid, EMailSignature eMailSignature)
         {
             // Every failure, including the access and argument checks, is caught below and

@@ -21,8 +21,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
 		/// Get re-download emailsignature on client
 		/// </summary>
 		/// <returns>Acknowledgement that client accepted the notification</returns>
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
 		public UnifiedSignatureServiceOperationResponse RedownloadEmailSignatureOnClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid, EMailSignature eMailSignature)
 		{
 			try
@@ -96,15 +96,15 @@ namespace LordeTro.UnifiedSignature.Service.Models
 		/// </summary>
 		/// <param name="connectingClientGuid">Client identifier</param>
 		/// <returns>DataSourceProviderType value of the instance</returns>
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
 		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
 		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
 		public DataSourceProviderType GetConfiguredDataSourceProviderType(Guid connectingClientGuid)
 		{
 			try
@@ -136,14 +136,14 @@ namespace LordeTro.UnifiedSignature.Service.Models
 		/// </summary>
 		/// <param name="connectingClientGuid">Client identifier</param>
 		/// <returns>DataSourceUserAttributes value of the instance</returns>
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
 		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
 		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
 		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
 		public DataSourceUserAttributes GetConfiguredDataSourceUserAttributes(Guid connectingClientGuid)
 		{
 			try

@@ -24,14 +24,14 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// Löscht den Client aus der Liste der registrierten Benutzer wenn er sich mit dem Server trennt.
         /// </summary>
         /// <returns>Trennung erfolgreich</returns>
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
         public bool Unsubscribe()
         {
             // This method never throws; every outcome is reported as true or false, and only a
@@ -83,8 +83,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// </summary>
         /// <param name="connectingClientGuid">Client ID</param>
         /// <returns>Aktuell gültige Konfiguration</returns>
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
         public UnifiedSignatureServiceConfiguration GetUnifiedSignatureServiceConfiguration(Guid connectingClientGuid)
         {
 

@@ -17,7 +17,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
 		/// client. Failures never escape as exceptions; they are turned into a failed response
 		/// carrying the exception message.
 		/// </summary>
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
 		public UnifiedSignatureServiceOperationResponse SetUnifiedSignatureServiceConfiguration(
 			Guid connectingClientGuid,
 			UnifiedSignatureServiceConfiguration unifiedSignatureServiceConfiguration)
@@ -112,8 +112,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
 		/// <summary>
 		/// Either client type may call this. The access check below still decides per caller.
 		/// </summary>
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
 		public UnifiedSignatureServiceOperationStatus RestartService(
 			Guid connectingClientGuid,
 			Guid clientGuidForRestart)

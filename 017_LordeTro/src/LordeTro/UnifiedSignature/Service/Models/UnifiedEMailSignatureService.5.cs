@@ -13,8 +13,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
 {
 	public partial class UnifiedEMailSignatureService : IUnifiedEMailSignatureService
 	{
-		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
 		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+		[ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
 		public UnifiedSignatureServiceOperationResponse BlockUnifiedSignatureServiceClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid)
 		{
 			try

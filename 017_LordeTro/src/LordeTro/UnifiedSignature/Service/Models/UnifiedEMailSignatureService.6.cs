@@ -20,8 +20,8 @@ namespace LordeTro.UnifiedSignature.Service.Models {
         /// Callers are limited to forwarders and desktop applications. Every outcome comes back as
         /// a response status rather than a thrown exception.
         /// </summary>
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         public UnifiedSignatureServiceOperationResponse RemoveUnifiedSignatureServiceClient(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid) {
             try {
                 // A deactivated connecting client is rejected before any argument check or
@@ -84,8 +84,8 @@ namespace LordeTro.UnifiedSignature.Service.Models {
         /// Returns the stored status of a client. Any failure, including an unknown client, yields
         /// Unknown, so Unknown does not mean the client exists.
         /// </summary>
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         public UnifiedSignatureServiceClientStatus GetUnifiedSignatureServiceClientStatus(Guid connectingClientGuid, Guid unifiedSignatureServiceClientGuid) {
             try {
                 if (!GlobalFunctions.IsUnifiedSignatureServiceClientApproved(connectingClientGuid)) {

@@ -21,14 +21,14 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// </summary>
         /// <param name="connectingClientGuid"><inheritdoc cref="IUnifiedEMailSignatureService.SendUnifiedSignatureServiceClientStatus" /></param>
         /// <param name="unifiedSignatureServiceClientStatus"><inheritdoc cref="IUnifiedEMailSignatureService.SendUnifiedSignatureServiceClientStatus" /></param>
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
         public void SendUnifiedSignatureServiceClientStatus(Guid connectingClientGuid, UnifiedSignatureServiceClientStatus unifiedSignatureServiceClientStatus)
         {
             // Every failure below, including both validation failures, ends in the catch block and

@@ -16,14 +16,14 @@ namespace LordeTro.UnifiedSignature.Service.Models
     {
         #region / Installer Loader Client Methods /
 
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceTester)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
         [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureOther)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
-        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureXBannerClient)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureServiceHost)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignaturePreviewConfigurationPortal)]
+        [ServiceAccess(UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX)]
         public void SendUnifiedSignatureServiceClientState(Guid connectingClientGuid, UnifiedSignatureServiceClientState unifiedSignatureServiceClientState, List<UnifiedSignatureServiceClientEMailSignature> unifiedSignatureServiceClientEMailSignatures = null)
         {
             try
