@@ -1,6 +1,10 @@
 using System;
 using System.ComponentModel;
+using System.Configuration;
+using System.Linq;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Configuration;
 using System.ServiceProcess;
 using LordeTro.Shared.Infrastructure;
 using LordeTro.UnifiedSignature.ServiceHost.Classes;
@@ -91,6 +95,8 @@ namespace LordeTro.UnifiedSignature.ServiceHost.Service
 
             try
             {
+                ApplyCustomBindingConfiguration(_unifiedSignatureServiceHost);
+                ApplyCustomBindingConfiguration(_unifiedSignatureServiceFileTransferHost);
                 // Both hosts must be open before the warm-up, which calls them the way a client
                 // would.
                 _unifiedSignatureServiceHost.Open();
@@ -106,6 +112,26 @@ namespace LordeTro.UnifiedSignature.ServiceHost.Service
                 // Rethrowing fails OnStart, so the service reports a failed start instead of
                 // running without hosts.
                 throw;
+            }
+        }
+
+        /// <summary>
+        /// Mono builds the elements of a configured custom binding without their attributes (reader
+        /// quotas, message sizes), so a message with more than 8 KB of content never reached the
+        /// service; each element's configuration is applied to it again (.NET has already done so).
+        /// </summary>
+        private static void ApplyCustomBindingConfiguration(System.ServiceModel.ServiceHost host)
+        {
+            var bindings = (BindingsSection)ConfigurationManager.GetSection("system.serviceModel/bindings");
+            var services = (ServicesSection)ConfigurationManager.GetSection("system.serviceModel/services");
+            foreach (ServiceEndpointElement configured in services.Services[host.Description.ServiceType.FullName].Endpoints)
+            {
+                var binding = (CustomBinding)host.Description.Endpoints.Single(e => e.Address.Uri == configured.Address).Binding;
+                var index = 0;
+                foreach (var element in bindings.CustomBinding.Bindings[configured.BindingConfiguration])
+                {
+                    element.ApplyConfiguration(binding.Elements[index++]);
+                }
             }
         }
 
