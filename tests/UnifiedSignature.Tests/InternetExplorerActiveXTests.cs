@@ -52,24 +52,15 @@ namespace UnifiedSignature.Tests
     }
 
     /// <summary>
-    /// The service double of the client tests serving a published signature, and Outlook's
-    /// signatures folder (%APPDATA%\Microsoft\Signatures) and the client's store under a fresh folder.
-    /// The service's (017) access table admits the control's client type only to some of the operations
-    /// it calls (not the data source type nor file downloads), so the control is run against the double.
+    /// The service as its host (018) runs it, with the custom dictionary as its data source and a
+    /// published signature for every user; Outlook's signatures folder (%APPDATA%\Microsoft\Signatures)
+    /// and the control's store under a fresh folder.
     /// </summary>
     public sealed class ActiveXPageFixture : IDisposable
     {
         public readonly string Root = Path.Combine(Path.GetTempPath(), "ActiveXPage" + Guid.NewGuid().ToString("N"));
-        public readonly SignatureServiceDouble Service = new SignatureServiceDouble();
-        public readonly EMailSignature Standard = new EMailSignature
-        {
-            EMailSignatureItemId = Guid.NewGuid(),
-            EMailSignatureName = "Standard",
-            EMailSignatureLanguage = new EMailSignatureLanguage("EN", "English"),
-            EMailSignatureFiles = new List<EMailSignatureFile>(),
-            EMailSignatureIsPublished = true,
-            EMailSignatureConfigureForNewEmails = true
-        };
+        public readonly SignatureServiceFixture Service;
+        public readonly EMailSignature Standard;
 
         private readonly Dictionary<string, string> _environment = new Dictionary<string, string>();
 
@@ -80,10 +71,12 @@ namespace UnifiedSignature.Tests
             Environment.SetEnvironmentVariable("LordeTroSignaturesBasePath", Path.Combine(Root, "ProgramData"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "AppData"));
             OfficeClientDisplay.Ensure();
-            Service.AddFile(Standard, "Standard_EN.htm", UnifiedSignatureServiceEmailSignatureFileType.HtmlFile, false,
-                Encoding.UTF8.GetBytes("<html><body><p><b>[[DisplayName]]</b><br>Sales, Example Ltd.</p>" +
-                                       "<p>Example Ltd, 1 High Street, London EC1A 1BB, United Kingdom, registered in England and Wales. Please consider the environment before printing this e-mail.</p></body></html>"));
-            Service.Signatures.Add(Standard);
+            Service = new SignatureServiceFixture();
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Service.Portal.Service.SetUnifiedSignatureServiceConfiguration(Service.Portal.Id,
+                Service.Configuration(DataSourceProviderType.CustomDictionary)).UnifiedSignatureServiceOperationResponseOperationStatus);
+            Standard = Service.StoreSignature("Standard", "<html><body><p><b>[[DisplayName]]</b><br>[[Title]]<br>[[Email]]</p>" +
+                "<p>Example Ltd, 1 High Street, London EC1A 1BB, United Kingdom, registered in England and Wales. Please consider the environment before printing this e-mail.</p></body></html>");
+            Service.PublishForEveryone(Standard);
         }
 
         public string SignaturesFolder => Path.Combine(Root, "AppData", "Microsoft", "Signatures");
@@ -116,67 +109,76 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
-        public void InitializeAndConfigureSignature_ConfiguresTheSignatureForTheUser()
+        public void InitializeAndConfigureSignature_ConfiguresTheSignatureFromTheCustomDictionary()
         {
-            var seen = RunPage("Ann Smith", _fixture.Standard.EMailSignatureItemId.ToString(), "Title:Buyer&#44; Europe,Phone:+44 20 7946 0001");
+            var seen = RunPage("", _fixture.Standard.EMailSignatureItemId.ToString(), "displayName:Eve Example,title:Buyer&#44; Europe,mail:eve@example.com");
 
             Assert.Equal(new[] { "message: Email Signature configuration completed successfully.\n\rPlease restart Microsoft Outlook so the configuration can be finalized.\n\rYou can close this browser window or select another published email signature to configure." }, seen);
-            Assert.Contains("<b>Ann Smith</b>", File.ReadAllText(Path.Combine(_fixture.SignaturesFolder, "Standard_EN.htm")));
-            Assert.Contains(UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX, _fixture.Service.Subscriptions.Select(s => s.UnifiedSignatureServiceClientInformationClientType));
-            Assert.Contains(_fixture.Service.States, state => state.Any(s => s.UnifiedSignatureServiceClientEMailSignatureItemId == _fixture.Standard.EMailSignatureItemId));
+            Assert.Contains("<b>Eve Example</b><br>Buyer, Europe<br>eve@example.com", File.ReadAllText(Directory.GetFiles(_fixture.SignaturesFolder, "Standard*.htm").Single()));
+            var controls = _fixture.Service.Portal.Service.GetUnifiedSignatureServiceClients(_fixture.Service.Portal.Id)
+                .Where(c => c.UnifiedSignatureServiceClientType == UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX);
+            Assert.Contains(controls.SelectMany(c => c.UnifiedSignatureServiceClientEmailSignatures), s => s.UnifiedSignatureServiceClientEMailSignatureItemId == _fixture.Standard.EMailSignatureItemId);
         }
 
         [Fact]
         public void ConfigureSignature_UnknownSignatureIsReportedToThePage()
         {
-            var states = _fixture.Service.States.Count;
-
-            var seen = RunPage("Ann Smith", Guid.NewGuid().ToString(), null);
+            var seen = RunPage("", Guid.NewGuid().ToString(), "displayName:Eve Example");
 
             Assert.Equal(2, seen.Length);
             Assert.StartsWith("message: ", seen[0]);
             Assert.Equal("event: " + seen[0].Substring("message: ".Length), seen[1]);
-            // Nothing was configured, so nothing is reported.
-            Assert.Equal(states, _fixture.Service.States.Count);
         }
     }
 
-    /// <summary>The service's (017) access table for the browser control's client type.</summary>
+    /// <summary>The service's (017) access lists for the browser control's client type and for a client of no particular type.</summary>
     public class BrowserControlAccessTests : IClassFixture<SignatureServiceFixture>
     {
+        private const string Html = "<html><body><p><b>[[DisplayName]]</b><br>[[Title]]<br>[[Email]]</p>" +
+                                    "<p>LordeTro Ltd, 1 High Street, London EC1A 1BB, United Kingdom, registered in England and Wales. Please consider the environment before printing this e-mail.</p></body></html>";
+
         private readonly SignatureServiceFixture _fixture;
 
         public BrowserControlAccessTests(SignatureServiceFixture fixture)
         {
             _fixture = fixture;
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, _fixture.Portal.Service.SetUnifiedSignatureServiceConfiguration(_fixture.Portal.Id, _fixture.Configuration())
+                .UnifiedSignatureServiceOperationResponseOperationStatus);
         }
 
         [Fact]
-        public void BrowserControlClientType_IsAdmittedWhereTheAccessTableNamesTheBrowserAndRefusedElsewhere()
+        public void BrowserControlClientType_IsAdmittedToTheCallsItMakes()
         {
-            var portal = _fixture.Portal;
-            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, portal.Service.SetUnifiedSignatureServiceConfiguration(portal.Id, _fixture.Configuration())
-                .UnifiedSignatureServiceOperationResponseOperationStatus);
-            var signature = _fixture.StoreSignature("Browser", "<html><body><p><b>[[DisplayName]]</b><br>[[Title]]<br>[[Email]]</p>" +
-                "<p>LordeTro Ltd, 1 High Street, London EC1A 1BB, United Kingdom, registered in England and Wales. Please consider the environment before printing this e-mail.</p></body></html>");
+            var signature = _fixture.StoreSignature("Browser", Html);
             var control = new ServiceConnection(_fixture.ServicePort, "Browser " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX);
 
-            // Admitted: the signatures and the signature built for a user.
             Assert.Contains(control.Service.GetEMailSignatures(control.Id), s => s.EMailSignatureItemId == signature.EMailSignatureItemId);
+            Assert.Equal(DataSourceProviderType.ActiveDirectory, control.Service.GetConfiguredDataSourceProviderType(control.Id));
             var custom = new Dictionary<string, string> { { "mail", "eve@example.com" }, { "displayName", "Eve Example" }, { "title", "Buyer" } };
             Assert.Contains("<b>Eve Example</b>", control.Service.GetEmailSignatureForUser(control.Id, signature.EMailSignatureItemId, "eve",
                 DataSourceProviderType.CustomDictionary, custom).EMailSignatureUserHtml);
-
-            // Refused: the configured data source type (answered as Invalid) and the download of a file.
-            Assert.Equal(DataSourceProviderType.ActiveDirectory, portal.Service.GetConfiguredDataSourceProviderType(portal.Id));
-            Assert.Equal(DataSourceProviderType.Invalid, control.Service.GetConfiguredDataSourceProviderType(control.Id));
             var download = _fixture.Files.DownloadFile(new EMailSignatureDownloadRequest
             {
                 EMailSignatureDownloadRequestParameters = new EMailSignatureFileTransferParameters { DocumentFullName = "Browser_en-US/Browser.htm" },
                 EMailSignatureDownloadRequestClientInformation = new EMailSignatureFileTransferClientInformation { ClientGUID = control.Id }
             });
-            Assert.Equal(new UnauthorizedAccessException().Message, download.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseResult);
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success.GetEnumDescription(), download.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseResult);
+            Assert.Equal(Html, new StreamReader(download.EMailSignatureRemoteFileInfoFileByteStream).ReadToEnd());
             _fixture.Files.DownloadCompleted();
+        }
+
+        [Fact]
+        public void OtherClientType_IsRefusedAnAdminCall()
+        {
+            var signature = _fixture.StoreSignature("Kept", Html);
+            var other = new ServiceConnection(_fixture.ServicePort, "Other " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureOther);
+            signature.EMailSignatureConfigureForReplyForward = true;
+
+            var response = other.Service.UpdateEmailSignature(other.Id, signature);
+
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Failure, response.UnifiedSignatureServiceOperationResponseOperationStatus);
+            Assert.Equal(new UnauthorizedAccessException().Message, response.UnifiedSignatureServiceOperationResponseOperationResult);
+            Assert.False(_fixture.Portal.Service.GetEmailSignature(_fixture.Portal.Id, signature.EMailSignatureItemId).EMailSignatureConfigureForReplyForward);
         }
     }
 }

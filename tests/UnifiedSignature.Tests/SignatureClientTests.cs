@@ -8,37 +8,43 @@ using LordeTro.Signatures.Common.Classes;
 using LordeTro.UnifiedSignature.Client.Models;
 using LordeTro.UnifiedSignature.Common.Classes;
 using LordeTro.UnifiedSignature.Common.Models.EMailSignature;
+using LordeTro.UnifiedSignature.Service.Interfaces;
 using Microsoft.Win32;
 using Xunit;
 
 namespace UnifiedSignature.Tests
 {
     /// <summary>
-    /// The 011 client warmed up against the service double, with its cache and this user's Outlook
-    /// signatures folder under a fresh folder. The client is one instance per process.
+    /// The 011 client warmed up against the service as its host (018) runs it, with its cache and
+    /// this user's Outlook signatures folder under a fresh folder. The portal has stored a published
+    /// signature for everyone with its HTML and an image of real size (more than the 8 KB of text a
+    /// message may carry by default). The client is one instance per process.
     /// </summary>
     public sealed class SignatureClientFixture : IDisposable
     {
         public readonly string Root = Path.Combine(Path.GetTempPath(), "SignatureClient" + Guid.NewGuid().ToString("N"));
-        public readonly SignatureServiceDouble Service = new SignatureServiceDouble();
-        public readonly EMailSignature Standard = Signature("Standard", true);
-        public readonly EMailSignature Reply = Signature("Reply", false);
+        public readonly SignatureServiceFixture Service;
+        public readonly EMailSignature Standard;
+        public readonly Dictionary<string, string> Files = new Dictionary<string, string>();
         public readonly UnifiedSignatureClient Client;
 
-        private const string Html = "<html><head><meta charset=\"utf-8\"></head><body><p><b>[[DisplayName]]</b><br>Sales, Example Ltd.<br>" +
-                                    "<img src=\"Standard_EN/image001.png\" alt=\"logo\"></p><p>Please consider the environment before printing this e-mail.</p></body></html>";
+        private const string Html = "<html><head><meta charset=\"utf-8\"></head><body><p><b>[[DisplayName]]</b><br>[[Title]]<br>Sales, Example Ltd.<br>" +
+                                    "<img src=\"Standard_en-US/image001.png\" alt=\"logo\"></p><p>Please consider the environment before printing this e-mail.</p></body></html>";
 
         public SignatureClientFixture()
         {
             Environment.SetEnvironmentVariable("LordeTroSignaturesBasePath", Path.Combine(Root, "ProgramData"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "AppData"));
-            Service.AddFile(Standard, "Standard_EN.htm", UnifiedSignatureServiceEmailSignatureFileType.HtmlFile, false, Encoding.UTF8.GetBytes(Html));
-            Service.AddFile(Standard, "image001.png", UnifiedSignatureServiceEmailSignatureFileType.ImageFile, true, Enumerable.Range(0, 300).Select(i => (byte)i).ToArray());
-            Service.AddFile(Reply, "Reply_EN.htm", UnifiedSignatureServiceEmailSignatureFileType.HtmlFile, false, Encoding.UTF8.GetBytes(Html.Replace("Sales", "Replies")));
-            Service.Signatures.Add(Standard);
-            Service.Signatures.Add(Reply);
+            Service = new SignatureServiceFixture();
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Portal.SetUnifiedSignatureServiceConfiguration(PortalId, Service.Configuration())
+                .UnifiedSignatureServiceOperationResponseOperationStatus);
+            Standard = Service.StoreSignature("Standard", Html);
+            Files["Standard.htm"] = Html;
+            Files["image001.png"] = new string('x', 30 * 1024);
+            Service.Upload(Standard, "image001.png", UnifiedSignatureServiceEmailSignatureFileType.ImageFile, Files["image001.png"]);
+            Service.PublishForEveryone(Standard);
 
-            // The address stays the client setting's default (localhost); the ports are the double's.
+            // The address stays the client setting's default (localhost); the ports are the service's.
             Client = UnifiedSignatureClient.Instance;
             Client.UnifiedSignatureClientType = UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn;
             Client.UnifiedSignatureClientName = "Unified Signature Tests";
@@ -47,15 +53,11 @@ namespace UnifiedSignature.Tests
             Client.Warmup();
         }
 
-        private static EMailSignature Signature(string name, bool published) => new EMailSignature
-        {
-            EMailSignatureItemId = Guid.NewGuid(),
-            EMailSignatureName = name,
-            EMailSignatureLanguage = new EMailSignatureLanguage("EN", "English"),
-            EMailSignatureFiles = new List<EMailSignatureFile>(),
-            EMailSignatureIsPublished = published,
-            EMailSignatureConfigureForNewEmails = true
-        };
+        public IUnifiedEMailSignatureService Portal => Service.Portal.Service;
+
+        public Guid PortalId => Service.Portal.Id;
+
+        public Guid ClientId => Client.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId;
 
         public void Dispose()
         {
@@ -75,23 +77,23 @@ namespace UnifiedSignature.Tests
             _fixture = fixture;
         }
 
-        private SignatureServiceDouble Service => _fixture.Service;
+        private IUnifiedEMailSignatureService Portal => _fixture.Portal;
 
         [Fact]
         public void Warmup_SubscribesToTheServiceAndTakesItsCallbacks()
         {
-            var subscription = Service.Subscriptions.Last();
-            Assert.Equal("Unified Signature Tests", subscription.UnifiedSignatureServiceClientInformationName);
-            Assert.Equal(Environment.MachineName, subscription.UnifiedSignatureServiceClientInformationHostName);
-            Assert.Equal(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn, subscription.UnifiedSignatureServiceClientInformationClientType);
-            Assert.Equal(Service.ClientGuid, _fixture.Client.UnifiedSignatureServiceClientInformation.UnifiedSignatureServiceClientInformationId);
-            Assert.Equal(DataSourceProviderType.CustomDictionary, _fixture.Client.UnifiedSignatureClientDataSourceProviderType);
+            var listed = Portal.GetUnifiedSignatureServiceClients(_fixture.PortalId).Single(c => c.UnifiedSignatureServiceClientId == _fixture.ClientId);
+            Assert.Equal("Unified Signature Tests", listed.UnifiedSignatureServiceClientName);
+            Assert.Equal(UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn, listed.UnifiedSignatureServiceClientType);
+            Assert.Equal(DataSourceProviderType.ActiveDirectory, _fixture.Client.UnifiedSignatureClientDataSourceProviderType);
 
-            using (var changed = new ManualResetEventSlim())
+            using (var changed = new SemaphoreSlim(0))
             {
-                ConnectionChangedEventHandler handler = (sender, e) => changed.Set();
+                ConnectionChangedEventHandler handler = (sender, e) => changed.Release();
                 _fixture.Client.ConnectionChanged += handler;
-                Service.Callback.NotifyUpdate(UnifiedSignatureServiceNotificationType.UnifiedSignatureClientApproved, _fixture.Standard);
+                Portal.BlockUnifiedSignatureServiceClient(_fixture.PortalId, _fixture.ClientId);
+                Assert.True(changed.Wait(TimeSpan.FromSeconds(20)));
+                Portal.ApproveUnifiedSignatureServiceClient(_fixture.PortalId, _fixture.ClientId);
                 Assert.True(changed.Wait(TimeSpan.FromSeconds(20)));
                 _fixture.Client.ConnectionChanged -= handler;
             }
@@ -102,12 +104,12 @@ namespace UnifiedSignature.Tests
         {
             var signatures = _fixture.Client.UnifiedSignatureClientActions.GetEMailSignatures();
 
-            Assert.Equal(new[] { "Standard", "Reply" }, signatures.Select(s => s.EMailSignatureName));
-            Assert.Equal(2, signatures.Single(s => s.EMailSignatureName == "Standard").EMailSignatureFiles.Count);
+            Assert.Equal("Standard", signatures.Single().EMailSignatureName);
+            Assert.Equal(2, signatures.Single().EMailSignatureFiles.Count);
         }
 
         [Fact]
-        public void DownloadEMailSignature_StoresItsFilesInTheLocalCache()
+        public void DownloadEMailSignature_StoresItsFilesOfRealSizeInTheLocalCache()
         {
             var actions = _fixture.Client.UnifiedSignatureClientActions;
             var signature = actions.GetEMailSignature(_fixture.Standard.EMailSignatureItemId);
@@ -119,10 +121,10 @@ namespace UnifiedSignature.Tests
             {
                 var cached = actions.GetLocalEmailSignatureFileFullName(file);
                 Assert.StartsWith(_fixture.Root, cached);
-                Assert.Equal(Service.Files.Single(f => f.Key.EndsWith(file.EMailSignatureFileName)).Value, File.ReadAllBytes(cached));
+                Assert.Equal(_fixture.Files[file.EMailSignatureFileName], File.ReadAllText(cached));
             }
             Assert.True(actions.GetConfiguredClientEmailSignaturesForClient().Single(s => s.EMailSignatureName == "Standard").IsEmailSignatureDownloaded);
-            Assert.Contains(UnifiedSignatureServiceClientStatus.EmailSignatureDownloadCompleted, Service.Statuses);
+            Assert.Equal(UnifiedSignatureServiceClientStatus.EmailSignatureDownloadCompleted, Portal.GetUnifiedSignatureServiceClientStatus(_fixture.PortalId, _fixture.ClientId));
         }
 
         [Fact]
@@ -130,18 +132,17 @@ namespace UnifiedSignature.Tests
         {
             var actions = _fixture.Client.UnifiedSignatureClientActions;
             actions.GetEMailSignature(_fixture.Standard.EMailSignatureItemId);
-            var forUser = actions.GetEmailSignatureForUser(_fixture.Standard.EMailSignatureItemId, "Ann Smith", DataSourceProviderType.CustomDictionary);
+            var forUser = actions.GetEmailSignatureForUser(_fixture.Standard.EMailSignatureItemId, "ann.smith", DataSourceProviderType.ActiveDirectory);
 
             var response = actions.ConfigureEMailSignature(forUser);
 
             Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, response.UnifiedSignatureServiceOperationResponseOperationStatus);
-            var signatures = Path.Combine(_fixture.Root, "AppData", "Microsoft", "Signatures");
-            Assert.Contains("<b>Ann Smith</b>", File.ReadAllText(Path.Combine(signatures, "Standard_EN.htm")));
-            Assert.StartsWith("{\\rtf", File.ReadAllText(Path.Combine(signatures, "Standard_EN.rtf")));
-            Assert.Contains("Ann Smith", File.ReadAllText(Path.Combine(signatures, "Standard_EN.txt"), Encoding.Unicode));
-            Assert.True(File.Exists(Path.Combine(signatures, "Standard_EN", "image001.png")));
-            Assert.Equal("Standard_EN", Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Office\16.0\Outlook\Profiles\").GetValue("New Signature"));
-            Assert.Contains(UnifiedSignatureServiceClientStatus.EmailSignatureConfigurationSucceeded, Service.Statuses);
+            var html = Directory.GetFiles(Path.Combine(_fixture.Root, "AppData", "Microsoft", "Signatures"), "Standard*.htm").Single();
+            Assert.Contains("<b>Ann Smith</b><br>Sales Manager", File.ReadAllText(html));
+            Assert.StartsWith("{\\rtf", File.ReadAllText(Path.ChangeExtension(html, ".rtf")));
+            Assert.Contains("Ann Smith", File.ReadAllText(Path.ChangeExtension(html, ".txt"), Encoding.Unicode));
+            Assert.Equal("Standard_en-US", Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Office\16.0\Outlook\Profiles\").GetValue("New Signature"));
+            Assert.Equal(UnifiedSignatureServiceClientStatus.EmailSignatureConfigurationSucceeded, Portal.GetUnifiedSignatureServiceClientStatus(_fixture.PortalId, _fixture.ClientId));
         }
 
         [Fact]
@@ -152,18 +153,9 @@ namespace UnifiedSignature.Tests
 
             actions.SendUnifiedSignatureServiceClientState(UnifiedSignatureServiceClientState.Active, actions.GetConfiguredClientEmailSignaturesForService());
 
-            var reported = Service.States.Last().Single(s => s.UnifiedSignatureServiceClientEMailSignatureItemId == _fixture.Standard.EMailSignatureItemId);
+            var listed = Portal.GetUnifiedSignatureServiceClients(_fixture.PortalId).Single(c => c.UnifiedSignatureServiceClientId == _fixture.ClientId);
+            var reported = listed.UnifiedSignatureServiceClientEmailSignatures.Single(s => s.UnifiedSignatureServiceClientEMailSignatureItemId == _fixture.Standard.EMailSignatureItemId);
             Assert.Equal("Standard", reported.UnifiedSignatureServiceClientEMailSignatureName);
-            Assert.Equal(Service.ClientGuid, reported.UnifiedSignatureServiceClientEMailSignatureClientId);
-        }
-
-        [Fact]
-        public void GetEMailSignature_EmptyGuidIsRefusedWithoutAskingTheService()
-        {
-            var calls = Service.GetEmailSignatureCalls;
-
-            Assert.Null(_fixture.Client.UnifiedSignatureClientActions.GetEMailSignature(Guid.Empty));
-            Assert.Equal(calls, Service.GetEmailSignatureCalls);
         }
 
         [Fact]
@@ -181,7 +173,7 @@ namespace UnifiedSignature.Tests
             var response = _fixture.Client.UnifiedSignatureClientActions.ConfigureEMailSignature(stranger);
 
             Assert.Equal(UnifiedSignatureServiceOperationStatus.Failure, response.UnifiedSignatureServiceOperationResponseOperationStatus);
-            Assert.Contains(UnifiedSignatureServiceClientStatus.EmailSignatureConfigurationFailed, Service.Statuses);
+            Assert.Equal(UnifiedSignatureServiceClientStatus.EmailSignatureConfigurationFailed, Portal.GetUnifiedSignatureServiceClientStatus(_fixture.PortalId, _fixture.ClientId));
         }
     }
 }

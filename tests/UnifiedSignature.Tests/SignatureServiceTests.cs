@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Text;
@@ -13,6 +14,7 @@ using LordeTro.Shared.Infrastructure.Helpers;
 using LordeTro.Shared.Infrastructure.Models;
 using LordeTro.Signatures.Common.Classes;
 using LordeTro.Signatures.Common.Models;
+using LordeTro.UnifiedSignature.Client.Models;
 using LordeTro.UnifiedSignature.Common.Classes;
 using LordeTro.UnifiedSignature.Common.Interfaces;
 using LordeTro.UnifiedSignature.Common.Models.Client;
@@ -22,6 +24,7 @@ using LordeTro.UnifiedSignature.Common.Models.FileIO;
 using LordeTro.UnifiedSignature.Common.Models.Status;
 using LordeTro.UnifiedSignature.Service.Interfaces;
 using LordeTro.UnifiedSignature.Service.Models;
+using LordeTro.UnifiedSignature.ServiceHost.Service;
 using Xunit;
 
 namespace UnifiedSignature.Tests
@@ -50,6 +53,29 @@ namespace UnifiedSignature.Tests
             _service.Abort();
             _fileTransfer.Abort();
         }
+    }
+
+    /// <summary>
+    /// Starts the signature service (017) as its Windows service host (018) does, from the host's
+    /// configuration, in the AppDomain the fixture makes for it.
+    /// </summary>
+    public sealed class SignatureServiceHostRunner : MarshalByRefObject
+    {
+        private readonly UnifiedSignatureServiceHost _host = new UnifiedSignatureServiceHost();
+
+        public void Start(int servicePort, int fileTransferPort)
+        {
+            // Mono reads settings from the program's own configuration only: the host's warm-up
+            // client is given the ports its settings hold in the host's configuration.
+            UnifiedSignatureClient.Instance.UnifiedSignatureClientServicePort = servicePort;
+            UnifiedSignatureClient.Instance.UnifiedSignatureClientFileTransferServicePort = fileTransferPort;
+            Call("OnStart", new object[] { new string[0] });
+        }
+
+        public void Stop() => Call("OnStop", null);
+
+        private void Call(string method, object[] arguments) =>
+            typeof(UnifiedSignatureServiceHost).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_host, arguments);
     }
 
     /// <summary>Records what the service pushes to a subscribed client.</summary>
@@ -97,8 +123,9 @@ namespace UnifiedSignature.Tests
     }
 
     /// <summary>
-    /// The service in its own AppDomain, with its database and signature store in a fresh folder,
-    /// the directory (slapd), the management portal and an Outlook add-in subscribed.
+    /// The service as its host (018) runs it, in its own AppDomain on free ports, with its database
+    /// and signature store in a fresh folder, the directory (slapd), the management portal and an
+    /// Outlook add-in subscribed.
     /// </summary>
     public sealed class SignatureServiceFixture : IDisposable
     {
@@ -111,7 +138,7 @@ namespace UnifiedSignature.Tests
         public readonly IUnifiedEMailSignatureFileTransfer Files;
         private readonly string _domainName = "UnifiedSignatureService" + Guid.NewGuid().ToString("N");
         private readonly AppDomain _domain;
-        private readonly SignatureServiceRunner _runner;
+        private readonly SignatureServiceHostRunner _runner;
 
         public SignatureServiceFixture()
         {
@@ -120,16 +147,17 @@ namespace UnifiedSignature.Tests
             {
                 Environment.SetEnvironmentVariable("LordeTroSignaturesBasePath", Path.Combine(Root, "ProgramData"));
             }
+            // The host's own configuration, on the free ports and with the database in the fresh folder.
             var config = Path.Combine(Root, "service.config");
-            File.WriteAllText(config, "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><connectionStrings>" +
-                                      "<add name=\"USConnectionString\" connectionString=\"Data Source=" + Path.Combine(Root, "us.sqlite") + "\" providerName=\"Mono.Data.Sqlite\" />" +
-                                      "</connectionStrings></configuration>");
+            File.WriteAllText(config, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LordeTro.UnifiedSignature.ServiceHost.exe.config"))
+                .Replace("5791", ServicePort.ToString()).Replace("5792", FileTransferPort.ToString())
+                .Replace("|DataDirectory|UnifiedSignatureService.sqlite", Path.Combine(Root, "us.sqlite")));
             // The domain's name names the folder Mono keeps its saved user settings in; a fresh one
             // starts from the defaults and is deleted afterwards.
             _domain = AppDomain.CreateDomain(_domainName, null,
                 new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
-            _runner = (SignatureServiceRunner)_domain.CreateInstanceAndUnwrap(typeof(SignatureServiceRunner).Assembly.FullName, typeof(SignatureServiceRunner).FullName);
-            _runner.Open(ServicePort, FileTransferPort);
+            _runner = (SignatureServiceHostRunner)_domain.CreateInstanceAndUnwrap(typeof(SignatureServiceHostRunner).Assembly.FullName, typeof(SignatureServiceHostRunner).FullName);
+            _runner.Start(ServicePort, FileTransferPort);
             Portal = new ServiceConnection(ServicePort, "Portal " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal);
             AddIn = new ServiceConnection(ServicePort, "AddIn " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn);
             Files = new ChannelFactory<IUnifiedEMailSignatureFileTransfer>(Binding(), FileTransferAddress(FileTransferPort)).CreateChannel();
@@ -226,9 +254,17 @@ namespace UnifiedSignature.Tests
             return signature;
         }
 
+        /// <summary>Takes the signature's groups away and publishes it, so that it is every user's.</summary>
+        public void PublishForEveryone(EMailSignature signature)
+        {
+            signature.EMailSignatureConfigurationGroups.Clear();
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Portal.Service.UpdateEmailSignature(Portal.Id, signature).UnifiedSignatureServiceOperationResponseOperationStatus);
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Portal.Service.PublishEmailSignature(Portal.Id, signature.EMailSignatureItemId).UnifiedSignatureServiceOperationResponseOperationStatus);
+        }
+
         public void Dispose()
         {
-            _runner.Close();
+            _runner.Stop();
             // The domain stays loaded, as the office clients' does: unloading it under Mono while
             // WCF's listener threads wind down crashes the runtime.
             Directory.Dispose();
