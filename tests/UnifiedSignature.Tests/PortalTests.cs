@@ -85,24 +85,31 @@ namespace UnifiedSignature.Tests
                 new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
             try
             {
-                using (var service = new SignatureServiceDouble())
+                using (var service = new SignatureServiceFixture())
                 {
+                    var portalService = service.Portal.Service;
+                    Assert.Equal(LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceOperationStatus.Success,
+                        portalService.SetUnifiedSignatureServiceConfiguration(service.Portal.Id, service.Configuration()).UnifiedSignatureServiceOperationResponseOperationStatus);
                     var signature = new LordeTro.UnifiedSignature.Common.Models.EMailSignature.EMailSignature
                     {
                         EMailSignatureItemId = Guid.NewGuid(),
                         EMailSignatureName = "Sales",
-                        EMailSignatureLanguage = new LordeTro.UnifiedSignature.Common.Models.EMailSignature.EMailSignatureLanguage("EN", "English"),
-                        EMailSignatureFiles = new List<LordeTro.UnifiedSignature.Common.Models.EMailSignature.EMailSignatureFile>()
+                        EMailSignatureLanguage = portalService.GetEmailSignatureLanguage(service.Portal.Id, "en-US"),
+                        EMailSignatureFiles = new List<LordeTro.UnifiedSignature.Common.Models.EMailSignature.EMailSignatureFile>(),
+                        EMailSignatureConfigurationGroups = new List<LordeTro.UnifiedSignature.Common.Models.EMailSignature.EMailSignatureGroup>()
                     };
-                    service.AddFile(signature, "logo.png", LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.ImageFile, true, Png.Concat(new byte[300]).ToArray());
-                    service.Signatures.Add(signature);
+                    service.Upload(signature, "logo.png", LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.ImageFile, new string('x', 300));
+                    Assert.Equal(LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceOperationStatus.Success,
+                        portalService.UpdateEmailSignature(service.Portal.Id, signature).UnifiedSignatureServiceOperationResponseOperationStatus);
                     var portal = (PortalClientDriver)domain.CreateInstanceAndUnwrap(typeof(PortalClientDriver).Assembly.FullName, typeof(PortalClientDriver).FullName);
                     portal.Connect(service.ServicePort, service.FileTransferPort);
                     Assert.Null(portal.DetailsHtml(signature.EMailSignatureItemId));
 
                     // The design page uploads the signature's HTML file and updates the (unpublished) signature with it.
-                    var html = "<html><body><p>[[DisplayName]]</p><img src=\"Sales_EN/logo.png\" alt=\"logo\"><p>Sales, Example Ltd., 1 High Street, London EC1A 1BB, United Kingdom. Please consider the environment before printing this e-mail.</p></body></html>";
-                    service.AddFile(signature, "Sales_EN.htm", LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.HtmlFile, false, Encoding.UTF8.GetBytes(html));
+                    var html = "<html><body><p>[[DisplayName]]</p><img src=\"Sales_en-US/logo.png\" alt=\"logo\"><p>Sales, Example Ltd., 1 High Street, London EC1A 1BB, United Kingdom. Please consider the environment before printing this e-mail.</p></body></html>";
+                    service.Upload(signature, "Sales_en-US.htm", LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.HtmlFile, html);
+                    Assert.Equal(LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceOperationStatus.Success,
+                        portalService.UpdateEmailSignature(service.Portal.Id, signature).UnifiedSignatureServiceOperationResponseOperationStatus);
 
                     Assert.Equal(html, portal.DetailsHtml(signature.EMailSignatureItemId));
                 }
