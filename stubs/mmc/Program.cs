@@ -9,8 +9,11 @@
 // open the pages of every PropertySheetExtension, which read them as DSOBJECTNAMES.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace Mmc
@@ -72,11 +75,30 @@ namespace Mmc
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
+            Application.ThreadException += ReportWindowError;
             var window = new ConsoleWindow(types, extends, objects);
             Application.Run(window);
             // Like MMC's process, the console ends with its window, whatever threads a snap-in left running.
             Environment.Exit(window.Failed ? 1 : 0);
             return 0;
+        }
+
+        /// <summary>
+        /// What a snap-in's window lets escape (a form's Load, an event handler) MMC reports as a
+        /// snap-in error and goes on, where Mono's default handling would end the console. A window
+        /// whose Load failed stays shut.
+        /// </summary>
+        private static void ReportWindowError(object sender, ThreadExceptionEventArgs e)
+        {
+            // Mono lists a form among the open forms as its Load begins: the last one is the one loading.
+            var last = Application.OpenForms.Count > 0 ? Application.OpenForms[Application.OpenForms.Count - 1] : null;
+            ConsoleWindow.ReportSnapInError(Form.ActiveForm, e.Exception);
+            var frames = new StackTrace(e.Exception).GetFrames() ?? new StackFrame[0];
+            if (last != null && frames.Any(f => f.GetMethod() != null && f.GetMethod().DeclaringType == typeof(Form) && f.GetMethod().Name == "OnLoad"))
+            {
+                last.Close();
+            }
         }
 
         private static int Usage()

@@ -215,10 +215,10 @@ namespace LordeTro.ExchangeTasks.Forms
 
 		void ConnectMailboxParametersFormClosing(object sender, FormClosingEventArgs e)
 		{
-			// Closing through a DialogResult button reports CloseReason.None and keeps that
-			// result. Other closes, such as the title-bar X, become Cancel and are treated like
-			// Skip.
-			if (e.CloseReason != CloseReason.None)
+			// Closing through a DialogResult button reports CloseReason.None (Mono reports UserClosing
+			// and keeps the result set) and keeps that result. Other closes, such as the title-bar X,
+			// become Cancel and are treated like Skip.
+			if (e.CloseReason != CloseReason.None && DialogResult == DialogResult.None)
 				DialogResult = DialogResult.Cancel;
 		} // ConnectMailboxParametersFormClosing
 
@@ -273,7 +273,6 @@ namespace LordeTro.ExchangeTasks.Forms
             // 
             // buttonOK
             // 
-            this.buttonOK.DialogResult = DialogResult.OK;
             this.buttonOK.Location = new Point(30, 165);
             this.buttonOK.Name = "buttonOK";
             this.buttonOK.Size = new Size(102, 30);

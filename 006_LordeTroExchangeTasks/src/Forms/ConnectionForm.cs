@@ -195,8 +195,6 @@ namespace LordeTro.ExchangeTasks.Forms
 
         private void ButtonOkClick(object sender, EventArgs e)
         {
-            // The OK button has DialogResult.OK set in the designer, so the form would close on
-            // click. Setting None here keeps the dialog open while any check fails.
             if (!CheckParams())
             {
                 DialogResult = DialogResult.None;
@@ -568,7 +566,6 @@ namespace LordeTro.ExchangeTasks.Forms
             // buttonOK
             // 
             this.buttonOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            this.buttonOK.DialogResult = DialogResult.OK;
             this.buttonOK.Location = new Point(210, 8);
             this.buttonOK.Name = "buttonOK";
             this.buttonOK.Size = new Size(98, 25);

@@ -309,18 +309,16 @@ namespace LordeTro.ExchangeTasks.Forms
          else
             {
             _ui.ShowMessage(null, Resources.MESSAGE_MISSING_PARAMS, EventSeverity.Warning, false);
-            // Clicking OK would otherwise close the dialog through the button's own DialogResult.
-            // Resetting to None keeps it open so the user can fill in what the warning icons mark.
             DialogResult = DialogResult.None;
          }
          }
 
       private void MailboxPermissionsAddFormClosing(object sender, FormClosingEventArgs e)
       {
-         // Closing after a DialogResult has been set reports CloseReason.None, so an accepted OK
-         // survives. Every other close, such as the title-bar button, is forced to Cancel so the
-         // caller adds nothing.
-         if (e.CloseReason != CloseReason.None)
+         // Closing after a DialogResult has been set reports CloseReason.None (Mono reports
+         // UserClosing and keeps the result set), so an accepted OK survives. Every other close, such
+         // as the title-bar button, is forced to Cancel so the caller adds nothing.
+         if (e.CloseReason != CloseReason.None && DialogResult == DialogResult.None)
          {
          DialogResult = DialogResult.Cancel;
       }
@@ -396,7 +394,6 @@ namespace LordeTro.ExchangeTasks.Forms
          // buttonOK
          // 
          buttonOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-         buttonOK.DialogResult = DialogResult.OK;
          buttonOK.Location = new Point(343, 408);
          buttonOK.Name = "buttonOK";
          buttonOK.Size = new Size(102, 30);

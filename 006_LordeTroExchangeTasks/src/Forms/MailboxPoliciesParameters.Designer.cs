@@ -44,7 +44,6 @@ namespace LordeTro.ExchangeTasks.Forms
             // 
             // buttonOK
             // 
-            this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.buttonOK.Location = new System.Drawing.Point(287, 56);
             this.buttonOK.Name = "buttonOK";
             this.buttonOK.Size = new System.Drawing.Size(119, 30);
@@ -89,7 +88,6 @@ namespace LordeTro.ExchangeTasks.Forms
             // 
             // buttonPolicyBrowse
             // 
-            this.buttonPolicyBrowse.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.buttonPolicyBrowse.Enabled = false;
             this.buttonPolicyBrowse.Location = new System.Drawing.Point(414, 14);
             this.buttonPolicyBrowse.Name = "buttonPolicyBrowse";

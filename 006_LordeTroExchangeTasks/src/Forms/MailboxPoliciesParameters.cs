@@ -125,8 +125,6 @@ namespace LordeTro.ExchangeTasks.Forms
             else
             {
                 _ui.ShowMessage(null, Properties.Resources.MESSAGE_MISSING_PARAMS, EventSeverity.Warning, false);
-                // None keeps the dialog open, because buttonOK's DialogResult is OK and would
-                // otherwise close it.
                 DialogResult = DialogResult.None;
             }
         }
@@ -143,10 +141,6 @@ namespace LordeTro.ExchangeTasks.Forms
                 labelPolicy.Text = selectedObject.DisplayName;
             }
             buttonPolicyBrowse.Enabled = true;
-
-            // buttonPolicyBrowse has DialogResult Cancel in the designer, so this reset is needed
-            // or browsing would close the dialog.
-            DialogResult = DialogResult.None;
         }
 
         private void CheckBoxPolicyCheckedChanged(object sender, EventArgs e)
@@ -172,9 +166,10 @@ namespace LordeTro.ExchangeTasks.Forms
 
         private void MailboxPoliciesParametersFormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing via a DialogResult set in code reports CloseReason.None. Every other close,
-            // such as the window X or a shutdown, is treated as Cancel.
-            if (e.CloseReason != CloseReason.None)
+            // Closing via a DialogResult set in code reports CloseReason.None (Mono reports
+            // UserClosing and keeps the result set). Every other close, such as the window X or a
+            // shutdown, is treated as Cancel.
+            if (e.CloseReason != CloseReason.None && DialogResult == DialogResult.None)
             {
                 DialogResult = DialogResult.Cancel;
             }

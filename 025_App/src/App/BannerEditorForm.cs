@@ -198,8 +198,6 @@ namespace App
             if (picTextUrlError.Visible)
                 errors += Environment.NewLine + " - " + _toolTip.GetToolTip(picTextUrlError);
             MessageBox.Show(this, Strings.ValidationFailed + errors, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-            // btnOK also carries DialogResult OK. Resetting to None keeps the dialog open so the
-            // user can correct the listed fields.
             DialogResult = DialogResult.None;
         }
 
@@ -351,10 +349,6 @@ namespace App
                     lblImagePath.Tag = brwdlgOpenFile.FileName;
                     _refresh = true;
                 }
-                // The Browse button has DialogResult OK in the designer, so a click would
-                // otherwise close the whole dialog. Resetting to None keeps the editor open after
-                // the file picker returns.
-                DialogResult = DialogResult.None;
             }
             catch (Exception ex)
             {
@@ -598,7 +592,6 @@ namespace App
             // 
             // btnBrowse
             // 
-            this.btnBrowse.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnBrowse.Location = new System.Drawing.Point(270, 17);
             this.btnBrowse.Name = "btnBrowse";
             this.btnBrowse.Size = new System.Drawing.Size(75, 23);
@@ -635,7 +628,6 @@ namespace App
             // btnOK
             // 
             this.btnOK.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Location = new System.Drawing.Point(226, 370);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new System.Drawing.Size(75, 23);

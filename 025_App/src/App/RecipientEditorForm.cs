@@ -1084,7 +1084,6 @@ namespace App
             // okButton
             // 
             this.okButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            this.okButton.DialogResult = DialogResult.OK;
             this.okButton.Location = new Point(EmbeddedBinaryReader.ReadInt32(17984), EmbeddedBinaryReader.ReadInt32(17988));
             this.okButton.Name = EmbeddedStringReader.ReadInternedString(17253);
             this.okButton.Size = new Size(EmbeddedBinaryReader.ReadInt32(17992), EmbeddedBinaryReader.ReadInt32(17996));

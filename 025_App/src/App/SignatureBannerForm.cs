@@ -160,8 +160,6 @@ namespace App
         {
             if (ConfirmDialogClosing())
             {
-                // The OK button's designer DialogResult would close the dialog on every click; a
-                // failed check resets it to None below so the dialog stays open.
                 this.DialogResult = DialogResult.OK;
                 return;
             }
@@ -278,7 +276,6 @@ namespace App
             // OK_Button
             // 
             this.OK_Button.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            this.OK_Button.DialogResult = DialogResult.OK;
             this.OK_Button.Location = new Point(236, 288);
             this.OK_Button.Name = "OK_Button";
             this.OK_Button.Size = new Size(75, 23);

@@ -107,7 +107,6 @@ namespace App
 			// _okButton
 			// 
 			this._okButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-			this._okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this._okButton.Location = new System.Drawing.Point(595, 15);
 			this._okButton.Name = "_okButton";
 			this._okButton.Size = new System.Drawing.Size(75, 28);

@@ -59,8 +59,6 @@ namespace App
 		{
 			if(IsAnyInvalid())
 			{
-				// DialogResult.None cancels the close the designer-set OK result on this button
-				// would otherwise cause, so the dialog stays open while the prompt is shown.
 				DialogResult = DialogResult.None;
 				return;
 			}
