@@ -134,9 +134,6 @@ namespace UnifiedSignature.Tests
     /// <summary>The service's (017) access lists for the browser control's client type and for a client of no particular type.</summary>
     public class BrowserControlAccessTests : IClassFixture<SignatureServiceFixture>
     {
-        private const string Html = "<html><body><p><b>[[DisplayName]]</b><br>[[Title]]<br>[[Email]]</p>" +
-                                    "<p>LordeTro Ltd, 1 High Street, London EC1A 1BB, United Kingdom, registered in England and Wales. Please consider the environment before printing this e-mail.</p></body></html>";
-
         private readonly SignatureServiceFixture _fixture;
 
         public BrowserControlAccessTests(SignatureServiceFixture fixture)
@@ -149,7 +146,7 @@ namespace UnifiedSignature.Tests
         [Fact]
         public void BrowserControlClientType_IsAdmittedToTheCallsItMakes()
         {
-            var signature = _fixture.StoreSignature("Browser", Html);
+            var signature = _fixture.StoreSignature("Browser", SignatureServiceTests.Html);
             var control = new ServiceConnection(_fixture.ServicePort, "Browser " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureInternetExplorerActiveX);
 
             Assert.Contains(control.Service.GetEMailSignatures(control.Id), s => s.EMailSignatureItemId == signature.EMailSignatureItemId);
@@ -163,14 +160,14 @@ namespace UnifiedSignature.Tests
                 EMailSignatureDownloadRequestClientInformation = new EMailSignatureFileTransferClientInformation { ClientGUID = control.Id }
             });
             Assert.Equal(UnifiedSignatureServiceOperationStatus.Success.GetEnumDescription(), download.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseResult);
-            Assert.Equal(Html, new StreamReader(download.EMailSignatureRemoteFileInfoFileByteStream).ReadToEnd());
+            Assert.Equal(SignatureServiceTests.Html, new StreamReader(download.EMailSignatureRemoteFileInfoFileByteStream).ReadToEnd());
             _fixture.Files.DownloadCompleted();
         }
 
         [Fact]
         public void OtherClientType_IsRefusedAnAdminCall()
         {
-            var signature = _fixture.StoreSignature("Kept", Html);
+            var signature = _fixture.StoreSignature("Kept", SignatureServiceTests.Html);
             var other = new ServiceConnection(_fixture.ServicePort, "Other " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureOther);
             signature.EMailSignatureConfigureForReplyForward = true;
 

@@ -279,7 +279,7 @@ namespace UnifiedSignature.Tests
 
     public class SignatureServiceTests : IClassFixture<SignatureServiceFixture>
     {
-        private const string Html = "<html><body><p><b>[[DisplayName]]</b><br>[[Title]]<br>[[Email]]</p>" +
+        internal const string Html = "<html><body><p><b>[[DisplayName]]</b><br>[[Title]]<br>[[Email]]</p>" +
                                     "<p>LordeTro Ltd, 1 High Street, London EC1A 1BB, United Kingdom, registered in England and Wales. Please consider the environment before printing this e-mail.</p></body></html>";
 
         private readonly SignatureServiceFixture _fixture;
