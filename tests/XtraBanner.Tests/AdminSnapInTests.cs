@@ -408,6 +408,9 @@ namespace XtraBanner.Tests
         [Fact]
         public void BannerEditor_UploadsTheChosenImageThroughTheSnapIn()
         {
+            // Mono's file dialog opens in the folder it remembers from an earlier run ($HOME/.mono/mwf_config)
+            // and, when that is gone, on the desktop, which a desktop user has but this machine may lack.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             var image = Path.Combine(Path.GetTempPath(), "xb-banner-" + Guid.NewGuid().ToString("N") + ".png");
             new System.Drawing.Bitmap(120, 60).Save(image, System.Drawing.Imaging.ImageFormat.Png);
             try
