@@ -261,6 +261,8 @@ namespace Mmc
         {
             foreach (var snapIn in _snapIns)
             {
+                // MMC shuts down only what it loaded: a property-sheet extension whose pages were never asked for was not.
+                if (snapIn is PropertySheetExtension && !_initializedSheets.Contains(snapIn)) continue;
                 Run(snapIn, () => snapIn.DoShutdown(new AsyncStatus()));
             }
             base.OnFormClosing(e);

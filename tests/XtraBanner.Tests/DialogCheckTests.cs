@@ -46,5 +46,30 @@ namespace XtraBanner.Tests
                 Assert.Equal("Head office", settings.ConfigData.Sites.Single().Name);
             });
         }
+
+        /// <summary>Delete, Yes: the selected site leaves the configuration, not only its row.</summary>
+        [Fact]
+        public void GeneralSettings_DeleteRemovesTheSelectedSite()
+        {
+            SnapInConsole.Run(() =>
+            {
+                var config = new GlobalConfig();
+                foreach (var id in new[] { "HQ", "P01", "P02" }) config.Sites.Add(new Site { Id = id, Name = id });
+                var settings = new SiteSettingsForm(config, 3, false);
+                SnapInConsole.When(f => f == settings, form =>
+                {
+                    var grid = SnapInConsole.Find<DataGridView>(form, "_siteDataGridView");
+                    grid.ClearSelection();
+                    grid.Rows[1].Selected = true;
+                    SnapInConsole.When(SnapInConsole.MessageBoxCaptioned("XtraBanner"),
+                        box => box.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick());
+                    SnapInConsole.Button(form, "_deleteButton").PerformClick();
+                    form.Close();
+                });
+
+                settings.ShowDialog();
+                Assert.Equal(new[] { "HQ", "P02" }, settings.ConfigData.Sites.Select(s => s.Id));
+            });
+        }
     }
 }

@@ -183,9 +183,9 @@ namespace App
 				return;
 			}
 
-			// Removing the row through the bound grid also removes the site from ConfigData.Sites
-			// via the binding source, so no RebindGrid call follows.
-			_siteDataGridView.Rows.Remove(_siteDataGridView.SelectedRows[0]);
+			// The selected site leaves ConfigData.Sites; as after Add and Modify, RebindGrid refreshes the grid.
+			ConfigData.Sites.Remove(_siteDataGridView.SelectedRows[0].DataBoundItem as Site);
+			RebindGrid();
 		}
 
 		private void _siteDataGridView_SelectionChanged(object sender, EventArgs e)
