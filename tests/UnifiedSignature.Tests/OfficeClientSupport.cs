@@ -161,8 +161,8 @@ namespace UnifiedSignature.Tests
             }
         }
 
-        /// <summary>A signature of the portal with its HTML file, as the portal stores and publishes one.</summary>
-        private EMailSignature StoreSignature(string name, bool publish)
+        /// <summary>A signature of the portal with its HTML file, as the portal stores and publishes one (for the group's members if a group is given).</summary>
+        public EMailSignature StoreSignature(string name, bool publish, string group = null)
         {
             var signature = new EMailSignature
             {
@@ -173,6 +173,8 @@ namespace UnifiedSignature.Tests
                 EMailSignatureConfigurationGroups = new List<EMailSignatureGroup>(),
                 EMailSignatureConfigureForNewEmails = true
             };
+            if (group != null)
+                signature.EMailSignatureConfigurationGroups.Add(new EMailSignatureGroup(group) { EMailSignatureId = signature.EMailSignatureItemId });
             var bytes = Encoding.UTF8.GetBytes(Template);
             var file = new EMailSignatureFile
             {

@@ -49,6 +49,14 @@ namespace UnifiedSignature.Tests
 
         public int DropDownSelectedIndex() => OnUi(() => Components<ADXRibbonDropDown>().Single().SelectedItemIndex);
 
+        /// <summary>Chooses the drop-down's item at the position, as Outlook's ribbon reports it.</summary>
+        public void Choose(int index) => OnUi(() =>
+        {
+            var dropDown = Components<ADXRibbonDropDown>().Single();
+            _module.OnRibbonDropDownAction(dropDown, dropDown.Items[index].Id, index);
+            return true;
+        });
+
         public bool IsEnabled(string caption) => OnUi(() => Button(caption).Enabled);
 
         public bool HasButton(string caption) => OnUi(() => Components<ADXRibbonButton>().Any(b => b.Caption == caption));
@@ -139,7 +147,10 @@ namespace UnifiedSignature.Tests
         }
     }
 
-    /// <summary>The service, and Outlook started with the add-in in its own AppDomain.</summary>
+    /// <summary>
+    /// The service, with Sales Team published for the Sales group (which the user is not in) and
+    /// All Staff for everyone, and Outlook started with the add-in in its own AppDomain.
+    /// </summary>
     public sealed class OutlookAddInFixture : IDisposable
     {
         public readonly OfficeClientServiceFixture Service = new OfficeClientServiceFixture();
@@ -149,6 +160,8 @@ namespace UnifiedSignature.Tests
         {
             try
             {
+                Service.StoreSignature("Sales Team", true, "Sales");
+                Service.StoreSignature("All Staff", true);
                 Outlook.Driver.Start();
             }
             catch
@@ -185,10 +198,25 @@ namespace UnifiedSignature.Tests
         {
             Assert.Equal("Running and Connected.", Outlook.Value("Service Status:"));
             Assert.Equal(Environment.UserName, Outlook.Value("Logged In User:"));
-            Assert.Equal(new[] { "Standard" }, Outlook.DropDownItems());
+            Assert.Equal(new[] { "Standard", "All Staff" }, Outlook.DropDownItems());
             Assert.Equal(0, Outlook.DropDownSelectedIndex());
             Assert.Equal("English (United States)", Outlook.Value("E-Mail Signature Language:"));
             Assert.True(Outlook.IsEnabled("Preview"));
+        }
+
+        [Fact]
+        public void DropDownSelection_LabelsPreviewAndConfigureActOnTheSignatureListedThere()
+        {
+            Outlook.Choose(1);
+
+            Assert.Equal("All Staff", Outlook.Value("E-Mail Signature to Configure:"));
+            Assert.Equal("E-Mail Signature Preview: All Staff, English (United States)", Outlook.Preview()[0]);
+            Outlook.Click("Configure");
+            Assert.Single(Directory.GetFiles(_fixture.Service.SignaturesFolder, "All Staff*.htm"));
+            Assert.Empty(Directory.GetFiles(_fixture.Service.SignaturesFolder, "Sales Team*"));
+
+            Outlook.Click("UnConfigure");
+            Outlook.Choose(0);
         }
 
         [Fact]
@@ -232,7 +260,7 @@ namespace UnifiedSignature.Tests
 
             OfficeClientDriver.Eventually(() => Outlook.IsEnabled("Reconnect"), "the reconnection did not end");
             Assert.Equal("Running and Connected.", Outlook.Value("Service Status:"));
-            Assert.Equal(new[] { "Standard" }, Outlook.DropDownItems());
+            Assert.Equal(new[] { "Standard", "All Staff" }, Outlook.DropDownItems());
         }
 
         [Fact]

@@ -51,8 +51,8 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
         /// </summary>
         private readonly FormsUserInteraction _formsUserInteraction = new FormsUserInteraction(false);
         /// <summary>
-        /// Every signature the service returns, published or not. The drop-down handler indexes
-        /// into this list.
+        /// The published signatures meant for this user, in the drop-down's order. The drop-down
+        /// handler indexes into this list.
         /// </summary>
         private List<EMailSignature> _eMailSignatures;
         /// <summary>
@@ -1643,18 +1643,22 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
                     // Items are cleared only when signatures were returned. If the list is empty,
                     // the old items stay and the drop-down is disabled.
                     adxRibbonDropDownEmailSignaturesPreview.Items.Clear();
+                    var listedEMailSignatures = new List<EMailSignature>();
 
                     foreach (var eMailSignature in _eMailSignatures)
                     {
-                        // Only published signatures meant for this user are listed, so drop-down
-                        // positions can differ from positions in _eMailSignatures.
+                        // Only published signatures meant for this user are listed, and only they
+                        // are kept, so a drop-down position is their position in _eMailSignatures.
                         if (eMailSignature.EMailSignatureIsPublished && _unifiedSignatureClient.UnifiedSignatureClientActions.ShouldConfigureEmailSignatureForUser(eMailSignature, string.Empty))
                         {
                             var newRibbonItem = new ADXRibbonItem{ Caption = eMailSignature.EMailSignatureName };
                             adxRibbonDropDownEmailSignaturesPreview.Items.Add(newRibbonItem);
+                            listedEMailSignatures.Add(eMailSignature);
                             adxRibbonDropDownEmailSignaturesPreview.Enabled = true; 
                         }
                     }
+
+                    _eMailSignatures = listedEMailSignatures;
                 }
                 else
                 {
