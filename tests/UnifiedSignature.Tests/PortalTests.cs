@@ -1,9 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.DirectoryServices;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Web.UI;
 using LordeTro.Signatures.Common.Classes;
 using LordeTro.Signatures.Common.Models;
@@ -119,6 +124,64 @@ namespace UnifiedSignature.Tests
                 OfficeClientDisplay.DeleteSavedSettings(domain.FriendlyName);
                 Environment.SetEnvironmentVariable("LordeTroSignaturesBasePath", basePath);
                 try { Directory.Delete(root, true); } catch (IOException) { }
+            }
+        }
+
+        [Fact]
+        public void PreviewPortalDetails_PreloadedValuesFillThePreview()
+        {
+            // The preview site (016) as the README starts it, from a copy of its folder pointed at the
+            // service, which is set to the directory with preloaded values and otherwise its defaults.
+            using (var service = new SignatureServiceFixture())
+            {
+                var configuration = service.Configuration(DataSourceProviderType.ActiveDirectoryPreloaded);
+                var defaults = service.Portal.Service.GetUnifiedSignatureServiceConfiguration(service.Portal.Id);
+                configuration.ActiveDirectoryDefaultDictionary = defaults.ActiveDirectoryDefaultDictionary;
+                configuration.CustomDictionaryDefaultDictionary = defaults.CustomDictionaryDefaultDictionary;
+                service.Portal.Service.SetUnifiedSignatureServiceConfiguration(service.Portal.Id, configuration);
+                var signature = service.StoreSignature("Preview", SignatureServiceTests.Html);
+                // The signed-in user is the login user: here Ann Smith of the directory.
+                using (var ann = new DirectoryEntry("LDAP://" + service.Directory.Host + ":" + service.Directory.Port + "/CN=Ann Smith,CN=Users," + SlapdDirectory.DomainDn,
+                    "CN=Administrator,CN=Users," + SlapdDirectory.DomainDn, SlapdDirectory.Password, AuthenticationTypes.None))
+                {
+                    ann.Properties["sAMAccountName"].Value = Environment.UserName;
+                    ann.CommitChanges();
+                }
+
+                var site = Path.Combine(service.Root, "PreviewSite");
+                var source = Path.Combine(RepositoryRoot(), "016_LordeTroUnifiedSignaturePreviewP", "src");
+                foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(file.Replace(source, site)));
+                    File.Copy(file, file.Replace(source, site));
+                }
+                var webConfig = Path.Combine(site, "Web.config");
+                File.WriteAllText(webConfig, File.ReadAllText(webConfig).Replace("5791", service.ServicePort.ToString()).Replace("5792", service.FileTransferPort.ToString()));
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+                var xsp4 = Process.Start(new ProcessStartInfo(Path.Combine(RepositoryRoot(), "stubs", "xsp4", "xsp4"),
+                    string.Format("--port {0} --root \"{1}\" --nonstop", port, site)) { UseShellExecute = false, RedirectStandardOutput = true });
+                try
+                {
+                    string page = null;
+                    OfficeClientDriver.Eventually(() =>
+                    {
+                        try { page = new WebClient().DownloadString(string.Format("http://localhost:{0}/Pages/Signatures/SignatureDetails.aspx?id={1}", port, signature.EMailSignatureItemId)); }
+                        catch (WebException) { }
+                        return page != null;
+                    }, "the preview site does not answer");
+
+                    var frame = Regex.Match(page, "<iframe[^>]* src=\"/([^\"]+)\"");
+                    Assert.True(frame.Success, page);
+                    Assert.Contains("<b>Ann Smith</b><br>Sales Manager<br>ann.smith@lordetro.local", File.ReadAllText(Path.Combine(site, frame.Groups[1].Value)));
+                }
+                finally
+                {
+                    xsp4.Kill();
+                    xsp4.WaitForExit();
+                }
             }
         }
 

@@ -132,6 +132,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                 // their TextBoxes are stored in Session, even though the table and the preview
                 // button are then hidden.
                 if ((UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ActiveDirectory) ||
+                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Database) ||
                     (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType ==
                         DataSourceProviderType.MicrosoftOnline))
                 {
@@ -183,7 +184,9 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                 PreviewSignatureOnClick(this, EventArgs.Empty);
 
                 if ((UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.CustomDictionary) ||
-                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Database))
+                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ActiveDirectoryPreloaded) ||
+                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.DatabasePreloaded) ||
+                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.MicrosoftOnlinePreloaded))
                 {
                     Dictionary<string, string> customDictionary;
                     if (null != UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes)
@@ -286,8 +289,8 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                         // with a non-empty name. Anonymous or local identities fall through
                         // silently: no script is emitted and no error is shown.
                         if (
-                            (null != windowsIdentity.User) &&
-                            (null != windowsIdentity.User.AccountDomainSid) &&
+                            ((null != Type.GetType("Mono.Runtime")) || ((null != windowsIdentity.User) && // Mono's WindowsIdentity.User throws NotImplementedException; under xsp4 the process account stands for the domain user
+                            (null != windowsIdentity.User.AccountDomainSid))) &&
                             (true == windowsIdentity.IsAuthenticated) &&
                             (false == string.IsNullOrEmpty(windowsIdentity.Name))
                             )
@@ -357,7 +360,9 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
 
 
                 if ((UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.CustomDictionary) ||
-                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.Database))
+                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.ActiveDirectoryPreloaded) ||
+                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.DatabasePreloaded) ||
+                    (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceProviderType == DataSourceProviderType.MicrosoftOnlinePreloaded))
                 {
                     Dictionary<string, string> customDictionary;
                     if (null != UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes)

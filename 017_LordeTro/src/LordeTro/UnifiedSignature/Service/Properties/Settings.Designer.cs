@@ -258,7 +258,7 @@ namespace LordeTro.UnifiedSignature.Service.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("<DataSourceUserAttributes><UserAttribute PlaceHolder=\"Email\" Value=\"1,mail,2,True,,2,,2,, 4, True, True\" /><UserAttribute PlaceHolder=\"DisplayName\" Value=\"2,displayName,2,True,,2,,2,, 1, True, False\" /><UserAttribute PlaceHolder=\"Title\" Value=\"3,title,2,False,,2,,2,, 1, False, False\" /><UserAttribute PlaceHolder=\"Phone\" Value=\"4,telephoneNumber,2,False,Tel: ,2,,2,, 3, False, False\" /></DataSourceUserAttributes>")]
+        [global::System.Configuration.DefaultSettingValueAttribute("<DataSourceUserAttributes><UserAttribute PlaceHolder=\"Email\" Value=\"1,Email,2,False,,2,,2,, 4, True, True\" /><UserAttribute PlaceHolder=\"DisplayName\" Value=\"2,DisplayName,2,False,,2,,2,, 1, True, False\" /><UserAttribute PlaceHolder=\"Title\" Value=\"3,Title,2,False,,2,,2,, 1, False, False\" /><UserAttribute PlaceHolder=\"Phone\" Value=\"4,Phone,2,False,Tel: ,2,,2,, 3, False, False\" /></DataSourceUserAttributes>")]
         public string CustomDictionaryDefaultDictionaryXml {
             get {
                 return ((string)(this["CustomDictionaryDefaultDictionaryXml"]));
