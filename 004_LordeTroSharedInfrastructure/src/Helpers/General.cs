@@ -236,5 +236,14 @@ namespace LordeTro.Shared.Infrastructure.Helpers
                     .Replace("\\?", ".") +
                 "$";
         }
+
+        /// <summary>
+        /// The request's logged-on user (HttpRequest.LogonUserIdentity). Mono's System.Web throws NotImplementedException
+        /// for it: there (xsp4, no Windows authentication) the account the server runs as stands for the user.
+        /// </summary>
+        public static System.Security.Principal.WindowsIdentity GetLogonUserIdentity(System.Web.HttpRequest request)
+        {
+            return null == Type.GetType("Mono.Runtime") ? request.LogonUserIdentity : System.Security.Principal.WindowsIdentity.GetCurrent();
+        }
     }
 }

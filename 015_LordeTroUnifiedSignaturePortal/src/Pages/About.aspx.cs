@@ -36,7 +36,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages
                 }
 
                 var context = HttpContext.Current;
-                var identity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
+                var identity = LordeTro.Shared.Infrastructure.Helpers.General.GetLogonUserIdentity(context.Request);
                 if (identity != null)
                 {
                     var lblUser = Page.Master.FindControl("lblUser") as Label;

@@ -33,7 +33,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages
                 var context = HttpContext.Current;
                 // LogonUserIdentity is the Windows identity of the request, shown in the master's
                 // user label.
-                var identity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
+                var identity = LordeTro.Shared.Infrastructure.Helpers.General.GetLogonUserIdentity(context.Request);
                 if (identity != null)
                 {
                     var lblUser = Page.Master.FindControl("lblUser") as Label;

@@ -36,7 +36,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages
 
 
                     // show the logged-in user information in the master page header
-                    WindowsIdentity currentUser = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
+                    WindowsIdentity currentUser = LordeTro.Shared.Infrastructure.Helpers.General.GetLogonUserIdentity(HttpContext.Current.Request);
                     // LogonUserIdentity reflects IIS authentication and can be null; the label is
                     // then left unchanged.
                     if (currentUser != null)

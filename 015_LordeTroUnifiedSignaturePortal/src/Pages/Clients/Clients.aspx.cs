@@ -57,7 +57,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Clients
                     lblMaster.Text = "Clients";
                 }
 
-                var windowsIdentity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
+                var windowsIdentity = LordeTro.Shared.Infrastructure.Helpers.General.GetLogonUserIdentity(HttpContext.Current.Request);
 
                 if (windowsIdentity != null && Page.Master.FindControl("lblUser") is Label lblUser)
                 {

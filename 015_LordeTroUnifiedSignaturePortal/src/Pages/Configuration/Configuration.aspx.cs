@@ -209,7 +209,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                         masterHeadLine.Text = "System Configuration";
                     }
 
-                    WindowsIdentity logonUserIdentity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
+                    WindowsIdentity logonUserIdentity = LordeTro.Shared.Infrastructure.Helpers.General.GetLogonUserIdentity(HttpContext.Current.Request);
 
                     if (logonUserIdentity != null && this.Page.Master.FindControl("lblUser") is Label masterUser)
                     {

@@ -109,7 +109,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                         lblMasterContentHead.Text = "System Dictionary";
                     }
                 
-                    var currentUser = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
+                    var currentUser = LordeTro.Shared.Infrastructure.Helpers.General.GetLogonUserIdentity(HttpContext.Current.Request);
                     if (currentUser != null)
                     {
                         var lblUser = this.Page.Master.FindControl("lblUser") as Label;

@@ -33,7 +33,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
 
                     if (titleLabel != null) titleLabel.Text = "New Signature";
 
-                    var wi = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
+                    var wi = LordeTro.Shared.Infrastructure.Helpers.General.GetLogonUserIdentity(System.Web.HttpContext.Current.Request);
 
                     if (wi != null)
                     {

@@ -65,7 +65,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                         // This sets the same label as the check above. Either line alone gives the
                         // same headline.
                         if (Page.Master.FindControl("lblMasterHeadLine") is Label label1) label1.Text = "New Signature";
-                        WindowsIdentity user = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
+                        WindowsIdentity user = LordeTro.Shared.Infrastructure.Helpers.General.GetLogonUserIdentity(HttpContext.Current.Request);
 
                         if (null != user && Page.Master.FindControl("lblUser") is Label label2)
                             label2.Text = $@"Logged-In as: {user.Name}";

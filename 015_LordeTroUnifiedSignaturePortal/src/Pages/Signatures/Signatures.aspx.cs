@@ -63,7 +63,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                     pnlMasterMenu.Visible = true;
                 }
 
-                var userName = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
+                var userName = LordeTro.Shared.Infrastructure.Helpers.General.GetLogonUserIdentity(HttpContext.Current.Request);
                 if (userName != null)
                 {
                     Label lblLoginUser = this.Page.Master.FindControl("lblUser") as Label;

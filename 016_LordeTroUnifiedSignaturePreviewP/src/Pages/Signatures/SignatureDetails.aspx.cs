@@ -100,7 +100,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
 
                     // LogonUserIdentity is only the domain user when the site uses Windows
                     // Authentication. Under anonymous access it is the worker-process identity.
-                    windowsIdentity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
+                    windowsIdentity = LordeTro.Shared.Infrastructure.Helpers.General.GetLogonUserIdentity(HttpContext.Current.Request);
                     if (null != windowsIdentity)
                     {
                         var lblUser = Page.Master.FindControl("lblUser") as Label;
@@ -282,7 +282,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                 {
                     // No need to configure a Custom Dictionary collection.
 
-                    var windowsIdentity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
+                    var windowsIdentity = LordeTro.Shared.Infrastructure.Helpers.General.GetLogonUserIdentity(HttpContext.Current.Request);
                     if (null != windowsIdentity)
                     {
                         // The install script is emitted only for an authenticated domain account
@@ -450,7 +450,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                 else
                 {
                     // Call the Unified Signature Service to Get the Email Signature for the currently logged-in user.
-                    var windowsIdentity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
+                    var windowsIdentity = LordeTro.Shared.Infrastructure.Helpers.General.GetLogonUserIdentity(HttpContext.Current.Request);
                     // When there is no usable identity, _eMailSignature keeps the definition
                     // loaded by ValidatePage. The user-specific render is skipped, and the
                     // validity check below then runs on that definition.

@@ -59,7 +59,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                         pnlMasterMenu.Visible = true;
                     }
 
-                    _identity = System.Security.Principal.WindowsIdentity.GetCurrent(); // Mono's LogonUserIdentity throws; under xsp4 (no Windows authentication) it is the process account
+                    _identity = LordeTro.Shared.Infrastructure.Helpers.General.GetLogonUserIdentity(HttpContext.Current.Request);
                     if (_identity != null)
                     {
                         var lblUser = Page.Master.FindControl("lblUser") as Label;
