@@ -374,6 +374,20 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void EditDesignedSignatureAddImage_NormalizeFileNamesRunsThroughTheFilesTheServiceReturns()
+        {
+            // A designed signature (its .htm at the root of its folder) as the portal's edit page
+            // has it from the service, with a new image for its sub folder appended as the page does.
+            var stored = Portal.GetEmailSignature(PortalId, _fixture.StoreSignature("Designed", Html).EMailSignatureItemId);
+            stored.EMailSignatureFiles.Add(new EMailSignatureFile("logo.png", true, 400) { EMailSignatureName = "Designed", EMailSignatureId = stored.EMailSignatureItemId,
+                EMailSignatureLanguageCode = "en-US", EMailSignatureFileType = UnifiedSignatureServiceEmailSignatureFileType.ImageFile });
+
+            var html = EMailSignature.NormalizeFileNames(stored).EMailSignatureFiles.Single(f => f.EMailSignatureFileExtension == ".htm");
+            Assert.Equal("Designed.htm", html.EMailSignatureFileName);
+            Assert.Empty(html.EMailSignatureFileFontReplaceFiles);
+        }
+
+        [Fact]
         public void ClientAdministration_BlocksApprovesReportsAndRemovesAClient()
         {
             var client = new ServiceConnection(_fixture.ServicePort, "Login " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureWindowsLoginClient);

@@ -87,10 +87,17 @@ namespace LordeTro.UnifiedSignature.Common.Models.EMailSignature
         public string EMailSignatureFileExternalId { get; set; } = string.Empty;
 
         /// <summary>
-        /// The file's path relative to the signature folder on the server.
+        /// The file's path relative to the signature's folder as the file stores lay files out: the
+        /// file name for a file at the root, "{name}_{language}" and the file name for a sub-folder
+        /// file; until it is set (NormalizeFileNames does), it is worked out from those members.
         /// </summary>
         [NotMapped, DataMember]
-        public string EMailSignatureFileRelativeServerPath { get; set; }
+        public string EMailSignatureFileRelativeServerPath
+        {
+            get => _relativeServerPath ?? (EMailSignatureIsSubFolder ? System.IO.Path.Combine($"{EMailSignatureName}_{EMailSignatureLanguageCode}", EMailSignatureFileName) : EMailSignatureFileName);
+            set => _relativeServerPath = value;
+        }
+        private string _relativeServerPath;
 
         /// <summary>
         /// The file's name as stored on the server.
