@@ -85,6 +85,18 @@ namespace ExchangeTasks.Tests
         }
 
         [Fact]
+        public void StartUp_AStoredDirSyncConnection_IsTheOneNonOnlineConnection_SoNoDefaultIsAdded()
+        {
+            foreach (var kind in new[] { LordeTro.ExchangeTasks.ConnectionType.DirSyncNativeSchema, LordeTro.ExchangeTasks.ConnectionType.DirSyncExtendedSchema })
+            {
+                var stored = new ConnectionCollection();
+                stored.SettingsCollection.Add(new ConnectionSettings { Name = "DirSync", ConnectionType = kind });
+                // Start-up adds the default on-premises connection, and Create refuses a second non-Online one, by this.
+                Assert.True((bool)Sdk.Get(stored, "ContainsOnPremiseConnection"));
+            }
+        }
+
+        [Fact]
         public void Connection_DisconnectThenConnect_SwapsTheAction_AndRefusesDeleteWhileConnected()
         {
             Ui.Run(() =>

@@ -21,7 +21,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
 
         internal bool ContainsOnPremiseConnection
         {
-            get { return SettingsCollection.Any(b => b.ConnectionType == ConnectionType.OnPremise || b.ConnectionType == ConnectionType.Hybrid); }
+            get { return SettingsCollection.Any(b => b.ConnectionType == ConnectionType.OnPremise || b.ConnectionType == ConnectionType.DirSyncNativeSchema || b.ConnectionType == ConnectionType.DirSyncExtendedSchema || b.ConnectionType == ConnectionType.Hybrid); }
         }
 
         /// <summary>
