@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.Common;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.Linq;
@@ -27,7 +26,7 @@ namespace LordeTro.Signatures.Common.Classes
             /// <summary>
             /// The sql connection object.
             /// </summary>
-            private DbConnection _sqlConnection;
+            private SqlConnection _sqlConnection;
 
             /// <summary>
             /// This constructor leaves every command text null. UserExists, GetUserProperty and
@@ -88,11 +87,6 @@ namespace LordeTro.Signatures.Common.Classes
             /// SQL Connection String
             /// </summary>
             public string SqlConnectionString { get; set; }
-
-            /// <summary>
-            /// Invariant name of the ADO.NET provider (DbProviderFactories) that opens the connection
-            /// </summary>
-            public string ProviderInvariantName { get; set; } = "System.Data.SqlClient";
 
             /// <summary>
             /// SQL User Exists Command Text
@@ -160,11 +154,10 @@ namespace LordeTro.Signatures.Common.Classes
                     ProviderCredentials.Password = password;
                     // The credentials are stored for ReconnectSql, but the connection itself uses
                     // only the connection string.
-                    _sqlConnection = DbProviderFactories.GetFactory(ProviderInvariantName).CreateConnection();
-                    _sqlConnection.ConnectionString = SqlConnectionString;
+                    _sqlConnection = new SqlConnection { ConnectionString = SqlConnectionString };
                     // The password is removed from a copy of the connection string before logging,
                     // so it is kept out of the log file.
-                    var logConnectionString = new DbConnectionStringBuilder { ConnectionString = SqlConnectionString };
+                    var logConnectionString = new SqlConnectionStringBuilder(SqlConnectionString);
                     logConnectionString.Remove("Password");
                     Logger.Instance.WriteToLogFile($"Connecting to SQL using the following connection string:{logConnectionString.ConnectionString}", LordeTro.Shared.Infrastructure.EventSeverity.Information);
                     _sqlConnection.Open();
@@ -238,7 +231,7 @@ namespace LordeTro.Signatures.Common.Classes
                     // The template is filled with string.Format. A literal brace in the command
                     // text must therefore be doubled, and single quotes in the identifier are
                     // doubled by EscapeSqlValue.
-                    using (var sqlCommand = CreateSqlCommand(string.Format(SqlCommandTextUserExists, EscapeSqlValue(userIdentifier))))
+                    using (var sqlCommand = new SqlCommand(string.Format(SqlCommandTextUserExists, EscapeSqlValue(userIdentifier))))
                     {
                         sqlCommand.Connection = _sqlConnection;
                         using (var reader = sqlCommand.ExecuteReader())
@@ -301,7 +294,7 @@ namespace LordeTro.Signatures.Common.Classes
                         throw new DataSourceProviderNotConnectedException();
                     }
 
-                    using (var sqlCommand = CreateSqlCommand(string.Format(SqlCommandTextUserDisabled, EscapeSqlValue(userIdentifier))))
+                    using (var sqlCommand = new SqlCommand(string.Format(SqlCommandTextUserDisabled, EscapeSqlValue(userIdentifier))))
                     {
                         sqlCommand.Connection = _sqlConnection;
                         using (var reader = sqlCommand.ExecuteReader())
@@ -362,7 +355,7 @@ namespace LordeTro.Signatures.Common.Classes
                         throw new DataSourceProviderNotConnectedException();
                     }
 
-                    using (var sqlCommand = CreateSqlCommand(string.Format(SqlCommandTextAccountLocked, EscapeSqlValue(userIdentifier))))
+                    using (var sqlCommand = new SqlCommand(string.Format(SqlCommandTextAccountLocked, EscapeSqlValue(userIdentifier))))
                     {
                         sqlCommand.Connection = _sqlConnection;
                         using (var reader = sqlCommand.ExecuteReader())
@@ -423,7 +416,7 @@ namespace LordeTro.Signatures.Common.Classes
                         throw new DataSourceProviderNotConnectedException();
                     }
 
-                    using (var sqlCommand = CreateSqlCommand(string.Format(SqlCommandTextAccountExpired, EscapeSqlValue(userIdentifier))))
+                    using (var sqlCommand = new SqlCommand(string.Format(SqlCommandTextAccountExpired, EscapeSqlValue(userIdentifier))))
                     {
                         sqlCommand.Connection = _sqlConnection;
                         using (var reader = sqlCommand.ExecuteReader())
@@ -518,7 +511,7 @@ namespace LordeTro.Signatures.Common.Classes
 
                     // {0} receives the user identifier and {1} the property name, both with single
                     // quotes doubled.
-                    using (var sqlCommand = CreateSqlCommand(string.Format(SqlCommandTextGetUserProperty, EscapeSqlValue(userIdentifier), EscapeSqlValue(propertyName))))
+                    using (var sqlCommand = new SqlCommand(string.Format(SqlCommandTextGetUserProperty, EscapeSqlValue(userIdentifier), EscapeSqlValue(propertyName))))
                     {
                         sqlCommand.Connection = _sqlConnection;
                         using (var reader = sqlCommand.ExecuteReader())
@@ -597,7 +590,7 @@ namespace LordeTro.Signatures.Common.Classes
                     var primaryKey = UserAttributes.ExtractPrimaryKey().Value;
                     var dataSet = new DataTable();
 
-                    using (var sqlCommand = CreateSqlCommand(fselect))
+                    using (var sqlCommand = new SqlCommand(fselect))
                     {
                         sqlCommand.Connection = _sqlConnection;
                         using (var sqlDataReader = sqlCommand.ExecuteReader())
@@ -788,16 +781,6 @@ namespace LordeTro.Signatures.Common.Classes
                     Logger.Instance.WriteException(ex, "ReconnectSql: ");
                     throw;
                 }
-            }
-
-            /// <summary>
-            /// A command of the configured provider with the given text
-            /// </summary>
-            private DbCommand CreateSqlCommand(string commandText)
-            {
-                var sqlCommand = DbProviderFactories.GetFactory(ProviderInvariantName).CreateCommand();
-                sqlCommand.CommandText = commandText;
-                return sqlCommand;
             }
 
             /// <summary>

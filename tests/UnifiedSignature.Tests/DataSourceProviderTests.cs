@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
+using System.Diagnostics;
 using System.DirectoryServices;
 using System.IO;
 using System.Linq;
@@ -19,6 +20,41 @@ namespace UnifiedSignature.Tests
         {
             return new PlaceHolderDictionaryValue(order, source, TextDirection.NoDirection, false, "", TextDirection.NoDirection,
                 "", TextDirection.NoDirection, "", PlaceHolderType.StringWithNumbers, mandatory, primary);
+        }
+    }
+
+    /// <summary>
+    /// The SQL Server stand-in (stubs/sqlserver) on a free port, on the given SQLite file or on a new one,
+    /// which it fills from its users.sql.
+    /// </summary>
+    public sealed class SqlServerStandIn : IDisposable
+    {
+        public const string User = "signatures";
+        public const string Password = "S3cret!";
+        public readonly int Port = SignatureServiceFixture.FreePort();
+        public readonly string DatabaseFile;
+        private readonly Process _process;
+
+        public SqlServerStandIn(string databaseFile = null)
+        {
+            DatabaseFile = databaseFile ?? Path.Combine(Path.GetTempPath(), "Users" + Guid.NewGuid().ToString("N") + ".sqlite");
+            _process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" {1} {2} {3} \"{4}\"",
+                Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sqlserver.exe"), Port, User, Password, DatabaseFile))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            if (!(_process.StandardOutput.ReadLine() ?? "").Contains("listening"))
+                throw new InvalidOperationException("The SQL Server stand-in did not start.");
+        }
+
+        public string ConnectionString => "Data Source=127.0.0.1," + Port + ";User ID=" + User + ";Password=" + Password;
+
+        public void Dispose()
+        {
+            _process.Kill();
+            _process.WaitForExit();
+            File.Delete(DatabaseFile);
         }
     }
 
@@ -123,45 +159,45 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
-        public void DatabaseProvider_AnswersFromItsSqlTemplatesThroughDbProviderFactories()
+        public void DatabaseProvider_AnswersFromItsSqlTemplatesThroughSqlServer()
         {
-            var connectionString = "Data Source=" + Path.Combine(Path.GetTempPath(), "Users" + Guid.NewGuid().ToString("N") + ".sqlite");
+            var file = Path.Combine(Path.GetTempPath(), "Users" + Guid.NewGuid().ToString("N") + ".sqlite");
             using (var connection = DbProviderFactories.GetFactory("Mono.Data.Sqlite").CreateConnection())
             {
-                connection.ConnectionString = connectionString;
+                connection.ConnectionString = "Data Source=" + file;
                 connection.Open();
                 Execute(connection, "create table Users (UserName text, Mail text, Title text, Disabled integer)");
                 Execute(connection, "insert into Users values (@p0, @p1, @p2, @p3)", "ann", "ann@lordetro.local", "Sales Manager", 0);
                 Execute(connection, "insert into Users values (@p0, @p1, @p2, @p3)", "o'brien", "dan@lordetro.local", "", 1);
             }
 
-            var provider = new DatabaseDataSourceProvider(connectionString,
-                "select * from Users where UserName = '{0}'",
-                null,
-                null,
-                "select * from Users where UserName = '{0}' and Disabled = 1",
-                "select * from Users where UserName = '{0}'",
-                new DataSourceUserAttributes
-                {
-                    { "Email", Placeholders.Attribute(1, "Mail", primary: true) },
-                    { "Title", Placeholders.Attribute(2, "Title", mandatory: true) }
-                })
+            using (var sqlServer = new SqlServerStandIn(file))
             {
-                ProviderInvariantName = "Mono.Data.Sqlite"
-            };
-            provider.Connect("reader", "");
+                var provider = new DatabaseDataSourceProvider(sqlServer.ConnectionString,
+                    "select * from Users where UserName = '{0}'",
+                    null,
+                    null,
+                    "select * from Users where UserName = '{0}' and Disabled = 1",
+                    "select * from Users where UserName = '{0}'",
+                    new DataSourceUserAttributes
+                    {
+                        { "Email", Placeholders.Attribute(1, "Mail", primary: true) },
+                        { "Title", Placeholders.Attribute(2, "Title", mandatory: true) }
+                    });
+                provider.Connect("reader", "");
 
-            Assert.True(provider.UserExists("ann"));
-            Assert.False(provider.UserExists("bob"));
-            Assert.True(provider.UserExists("o'brien"));
-            Assert.True(provider.IsUserDisabled("o'brien"));
-            Assert.False(provider.IsUserDisabled("ann"));
-            Assert.False(provider.IsAccountLocked("ann"));
-            Assert.Equal("Sales Manager", provider.GetUserProperty("ann", "title"));
-            // o'brien has no title, a mandatory field.
-            Assert.Equal(new[] { "ann@lordetro.local" }, provider.GetAllUsers().Keys);
-            provider.Disconnect();
-            Assert.False(provider.ProviderConnected);
+                Assert.True(provider.UserExists("ann"));
+                Assert.False(provider.UserExists("bob"));
+                Assert.True(provider.UserExists("o'brien"));
+                Assert.True(provider.IsUserDisabled("o'brien"));
+                Assert.False(provider.IsUserDisabled("ann"));
+                Assert.False(provider.IsAccountLocked("ann"));
+                Assert.Equal("Sales Manager", provider.GetUserProperty("ann", "title"));
+                // o'brien has no title, a mandatory field.
+                Assert.Equal(new[] { "ann@lordetro.local" }, provider.GetAllUsers().Keys);
+                provider.Disconnect();
+                Assert.False(provider.ProviderConnected);
+            }
         }
 
         [Fact]
@@ -174,22 +210,18 @@ namespace UnifiedSignature.Tests
             Assert.True(microsoftOnline.IsPrimaryKeyExists());
             Assert.Equal("WindowsEmailAddress,DisplayName,Title,Phone", microsoftOnline.ConvertDataSourceUserAttributesToString());
 
-            var connectionString = "Data Source=" + Path.Combine(Path.GetTempPath(), "Users" + Guid.NewGuid().ToString("N") + ".sqlite");
-            using (var connection = DbProviderFactories.GetFactory("Mono.Data.Sqlite").CreateConnection())
+            // The stand-in's users.sql table: a column for each placeholder of the database dictionary.
+            using (var sqlServer = new SqlServerStandIn())
             {
-                connection.ConnectionString = connectionString;
-                connection.Open();
-                Execute(connection, "create table Users (Email text, DisplayName text, Title text, Phone text)");
-                Execute(connection, "insert into Users values (@p0, @p1, @p2, @p3)", "ann@lordetro.local", "Ann Smith", "Sales Manager", "+44 20 7946 0001");
-            }
-            var provider = new DatabaseDataSourceProvider(connectionString, "select * from Users where Email = '{0}'", null, null, null,
-                "select * from Users where Email = '{0}'", database) { ProviderInvariantName = "Mono.Data.Sqlite" };
-            provider.Connect("reader", "");
+                var provider = new DatabaseDataSourceProvider(sqlServer.ConnectionString, "select * from Users where Email = '{0}'", null, null, null,
+                    "select * from Users where Email = '{0}'", database);
+                provider.Connect("reader", "");
 
-            var ann = provider.GetAllUsers()["ann@lordetro.local"];
-            Assert.Equal("Sales Manager", ann["Title"].PlaceHolderDefaultValue);
-            Assert.Equal("+44 20 7946 0001", ann["Phone"].PlaceHolderDefaultValue);
-            provider.Disconnect();
+                var ann = provider.GetAllUsers()["ann.smith@lordetro.local"];
+                Assert.Equal("Sales Manager", ann["Title"].PlaceHolderDefaultValue);
+                Assert.Equal("+44 20 7946 0001", ann["Phone"].PlaceHolderDefaultValue);
+                provider.Disconnect();
+            }
         }
 
         [Fact]

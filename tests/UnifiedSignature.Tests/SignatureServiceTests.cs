@@ -170,7 +170,7 @@ namespace UnifiedSignature.Tests
 
         public static string FileTransferAddress(int port) => string.Format("net.tcp://localhost:{0}/UnifiedSignatureServiceFileTranfer", port);
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -430,6 +430,33 @@ namespace UnifiedSignature.Tests
             Assert.Contains("ann.smith@lordetro.local", Portal.GetAllUsers(PortalId, Guid.Empty).Keys);
             // A user the directory does not hold gets no values.
             Assert.Null(Portal.GetEmailSignaturePreloadedValuesForUser(PortalId, "nobody", DataSourceProviderType.ActiveDirectory));
+        }
+
+        [Fact]
+        public void SignatureForUser_UnderDatabase_CarriesTheUsersValuesFromTheSqlServerTable()
+        {
+            using (var sqlServer = new SqlServerStandIn())
+            {
+                // As the configuration page saves it: the stand-in's table, whose rows are never disabled, locked or expired.
+                var configuration = _fixture.Configuration(DataSourceProviderType.Database);
+                configuration.DatabaseConnectionString = sqlServer.ConnectionString;
+                configuration.DatabaseUserExistsCommand = "select * from Users where UserName = '{0}'";
+                configuration.DatabaseGetPropertyCommand = "select {1} from Users where UserName = '{0}'";
+                configuration.DatabaseUserDisabledCommand = configuration.DatabaseUserLockedCommand = configuration.DatabaseUserExpiredCommand =
+                    "select * from Users where UserName = '{0}' and 1 = 0";
+                configuration.DatabaseDefaultDictionary = new DataSourceUserAttributes
+                {
+                    { "Email", UnifiedSignature.Tests.Placeholders.Attribute(1, "Email", primary: true) },
+                    { "DisplayName", UnifiedSignature.Tests.Placeholders.Attribute(2, "DisplayName") },
+                    { "Title", UnifiedSignature.Tests.Placeholders.Attribute(3, "Title") }
+                };
+                Assert.Equal(UnifiedSignatureServiceOperationStatus.Success, Portal.SetUnifiedSignatureServiceConfiguration(PortalId, configuration)
+                    .UnifiedSignatureServiceOperationResponseOperationStatus);
+                var signature = _fixture.StoreSignature("FromDatabase", Html);
+
+                var built = Portal.GetEmailSignatureForUser(PortalId, signature.EMailSignatureItemId, "ann.smith", DataSourceProviderType.Database, null);
+                Assert.Contains("<b>Ann Smith</b><br>Sales Manager<br>ann.smith@lordetro.local", built.EMailSignatureUserHtml);
+            }
         }
 
         [Fact]
