@@ -120,7 +120,7 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
         /// </summary>
         public static readonly Dictionary<RecipientType, string> FilterByType = new Dictionary<RecipientType, string>
         {
-            {RecipientType.UserMailbox, "(|((msExchRecipientDisplayType=1073741824)(msExchRecipientDisplayType=7)(msExchRecipientDisplayType=8)))"},
+            {RecipientType.UserMailbox, "(|(msExchRecipientDisplayType=1073741824)(msExchRecipientDisplayType=7)(msExchRecipientDisplayType=8))"},
             {RecipientType.MailUser, "(&(objectClass=user)(msExchRecipientDisplayType=6))"},
             {RecipientType.MailContact, "(&(objectClass=contact)(msExchRecipientDisplayType=6))"},
             {RecipientType.MailUniversalDistributionGroup, "(msExchRecipientDisplayType=1)"},
@@ -213,7 +213,7 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                 }
                 // The "FILTER" token inside the OR clause is replaced with the joined type
                 // filters, for example two types give "(|(a)(b))".
-                ldapFilter = LDAP_FILTER_BY_TYPES.Replace("FILTER", ldapFilter);
+                ldapFilter = LDAP_FILTER_BY_TYPES.Replace("(FILTER)", ldapFilter);
             } else
                 ldapFilter = LDAP_FILTER_USERS_GROUPS;
 
@@ -284,9 +284,10 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
         /// </summary>
         public void AddLdapFilter(string ldapFilter)
         {
-            // The new filter is ANDed in front of the current one, so later calls keep narrowing
-            // the search; any {0} in the argument is also formatted by StartSearch.
-            _ldapFilter = string.Format("(&({0})({1}))", ldapFilter, _ldapFilter);
+            // The new filter, a whole filter in parentheses like the current one, is ANDed in
+            // front of it, so later calls keep narrowing the search; any {0} in the argument is
+            // also formatted by StartSearch.
+            _ldapFilter = string.Format("(&{0}{1})", ldapFilter, _ldapFilter);
         }
 
         /// <summary>
@@ -316,19 +317,19 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                 _resultsBuffer.Clear();
 
                 string domainScope;
+                var scopeName = Scope;
                 // An LDAP path in Scope is used as is, without conversion to DC parts.
                 if (Scope.StartsWith(LDAP_PREFIX))
                     domainScope = Scope;
                 else {
                     if (Scope == Resources.ENTIRE_DIRECTORY || string.IsNullOrEmpty(Scope)) {
-                        // Scope is overwritten with the forest name, so the searcher keeps the
-                        // forest as its scope after this call.
-                        Scope = Forest.GetCurrentForest().Name; //Add first common domain (the Global Catalog)
+                        // The forest name is used for this call only; Scope keeps its value.
+                        scopeName = Forest.GetCurrentForest().Name; //Add first common domain (the Global Catalog)
                         domainScope = GC_PREFIX;
                     } else
                         domainScope = LDAP_PREFIX;
 
-                    var dcArray = Scope.Split('.');
+                    var dcArray = scopeName.Split('.');
                     for (int i = 0; i < dcArray.Length; i++)
                         domainScope += ("DC=" + dcArray[i] + ",");
                     domainScope = domainScope.TrimEnd(',');
@@ -350,10 +351,10 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                     return;
                 }
 
-                // Scope was already made non-empty above, so the default-searcher branch below is
+                // The scope name was already made non-empty above, so the default-searcher branch below is
                 // reached only with an empty scope.
                 if (string.IsNullOrEmpty(Scope)) Scope = "";
-                using (var directorySearcher = string.IsNullOrEmpty(Scope) ? new DirectorySearcher() : new DirectorySearcher(directoryEntry)) {
+                using (var directorySearcher = string.IsNullOrEmpty(scopeName) ? new DirectorySearcher() : new DirectorySearcher(directoryEntry)) {
                     // The search text is surrounded by wildcards for a substring match; an empty
                     // text matches every name.
                     var filter = string.IsNullOrEmpty(Filter) ? "*" : "*" + EscapeLdapFilterValue(Filter) + "*";
@@ -402,6 +403,8 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                         objectSearchResult.DisplayName = searchResult.Properties["name"][0].ToString();
                         switch (_uniqueIdFormat) {
                             case UniqueIdFormat.LoginName:
+                                if (!searchResult.Properties.Contains("sAMAccountName"))
+                                    continue;
                                 objectSearchResult.Id = searchResult.Properties["sAMAccountName"][0].ToString();
                                 break;
                             case UniqueIdFormat.ObjectGuid:
