@@ -104,11 +104,14 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                     if (!string.IsNullOrEmpty(Scope) && Scope != Resources.ENTIRE_DIRECTORY)
                         if (!sourceObject.AdditionalDisplayInfo.StartsWith(Scope + "/"))
                             continue;
-                    // Only items that passed both filters are counted.
+                    // Items whose canonical name is in Exclude are skipped.
+                    if (Exclude != null && Exclude.Contains(sourceObject.AdditionalDisplayInfo))
+                        continue;
+                    // Only items that passed all filters are counted.
                     resultCount++;
                     // Stops at MaxResults matches; a limit of zero returns nothing.
                     if (resultCount > MaxResults) break;
-                    // Exclude is not consulted here.
+                    // Excluded items were already skipped above.
                     _resultsBuffer.Add(sourceObject);
 
                     // Results reach the delegate in batches of 10; the list is reused, so a
