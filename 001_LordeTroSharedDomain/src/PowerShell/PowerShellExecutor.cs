@@ -107,7 +107,7 @@ namespace LordeTro.Shared.Domain.PowerShell
             get
             {
                 return ((_connectionTypes & ConnectionTypes.Exchange2007Snapin) == ConnectionTypes.Exchange2007Snapin) &&
-                       _isExchange2007SnapinLoaded != ExchangeCompatibilitySnapinState.Initialized;
+                       _isExchange2007SnapinLoaded == ExchangeCompatibilitySnapinState.Initialized;
             }
         }
 
@@ -308,11 +308,15 @@ namespace LordeTro.Shared.Domain.PowerShell
 
                 RunCmdletCommand(command, false);
 
+                if (Errors != null && Errors.Count > 0)
+                    throw new ApplicationException(Errors[0].ToString());
+
                 _connectionTypes |= ConnectionTypes.Exchange;
             }
             catch (Exception ex)
             {
                 Logger.Instance.WriteException(ex, "ConnectExchangeOnPremise", EventSeverity.Warning);
+                throw;
             }
         }
 
@@ -400,6 +404,7 @@ namespace LordeTro.Shared.Domain.PowerShell
             catch (Exception ex)
             {
                 Logger.Instance.WriteException(ex, "ConnectExchangeOnPremise", EventSeverity.Error);
+                throw;
             }
         }
 
@@ -457,7 +462,7 @@ namespace LordeTro.Shared.Domain.PowerShell
             {
                 // When the same user is already connected, nothing else runs, including the
                 // progress display.
-                if (_lastConnectedMsolUser == _psCredential.UserName)
+                if (_lastConnectedMsolUser == userName)
                 {
                     return;
                 }
@@ -501,7 +506,6 @@ namespace LordeTro.Shared.Domain.PowerShell
             {
                 //  enforced that cmdlet is full credentials
                 Logger.Instance.WriteToLogFile("Connect Msol Service " + _psCredential.UserName);
-                _lastConnectedMsolUser = _psCredential.UserName;
 
                 var command = new CmdletCommand("", "ConnectMsolService", "ConnectMsolService", ExchangeVersions.ExchangeServer2010Sp1);
                 command.CmdletParameters["Credential"].CmdletParameterValue = _psCredential;
@@ -511,6 +515,14 @@ namespace LordeTro.Shared.Domain.PowerShell
                 // connection.
                 Collection<PSObject> result = RunCmdletCommand(command, checkConnection);
 
+                if (Errors != null && Errors.Count > 0)
+                {
+                    _connectionTypes &= ~ConnectionTypes.MsOnline;
+                    throw new ApplicationException(Errors[0].ToString());
+                }
+
+                // The user is recorded only once connected, so a refused user is tried again.
+                _lastConnectedMsolUser = _psCredential.UserName;
                 _connectionTypes |= ConnectionTypes.MsOnline;
             }
         }
@@ -558,7 +570,7 @@ namespace LordeTro.Shared.Domain.PowerShell
 
         public string RunExchangeCommandString(string commandText)
         {
-            return RunExchangeCommand(commandText).ToString();
+            return string.Join(Environment.NewLine, RunExchangeCommand(commandText).Select(o => Convert.ToString(o)));
         }
 
         /// <summary>
