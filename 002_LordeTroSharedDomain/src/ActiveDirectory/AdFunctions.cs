@@ -407,11 +407,14 @@ namespace LordeTro.Shared.Domain.ActiveDirectory
             var forestDomains = new List<string>();
             try
             {
-                var rootDse = new DirectoryEntry("LDAP://RootDSE");
-                foreach (SearchResult result in new DirectorySearcher(new DirectoryEntry("LDAP://cn=Partitions," + rootDse.Properties["configurationNamingContext"].Value)) { 
+                using (var rootDse = new DirectoryEntry("LDAP://RootDSE"))
+                using (var partitions = new DirectoryEntry("LDAP://cn=Partitions," + rootDse.Properties["configurationNamingContext"].Value))
+                using (var searcher = new DirectorySearcher(partitions) { 
                     Filter = "(&(objectCategory=crossRef))", 
                     SearchScope = SearchScope.Subtree, 
-                    PropertiesToLoad = {"nETBIOSName", "dnsRoot"} }.FindAll()) 
+                    PropertiesToLoad = {"nETBIOSName", "dnsRoot"} })
+                using (var results = searcher.FindAll())
+                foreach (SearchResult result in results) 
                     {
                         if (result.Properties["nETBIOSName"].Count > 0)
                         {
