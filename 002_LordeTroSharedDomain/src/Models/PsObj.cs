@@ -66,17 +66,29 @@ namespace LordeTro.Shared.Domain.Models
                 }
                 else if (member.Value is System.Array)
                 {
-                    // Any other array is taken as bytes and stored as Base64; the cast throws if
-                    // an element is not a byte.
+                    // Any other array of bytes is stored as Base64; arrays holding other element
+                    // types are joined with '|' like an ArrayList.
                     var mVal = member.Value as System.Array;
                     var tmpArray = new byte[mVal.Length];
                     var i = 0;
+                    var allBytes = true;
                     foreach (var element in mVal)
                     {
+                        if (!(element is byte)) { allBytes = false; break; }
                         var elementValue = (byte)element;
                         tmpArray[i++] = elementValue;
                     }
-                    this[member.Name] = System.Convert.ToBase64String(tmpArray);
+                    if (allBytes)
+                        this[member.Name] = System.Convert.ToBase64String(tmpArray);
+                    else
+                    {
+                        string sVal = string.Empty;
+                        foreach (var s in mVal)
+                        {
+                            sVal += s + "|";
+                        }
+                        this[member.Name] = sVal.TrimEnd('|');
+                    }
                 }
                 else
                     this[member.Name] = member.Value.ToString();
