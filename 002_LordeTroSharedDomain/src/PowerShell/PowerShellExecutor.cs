@@ -99,10 +99,9 @@ namespace LordeTro.Shared.Domain.PowerShell
         {
             get 
             {
-                // The Initialized state makes this false, so it reports true only when the snapin
-                // flag is set but the state never reached Initialized.
+                // Reports true only when the snapin flag is set and the state reached Initialized.
                 return ((_connectionTypes & ConnectionTypes.Exchange2007Snapin) == ConnectionTypes.Exchange2007Snapin
-                    && !(_isExchange2007SnapinLoaded == ExchangeCompatibilitySnapinState.Initialized));
+                    && _isExchange2007SnapinLoaded == ExchangeCompatibilitySnapinState.Initialized);
             }
         }
 
@@ -449,9 +448,8 @@ namespace LordeTro.Shared.Domain.PowerShell
             // If connected and same user name, no need 
             if (IsMsonlineConnected && _psCredential != null)
             {
-                // Skips reconnecting only when the stored credential matches the last user; the
-                // userName passed in is not compared here.
-                if (_lastConnectedMsolUser == _psCredential.UserName)
+                // Skips reconnecting only when the userName passed in matches the last user.
+                if (_lastConnectedMsolUser == userName)
                     return;
             }
 
@@ -565,8 +563,15 @@ namespace LordeTro.Shared.Domain.PowerShell
         /// <returns>A string</returns>
         public string RunExchangeCommandString(string commandText)
         {
-            // Returns the collection's type name, not the objects' text.
-            return RunExchangeCommand(commandText).ToString();
+            // Returns the text of every output object, one per line.
+            string text = string.Empty;
+            foreach (PSObject obj in RunExchangeCommand(commandText))
+            {
+                if (text.Length > 0)
+                    text += Environment.NewLine;
+                text += obj == null ? string.Empty : obj.ToString();
+            }
+            return text;
         }
 
         /// <summary>
