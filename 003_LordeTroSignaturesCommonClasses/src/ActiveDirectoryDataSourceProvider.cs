@@ -515,12 +515,13 @@ namespace LordeTro.Signatures.Common.Classes
                 {
                     userPrincipal = UserPrincipal.FindByIdentity(ldapConnection, IdentityType.DistinguishedName, userIdentifier); //dn
                 }
-                if (userPrincipal == null)
+                Guid parsedGuid;
+                if (userPrincipal == null && Guid.TryParse(userIdentifier, out parsedGuid))
                 {
                     userPrincipal = UserPrincipal.FindByIdentity(ldapConnection, IdentityType.Guid, userIdentifier); //objectGUID
                 }
 
-                if (userPrincipal == null)
+                if (userPrincipal == null && IsSidString(userIdentifier))
                 {
                     userPrincipal = UserPrincipal.FindByIdentity(ldapConnection, IdentityType.Sid, userIdentifier); //objectSid
                 }
@@ -531,15 +532,23 @@ namespace LordeTro.Signatures.Common.Classes
                     return false;
                 }
 
-                //linq that iterates through all the groups and gops out as soon as the result is positive
-                var resultCollection = from p in userPrincipal.GetAuthorizationGroups() where string.CompareOrdinal(p.Name, groupIdentifier) == 0 || string.CompareOrdinal(p.DisplayName, groupIdentifier) == 0 || string.CompareOrdinal(p.DistinguishedName, groupIdentifier) == 0 || string.CompareOrdinal(p.SamAccountName, groupIdentifier) == 0 || string.CompareOrdinal(p.Sid.ToString(), groupIdentifier) == 0 || string.CompareOrdinal(p.UserPrincipalName, groupIdentifier) == 0 select p;
-                return resultCollection.Any();
+                using (userPrincipal)
+                using (var groups = userPrincipal.GetAuthorizationGroups())
+                {
+                    //linq that iterates through all the groups and gops out as soon as the result is positive
+                    var resultCollection = from p in groups where string.CompareOrdinal(p.Name, groupIdentifier) == 0 || string.CompareOrdinal(p.DisplayName, groupIdentifier) == 0 || string.CompareOrdinal(p.DistinguishedName, groupIdentifier) == 0 || string.CompareOrdinal(p.SamAccountName, groupIdentifier) == 0 || string.CompareOrdinal(p.Sid.ToString(), groupIdentifier) == 0 || string.CompareOrdinal(p.UserPrincipalName, groupIdentifier) == 0 select p;
+                    return resultCollection.Any();
+                }
                 #endregion
             }
             catch (Exception ex)
             {
                 Logger.Instance.WriteException(ex, "IsMemberOf: ", EventSeverity.Error);
                 throw;
+            }
+            finally
+            {
+                ldapConnection.Dispose();
             }
         }
 
@@ -875,12 +884,14 @@ namespace LordeTro.Signatures.Common.Classes
             if (UseSsl)
             {
                 // When SSL is used, the server certificate is accepted only if
-                // X509Certificate2.Verify succeeds. Verify checks the certificate chain and
+                // X509Certificate2.Verify succeeds and the certificate is issued for ServerName.
+                // Verify checks the certificate chain and
                 // revocation against the local machine's policy, so an untrusted or self-signed
                 // server certificate makes the request fail.
                 ldapConnection.SessionOptions.VerifyServerCertificate = (con, cer) =>
                 {
-                    return new X509Certificate2(cer).Verify();
+                    var certificate = new X509Certificate2(cer);
+                    return certificate.Verify() && CertificateMatchesServerName(certificate);
                 };
                 // When SSL is on, TLS already protects the traffic, so Negotiate sealing and
                 // signing are turned off. Turning them on together with SSL can make the bind
@@ -1026,6 +1037,43 @@ namespace LordeTro.Signatures.Common.Classes
                 }
             }
             return builder.ToString();
+        }
+
+        /// <summary>
+        /// Determines whether the value is a security identifier in SDDL form.
+        /// </summary>
+        private static bool IsSidString(string value)
+        {
+            try
+            {
+                new System.Security.Principal.SecurityIdentifier(value);
+                return true;
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Determines whether the certificate names the configured server.
+        /// </summary>
+        private bool CertificateMatchesServerName(X509Certificate2 certificate)
+        {
+            var names = new List<string> { certificate.GetNameInfo(X509NameType.DnsName, false) };
+            var alternativeNames = certificate.Extensions["2.5.29.17"];
+            if (alternativeNames != null)
+            {
+                foreach (var entry in alternativeNames.Format(false).Split(new[] { ", " }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    names.Add(entry.Substring(entry.LastIndexOf('=') + 1).Trim());
+                }
+            }
+            var serverName = ServerName.TrimEnd('.');
+            var dotIndex = serverName.IndexOf('.');
+            return names.Any(name => !string.IsNullOrEmpty(name) &&
+                (string.Equals(name, serverName, StringComparison.OrdinalIgnoreCase) ||
+                 (name.StartsWith("*.") && dotIndex > 0 && string.Equals(name.Substring(2), serverName.Substring(dotIndex + 1), StringComparison.OrdinalIgnoreCase))));
         }
 
         /// <summary>
