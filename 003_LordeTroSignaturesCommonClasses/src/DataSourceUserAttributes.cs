@@ -61,6 +61,11 @@ namespace LordeTro.Signatures.Common.Classes
 
                     // clear the dictionary
                     Clear();
+                    if (xmlReader.IsEmptyElement)
+                    {
+                        xmlReader.Read();
+                        return;
+                    }
                     // Reading stops at the end tag named after this class, so the enclosing
                     // element must be named DataSourceUserAttributes. Every non-end node inside it
                     // must carry PlaceHolder and Value attributes.
@@ -184,15 +189,15 @@ namespace LordeTro.Signatures.Common.Classes
                         xmlWriter.WriteAttributeString("PlaceHolder", key);
 
                         // The comma order here defines the format that ReadXml parses by position.
-                        // Changing it requires changing both methods. Only the default value goes
+                        // Changing it requires changing both methods. The text fields go
                         // through Escape.
                         var valString = $"{this[key].PlaceHolderOrder}," +
-                                        $"{this[key].PlaceHolderValue}," +
+                                        $"{Escape(this[key].PlaceHolderValue ?? string.Empty)}," +
                                         $"{(int) this[key].PlaceHolderValueTextDirection}," +
                                         $"{this[key].PlaceHolderIsReadOnly}," +
-                                        $"{this[key].PlaceHolderPrefix}," +
+                                        $"{Escape(this[key].PlaceHolderPrefix ?? string.Empty)}," +
                                         $"{(int) this[key].PlaceHolderPrefixTextDirection}," +
-                                        $"{this[key].PlaceHolderSeparator}," +
+                                        $"{Escape(this[key].PlaceHolderSeparator ?? string.Empty)}," +
                                         $"{(int) this[key].PlaceHolderSeparatorTextDirection}," +
                                         $"{Escape(this[key].PlaceHolderDefaultValue)}, " +
                                         $"{(int) this[key].PlaceHolderType}, " +
@@ -223,9 +228,9 @@ namespace LordeTro.Signatures.Common.Classes
                 if (s.Contains(QUOTE))
                     s = s.Replace(QUOTE, ESCAPED_QUOTE);
 
-                // Only values containing a comma are wrapped. For example, a,b becomes "a,b",
+                // Only values containing a comma or a quote are wrapped. For example, a,b becomes "a,b",
                 // while ab is left unchanged.
-                if (s.IndexOfAny(CHARACTERS_THAT_MUST_BE_QUOTED) > -1)
+                if (s.Contains(QUOTE) || s.IndexOfAny(CHARACTERS_THAT_MUST_BE_QUOTED) > -1)
                     s = QUOTE + s + QUOTE;
 
                 return s;
