@@ -604,7 +604,7 @@ namespace LordeTro.Signatures.Common.Classes
                     for (int index = 0; index < dataSet.Rows.Count; index++)
                     {
                         //Skipping this row as the primary key is missing
-                        if (string.IsNullOrEmpty(dataSet.Rows[index].Field<string>(primaryKey)))
+                        if (string.IsNullOrEmpty(GetFieldAsString(dataSet.Rows[index], primaryKey)))
                         {
                             Logger.Instance.WriteToLogFile($"GetAllUsers: Primary key was not found in row #{index+1} - Skipping row.", LordeTro.Shared.Infrastructure.EventSeverity.Warning);
                             continue;
@@ -620,9 +620,9 @@ namespace LordeTro.Signatures.Common.Classes
                             var defaultValue = string.Empty;
 
                             //If the DataSet's default value is not empty, the value will be taken from the DataSet
-                            if (dataSet.Rows[index].Field<string>(userAttribute.Value.PlaceHolderValue) != string.Empty)
+                            if (GetFieldAsString(dataSet.Rows[index], userAttribute.Value.PlaceHolderValue) != string.Empty)
                             {
-                                defaultValue = dataSet.Rows[index].Field<string>(userAttribute.Value.PlaceHolderValue);
+                                defaultValue = GetFieldAsString(dataSet.Rows[index], userAttribute.Value.PlaceHolderValue);
                             }
                             
                             // A fresh value object is made for each user, so the shared
@@ -656,7 +656,7 @@ namespace LordeTro.Signatures.Common.Classes
                             //log the user mandatory fields that are missing
                             if (userCustomProperty.Value.PlaceHolderIsMandatory && string.IsNullOrEmpty(userCustomProperty.Value.PlaceHolderDefaultValue))
                             {
-                                Logger.Instance.WriteToLogFile($"GetAllUsers The user {dataSet.Rows[index].Field<string>(primaryKey)} has missing mandatory field: {userAttribute.Key}", LordeTro.Shared.Infrastructure.EventSeverity.Warning);
+                                Logger.Instance.WriteToLogFile($"GetAllUsers The user {GetFieldAsString(dataSet.Rows[index], primaryKey)} has missing mandatory field: {userAttribute.Key}", LordeTro.Shared.Infrastructure.EventSeverity.Warning);
                                 mandatoryMissing = true;
                             }
 
@@ -666,13 +666,13 @@ namespace LordeTro.Signatures.Common.Classes
                         //Skipping this user as a mandatory field is missing
                         if (mandatoryMissing)
                         {
-                            Logger.Instance.WriteToLogFile($"GetAllUsers The user {dataSet.Rows[index].Field<string>(primaryKey)} has missing mandatory field(s). Skipping", LordeTro.Shared.Infrastructure.EventSeverity.Warning);
+                            Logger.Instance.WriteToLogFile($"GetAllUsers The user {GetFieldAsString(dataSet.Rows[index], primaryKey)} has missing mandatory field(s). Skipping", LordeTro.Shared.Infrastructure.EventSeverity.Warning);
                             continue;
                         }
 
                         // Keys are lower-cased. Two rows whose primary keys differ only in case
                         // make Add throw, and the whole load fails.
-                        users.Add(dataSet.Rows[index].Field<string>(primaryKey).ToLower(), userAttributes);
+                        users.Add(GetFieldAsString(dataSet.Rows[index], primaryKey).ToLower(), userAttributes);
                     }
 
                     //Stopping the stopwatch for performance optimization
@@ -791,6 +791,15 @@ namespace LordeTro.Signatures.Common.Classes
                 // Only single quotes are doubled. For example, O'Brien becomes O''Brien. A null
                 // value passes through unchanged.
                 return value?.Replace("'", "''");
+            }
+
+            /// <summary>
+            /// Reads a column of any type as a string, returning null for a database null
+            /// </summary>
+            private static string GetFieldAsString(DataRow row, string columnName)
+            {
+                var value = row[columnName];
+                return value == null || value == DBNull.Value ? null : Convert.ToString(value);
             }
 
             public int CountActiveUsers()
