@@ -188,6 +188,7 @@ namespace LordeTro.Signatures.Common.Classes
                 {
                     // Reset parser
                     parser.Reset(html);
+                    var rewrittenImageUris = new HashSet<string>();
 
                     // Now parse and get relevant images.
                     while (parser.ParseNext(imageHtmlTag, out imgtag, skipComments: skipComments))
@@ -198,7 +199,7 @@ namespace LordeTro.Signatures.Common.Classes
                         // Check if performing operation is required.
                         if ((imgtag != null) && imgtag.Attributes.TryGetValue("src", out oldImageUri))
                         {
-                            if ((!string.IsNullOrEmpty(oldImageUri)))
+                            if ((!string.IsNullOrEmpty(oldImageUri)) && rewrittenImageUris.Add(oldImageUri))
                             {
                                 if ((!oldImageUri.StartsWith("http://", StringComparison.InvariantCultureIgnoreCase)) &&
                                     (!oldImageUri.StartsWith("https://", StringComparison.InvariantCultureIgnoreCase)))
