@@ -148,10 +148,13 @@ namespace LordeTro.Signatures.Common.Classes
                 this.ProviderCredentials.UserName = userName;
                 this.ProviderCredentials.Password = password;
 
-                // If the shared session is already connected nothing more is done and
-                // ProviderConnected is left unchanged, so a second instance reusing another's
-                // session still reports false.
-                if (this._powerShellExecutor.IsExchangeConnected) return;
+                // If the shared session is already connected it is reused and this instance
+                // reports itself connected.
+                if (this._powerShellExecutor.IsExchangeConnected)
+                {
+                    this.ProviderConnected = true;
+                    return;
+                }
 
                 this._powerShellExecutor.ConnectExchangeOnline(userName, password);
                 if (this.ConnectMsol)
