@@ -218,7 +218,7 @@ namespace LordeTro.Signatures.Common.Classes
                         // "Name".
                         if (!string.IsNullOrEmpty(prevStringFormat) && !string.IsNullOrEmpty(prevStringSeperator))
                         {
-                            modifiedSignature = modifiedSignature.Replace(prevStringFormat, prevStringFormat.Replace(prevStringSeperator, string.Empty));
+                            modifiedSignature = modifiedSignature.Replace(prevStringFormat, prevStringFormat.Substring(0, prevStringFormat.Length - prevStringSeperator.Length));
                             prevStringSeperator = string.Empty;
                             prevStringFormat = string.Empty;
                         }
