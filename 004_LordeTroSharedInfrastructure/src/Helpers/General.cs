@@ -151,9 +151,8 @@ namespace LordeTro.Shared.Infrastructure.Helpers
                 // Covers UpdatesAvailable. The message is shown even when showAlways is false, so
                 // silent checks still announce a newer version.
                 default:
-                    // ToString(4) needs all four version parts; an online "1.2" makes it throw
-                    // ArgumentException.
-                    var changes = updateInfo.LatestOnlineVersion.ToString(4);
+                    // ToString() shows only the version parts that the online version defines.
+                    var changes = updateInfo.LatestOnlineVersion.ToString();
                     ui.ShowMessage(null, Resources.MESSAGE_REQUIRES_UPDATE + changes, EventSeverity.Information, false);
                     Logger.Instance.WriteToLogFile(Resources.MESSAGE_REQUIRES_UPDATE + changes, EventSeverity.Information);
                     break;
