@@ -282,6 +282,11 @@ namespace LordeTro.ExchangeTasks.Forms
                     Logger.Instance.WriteException(ex, "ConnectionForm");
                     validationResult = false;
                 }
+                catch (ArgumentException ex)
+                {
+                    Logger.Instance.WriteException(ex, "ConnectionForm");
+                    validationResult = false;
+                }
             }
 
             // server must be right
