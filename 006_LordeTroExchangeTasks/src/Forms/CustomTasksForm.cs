@@ -191,6 +191,11 @@ namespace LordeTro.ExchangeTasks.Forms
 
         private void TaskAnalyzeEnd(object sender, EventArgs e)
         {
+            if (InvokeRequired)
+            {
+                Invoke(new EventHandler(TaskAnalyzeEnd), sender, e);
+                return;
+            }
             try
             {
                 if (_expandObjectsDelegate != null)
@@ -308,7 +313,7 @@ namespace LordeTro.ExchangeTasks.Forms
                 {
                     // Organization tasks run once, against the first object and the first result
                     // row.
-                    _parametersControl.SetExchangeObject(_exObjects.FirstOrDefault(), _taskResults.ElementAt(_currentObject));
+                    _parametersControl.SetExchangeObject(_exObjects != null ? _exObjects.FirstOrDefault() : null, _taskResults.ElementAt(_currentObject));
                 }
 
                 splitContainer.Panel2.Controls.Clear();
