@@ -253,7 +253,7 @@ namespace LordeTro.ExchangeTasks
 
             if (currentDlQueryFilter.IndexOf(@"(RecipientType -eq 'UserMailbox') -and (ResourceMetaData -like 'ResourceType:*')") > -1)
             {
-                filtersList.Add(@"(RecipientType -eq 'UserMailbox') -and (ResourceMetaData -like 'ResourceType:*')");
+                filtersList.Add(@"((RecipientType -eq 'UserMailbox') -and (ResourceMetaData -like 'ResourceType:*'))");
             }
 
             if (currentDlQueryFilter.IndexOf(@"(RecipientType -eq 'MailUser')") > -1)
@@ -261,11 +261,10 @@ namespace LordeTro.ExchangeTasks
                 filtersList.Add(@"(RecipientType -eq 'MailUser')");
             }
 
-            // A plain UserMailbox clause is added only when the resource form is absent. The
-            // resource pattern contains the plain one, so without this check the plain clause
+            // A plain UserMailbox clause is added only when it appears outside the resource form.
+            // The resource pattern contains the plain one, so without this check the plain clause
             // would be added as well.
-            if (currentDlQueryFilter.IndexOf(@"(RecipientType -eq 'UserMailbox')") > -1 &&
-                currentDlQueryFilter.IndexOf(@"(RecipientType -eq 'UserMailbox') -and (ResourceMetaData -like 'ResourceType:*')") < 0)
+            if (currentDlQueryFilter.Replace(@"(RecipientType -eq 'UserMailbox') -and (ResourceMetaData -like 'ResourceType:*')", "").IndexOf(@"(RecipientType -eq 'UserMailbox')") > -1)
             {
                 filtersList.Add(@"(RecipientType -eq 'UserMailbox')");
             }
