@@ -358,7 +358,7 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks
             if (errorList != null && errorList.Count() > 0)
             {
                 string errorsMsg = "Errors: " + Environment.NewLine;
-                foreach (string error in _exchangeConnection.GetErrors(null))
+                foreach (string error in errorList)
                 {
                     errorsMsg = errorsMsg + error + Environment.NewLine;
                     Logger.Instance.WriteToLogFile(error, EventSeverity.Debug);
