@@ -70,7 +70,7 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks
                 }
                 else if (task is DateTimeField)
                 {
-                    newTask = new BooleanField(task as DateTimeField);
+                    newTask = new DateTimeField(task as DateTimeField);
                 }
                 else if (task is ListField)
                 {
