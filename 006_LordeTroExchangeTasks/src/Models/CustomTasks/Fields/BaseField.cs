@@ -30,6 +30,7 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks.Fields
     [KnownType(typeof (NumericField))]
     [KnownType(typeof (BooleanField))]
     [KnownType(typeof (ListField))]
+    [KnownType(typeof (ObjectSelectionField))]
     [KnownType(typeof (RecipientField))]
     [KnownType(typeof (RecipientListField))]
     [KnownType(typeof (RadioButtonField))]
