@@ -31,8 +31,13 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks.Fields
         /// </summary>
         public RadioButtonField(BaseField other)
         {
-            // Only the base properties are taken over. SwitchParameter stays false.
+            // The base properties are taken over, and SwitchParameter too when other is a radio button field.
             CopyBaseFields(other);
+            var radioButtonField = other as RadioButtonField;
+            if (radioButtonField != null)
+            {
+                SwitchParameter = radioButtonField.SwitchParameter;
+            }
         }
 
         /// <summary>
