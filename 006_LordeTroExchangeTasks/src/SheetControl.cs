@@ -159,14 +159,16 @@ namespace LordeTro.ExchangeTasks
             switch ((PSN)nmhdr.code)
             {
                 case PSN.APPLY:
-                    // Changes are applied only when the parent marks them dirty. The flag is then
-                    // cleared so a second Apply does nothing.
+                    // Changes are applied only when the parent marks them dirty. The flag is
+                    // cleared after a successful save so a second Apply does nothing.
+                    NotifyResult applyResult = NotifyResult.NoError;
                     if (this.Parent != null && this.Parent.Dirty)
                     {
-                        this.ApplyChanges();
-                        this.Parent.Dirty = false;
+                        applyResult = this.ApplyChanges();
+                        if (applyResult == NotifyResult.NoError)
+                            this.Parent.Dirty = false;
                     }
-                    pResult = 0;
+                    pResult = (int)applyResult;
                     return true;
                 case PSN.KILLACTIVE:
                     pResult = 0;
