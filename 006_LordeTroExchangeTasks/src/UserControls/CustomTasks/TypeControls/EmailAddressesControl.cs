@@ -234,14 +234,18 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
                 return;
             }
 
+            var oldText = listViewAddresses.Items[e.Item].Text;
             listViewAddresses.Items[e.Item].Text = newLabel;
 
-            // An address that fails validation is kept only if the user confirms. Otherwise it is
-            // removed.
+            // An address that fails validation is kept only if the user confirms. Otherwise a new
+            // address is removed and an existing one keeps its previous text.
             if (!General.ValidateEmail(newLabel) && !_ui.GetYesNo(null, Resources.MESSAGE_INVALID_EMAIL, EventSeverity.Warning))
             {
                 e.CancelEdit = true;
-                listViewAddresses.Items[e.Item].Remove();
+                if (oldText == Resources.EMAIL_ADDRESS_NEW_SMTP)
+                    listViewAddresses.Items[e.Item].Remove();
+                else
+                    listViewAddresses.Items[e.Item].Text = oldText;
                 buttonAdd.Enabled = true;
 
                 if (listViewAddresses.SelectedItems.Count > 0 && listViewAddresses.SelectedItems[0].Tag.ToString() != Resources.EXTERNAL_ADDRESS && listViewAddresses.SelectedItems[0].Tag.ToString() != Resources.INTERNAL_REPLY_ADDRESS && listViewAddresses.SelectedItems[0].Tag.ToString() != Resources.EXTERNAL_REPLY_ADDRESS && listViewAddresses.SelectedItems[0].Group == listViewAddresses.Groups[0])
@@ -255,14 +259,17 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
                 {
                     // When the renamed item is the external one, the text is mirrored into its
                     // copy in Groups[1] so both stay in step.
-                    if (listViewAddresses.SelectedItems.Count > 0 && (listViewAddresses.SelectedItems[0].Tag.ToString() == Resources.EXTERNAL_ADDRESS || listViewAddresses.SelectedItems[0].Tag.ToString() == Resources.EXTERNAL_REPLY_ADDRESS))
+                    if (listViewAddresses.Items[e.Item].Tag.ToString() == Resources.EXTERNAL_ADDRESS || listViewAddresses.Items[e.Item].Tag.ToString() == Resources.EXTERNAL_REPLY_ADDRESS)
                         listViewAddresses.Groups[1].Items[0].Text = newLabel;
                 }
                 else
                 {
                     _ui.ShowMessage(null, Resources.MESSAGE_ADDRESS_EXISTS, EventSeverity.Warning, false);
                     e.CancelEdit = true;
-                    listViewAddresses.Items[e.Item].Remove();
+                    if (oldText == Resources.EMAIL_ADDRESS_NEW_SMTP)
+                        listViewAddresses.Items[e.Item].Remove();
+                    else
+                        listViewAddresses.Items[e.Item].Text = oldText;
                 }
                 
                 buttonAdd.Enabled = true;
@@ -399,9 +406,9 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
                     }
                     else if (item.Group == listViewAddresses.Groups[0])
                     {
-                        // i is the position in the output array, and it is compared with the index
-                        // returned from FindPrimaryAddress.
-                        if (i == primaryIndex)
+                        // The item's list index is compared with the index returned from
+                        // FindPrimaryAddress.
+                        if (item.Index == primaryIndex)
                         {
                             value[i] = Resources.SMTP_PRIMARY_PREFIX + item.Text;
                             i++;
