@@ -85,12 +85,12 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
 				return;
 			}
 
-			// Parsing mirrors the Value format. "@(...)" is split on commas, outer quotes are
+			// Parsing mirrors the Value format. "@(...)" is split on commas outside quotes, outer quotes are
 			// trimmed and doubled quotes are restored. Any other text is split on "|", and each
 			// piece is added verbatim, empty pieces included.
 			if (value.StartsWith("@"))
 			{
-				var arrValues = value.TrimStart('@').TrimStart('(').TrimEnd(')').Split(Convert.ToChar(","));
+				var arrValues = SplitOutsideQuotes(value.TrimStart('@').TrimStart('(').TrimEnd(')'));
 				if (arrValues.Length < 1)
 				{
 					return;
@@ -123,6 +123,38 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
 		#endregion
 
 		#region Misc
+
+		/// <summary>
+		/// Splits the text on commas that are not inside single quotes
+		/// </summary>
+		/// <param name="text">
+		/// The text to split.
+		/// </param>
+		/// <returns>
+		/// The raw pieces, quotes included.
+		/// </returns>
+		private static string[] SplitOutsideQuotes(string text)
+		{
+			var parts = new List<string>();
+			var inQuotes = false;
+			var start = 0;
+
+			for (var i = 0; i < text.Length; i++)
+			{
+				if (text[i] == '\'')
+				{
+					inQuotes = !inQuotes;
+				}
+				else if (text[i] == ',' && !inQuotes)
+				{
+					parts.Add(text.Substring(start, i - start));
+					start = i + 1;
+				}
+			}
+
+			parts.Add(text.Substring(start));
+			return parts.ToArray();
+		}
 
 		/// <summary>
 		/// Adds a new item to the list
