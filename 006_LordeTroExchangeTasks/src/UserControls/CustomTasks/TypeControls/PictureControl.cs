@@ -61,6 +61,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
                 byte[] bytes = Convert.FromBase64String(value);
                 System.IO.MemoryStream stream = new System.IO.MemoryStream(bytes, 0, bytes.Length);
                 stream.Write(bytes, 0, bytes.Length);
+                stream.Position = 0;
                 pictureBox.Image = System.Drawing.Image.FromStream(stream, true);
                 // The string is recorded only after decoding succeeds, so a failed value is
                 // attempted again next time.
