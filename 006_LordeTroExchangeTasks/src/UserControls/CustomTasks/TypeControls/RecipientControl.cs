@@ -42,6 +42,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
 
         private void ButtonClearClick(object sender, EventArgs e)
         {
+            RecipientId = null;
             Value = "";
         }
     }
