@@ -186,17 +186,18 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
             string sLike = conditionName + Resources.DYNAMIC_CONDITION_LIKE;
             string parseValue = String.Empty;
             // Each match moves i to the closing quote, so the next search starts beyond the value
-            // already taken. The equals form is tried before the like form at each position.
+            // already taken. Whichever of the equals and like forms occurs first is taken.
             for (int i = 0; i < sFilter.Length; i = i + 1)
             {
                 var startIndex = sFilter.IndexOf(sEquals, i);
-                if (-1 < startIndex)
+                var likeIndex = sFilter.IndexOf(sLike, i);
+                if (-1 < startIndex && (likeIndex < 0 || startIndex <= likeIndex))
                 {
                     startIndex = startIndex + sEquals.Length;
                 }
                 else
                 {
-                    startIndex = sFilter.IndexOf(sLike, i);
+                    startIndex = likeIndex;
                     if (-1 < startIndex)
                     {
                         startIndex = startIndex + sLike.Length;
