@@ -154,11 +154,16 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
             // would double the escapes just added.
             string serverName = comboBoxServer.Text.Replace("`", "``").Replace("\"", "`\"").Replace("$", "`$");
             string strFilter = "Get-MailboxDatabase -Server:\"*\"".Replace("*", serverName);
+            // The server box is locked while its databases load, so no second search starts on
+            // the busy worker.
+            comboBoxServer.Enabled = false;
             UpdateComboBox("Get-MailboxDatabase -Server:\"*\"", strFilter, comboBoxDatabase);
+            comboBoxServer.Enabled = !checkBoxDatabase.Checked;
         }
 
         private void BackgroundWorkerDoWork(object sender, DoWorkEventArgs e)
         {
+            _comboBoxObjectItems = null;
             _comboBoxObjectItems = _searcher.Search();
         }
 
