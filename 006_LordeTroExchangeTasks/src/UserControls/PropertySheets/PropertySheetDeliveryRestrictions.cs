@@ -611,7 +611,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                     // On online and directory-synchronised connections, the stored value is a
                     // '/'-separated path, and only its short name is looked up.
                     var singleObject = _exchangeConnection.GetObjectByName(_onlineConnection ? AdFunctions.GetShortObjectName(adobj, '/') : adobj);
-                    _acceptList.Add(singleObject);
+                    if (singleObject != null)
+                        _acceptList.Add(singleObject);
                 }
         }
 
@@ -660,7 +661,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 if (!string.IsNullOrEmpty(adobj))
                 {
                     var singleObject = _exchangeConnection.GetObjectByName(_onlineConnection ? AdFunctions.GetShortObjectName(adobj, '/') : adobj);
-                    _acceptList.Add(singleObject);
+                    if (singleObject != null)
+                        _acceptList.Add(singleObject);
                 }
         }
 
