@@ -263,7 +263,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                          || this._exSheetObject.RecipientTypeDetails == RecipientTypeDetails.SchedulingMailbox)
                 {
                     runningCmdlet = new CmdletCommand(
-                        this._exSheetObject.Id, "Email Addresses", "Set-RemoteMailbox", this._exSheetObject.ServerVersion);
+                        this._exSheetObject.Id, "Email Addresses", "Set-MailBox", this._exSheetObject.ServerVersion);
                 }
                 else if (this._exSheetObject.RecipientTypeDetails == RecipientTypeDetails.MailUser)
                 {
@@ -637,8 +637,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 // When the edited address is the one marked external, its copy in the external
                 // group is renamed too, keeping the two in step. Only one external entry is
                 // assumed, at position 0.
-                if (this.listViewAddresses.SelectedItems[0].Tag.ToString() == Resources.EXTERNAL_ADDRESS
-                    || this.listViewAddresses.SelectedItems[0].Tag.ToString() == Resources.EXTERNAL_REPLY_ADDRESS)
+                if (this.listViewAddresses.Items[e.Item].Tag.ToString() == Resources.EXTERNAL_ADDRESS
+                    || this.listViewAddresses.Items[e.Item].Tag.ToString() == Resources.EXTERNAL_REPLY_ADDRESS)
                 {
                     this.listViewAddresses.Groups[1].Items[0].Text = address;
                 }
@@ -1000,11 +1000,11 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 }
                 else if (item.Group == this.listViewAddresses.Groups[0])
                 {
-                    // The primary is found by comparing this running count with the item's
-                    // position in the whole list. For example, with items [smtp a, SMTP b(bold)]
-                    // the primary index is 1, and b is reached when the count is 1, so it gets the
+                    // The primary is found by comparing the item's position in the whole list
+                    // with the primary index. For example, with items [smtp a, SMTP b(bold)]
+                    // the primary index is 1, and b is at position 1, so it gets the
                     // primary prefix.
-                    if (index == primaryAddress)
+                    if (item.Index == primaryAddress)
                     {
                         retVal[index] = Resources.SMTP_PRIMARY_PREFIX + item.Text;
                         index++;
