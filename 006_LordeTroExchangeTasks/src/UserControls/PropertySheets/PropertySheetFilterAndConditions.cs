@@ -297,8 +297,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 return NotifyResult.Invalid;
             }
 
-            // Cleared before the cmdlet runs, so a failed run still leaves the page marked
-            // unchanged.
+            // Cleared before the cmdlet runs; a failed run marks the page changed again below.
             _isChanged = false;
 
             CmdletCommand runningCmdlet = new CmdletCommand(_exSheetObject.Id, "Dynamic Group Conditions and Recipients Filter",
@@ -435,7 +434,10 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 // Errors from the run have already been shown by PowershellExecutor_OnDataReady;
                 // here they only make the result Invalid.
                 if (_exchangeConnection.GetErrors() != null)
+                {
+                    _isChanged = true;
                     return NotifyResult.Invalid;
+                }
             }
             return NotifyResult.NoError;
         }
@@ -841,14 +843,14 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 
             for (int pos = 0; pos < recipientFilter.Length; pos++)
             {
-                // The equals form is tried first; the like form is searched only when no further
-                // equals match follows pos.
+                // Whichever of the equals and like forms comes first after pos is taken.
                 int indexHasValue = recipientFilter.IndexOf(conf, pos);
-                if (indexHasValue > -1)
+                int indexLike = recipientFilter.IndexOf(conf2, pos);
+                if (indexHasValue > -1 && (indexLike < 0 || indexHasValue < indexLike))
                     indexHasValue += conf.Length;
                 else
                 {
-                    indexHasValue = recipientFilter.IndexOf(conf2, pos);
+                    indexHasValue = indexLike;
                     if (indexHasValue > -1)
                         indexHasValue += conf2.Length;
                     else
