@@ -25,6 +25,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
         private bool _isLoaded;
         private bool _isChanged;
         private IPropertyPage _parent;
+        private bool _runFailed;
 
         public PropertySheetGeneral()
         {
@@ -248,6 +249,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 }
 
                 RunCmdlet(cmdlet);
+                if (_runFailed)
+                    return NotifyResult.Invalid;
             }
 
             // The edit checkboxes are reset even when no command ran. Their handlers call Changed,
@@ -276,6 +279,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 }
                 _ui.ShowMessage(null, Properties.Resources.PROPERTY_SHEET_FAILED_APPLY + outputMessage,
                     EventSeverity.Warning, false);
+                _runFailed = true;
                 return;
             }
             // If several objects come back, the labels keep the values of the last one. A missing
@@ -292,6 +296,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 
         private void RunCmdlet(CmdletCommand runningCmdlet)
         {
+            _runFailed = false;
 
             try
             {
@@ -308,6 +313,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             catch (SystemException ex)
             {
                 _ui.ShowException("PropertySheetGeneral.RunCmdlet", ex, EventSeverity.Error);
+                _runFailed = true;
             }
             finally
             {
