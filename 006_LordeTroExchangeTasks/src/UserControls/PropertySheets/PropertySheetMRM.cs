@@ -407,8 +407,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             checkBoxManagedFolders.Checked = labelManagedFoldersPolicy.Text != string.Empty;
 
             // The default archive policies are shown as the checkbox text instead of in the label.
-            // If an archive exists, all policy controls are locked. If not, the labels are
-            // emptied, so an apply with the checkbox enabled sends the retention policy as null.
+            // If an archive exists, all policy controls are locked. If not, the managed folder
+            // label is emptied and the retention label keeps the default policy for apply.
             if ((policyValue == Resources.MRM_POLICY_DEFAULT_ARCHIVE) ||
                 (policyValue == Resources.MRM_POLICY_DEFAULT_ARCHIVE_RETENTION))
             {
@@ -425,7 +425,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 else
                 {
                     checkBoxManagedFolders.Checked = false;
-                    labelRetentionPolicy.Text = string.Empty;
+                    labelRetentionPolicy.Text = policyValue;
                     labelManagedFoldersPolicy.Text = string.Empty;
                 }
             }
