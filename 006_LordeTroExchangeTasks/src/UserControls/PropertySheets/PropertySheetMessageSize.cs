@@ -175,8 +175,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 _ui.ShowMessage(null, Resources.MESSAGE_MISSING_PARAMS, EventSeverity.Warning, false);
                 return NotifyResult.Invalid;
             }
-            // The flag is cleared before the command runs. If the command fails, a second Apply
-            // does nothing until the user edits a field again.
+            // The flag is cleared before the command runs. If the command fails, it is set again
+            // so a second Apply retries.
             _isChanged = false;
             CmdletCommand runningCmdlet = null;
             if (_exSheetObject.RecipientTypeDetails == RecipientTypeDetails.UserMailbox ||
@@ -243,6 +243,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 // has already shown the errors to the user.
                 if (_exchangeConnection.GetErrors() != null)
                 {
+                    _isChanged = true;
                     return NotifyResult.Invalid;
                 }
             }
