@@ -73,9 +73,9 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                         == GroupPolicySettings.Disabled
                         || GroupPolicy.CheckPolicySetting(gpoValidated, "\\Property Pages", "Mailbox Permissions Property Page")
                         == GroupPolicySettings.Disabled)
-                        return true;
+                        return false;
 
-                    return false;
+                    return true;
 
                 default:
 
@@ -159,6 +159,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 {
                     if (permission.IsAdded)
                     {
+                        cmdlet = new CmdletCommand(_exSheetObject.Id, "Add-MailboxPermission", "Add-MailboxPermission", _exSheetObject.ServerVersion);
                         cmdlet.CmdletParameters["AccessRights"].CmdletParameterValue = permission.AccessRights;
                         // InheritanceType is set only when the entry has one; otherwise the
                         // parameter keeps whatever the cmdlet object holds.
