@@ -206,6 +206,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 
 		private void buttonLoadCurrent_Click(object sender, EventArgs e)
 		{
+			this.selectedFilePath = string.Empty;
 			this.LoadCurrentUserThumbnail();
             // Reloading discards any pending change, but Changed never clears the parent's dirty
             // flag.
