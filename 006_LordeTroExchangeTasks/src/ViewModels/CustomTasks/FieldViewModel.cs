@@ -94,6 +94,9 @@ namespace LordeTro.ExchangeTasks.ViewModels.CustomTasks
 				// Written in script literal form so the value can be passed to the server command
 				// as it stands.
 				_field.Value = value ? "$true" : "$false";
+				RaisePropertyChanged("BoolButtonText");
+				RaisePropertyChanged("BoolButtonImage");
+				RaisePropertyChanged("BoolButtonTextAlign");
 
                 //update enabled property for all children of this object
                 if (_children == null)
