@@ -177,7 +177,9 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             // open.
             _exchangeConnection = new ExchangeConnection(System.Diagnostics.Process.GetCurrentProcess().Id, "Default");
 
-			// find the 'Exchange Tasks' child node
+			// find the 'Exchange Tasks' child node on the console thread
+			Invoke(new System.Action(() =>
+			{
 			foreach (ScopeNode child in PrimaryNode.Children)
 			{
                 if (child != null && child.Tag != null && child.Tag.ToString() == "ExchangeTasksNode")
@@ -205,6 +207,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
 					}
 				}
 			}
+			}));
 		}
 
 		/// <summary>
