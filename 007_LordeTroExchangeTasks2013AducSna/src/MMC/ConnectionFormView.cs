@@ -199,6 +199,10 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                 // would end the console process. Its message replaces the error text.
                 Logger.Instance.WriteException(e, "Connect Thread");
                 Errors = e.Message;
+                _scopeNode.DisplayName = Connection.Name;
+                ActionsPaneItems.Insert(0, new SyncAction("Connect", "Connect to Exchange", 13, "Connect"));
+                _scopeNode.ImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
+                _scopeNode.SelectedImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
             }
         }
 
