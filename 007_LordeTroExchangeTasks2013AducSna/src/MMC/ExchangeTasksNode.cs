@@ -30,9 +30,10 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
         {
             this._appHost = appHost;
 	        this._exchangeConnection = exchangeConnection;
-            // Uses SnapIn and appHost before the try block, so a failure here escapes the
-            // constructor instead of being logged.
-            this._ui = new MmcUserInteraction(this.SnapIn.Console, this._appHost.ProductInfo.Name, null);
+            // Uses appHost before the try block, so a failure here escapes the constructor instead
+            // of being logged; before the node is attached to a snap-in the user interaction is
+            // created on first use.
+            if (this.SnapIn != null) this._ui = new MmcUserInteraction(this.SnapIn.Console, this._appHost.ProductInfo.Name, null);
 
             try
             {
@@ -83,6 +84,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                                 // on-premises one is refused before anything is saved.
                                 if (settings.ConnectionType != LordeTro.ExchangeTasks.ConnectionType.Online && this._connections.ContainsOnPremiseConnection)
                                 {
+                                    if (this._ui == null) this._ui = new MmcUserInteraction(this.SnapIn.Console, this._appHost.ProductInfo.Name, null);
                                     this._ui.ShowMessage(null, Resources.MESSAGE_ONPREM_CONNECTION_EXISTS, EventSeverity.Warning, false);
                                     return;
                                 }
