@@ -56,6 +56,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                     Logger.Instance.WriteException(ex, "ConnectionsSetting.AddConnection: credentials manager delete", EventSeverity.Error);
                 }
             }
+            SavePassword(connection.SecondarySavePassword, connection.Id + "-Secondary", connection.SecondaryUserName, connection.SecondaryPassword);
             SettingsCollection.Add(connection);
             SaveSettings();
             return connection.Id;
