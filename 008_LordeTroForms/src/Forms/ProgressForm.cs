@@ -80,6 +80,7 @@ namespace LordeTro.Forms.Forms
             if (toShow)
             {
                 lblActivity.Text = activity;
+                lblStatus.Text = status;
                 lblStatus.Visible = showProgress == false;
                 progressBar1.Value = percentComplete;
                 progressBar1.Visible = showProgress;
@@ -136,6 +137,7 @@ namespace LordeTro.Forms.Forms
             // 
             // lblStatus
             // 
+            lblStatus.AutoSize = true;
             lblStatus.Location = new Point(151, 40);
             lblStatus.Name = "lblStatus";
             lblStatus.Size = new Size(39, 13);
@@ -153,6 +155,7 @@ namespace LordeTro.Forms.Forms
             panelForMarquee.Location = new Point(10, 116);
             panelForMarquee.Name = "panelForMarquee";
             panelForMarquee.Size = new Size(322, 32);
+            panelForMarquee.Dock = DockStyle.Fill;
             panelForMarquee.TabIndex = 49;
             // 
             // progressBar1
