@@ -19,7 +19,7 @@ namespace LordeTro.Forms.Models
         private static string Editor(string current, string title, bool readOnly)
         {
             var form = new Form { Text = title, MinimumSize = new System.Drawing.Size(200, 200) };
-            var ok = new Button { Name = "OK", DialogResult = DialogResult.OK, Text = "取消", Dock = DockStyle.Bottom };
+            var ok = new Button { Name = "OK", DialogResult = DialogResult.OK, Text = "确定", Dock = DockStyle.Bottom };
             var textBox = new TextBox
             {
                 Name = "TextBox",
