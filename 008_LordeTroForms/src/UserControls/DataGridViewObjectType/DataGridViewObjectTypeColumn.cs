@@ -33,6 +33,7 @@ namespace LordeTro.Forms.UserControls.DataGridViewObjectType
                 {
                     throw new System.InvalidOperationException("Invalid cell type.");
                 }
+                base.CellTemplate = value;
             }
 
         }
