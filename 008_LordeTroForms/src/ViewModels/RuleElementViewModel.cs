@@ -68,9 +68,9 @@ namespace LordeTro.Forms.ViewModels
                 format = Resources.RULESEDITOR_EXCEPTIF + " " + format;
             }
 
-            // Strings are caught here too, so a string value goes down the joined-items path, one
-            // character per item.
-            var enumerableDataObject = DataObject is string || DataObject is IEnumerable;
+            // Strings are kept out here, so a string value is shown whole rather than as joined
+            // items.
+            var enumerableDataObject = !(DataObject is string) && DataObject is IEnumerable;
 
             if (DataObject == null || string.IsNullOrEmpty(DataObject.ToString()) || (enumerableDataObject && !(DataObject as IEnumerable).Cast<object>().Any()))
             {
