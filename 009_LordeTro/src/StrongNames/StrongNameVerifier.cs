@@ -7,6 +7,7 @@ namespace StrongNames
     partial class StrongNameVerifier
     {
         [DllImport("mscoree.dll", EntryPoint = "StrongNameSignatureVerificationEx", CharSet = CharSet.Unicode)]
+        [return: MarshalAs(UnmanagedType.U1)]
         internal static extern bool StrongNameSignatureVerificationEx(
             string filePath,
             [MarshalAs(UnmanagedType.U1)] bool forceVerification,
