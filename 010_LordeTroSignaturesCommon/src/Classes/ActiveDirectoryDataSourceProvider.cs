@@ -305,6 +305,10 @@ namespace LordeTro.Signatures.Common.Classes
                 Shared.Logger.Instance.WriteException(e, "IsMemberOf: ", Shared.EventSeverity.Error);
                 throw;
             }
+            finally
+            {
+                domain.Dispose();
+            }
         }
 
         public string GetUserProperty(string userIdentifier, string propertyName)
