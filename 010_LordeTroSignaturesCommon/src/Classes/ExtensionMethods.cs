@@ -70,11 +70,11 @@ namespace LordeTro.Signatures.Common.Classes
                 foreach (var item in userAttributes)
                 {
                     // Same format as above but built from the default values; an empty value still
-                    // adds a comma, so positions are kept except at the ends.
+                    // adds a comma, so positions are kept.
                     sb.Append($"{item.Value.PlaceHolderDefaultValue},");
                 }
                 convertDataSourceUserAttributeValuesToString = sb.ToString();
-                return convertDataSourceUserAttributeValuesToString.Trim(',');
+                return convertDataSourceUserAttributeValuesToString.Substring(0, convertDataSourceUserAttributeValuesToString.Length - 1);
             }
             catch (Exception ex)
             {
