@@ -88,10 +88,11 @@ namespace LordeTro.Signatures.Common.Classes
                 ProviderCredentials.UserName = userName;
                 ProviderCredentials.Password = password;
 
-                // When a session already exists, the method returns without touching
-                // ProviderConnected, which keeps whatever value it held before.
+                // When a session already exists, the method marks the provider connected and
+                // returns.
                 if (_powerShellExecutor.IsExchangeConnected)
                 {
+                    ProviderConnected = true;
                     return;
                 }
 
@@ -485,7 +486,7 @@ namespace LordeTro.Signatures.Common.Classes
 
                             // Only the first user found for a primary key value is kept, and later
                             // duplicates are dropped without a log entry.
-                            if (!data.ContainsKey(item1.Properties[primaryKeySearchPropValue].Value.ToString()))
+                            if (!data.ContainsKey(item1.Properties[primaryKeySearchPropValue].Value.ToString().ToLower()))
                             {
                                 if (hasMissigMandatoryAttribute)
                                 {
