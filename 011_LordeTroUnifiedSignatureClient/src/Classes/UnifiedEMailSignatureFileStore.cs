@@ -75,15 +75,14 @@ namespace LordeTro.UnifiedSignature.Client.Classes
                     throw new Exception("HTML file is empty");
                 }
 
-                if (!htmlContent.Contains("<body>") && !htmlContent.Contains("</body"))
+                if (htmlContent.IndexOf("<body", StringComparison.OrdinalIgnoreCase) < 0 || htmlContent.IndexOf("</body", StringComparison.OrdinalIgnoreCase) < 0)
                 {
                     throw new Exception("Could not locate body tags");
                 }
 
-                // Adding 6 skips the "<body>" tag itself. Only a bare "<body>" tag is found; a tag
-                // with attributes yields index -1+6 = 5, and Substring then returns the wrong text
-                // or throws.
-                int bodyTagStartPos = htmlContent.IndexOf("<body>", StringComparison.OrdinalIgnoreCase) + 6;
+                // The start skips the whole opening tag, up to its closing ">", so a "<body>"
+                // tag with attributes is skipped as well.
+                int bodyTagStartPos = htmlContent.IndexOf('>', htmlContent.IndexOf("<body", StringComparison.OrdinalIgnoreCase)) + 1;
                 int bodyTagEndPos = htmlContent.LastIndexOf("</body>", StringComparison.OrdinalIgnoreCase);
 
                 return htmlContent.Substring(bodyTagStartPos, bodyTagEndPos - bodyTagStartPos);
