@@ -242,7 +242,7 @@ namespace LordeTro.UnifiedSignature.Common.Models.Client
             // This check uses a threshold read from blob offset 316 with "less than". The
             // constructor uses offset 336 with "less than or equal", so the two rules are separate
             // and a change to one does not carry over to the other.
-            if (unifiedSignatureServiceClient.UnifiedSignatureServiceClientIpAddresses.Count < Interop.BinaryBlobReader.ReadInt32(316))
+            if (null == unifiedSignatureServiceClient.UnifiedSignatureServiceClientIpAddresses || unifiedSignatureServiceClient.UnifiedSignatureServiceClientIpAddresses.Count < Interop.BinaryBlobReader.ReadInt32(316))
                 return false;
             // A missing installed version makes the record incomplete, although the version's own
             // IsValid is not run here.
