@@ -236,7 +236,10 @@ namespace LordeTro.UnifiedSignature.InternetExplorerActiveX.Client
                     Dictionary<string, string> custdata = new Dictionary<string, string>();
                     foreach (string srecord in dictionaryentries)
                     {
-                        custdata.Add(srecord.Split(':')[0], srecord.Split(':')[1].Replace("&#44;", ","));
+                        string[] parts = srecord.Split(new[] { ':' }, 2);
+                        if (parts.Length < 2)
+                            continue;
+                        custdata.Add(parts[0], parts[1].Replace("&#44;", ","));
                     }
                     cfgSignature = _unifiedSignatureClient.UnifiedSignatureClientActions.
                         GetEmailSignatureForUser(emailSignature.EMailSignatureItemId,
@@ -246,11 +249,15 @@ namespace LordeTro.UnifiedSignature.InternetExplorerActiveX.Client
                 //
                 // Check if Email Signatures are available to configure
                 //
-                if (cfgSignature != null && cfgSignature.EMailSignatureIsPublished)
+                if (cfgSignature == null || !cfgSignature.EMailSignatureIsPublished)
                 {
-                    _unifiedSignatureClient.UnifiedSignatureClientActions.
-                        ConfigureEMailSignature(cfgSignature);
+                    _formsUserInteraction.ShowMessage(_unifiedSignatureClient.UnifiedSignatureClientName,
+                        "Email Signature configuration cannot continue." + "\n\r" +
+                        "No published Email Signature was found for the user.", EventSeverity.Warning);
+                    return;
                 }
+                _unifiedSignatureClient.UnifiedSignatureClientActions.
+                    ConfigureEMailSignature(cfgSignature);
                 //
                 // Send state to Unified Signature Service Host
                 //
