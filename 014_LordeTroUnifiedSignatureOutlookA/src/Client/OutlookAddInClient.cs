@@ -1588,6 +1588,9 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
                 }
 
                 // Subscribed on every successful start-up, including ones started by Reconnect.
+                // Any earlier subscription is removed first so handlers are not doubled.
+                _unifiedSignatureClient.ConnectionChanged -= UnifiedSignatureClientOnConnectionChanged;
+                _unifiedSignatureClient.ConfigurationChanged -= UnifiedSignatureClientOnConfigurationChanged;
                 _unifiedSignatureClient.ConnectionChanged += UnifiedSignatureClientOnConnectionChanged;
                 _unifiedSignatureClient.ConfigurationChanged += UnifiedSignatureClientOnConfigurationChanged;
 
