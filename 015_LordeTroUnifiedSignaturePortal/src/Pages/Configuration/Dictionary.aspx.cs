@@ -160,7 +160,15 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
             {
                 selectedItem = keyList.Text;
             }
-            SetPlaceHolderFields(selectedItem);
+            try
+            {
+                SetPlaceHolderFields(selectedItem);
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.WriteException(ex, string.Format("{0} - {1}", PageName, "ddlPlaceHolderItems_OnTextChanged: "));
+                lblMessage.Text = ex.Message;
+            }
             // The table is built again on each postback that changes the selection, since its
             // dynamic rows are not restored from view state.
             TableGenerator();
@@ -269,7 +277,12 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                 // unchanged dictionary to the service.
                 if (_currentUserAttributes.ContainsKey(ddlPlaceHolderItems.Text))
                 {
+                    var removedOrder = _currentUserAttributes.First(a => a.Key == ddlPlaceHolderItems.Text).Value.PlaceHolderOrder;
                     _currentUserAttributes.Remove(ddlPlaceHolderItems.Text);
+                    foreach (var remainingValue in _currentUserAttributes.Values.Where(a => a.PlaceHolderOrder > removedOrder))
+                    {
+                        remainingValue.PlaceHolderOrder--;
+                    }
                 }
                 var result = DictionaryHandler.UpdateConfiguration(_dataSourceProviderType, _currentUserAttributes);
 
@@ -540,7 +553,8 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
             txtOrder.Text = selectedPlaceHolderValue.PlaceHolderOrder.ToString();
             chkIsMandatory.Checked = selectedPlaceHolderValue.PlaceHolderIsMandatory;
             chkIsReadOnly.Checked = selectedPlaceHolderValue.PlaceHolderIsReadOnly;
-            txtValue.Text = selectedPlaceHolderValue.PlaceHolderValue;
+            txtValue.Text = WebUtility.HtmlDecode(selectedPlaceHolderValue.PlaceHolderValue);
+            txtDefaultValue.Text = WebUtility.HtmlDecode(selectedPlaceHolderValue.PlaceHolderDefaultValue);
 
             switch (selectedPlaceHolderValue.PlaceHolderValueTextDirection)
             {
@@ -561,7 +575,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                     break;
             }
 
-            txtPrefix.Text = selectedPlaceHolderValue.PlaceHolderPrefix;
+            txtPrefix.Text = WebUtility.HtmlDecode(selectedPlaceHolderValue.PlaceHolderPrefix);
 
             switch (selectedPlaceHolderValue.PlaceHolderPrefixTextDirection)
             {
@@ -582,7 +596,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Configuration
                     break;
             }
 
-            txtSeperator.Text = selectedPlaceHolderValue.PlaceHolderSeparator;
+            txtSeperator.Text = WebUtility.HtmlDecode(selectedPlaceHolderValue.PlaceHolderSeparator);
             switch (selectedPlaceHolderValue.PlaceHolderSeparatorTextDirection)
             {
                 case TextDirection.Ltr:
