@@ -18,8 +18,8 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
         private readonly List<ImageObject> _images = new List<ImageObject>();
 
         /// <summary>
-        /// There is no try here. The exception PopulatePage throws for a missing signature leaves
-        /// this method unhandled.
+        /// There is no try here. PopulatePage catches and logs its own errors, including a
+        /// missing signature.
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -34,10 +34,10 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
         private void PopulatePage()
         {
             this.ValidatePage();
-            if (_eMailSignature == null) throw new Exception("EmailSignature has no data");
 
             try
             {
+                if (_eMailSignature == null) throw new Exception("EmailSignature has no data");
                 // The panel only appears when the signature has no files at all. If there are
                 // files but none are images, the result is an empty list with no panel.
                 if (_eMailSignature.EMailSignatureFiles.Count <= 0)
@@ -98,10 +98,12 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
 
                     using (var m = new MemoryStream())
                     {
-                        var imageToSave = Image.FromFile(imageObject.ImageLocalLocation);
-                        // Saving with RawFormat writes the image back in its own format, so the
-                        // bytes match the MIME prefix chosen above.
-                        imageToSave.Save(m, imageToSave.RawFormat);
+                        using (var imageToSave = Image.FromFile(imageObject.ImageLocalLocation))
+                        {
+                            // Saving with RawFormat writes the image back in its own format, so the
+                            // bytes match the MIME prefix chosen above.
+                            imageToSave.Save(m, imageToSave.RawFormat);
+                        }
                         imageBase64 = Convert.ToBase64String(m.ToArray());
                     }
 
