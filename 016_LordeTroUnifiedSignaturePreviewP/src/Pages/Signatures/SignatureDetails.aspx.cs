@@ -237,7 +237,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                                 var tbDefaultValue = Session[attributeKey] as TextBox;
                                 if (null != tbDefaultValue)
                                 {
-                                    customDictionary.Add(attributeKey, Server.HtmlEncode(tbDefaultValue.Attributes["placeholder"]));
+                                    customDictionary.Add(attributeKey, Server.HtmlEncode(tbDefaultValue.Attributes["placeholder"] ?? string.Empty));
                                 }
                             }
                         }
