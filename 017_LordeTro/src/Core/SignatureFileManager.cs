@@ -292,10 +292,10 @@ namespace Core
                                                          type,
                                                          languageCulture),
                                                      sourceFileName));
-                    // This only checks the outer folder but creates the nested one. Creating the
-                    // nested folder makes the outer one too, so both exist for either isMove
-                    // value.
-                    if (!Directory.Exists(vFileName))
+                    // This checks and creates the nested folder. Creating the nested folder makes
+                    // the outer one too, so both exist for either isMove value.
+                    if (!Directory.Exists(
+                            Path.Combine(vFileName, string.Format("{0}-{1}", type, languageCulture))))
                     {
                         Directory.CreateDirectory(
                             Path.Combine(
