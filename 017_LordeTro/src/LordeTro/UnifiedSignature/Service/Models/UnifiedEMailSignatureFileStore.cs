@@ -298,7 +298,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                     var filepath = !isSubFolder ? GetPathInsideFolder(eMailSignatureFilePath, Path.Combine(eMailSignatureFilePath, eMailSignatureFileName)) : 
                         GetPathInsideFolder(eMailSignatureSubFolderPath, Path.Combine(eMailSignatureSubFolderPath, eMailSignatureFileName));
                     
-                    if (!Directory.Exists(eMailSignatureFilePath))
+                    if (!Directory.Exists(isSubFolder ? eMailSignatureSubFolderPath : eMailSignatureFilePath))
                     {
                         // CreateDirectory also creates missing parents, so creating the sub folder
                         // creates the signature folder as well.
