@@ -41,6 +41,15 @@ namespace System.Data.Entity
 
         public bool Delete() => SqliteFiles.Delete(Connection);
 
+        /// <summary>Opens the connection and begins a transaction that SaveChanges writes in until it is disposed.</summary>
+        public DbContextTransaction BeginTransaction()
+        {
+            InitializeIfNeeded(_context);
+            var closer = SqliteFiles.Open(Connection);
+            _context.CurrentTransaction = Connection.BeginTransaction();
+            return new DbContextTransaction(_context, closer);
+        }
+
         /// <summary>
         /// Runs the SQL on the context's database. Parameters are DbParameters named in the SQL, or
         /// plain values written in the SQL as {0}, {1}, ...
@@ -112,6 +121,28 @@ namespace System.Data.Entity
                     context.Initializing = false;
                 }
             }
+        }
+    }
+
+    /// <summary>A transaction on the context's connection: uncommitted at Dispose, it is rolled back.</summary>
+    public class DbContextTransaction : IDisposable
+    {
+        private readonly DbContext _context;
+        private readonly IDisposable _closer;
+
+        internal DbContextTransaction(DbContext context, IDisposable closer)
+        {
+            _context = context;
+            _closer = closer;
+        }
+
+        public void Commit() => _context.CurrentTransaction.Commit();
+
+        public void Dispose()
+        {
+            _context.CurrentTransaction.Dispose();
+            _context.CurrentTransaction = null;
+            _closer?.Dispose();
         }
     }
 

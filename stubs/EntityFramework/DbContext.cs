@@ -21,6 +21,8 @@ namespace System.Data.Entity
         // Set on a context that a migrator works through: it must not run the initializer itself.
         internal bool SkipInitialization;
         internal bool Initializing;
+        // The transaction begun through Database.BeginTransaction, until it is disposed.
+        internal DbTransaction CurrentTransaction;
 
         /// <summary>By convention: the connection string named after the context type, else a database named so.</summary>
         protected DbContext() : this(null)

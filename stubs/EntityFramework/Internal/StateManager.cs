@@ -628,8 +628,10 @@ namespace System.Data.Entity.Internal
 
             var connection = Connection;
             using (SqliteFiles.Open(connection))
-            using (var transaction = connection.BeginTransaction())
+            // Inside a transaction begun through Database.BeginTransaction the writes go into it, and its owner commits.
+            using (var owned = _context.CurrentTransaction == null ? connection.BeginTransaction() : null)
             {
+                var transaction = owned ?? _context.CurrentTransaction;
                 try
                 {
                     InsertAll(connection, transaction, added);
@@ -639,17 +641,17 @@ namespace System.Data.Entity.Internal
                         var key = entry.Original != null ? entry.Model.Key.Select(c => entry.Original[c.Index]).ToArray() : entry.Key.Values;
                         if (DeleteRow(connection, transaction, entry.Model, key) != 1 && !entry.CascadeDeleted) throw Concurrency();
                     }
-                    transaction.Commit();
+                    owned?.Commit();
                 }
                 catch (DbException e)
                 {
-                    transaction.Rollback();
+                    owned?.Rollback();
                     foreach (var entry in added) entry.KeyStored = false;
                     throw new DbUpdateException("An error occurred while updating the entries. See the inner exception for details.", e);
                 }
                 catch
                 {
-                    transaction.Rollback();
+                    owned?.Rollback();
                     foreach (var entry in added) entry.KeyStored = false;
                     throw;
                 }

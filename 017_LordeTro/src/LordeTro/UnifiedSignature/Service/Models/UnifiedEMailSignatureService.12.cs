@@ -39,6 +39,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 }
 
                 using (UnifiedEMailSignatureContext dbContext = new UnifiedEMailSignatureContext())
+                using (var transaction = dbContext.Database.BeginTransaction())
                 {
                     EMailSignature existingEmailSignatureToUpdate = dbContext.EMailSignatures
                         .FirstOrDefault(eMailSignatureItem => eMailSignatureItem.EMailSignatureItemId == eMailSignature.EMailSignatureItemId);
@@ -47,8 +48,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
                     // an insert.
                     if (null != existingEmailSignatureToUpdate)
                     {
-                        // The delete is committed by its own SaveChanges before the new record is
-                        // added, so a failure after this point leaves no record under this id.
+                        // The delete is saved by its own SaveChanges before the new record is
+                        // added, inside a transaction that is committed only after the add is saved.
                         dbContext.EMailSignatures.Remove(existingEmailSignatureToUpdate);
                         dbContext.ChangeTracker.DetectChanges();
                         dbContext.SaveChanges();
@@ -77,6 +78,7 @@ namespace LordeTro.UnifiedSignature.Service.Models
 
                     dbContext.ChangeTracker.DetectChanges();
                     int result = dbContext.SaveChanges();
+                    transaction.Commit();
                 }
                 // Clients are notified only after the context is disposed, which means the save
                 // has succeeded.
