@@ -477,7 +477,8 @@ namespace UnifiedSignature.Tests
         public void SignatureOnClient_UnconfigureAndRedownloadReachTheClientConfigureStaysBehindTheLicence()
         {
             var signature = _fixture.StoreSignature("OnClient", Html);
-            var addIn = _fixture.AddIn;
+            // Connected after the store, whose broadcast reaches every connected client.
+            var addIn = new ServiceConnection(_fixture.ServicePort, "AddIn " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn);
 
             var configure = Portal.ConfigureEmailSignatureOnClient(PortalId, addIn.Id, signature);
             Assert.Equal(UnifiedSignatureServiceOperationStatus.Failure, configure.UnifiedSignatureServiceOperationResponseOperationStatus);

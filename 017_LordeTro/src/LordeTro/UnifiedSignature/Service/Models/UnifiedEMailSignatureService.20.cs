@@ -111,8 +111,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
             // the set that was checked.
             LogClientChanges();
 
-            // ClientInformations is walked in stored order. That order decides which qualifying
-            // client is notified.
+            // ClientInformations is walked in stored order. That order decides the order in which
+            // qualifying clients are notified.
             foreach (var callbackClientInformation in ClientInformations)
             {
                 var callbackChannel = callbackClientInformation.UnifiedSignatureServiceClientInformationCallback;
@@ -122,9 +122,9 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 {
                     callbackChannel.NotifyUpdate(unifiedSignatureServiceNotificationType, eMailSignatureItem);
                     Logger.Instance.WriteToLogFile(String.Format("BroadcastNotification: {0} sent to {1} {2}.", unifiedSignatureServiceNotificationType, callbackClientInformation.UnifiedSignatureServiceClientInformationClientType, callbackClientInformation.UnifiedSignatureServiceClientInformationId), EventSeverity.Information);
-                    // The loop stops at the first client that qualifies, so clients later in
-                    // ClientInformations are not reached in this call.
-                    return;
+                    // The loop goes on after a qualifying client, so clients later in
+                    // ClientInformations are also reached in this call.
+                    continue;
                 }
             }
         }
