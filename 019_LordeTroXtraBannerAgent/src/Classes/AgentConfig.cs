@@ -131,6 +131,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
                                 Logger.Instance.WriteToLogFile(string.Format("{0}: loading locally-cached agent data...", "AgentConfig.Sites"), EventSeverity.Warning);
                                 if (LoadCachedData())
                                 {
+                                    UpdateDestDneAddresses();
                                     Logger.Instance.WriteToLogFile(string.Format("{0}: successfully loaded configuration and data for {1} sites from local cache.", "AgentConfig.Sites", _agentData.Sites.Count), EventSeverity.Warning);
                                 }
                                 else
@@ -199,8 +200,9 @@ namespace LordeTro.XtraBanner.Agent.Classes
             {
                 if (siteData.DoNotEnrich.IsModeMailTo)
                 {
-                    // Add throws if two sites share one destination address.
-                    tempDestDneAddresses.Add(siteData.DoNotEnrich.DestinationEmailAddress, siteData.SiteId);
+                    // If two sites share one destination address, the first site keeps it.
+                    if (!tempDestDneAddresses.ContainsKey(siteData.DoNotEnrich.DestinationEmailAddress))
+                        tempDestDneAddresses.Add(siteData.DoNotEnrich.DestinationEmailAddress, siteData.SiteId);
                 }
             }
             _destDneAddresses = tempDestDneAddresses;
