@@ -104,8 +104,12 @@ namespace LordeTro.XtraBanner.Agent.Classes {
             // found, so callers must treat null as "skip this message".
             if (!body.TryGetContentReadStream(out stream) || encoding == null) {
                 GlobalFunctions.WriteToLogFileDebug("GetMessageContent", message.Subject, "message body cannot be decoded, skip processing.");
+                if (stream != null) {
+                    stream.Dispose();
+                }
                 return null;
             }
+            stream.Dispose();
             string strMessageBody;
             // The body is opened a second time here; the stream obtained by
             // TryGetContentReadStream is only used as a check that decoding is possible and is not
