@@ -68,14 +68,14 @@ namespace LordeTro.XtraBanner.Agent.Classes
             try
             {
                 // New lists replace the old ones, so a list already returned by GetRelevantRules
-                // is never changed under the caller. If loading throws, the fields keep whatever
-                // partial lists were built and IsDataLoaded becomes false.
-                _htmlReplyRules = new List<PatternDetectionRule>();
-                _htmlForwardRules = new List<PatternDetectionRule>();
-                _rtfReplyRules = new List<PatternDetectionRule>();
-                _rtfForwardRules = new List<PatternDetectionRule>();
-                _txtReplyRules = new List<PatternDetectionRule>();
-                _txtForwardRules = new List<PatternDetectionRule>();
+                // is never changed under the caller. If loading throws, the fields keep the
+                // previous lists and IsDataLoaded becomes false.
+                var htmlReplyRules = new List<PatternDetectionRule>();
+                var htmlForwardRules = new List<PatternDetectionRule>();
+                var rtfReplyRules = new List<PatternDetectionRule>();
+                var rtfForwardRules = new List<PatternDetectionRule>();
+                var txtReplyRules = new List<PatternDetectionRule>();
+                var txtForwardRules = new List<PatternDetectionRule>();
                 // Only enabled rules are kept. A single rule can go into several lists, one for
                 // each enabled body format and response type.
                 foreach (PatternDetectionRule rule in ConfigurationPointProxy.Instance.GetPatternDetectionRules(siteId)
@@ -84,27 +84,33 @@ namespace LordeTro.XtraBanner.Agent.Classes
                     if (rule.HtmlEnforcement)
                     {
                         if (rule.ReplyEnforcement)
-                            _htmlReplyRules.Add(rule);
+                            htmlReplyRules.Add(rule);
                         if (rule.ForwardEnforcement)
-                            _htmlForwardRules.Add(rule);
+                            htmlForwardRules.Add(rule);
                     }
 
                     if (rule.RtfEnforcement)
                     {
                         if (rule.ReplyEnforcement)
-                            _rtfReplyRules.Add(rule);
+                            rtfReplyRules.Add(rule);
                         if (rule.ForwardEnforcement)
-                            _rtfForwardRules.Add(rule);
+                            rtfForwardRules.Add(rule);
                     }
 
                     if (!rule.TextEnforcement)
                         continue;
 
                     if (rule.ReplyEnforcement)
-                        _txtReplyRules.Add(rule);
+                        txtReplyRules.Add(rule);
                     if (rule.ForwardEnforcement)
-                        _txtForwardRules.Add(rule);
+                        txtForwardRules.Add(rule);
                 }
+                _htmlReplyRules = htmlReplyRules;
+                _htmlForwardRules = htmlForwardRules;
+                _rtfReplyRules = rtfReplyRules;
+                _rtfForwardRules = rtfForwardRules;
+                _txtReplyRules = txtReplyRules;
+                _txtForwardRules = txtForwardRules;
                 IsDataLoaded = true;
             }
             catch (Exception ex)
