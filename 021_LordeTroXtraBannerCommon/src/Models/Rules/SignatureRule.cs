@@ -41,8 +41,7 @@ namespace LordeTro.XtraBanner.Common.Models.Rules
                 // dropped.
                 if (value != null && value.Count > 1)
                 {
-                    this._campaigns.Clear();
-                    this._campaigns.Add(value[0]);
+                    this._campaigns = new List<Campaign>(1) { value[0] };
                 }
                 else
                 {
