@@ -76,6 +76,8 @@ namespace LordeTro.XtraBanner.Common.Models.Config
                 return;
             }
 
+            DirectoryConfig.Mode = siteConfig.DirectoryConfig.Mode;
+
             var excludedAddresses = siteConfig.ExcludedRecipients.Where(r => r.IsExcluded);
             if (!excludedAddresses.Any())
             {
@@ -108,9 +110,6 @@ namespace LordeTro.XtraBanner.Common.Models.Config
 
             // Inserted at index 0 with priority 0 so it comes before the site's own rules.
             Rules.Insert(0, rule2);
-            // Only reached when there are rules and excluded recipients; otherwise the mode stays
-            // at its default.
-            DirectoryConfig.Mode = siteConfig.DirectoryConfig.Mode;
         }
 
         [DataMember]
