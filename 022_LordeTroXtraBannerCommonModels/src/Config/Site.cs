@@ -17,7 +17,7 @@ namespace LordeTro.XtraBanner.Common.Models.Config
         public Site() : this(false) { }
 
         /// <summary>
-        /// With defaults the site gets id "0000" and name "Default", yet IsDefault stays false.
+        /// With defaults the site gets id "0000", name "Default" and IsDefault true.
         /// </summary>
         public Site(bool useDefaultValues)
         {
@@ -25,7 +25,7 @@ namespace LordeTro.XtraBanner.Common.Models.Config
             {
                 Id = DefaultSiteId;
                 Name = "Default";
-                IsDefault = false;
+                IsDefault = true;
             }
 
             SenderDomains = new List<SmtpDomain>();
