@@ -51,6 +51,7 @@ namespace LordeTro.XtraBanner.Common.Models.Rules
                 else {
                     _campaigns = value;
                 }
+                base.Campaigns = _campaigns;
             }
         }
 
