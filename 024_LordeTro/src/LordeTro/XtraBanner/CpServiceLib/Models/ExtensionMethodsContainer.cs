@@ -60,7 +60,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 return;
             // Reassigning the parameter reorders a new list only; the caller's list keeps its
             // order but shares the Rule objects, whose Priority values change.
-            rules = rules.OrderByPriority();
+            rules = rules.Where(r => r.RuleType == wantedRule.RuleType).ToList().OrderByPriority();
             int index = rules.IndexOf(wantedRule);
             // A rule already first cannot move up further.
             if (index == 0)
@@ -82,13 +82,13 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             Rule wantedRule = rules.FirstOrDefault(r => r.RuleId == ruleId);
             if (wantedRule == null)
                 return;
-            rules = rules.OrderByPriority();
+            rules = rules.Where(r => r.RuleType == wantedRule.RuleType).ToList().OrderByPriority();
             int index = rules.IndexOf(wantedRule);
             // A rule already last cannot move down further.
             if (index == (rules.Count - 1))
                 return;
             rules.Remove(wantedRule);
-            // Swaps with the next rule regardless of its RuleType before renumbering.
+            // Swaps with the next rule of the same RuleType before renumbering.
             rules.Insert(index + 1, wantedRule);
             rules.ReAssignPriorities();
         }
