@@ -128,16 +128,16 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                             Directory.CreateDirectory(destinationPath);
                         }
 
-                        // File.Copy without overwrite throws if the destination already exists,
-                        // for example when an earlier import copied the files but the global XML
-                        // was never written. The exception escapes the constructor.
-                        File.Copy(legacyConfigFile, destinationLegacyConfigFile);
+                        // File.Copy overwrites the destination if it already exists, for example
+                        // when an earlier import copied the files but the global XML was never
+                        // written.
+                        File.Copy(legacyConfigFile, destinationLegacyConfigFile, true);
 
                         string oldStatFilePath = Path.Combine(_basePath, "Banners.Stats.sdf");
 
                         if (File.Exists(oldStatFilePath))
                         {
-                            File.Copy(oldStatFilePath, Path.Combine(destinationPath, "Banners.Stats.sdf"));
+                            File.Copy(oldStatFilePath, Path.Combine(destinationPath, "Banners.Stats.sdf"), true);
                         }
 
                         string oldImagesFolder = Path.Combine(_basePath, ImagesFolderName);
@@ -414,8 +414,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         /// <summary>
         /// Returns null if the file cannot be parsed or read, or if the root is not
         /// ConfigurationPointData. The constructor then falls back to a default configuration.
-        /// Exceptions from ToGlobalConfig other than XmlException and IOException are not caught
-        /// and reach the caller.
+        /// Exceptions from ToGlobalConfig other than XmlException, IOException and
+        /// InvalidOperationException are not caught and reach the caller.
         /// </summary>
         private GlobalConfig LoadLegacyConfigFile(string xmlFilePath)
         {
@@ -437,6 +437,10 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 globalConfig = result.ToGlobalConfig();
             }
             catch (System.Xml.XmlException)
+            {
+                return null;
+            }
+            catch (InvalidOperationException)
             {
                 return null;
             }
