@@ -309,14 +309,22 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.SqlStatsCountStore
                                 }
                             }
                         }
-                        // Set inside the migration block only, so an instance built for a site
-                        // that is already migrated leaves both this and _dbConnString unset.
+                        // Set here for the instance that migrates; an instance built for a site
+                        // that is already migrated sets both this and _dbConnString below.
                         _dbFactory = DbProviderFactories.GetFactory(providerName);
                         // The site is marked migrated even if creation or migration failed, so
                         // later instances skip migration and the retry. Only the instance that hit
                         // the error throws.
                         _migratedSiteIds.Add(siteId);                        
                     }
+                }
+            }
+            if (_dbFactory == null)
+            {
+                _dbFactory = DbProviderFactories.GetFactory(System.Configuration.ConfigurationManager.ConnectionStrings["SqlStatsContext"].ProviderName);
+                using (var context = new SqlStatsCountContext(_siteId))
+                {
+                    _dbConnString = context.Database.Connection.ConnectionString.Replace("{0}", _siteId);
                 }
             }
             if (cachedException != null)
