@@ -253,6 +253,10 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             {
                 return null;
             }
+            catch (InvalidOperationException)
+            {
+                return null;
+            }
             finally
             {
                 fs.Close();
@@ -303,10 +307,10 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 if (_configData.Rules.FirstOrDefault(r => r.RuleId == bannerRule.RuleId) != null)
                     throw new InvalidConstraintException(Resources.MESSAGE_DUPLICATE_GUID);
 
-                // Only these properties are copied; RuleId is not set here, so the stored rule
-                // gets whatever Rule's constructor assigns, not bannerRule.RuleId.
+                // Only these properties are copied, including bannerRule.RuleId.
                 Rule rule = new Rule
                 {
+                    RuleId = bannerRule.RuleId,
                     Name = bannerRule.Name,
                     StartDate = bannerRule.StartDate,
                     EndDate = bannerRule.EndDate,
@@ -544,6 +548,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         /// <param name="securityConfig">Security Config object containing the new configuration</param>
         public void SetConfiguration(SiteConfig siteConfig, SiteSecurityConfiguration securityConfig)
         {
+            lock (_syncRoot)
+            {
             // A null argument leaves its section unchanged; the file is saved either way.
             if (siteConfig != null)
             {
@@ -557,10 +563,13 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 _configData.Security = securityConfig;
 
             SaveConfigurationDataToFile(_configData);
+            }
         }
 
         public void AddOrUpdateExcludedRecipient(ExcludedAddress address)
         {
+            lock (_syncRoot)
+            {
             // Addresses are matched case-insensitively and new ones stored lowercased, so case
             // variants collapse into one entry.
             ExcludedAddress existingAddress = _configData.ExcludedRecipients.FirstOrDefault(r => string.Equals(r.EmailAddress, address.EmailAddress, StringComparison.OrdinalIgnoreCase));
@@ -581,6 +590,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 // History is appended, not replaced; a null History on either side throws.
                 existingAddress.History.AddRange(address.History);
                 SaveConfigurationDataToFile(_configData);
+            }
             }
         }
         #endregion
