@@ -316,6 +316,12 @@ namespace App
                 }
                 else
                 {
+                    if (this.campaignType == Common.CampaignType.Override && this.banners.Any(pb => pb.Tag is Models.Campaigns.BaseBanner))
+                    {
+                        MessageBox.Show(this, Properties.Resources.SingleBannerMessage, Properties.Resources.MessageCaption, (MessageBoxButtons)EmbeddedBinaryReader.ReadInt32(10024), (MessageBoxIcon)EmbeddedBinaryReader.ReadInt32(10028), (MessageBoxDefaultButton)EmbeddedBinaryReader.ReadInt32(10032));
+                        return;
+                    }
+
                     var pictureBox = this.cmsc.SourceControl as PictureBox;
                     // Only one of the eight position boxes may create a banner. The position comes
                     // from the box name, not from the menu.
