@@ -560,7 +560,7 @@ namespace App
 
                     lvi.SubItems.Add(Resources.ResolvedStatus);
 
-                    if (BannerTransportHelper.ContainsDuplicateItem(this.RecipientsListView, lvi))
+                    if (!BannerTransportHelper.ContainsDuplicateItem(this.RecipientsListView, lvi))
                     {
                         this.RecipientsListView.Items.Add(lvi);
                     }
