@@ -97,7 +97,7 @@ namespace App
                 // Pressing F1 or the title bar help button raises HelpRequested.
                 HelpRequested += HandleHelpRequested;
 
-                CurrentRule = newRule ? rule : new Rule();
+                CurrentRule = newRule && rule != null ? rule : new Rule();
                 CurrentRule.RuleType = ruleType;
 
                 ApplyRuleType(ruleType, newRule);
