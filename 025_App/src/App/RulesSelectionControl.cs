@@ -247,6 +247,8 @@ namespace App
                                 else
                                 {
                                     folder = Path.Combine(Path.GetTempPath(), Strings.RuleActions_1);
+                                    if (!Directory.Exists(folder))
+                                        Directory.CreateDirectory(folder);
                                 }
                                 path = folder;
                             }
