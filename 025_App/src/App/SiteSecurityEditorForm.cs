@@ -51,6 +51,8 @@ namespace App
                 cmdDeleteMembers.Enabled = false;
                 cmdOk.Enabled = false;
                 cmdDefaults.Enabled = false;
+                dgvGroups.ReadOnly = true;
+                clbPermissions.Enabled = false;
             }
         }
         #endregion
