@@ -107,6 +107,12 @@ namespace LordeTro.XtraBanner.MMC.MMC
 					this.campaignInfoForm.CampaignList.Items.Add(listViewItem);
 				}
 			}
+			catch (CommunicationException comEx)
+			{
+				Logger.Instance.WriteException(comEx, MMCResource.msgManagementCenterSiteNotAccessible, EventSeverity.Error);
+
+				ShowMessageForm(comEx.Message, MessageBoxIcon.Warning);
+			}
 			catch (Exception ex)
 			{
 				Logger.Instance.WriteException(ex, MMCResource.msgManagementCenterSiteNotAccessible);
