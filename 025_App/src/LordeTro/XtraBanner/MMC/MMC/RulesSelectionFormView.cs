@@ -69,8 +69,8 @@ namespace LordeTro.XtraBanner.MMC.MMC
             try
             {
                 // The update handler is passed here before the locked rebuild and passed again
-                // after it. If the rebuild throws, the second call is skipped, because the catch
-                // blocks sit outside both calls.
+                // in the finally block after it, so the second call also runs when the rebuild
+                // returns early or throws.
                 Quince.Invoke(new ConfigurationPointProxy.UpdateEventHandler(OnConfigurationUpdated));
                 lock (syncRoot)
                 {
@@ -235,7 +235,6 @@ namespace LordeTro.XtraBanner.MMC.MMC
                     UpdateRuleStatistics();
                     rulesControl.HandleRulesChanged(this, null);
                 }
-                SelfInstanceHolder125.Invoke(new ConfigurationPointProxy.UpdateEventHandler(OnConfigurationUpdated));
             }
             catch (FaultException fex)
             {
@@ -252,6 +251,10 @@ namespace LordeTro.XtraBanner.MMC.MMC
             catch (Exception ex)
             {
                 Holder105.Call(LoggerFactory.Invoke(), ex, EmbeddedStringReader.ReadInternedString(15849));
+            }
+            finally
+            {
+                SelfInstanceHolder125.Invoke(new ConfigurationPointProxy.UpdateEventHandler(OnConfigurationUpdated));
             }
         }
         /// <summary>
