@@ -185,10 +185,15 @@ namespace LordeTro.XtraBanner.MMC.Models
                 // The address is read from the old client after Abort. Endpoint data stays
                 // readable after abort.
                 var address = _pipeProxy.Endpoint.Address;
-                // No credentials are copied across, so the new channel connects as the console's
-                // logged-on Windows identity even if alternate credentials were used at first
-                // open.
+                var credential = _pipeProxy.ClientCredentials != null ? _pipeProxy.ClientCredentials.Windows.ClientCredential : null;
+                // Alternate credentials given at first open are copied across, so the new channel
+                // connects as the same account.
                 _pipeProxy = new TransportRulesServiceClient(context, bindings, address);
+
+                if (_pipeProxy.ClientCredentials != null && credential != null && !String.IsNullOrEmpty(credential.UserName))
+                {
+                    _pipeProxy.ClientCredentials.Windows.ClientCredential = credential;
+                }
 
                 _pipeProxy.Subscribe(new ClientInfo
                 {
@@ -230,7 +235,7 @@ namespace LordeTro.XtraBanner.MMC.Models
                 return false;
             }
 
-            if (ClientProxy._pipeProxy.State == CommunicationState.Faulted)
+            if (ClientProxy._pipeProxy != null && ClientProxy._pipeProxy.State == CommunicationState.Faulted)
             {
                 ClientProxy.ReopenTransportRulesService();
             }
@@ -500,20 +505,28 @@ namespace LordeTro.XtraBanner.MMC.Models
                 {
                     // FileMode.Create truncates any partial file, and FileShare.None keeps readers
                     // out until it is complete.
-                    using (var writeStream = new FileStream(localFilePath, FileMode.Create, FileAccess.Write, FileShare.None))
+                    try
                     {
-                        // Copies in chunks of at most 65000 bytes so the whole file never sits in
-                        // memory. Read returning 0 marks the end of the stream.
-                        var buffy = new byte[65000];
-                        int n;
-
-                        while ((n = stream.Read(buffy, 0, 65000)) > 0)
+                        using (var writeStream = new FileStream(localFilePath, FileMode.Create, FileAccess.Write, FileShare.None))
                         {
-                            writeStream.Write(buffy, 0, n);
-                        }
+                            // Copies in chunks of at most 65000 bytes so the whole file never sits in
+                            // memory. Read returning 0 marks the end of the stream.
+                            var buffy = new byte[65000];
+                            int n;
 
-                        writeStream.Close();
-                        stream.Close();
+                            while ((n = stream.Read(buffy, 0, 65000)) > 0)
+                            {
+                                writeStream.Write(buffy, 0, n);
+                            }
+
+                            writeStream.Close();
+                            stream.Close();
+                        }
+                    }
+                    catch
+                    {
+                        File.Delete(localFilePath);
+                        throw;
                     }
                 }
                 else
@@ -1336,6 +1349,7 @@ namespace LordeTro.XtraBanner.MMC.Models
             catch (FaultException<LordeTroFaultException> ex)
             {
                 Logger.Instance.WriteException(ex, "ForceDataSourceAndEmailSignaturesUpdate LordeTroFaultException", EventSeverity.Warning);
+                _isConnected = _pipeProxy.State == CommunicationState.Opened;
                 throw;
             }
             catch (FaultException ex)
