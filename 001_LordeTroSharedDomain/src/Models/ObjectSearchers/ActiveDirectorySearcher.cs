@@ -392,6 +392,10 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                         // entries, not within one.
                         if (!_isSearching) break;
 
+                        // Objects whose canonical name is in Exclude are skipped and not counted.
+                        if (Exclude != null && searchResult.Properties.Contains("canonicalName") && Exclude.Contains(searchResult.Properties["canonicalName"][0].ToString()))
+                            continue;
+
                         resultCount++;
                         // The counter is raised before the ID is chosen, so entries skipped for
                         // having no address still count toward the limit.
@@ -438,6 +442,8 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                                 }
                                 break;
                             case UniqueIdFormat.DomainBackSlashLoginName:
+                                if (!searchResult.Properties.Contains("sAMAccountName"))
+                                    continue;
                                 var loginName = searchResult.Properties["sAMAccountName"][0].ToString();
                                 // The domain-qualified name is preferred; the bare login name is
                                 // used when none can be built.
