@@ -48,7 +48,7 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
         public const string LDAP_FILTER_MEMBERS = "(&(objectClass=*)(memberOf={0}))";
         public static readonly Dictionary<RecipientType, string> FilterByType = new Dictionary<RecipientType, string>
         {
-            { RecipientType.UserMailbox, "(|((msExchRecipientDisplayType=1073741824)(msExchRecipientDisplayType=7)(msExchRecipientDisplayType=8)))" },
+            { RecipientType.UserMailbox, "(|(msExchRecipientDisplayType=1073741824)(msExchRecipientDisplayType=7)(msExchRecipientDisplayType=8))" },
             { RecipientType.MailUser, "(&(objectClass=user)(msExchRecipientDisplayType=6))" },
             { RecipientType.MailContact, "(&(objectClass=contact)(msExchRecipientDisplayType=6))" },
             { RecipientType.MailUniversalDistributionGroup, "(msExchRecipientDisplayType=1)" },
@@ -106,7 +106,7 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                 }
 
                 // With an empty type list the plain users-and-groups filter is used instead.
-                ldapFilter = LDAP_FILTER_BY_TYPES.Replace("FILTER", ldapFilter);
+                ldapFilter = LDAP_FILTER_BY_TYPES.Replace("(FILTER)", ldapFilter);
             }
             else
             {
@@ -148,9 +148,10 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
 
         public void AddLdapFilter(string ldapFilter)
         {
-            // Wraps the current filter in an AND, so each call narrows the search further; the {0}
-            // placeholder stays inside for the name.
-            _ldapFilter = string.Format("(&({0})({1}))", ldapFilter, _ldapFilter);
+            // Wraps the current filter in an AND with the new one (both whole filters in
+            // parentheses), so each call narrows the search further; the {0} placeholder stays
+            // inside for the name.
+            _ldapFilter = string.Format("(&{0}{1})", ldapFilter, _ldapFilter);
         }
 
         /// <summary>
@@ -192,17 +193,18 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
 
                 //Before .NET 4.5, Rename-Object via PowerShell didn't work on renaming for NEW domain referal (ldap:// wins)
                 var scopeToUse = string.Empty;
+                var scopeName = Scope;
                 if (Scope != null && Scope.StartsWith(LDAP_PREFIX))
                     scopeToUse = Scope;
                 else
                 {
                     // An empty or entire-directory scope is replaced by the current forest name
-                    // and searched via the global catalog; Scope itself is overwritten, so later
-                    // searches reuse that forest name.
+                    // and searched via the global catalog, for this call only; Scope keeps its
+                    // value.
                     if (Scope == Resources.ENTIRE_DIRECTORY || string.IsNullOrEmpty(Scope))
                     {
                         //Search the entire forest we are comnnected to
-                        Scope = Forest.GetCurrentForest().Name;
+                        scopeName = Forest.GetCurrentForest().Name;
 
                         scopeToUse = GC_PREFIX;
                     }
@@ -211,7 +213,7 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                         scopeToUse = LDAP_PREFIX;
                     }
 
-                    foreach (var dnPart in Scope.Split('.'))
+                    foreach (var dnPart in scopeName.Split('.'))
                     {
                         scopeToUse = scopeToUse + @"DC=" + dnPart + ",";
                     }
@@ -238,8 +240,8 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                 }
 
                 if (string.IsNullOrEmpty(Scope)) Scope = string.Empty;
-                // Scope is never empty by this point, so the entry built above is always used.
-                using (var directorySearcher = string.IsNullOrEmpty(Scope) ? new DirectorySearcher() : new DirectorySearcher(directoryEntry))
+                // The scope name is never empty by this point, so the entry built above is always used.
+                using (var directorySearcher = string.IsNullOrEmpty(scopeName) ? new DirectorySearcher() : new DirectorySearcher(directoryEntry))
                 {
                     // The user text is escaped and wrapped in wildcards for a substring match on
                     // name; empty text matches everything.
@@ -274,6 +276,9 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                         {
                             break;
                         }
+                        // Objects whose canonical name is in Exclude are skipped and not counted.
+                        if (Exclude != null && adresult.Properties.Contains("canonicalName") && Exclude.Contains(adresult.Properties["canonicalName"][0].ToString()))
+                            continue;
                         count++;
                         // Counting here enforces MaxResults even if the server returns more than
                         // SizeLimit.
@@ -290,6 +295,7 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                         switch (_uniqueIdFormat)
                         {
                             case UniqueIdFormat.LoginName:
+                                if (!adresult.Properties.Contains("sAMAccountName")) continue;
                                 result.Id = adresult.Properties["sAMAccountName"][0].ToString();
                                 break;
                             case UniqueIdFormat.ObjectGuid:
@@ -329,6 +335,7 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                                 break;
                             case UniqueIdFormat.DomainBackSlashLoginName:
                                 {
+                                    if (!adresult.Properties.Contains("sAMAccountName")) continue;
                                     var loginName = adresult.Properties["sAMAccountName"][0].ToString();
                                     var domainLoginName = AdFunctions.GetUserSamAccountName(loginName,
                                         (byte[]) adresult.Properties["objectSid"][0]);
