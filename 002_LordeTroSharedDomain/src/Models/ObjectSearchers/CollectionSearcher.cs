@@ -74,7 +74,11 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                                 if (!searchResult.AdditionalDisplayInfo.StartsWith(Scope + "/"))
                                     continue;
 
-                        // Only results that pass the scope check count toward MaxResults.
+                        // Results whose canonical name is in Exclude are skipped.
+                        if (Exclude != null && Exclude.Contains(searchResult.AdditionalDisplayInfo))
+                            continue;
+
+                        // Only results that pass the scope and Exclude checks count toward MaxResults.
                         count++;
                         if (count > MaxResults)
                         {
