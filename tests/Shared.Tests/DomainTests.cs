@@ -114,6 +114,20 @@ namespace Shared.Tests
         }
 
         [Fact]
+        public void ConnectMsolService_AnotherUser_SignsInWithOwnCredential()
+        {
+            var executor = PowerShellExecutor.GetInstance("test-" + Guid.NewGuid());
+            executor.ConnectMsolService("admin@vx.onmicrosoft.com", "Secret1", null, false);
+            Assert.True(executor.IsMsonlineConnected);
+
+            // A second user with a mistyped password is refused, also when tried again, and then signs in.
+            Assert.Throws<RuntimeException>(() => executor.ConnectMsolService("helpdesk@vx.onmicrosoft.com", "", null, false));
+            Assert.Throws<RuntimeException>(() => executor.ConnectMsolService("helpdesk@vx.onmicrosoft.com", "", null, false));
+            executor.ConnectMsolService("helpdesk@vx.onmicrosoft.com", "Secret2", null, false);
+            Assert.True(executor.IsMsonlineConnected);
+        }
+
+        [Fact]
         public void RunCommand_Script_AssignsVariablesAndRunsPipeline()
         {
             var executor = ConnectedExecutor();
