@@ -301,13 +301,15 @@ namespace LordeTro.Shared.Domain.PowerShell
                 cmdlet.CmdletParameters["Credential"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
 
                 RunCmdletCommand(cmdlet, false);
-                // The Exchange flag is added even if the cmdlet wrote errors, because Errors is
-                // not checked on this path.
+                // The Exchange flag is added only when the cmdlet wrote no errors.
+                if (Errors != null && Errors.Count > 0)
+                    throw new ApplicationException(Errors[0].ToString());
                 _connectionTypes |= ConnectionTypes.Exchange;
             }
             catch (Exception e)
             {
                 Logger.Instance.WriteException(e, "ConnectExchangeOnPremise", EventSeverity.Warning);
+                throw;
             }
         }
 
@@ -393,9 +395,10 @@ namespace LordeTro.Shared.Domain.PowerShell
             }
             catch (Exception e)
             {
-                // Other exceptions are logged and swallowed, so the caller sees a normal return
-                // with no connection flag set.
+                // Other exceptions are logged and passed on too, so the caller knows the connect
+                // failed.
                 Logger.Instance.WriteException(e, "ConnectExchangeOnPremise", EventSeverity.Error);
+                throw;
             }
         }
 
@@ -488,14 +491,18 @@ namespace LordeTro.Shared.Domain.PowerShell
                 // A different user or a dropped connection forces a new connect. The static
                 // last-user field is shared by every executor instance.
                 Logger.Instance.WriteToLogFile("Connect Msol Service " + _psCredential.UserName);
-                // The last user is recorded before the cmdlet runs, so a failed connect still
-                // blocks a retry with the same user unless the flag is clear.
-                _lastConnectedMsolUser = _psCredential.UserName;
 
                 CmdletCommand cmdlet = new CmdletCommand(string.Empty, "ConnectMsolService", "ConnectMsolService", ExchangeVersions.ExchangeServer2010Sp1);
                 cmdlet.CmdletParameters["Credential"].CmdletParameterValue = _psCredential;
 
                 RunCmdletCommand(cmdlet, checkConnection);
+                if (Errors != null && Errors.Count > 0)
+                {
+                    _connectionTypes &= ~ConnectionTypes.MsOnline;
+                    throw new ApplicationException(Errors[0].ToString());
+                }
+                // The last user is recorded only once connected, so a refused user is tried again.
+                _lastConnectedMsolUser = _psCredential.UserName;
                 _connectionTypes |= ConnectionTypes.MsOnline;
             }
         }
