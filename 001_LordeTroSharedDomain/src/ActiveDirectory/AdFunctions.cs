@@ -406,18 +406,18 @@ namespace LordeTro.Shared.Domain.ActiveDirectory
             {
                 // Partitions under the configuration naming context hold one crossRef per
                 // partition, which carries the domain names.
-                var rootDse = new DirectoryEntry("LDAP://RootDSE");
-                var ds = new DirectorySearcher(
-                    new DirectoryEntry("LDAP://cn=Partitions," + rootDse.Properties["configurationNamingContext"].Value))
+                using (var rootDse = new DirectoryEntry("LDAP://RootDSE"))
+                using (var partitions = new DirectoryEntry("LDAP://cn=Partitions," + rootDse.Properties["configurationNamingContext"].Value))
+                using (var ds = new DirectorySearcher(partitions)
                 {
                     Filter = "(&(objectCategory=crossRef))",
-                    SearchScope = SearchScope.Subtree
-                };
-                ds.PropertiesToLoad.Add("nETBIOSName");
-                ds.PropertiesToLoad.Add("dnsRoot");
+                    SearchScope = SearchScope.Subtree,
+                    PropertiesToLoad = { "nETBIOSName", "dnsRoot" }
+                })
                 // Each crossRef may add up to two entries, its NetBIOS name and then its DNS root;
                 // entries lacking either are skipped for that name.
-                foreach (SearchResult resEnt in ds.FindAll())
+                using (var results = ds.FindAll())
+                foreach (SearchResult resEnt in results)
                 {
                     if (resEnt.Properties["nETBIOSName"].Count > 0)
                     {
