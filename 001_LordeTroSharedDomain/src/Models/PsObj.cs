@@ -83,17 +83,26 @@ namespace LordeTro.Shared.Domain.Models
                     // convert array to byte array and convert that to base64 string
                     var memberAsArray = member.Value as Array;
 
-                    // Every element is cast to Byte; an array of any other element type throws
-                    // InvalidCastException here.
+                    // Only an array of bytes is stored as Base64; an array of any other element
+                    // type is joined with '|' like an ArrayList.
                     var bytesArray = new Byte[memberAsArray.Length];
                     var iter = 0;
+                    var allBytes = true;
                     foreach (var val in memberAsArray) {
+                        if (!(val is Byte)) { allBytes = false; break; }
                         var bval = (Byte)val;
                         bytesArray[iter++] = bval;
                     }
 
                     // For example the bytes {1, 2, 3} are stored as "AQID".
-                    this[member.Name] = Convert.ToBase64String(bytesArray);
+                    if (allBytes)
+                        this[member.Name] = Convert.ToBase64String(bytesArray);
+                    else {
+                        var list = String.Empty;
+                        foreach (var obj in memberAsArray)
+                            list += obj + "|";
+                        this[member.Name] = list.TrimEnd(new[] {'|'});
+                    }
                 } else
                     this[member.Name] = member.Value.ToString();
             }
