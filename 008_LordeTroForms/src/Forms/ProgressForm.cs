@@ -50,6 +50,7 @@ namespace LordeTro.Forms.Forms
                 if (toShow)
                 {
                     lblActivity.Text = activity;
+                    lblStatus.Text = status;
                     // The status label and the progress bar take turns: exactly one is visible.
                     lblStatus.Visible = showProgress == false;
                     // Percent must stay within the bar's Minimum..Maximum (0..100 by default), or
