@@ -75,6 +75,33 @@ namespace Shared.Tests
         }
 
         [Fact]
+        public void FormsUserInteraction_ShowProgress_ShowsTheWholeStatusAndTheBarInTheDialog()
+        {
+            Ui.Run(() =>
+            {
+                var ui = new FormsUserInteraction("Exchange Tasks");
+                try
+                {
+                    ui.ShowProgress("Connecting", "Reading mailboxes of the Sales group", "", false, 0);
+                    var form = Application.OpenForms.OfType<ProgressForm>().Single();
+                    var status = Ui.Find<Label>(form, "lblStatus");
+                    Assert.Equal("Reading mailboxes of the Sales group", status.Text);
+                    Assert.True(status.Width >= status.PreferredWidth);
+                    Assert.True(status.Parent.ClientRectangle.Contains(status.Bounds));
+
+                    ui.ShowProgress("Connecting", "", "", true, 40);
+                    var bar = Ui.Find<ProgressBar>(form, "progressBar1");
+                    Assert.True(bar.Visible);
+                    Assert.True(bar.Parent.ClientRectangle.Contains(bar.Bounds));
+                }
+                finally
+                {
+                    ui.ShowProgress("", "", "", false, 0, 0, false);
+                }
+            });
+        }
+
+        [Fact]
         public void SortableBindingList_SortsByAnyPropertyBothWays_WithNullsFirstWhenAscending()
         {
             var list = new SortableBindingList<IObjectSearchResult>
