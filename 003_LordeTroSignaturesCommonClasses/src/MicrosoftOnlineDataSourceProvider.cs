@@ -541,10 +541,8 @@ namespace LordeTro.Signatures.Common.Classes
                         dataSourceUserAttributes.Add(baseObj.Key, baseObj.Value);
                     }
 
-                    // The duplicate check uses the key as returned, but the key is stored
-                    // lowercased, so two users whose keys differ only by case make Add throw; e.g.
-                    // "Ann@x" stored as "ann@x", then "ann@x" arrives.
-                    if (!returnData.ContainsKey(user.Properties[primaryKeyName].Value.ToString()))
+                    // The key is stored lowercased, so the duplicate check looks it up lowercased too.
+                    if (!returnData.ContainsKey(user.Properties[primaryKeyName].Value.ToString().ToLower()))
                     {
                         if (containsMissingMandatoryFields)
                         {
