@@ -646,13 +646,14 @@ namespace LordeTro.Signatures.Common.Classes
                 var attributesValueStrBuilder = new StringBuilder();
                 foreach (KeyValuePair<string, PlaceHolderDictionaryValue> kvp in userAttributes)
                 {
-                    // Same joining and trimming as above, applied to the default values.
+                    // Same joining as above, applied to the default values; only the last comma is
+                    // cut, so an empty first or last value keeps its place.
                     attributesValueStrBuilder.Append(string.Format("{0},", kvp.Value.PlaceHolderDefaultValue));
                 }
 
                 attributesValueString = attributesValueStrBuilder.ToString();
                 
-                return attributesValueString.Trim(new char[] { ',' });
+                return attributesValueString.Substring(0, attributesValueString.Length - 1);
             }
             catch (Exception ex)
             {
