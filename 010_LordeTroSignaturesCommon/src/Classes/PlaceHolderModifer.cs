@@ -266,7 +266,7 @@ namespace LordeTro.Signatures.Common.Classes
                         // happens at most once per rendered field.
                         if (!string.IsNullOrEmpty(phValueWithSeparator) && !string.IsNullOrEmpty(phSeparator))
                         {
-                            modifiedSignatureBody = modifiedSignatureBody.Replace(phValueWithSeparator, phValueWithSeparator.Replace(phSeparator, string.Empty));
+                            modifiedSignatureBody = modifiedSignatureBody.Replace(phValueWithSeparator, phValueWithSeparator.Substring(0, phValueWithSeparator.Length - phSeparator.Length));
                             phSeparator = string.Empty;
                             phValueWithSeparator = string.Empty;
                         }
