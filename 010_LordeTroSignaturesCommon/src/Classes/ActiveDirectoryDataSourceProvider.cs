@@ -280,22 +280,27 @@ namespace LordeTro.Signatures.Common.Classes
                 // The identity types are tried in a fixed order and the first match wins. An
                 // identifier that is a sAMAccountName for one user and a name for another resolves
                 // to the sAMAccountName holder.
-                var userPrincipal = UserPrincipal.FindByIdentity(domain, IdentityType.SamAccountName, userIdentifier) ?? UserPrincipal.FindByIdentity(domain, IdentityType.UserPrincipalName, userIdentifier) ?? UserPrincipal.FindByIdentity(domain, IdentityType.Name, userIdentifier) ??  UserPrincipal.FindByIdentity(domain, IdentityType.DistinguishedName, userIdentifier) ?? UserPrincipal.FindByIdentity(domain, IdentityType.Guid, userIdentifier) ?? UserPrincipal.FindByIdentity(domain, IdentityType.Sid, userIdentifier);
+                Guid parsedGuid;
+                var userPrincipal = UserPrincipal.FindByIdentity(domain, IdentityType.SamAccountName, userIdentifier) ?? UserPrincipal.FindByIdentity(domain, IdentityType.UserPrincipalName, userIdentifier) ?? UserPrincipal.FindByIdentity(domain, IdentityType.Name, userIdentifier) ??  UserPrincipal.FindByIdentity(domain, IdentityType.DistinguishedName, userIdentifier) ?? (Guid.TryParse(userIdentifier, out parsedGuid) ? UserPrincipal.FindByIdentity(domain, IdentityType.Guid, userIdentifier) : null) ?? (IsSidString(userIdentifier) ? UserPrincipal.FindByIdentity(domain, IdentityType.Sid, userIdentifier) : null);
 
                 if (userPrincipal == null) { return false; }
 
                 // GetAuthorizationGroups expands nested and security groups, so membership through
                 // another group also counts. Every comparison is ordinal and case-sensitive.
-                foreach (var item in userPrincipal.GetAuthorizationGroups())
+                using (userPrincipal)
+                using (var groups = userPrincipal.GetAuthorizationGroups())
                 {
-                    if (string.CompareOrdinal(item.Name, groupIdentifier) == 0 ||
-                        string.CompareOrdinal(item.DisplayName, groupIdentifier) == 0 ||
-                        string.CompareOrdinal(item.DistinguishedName, groupIdentifier) == 0 ||
-                        string.CompareOrdinal(item.SamAccountName, groupIdentifier) == 0 ||
-                        string.CompareOrdinal(item.Sid.ToString(), groupIdentifier) == 0 ||
-                        string.CompareOrdinal(item.UserPrincipalName, groupIdentifier) == 0)
+                    foreach (var item in groups)
                     {
-                        return true;
+                        if (string.CompareOrdinal(item.Name, groupIdentifier) == 0 ||
+                            string.CompareOrdinal(item.DisplayName, groupIdentifier) == 0 ||
+                            string.CompareOrdinal(item.DistinguishedName, groupIdentifier) == 0 ||
+                            string.CompareOrdinal(item.SamAccountName, groupIdentifier) == 0 ||
+                            string.CompareOrdinal(item.Sid.ToString(), groupIdentifier) == 0 ||
+                            string.CompareOrdinal(item.UserPrincipalName, groupIdentifier) == 0)
+                        {
+                            return true;
+                        }
                     }
                 }
                 return false;
@@ -533,6 +538,22 @@ namespace LordeTro.Signatures.Common.Classes
                 }
             }
             return builder.ToString();
+        }
+
+        /// <summary>
+        /// Determines whether the value is a security identifier in SDDL form.
+        /// </summary>
+        private static bool IsSidString(string value)
+        {
+            try
+            {
+                new System.Security.Principal.SecurityIdentifier(value);
+                return true;
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
         }
 
         private SearchResultEntryCollection GetDsResult(string userIdentifier, string[] attributesToLoad, string queryToRun = "")
