@@ -110,6 +110,13 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void DirectoryProvider_IsMemberOf_UnknownUserIsNoMember()
+        {
+            // No account has this name, so the lookup goes on to the GUID and SID forms.
+            Assert.False(Connect().IsMemberOf("nobody", "Sales"));
+        }
+
+        [Fact]
         public void DirectoryProvider_GetAllUsers_KeysByPrimaryAndSkipsIncompleteUsers()
         {
             // Administrator has no mail (no key) and Bob no title (a mandatory field).
