@@ -208,6 +208,34 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void DatabaseProvider_GetAllUsers_ReadsNumericColumns()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "Users" + Guid.NewGuid().ToString("N") + ".sqlite");
+            using (var connection = DbProviderFactories.GetFactory("Mono.Data.Sqlite").CreateConnection())
+            {
+                connection.ConnectionString = "Data Source=" + file;
+                connection.Open();
+                Execute(connection, "create table Users (UserName text, Mail text, Extension integer)");
+                Execute(connection, "insert into Users values (@p0, @p1, @p2)", "ann", "ann@lordetro.local", 2041);
+            }
+
+            using (var sqlServer = new SqlServerStandIn(file))
+            {
+                var provider = new DatabaseDataSourceProvider(sqlServer.ConnectionString, "select * from Users where UserName = '{0}'", null, null, null,
+                    "select * from Users where UserName = '{0}'",
+                    new DataSourceUserAttributes
+                    {
+                        { "Email", Placeholders.Attribute(1, "Mail", primary: true) },
+                        { "Extension", Placeholders.Attribute(2, "Extension") }
+                    });
+                provider.Connect("reader", "");
+
+                Assert.Equal("2041", provider.GetAllUsers()["ann@lordetro.local"]["Extension"].PlaceHolderDefaultValue);
+                provider.Disconnect();
+            }
+        }
+
+        [Fact]
         public void ConfigurationDatabaseAndMicrosoftOnline_DefaultDictionariesNameWhatTheirProvidersRead()
         {
             // The service's settings, as it hands them to the configuration page and builds its providers from them.
