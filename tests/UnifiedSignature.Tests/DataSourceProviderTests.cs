@@ -236,6 +236,27 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void MicrosoftOnlineProvider_SecondProviderUsesTheConnectedSession()
+        {
+            var attributes = new DataSourceUserAttributes { { "Name", Placeholders.Attribute(1, "DisplayName", primary: true) } };
+            var first = new MicrosoftOnlineDataSourceProvider(false, attributes);
+            first.Connect("admin@contoso.com", "P@ssw0rd");
+            try
+            {
+                // As the service does, a new provider for the next request, on the same shared session.
+                var second = new MicrosoftOnlineDataSourceProvider(false, attributes);
+                second.Connect("admin@contoso.com", "P@ssw0rd");
+
+                Assert.True(second.ProviderConnected);
+                Assert.Equal("John Smith", second.GetUserProperty("jsmith", "DisplayName"));
+            }
+            finally
+            {
+                first.Disconnect();
+            }
+        }
+
+        [Fact]
         public void ConfigurationDatabaseAndMicrosoftOnline_DefaultDictionariesNameWhatTheirProvidersRead()
         {
             // The service's settings, as it hands them to the configuration page and builds its providers from them.
