@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Xml.Serialization;
 using LordeTro.Signatures.Common.Classes;
 using LordeTro.Signatures.Common.Models;
 using LordeTro.UnifiedSignature.Common.Models.Configuration;
@@ -102,6 +103,26 @@ namespace UnifiedSignature.Tests
             Assert.True(configuration.ActiveDirectoryDefaultDictionary["Email"].PlaceHolderIsPrimary);
             Assert.False(configuration.ActiveDirectoryDefaultDictionary["Title"].PlaceHolderIsPrimary);
             Assert.Throws<ApplicationException>(() => configuration.SetPrimaryKey("Mobile"));
+        }
+
+        [Fact]
+        public void ServiceConfiguration_DictionaryKeepsCommaSeparatorThroughSettingsXml()
+        {
+            // The service keeps its dictionaries in its settings as this XML.
+            var dictionary = new DataSourceUserAttributes
+            {
+                { "Name", Laid(1, "displayName", TextDirection.NoDirection, "", TextDirection.NoDirection, ", ", TextDirection.NoDirection) },
+                { "Title", Laid(2, "title", TextDirection.Rtl, "", TextDirection.NoDirection, "", TextDirection.NoDirection) }
+            };
+            var serializer = new XmlSerializer(typeof(DataSourceUserAttributes));
+            var xml = new StringWriter();
+            serializer.Serialize(xml, dictionary);
+
+            var read = (DataSourceUserAttributes)serializer.Deserialize(new StringReader(xml.ToString()));
+
+            Assert.Equal(", ", read["Name"].PlaceHolderSeparator);
+            Assert.Equal("displayName", read["Name"].PlaceHolderValue);
+            Assert.Equal(TextDirection.Rtl, read["Title"].PlaceHolderValueTextDirection);
         }
     }
 }
