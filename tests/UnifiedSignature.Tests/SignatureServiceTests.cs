@@ -374,6 +374,20 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void UpdateEmailSignature_FailingAfterTheDelete_KeepsTheStoredSignature()
+        {
+            var other = _fixture.StoreSignature("HoldsTheFile", Html);
+            var signature = _fixture.StoreSignature("KeptOnFailure", Html);
+            // A file record that the other signature holds: the new record can't be saved.
+            signature.EMailSignatureFiles.Add(other.EMailSignatureFiles.Single());
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Failure, Portal.UpdateEmailSignature(PortalId, signature).UnifiedSignatureServiceOperationResponseOperationStatus);
+
+            var stored = Portal.GetEmailSignature(PortalId, signature.EMailSignatureItemId);
+            Assert.NotNull(stored);
+            Assert.Equal("KeptOnFailure.htm", stored.EMailSignatureFiles.Single().EMailSignatureFileName);
+        }
+
+        [Fact]
         public void EditDesignedSignatureAddImage_NormalizeFileNamesRunsThroughTheFilesTheServiceReturns()
         {
             // A designed signature (its .htm at the root of its folder) as the portal's edit page
