@@ -388,6 +388,22 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void UpdateEmailSignature_NotifiesEveryConnectedClient()
+        {
+            var first = new ServiceConnection(_fixture.ServicePort, "AddIn " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn);
+            var second = new ServiceConnection(_fixture.ServicePort, "AddIn " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn);
+
+            var signature = _fixture.StoreSignature("Broadcast", Html);
+
+            foreach (var client in new[] { first, second })
+            {
+                var notification = client.Callback.Next();
+                Assert.Equal(UnifiedSignatureServiceNotificationType.EmailSignatureConfigurationChanged, notification.Item1);
+                Assert.Equal(signature.EMailSignatureItemId, notification.Item2.EMailSignatureItemId);
+            }
+        }
+
+        [Fact]
         public void EditDesignedSignatureAddImage_NormalizeFileNamesRunsThroughTheFilesTheServiceReturns()
         {
             // A designed signature (its .htm at the root of its folder) as the portal's edit page
