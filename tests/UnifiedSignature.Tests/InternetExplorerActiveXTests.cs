@@ -121,6 +121,14 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void ConfigureSignature_CustomDictionaryValueWithAColonIsKeptWhole()
+        {
+            RunPage("", _fixture.Standard.EMailSignatureItemId.ToString(), "displayName:Eve Example,title:Buyer: Europe,mail:eve@example.com");
+
+            Assert.Contains("<b>Eve Example</b><br>Buyer: Europe<br>eve@example.com", File.ReadAllText(Directory.GetFiles(_fixture.SignaturesFolder, "Standard*.htm").Single()));
+        }
+
+        [Fact]
         public void ConfigureSignature_UnknownSignatureIsReportedToThePage()
         {
             var seen = RunPage("", Guid.NewGuid().ToString(), "displayName:Eve Example");
