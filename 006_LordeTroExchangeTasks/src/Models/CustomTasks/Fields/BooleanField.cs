@@ -53,7 +53,7 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks.Fields
         /// <summary>
         ///     Initializes a new instance of the <see cref="BooleanField" /> class.
         /// </summary>
-        private BooleanField(BooleanField other)
+        public BooleanField(BooleanField other)
         {
             // base class first.
             CopyBaseFields(other);
@@ -77,7 +77,7 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks.Fields
         /// </returns>
         public object Clone()
         {
-            // The private copy constructor carries both the base properties and the yes/no
+            // The typed copy constructor carries both the base properties and the yes/no
             // specific ones.
             return new BooleanField(this);
         }
