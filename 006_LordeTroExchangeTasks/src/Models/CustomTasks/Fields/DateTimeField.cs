@@ -33,7 +33,7 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks.Fields
         /// <summary>
         /// Initializes a new instance of the <see cref="DateTimeField"/> class.
         /// </summary>
-        DateTimeField(DateTimeField other)
+        public DateTimeField(DateTimeField other)
         {
             // base class first.
             CopyBaseFields(other);
