@@ -172,9 +172,12 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             catch (Exception ex)
             {
                 Logger.Instance.WriteException(ex, "Connect Thread");
-	            // On an exception IsConnected is left unchanged and only the message is kept in
-	            // Errors.
+	            // On an exception IsConnected is left unchanged, the message is kept in Errors and
+	            // the node shows the disconnected name and icons again.
 	            this.Errors = ex.Message;
+	            this.DisplayName = Connection.Name;
+	            this.ImageIndex = Connection.ConnectionType == ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
+	            this.SelectedImageIndex = Connection.ConnectionType == ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
             }
         }
 
