@@ -82,7 +82,9 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             this.ProductName = appHost.ProductInfo.Name;
 	        this._exchangeConnection = exchangeConnection;
 
-			this._ui = new MmcUserInteraction(this.SnapIn.Console, appHost.ProductInfo.Name, null);
+			// Before the root node is attached to a snap-in (its first Initialize) SnapIn is still
+			// null; the user interaction is made on the later call, once the node is attached.
+			if (this.SnapIn != null) this._ui = new MmcUserInteraction(this.SnapIn.Console, appHost.ProductInfo.Name, null);
 
 			// On-premises connections always try to connect, even when AutoConnection is off.
 			if (Connection.AutoConnection || Connection.ConnectionType == ExchangeTasks.ConnectionType.OnPremise)
