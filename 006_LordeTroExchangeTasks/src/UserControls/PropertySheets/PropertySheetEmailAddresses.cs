@@ -608,15 +608,25 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 return;
             }
 
+            var oldText = this.listViewAddresses.Items[e.Item].Text;
             this.listViewAddresses.Items[e.Item].Text = address;
 
             // Addresses that fail validation in the SMTP group can still be kept if the user
-            // answers yes. Answering no drops the item.
-            if (this.listViewAddresses.FocusedItem.Group.Header == "SMTP" && !General.ValidateEmail(address)
+            // answers yes. Answering no drops a new item and gives an existing one back its
+            // previous text.
+            if (this.listViewAddresses.Items[e.Item].Group.Header == "SMTP" && !General.ValidateEmail(address)
                 && !this._ui.GetYesNo(null, Resources.MESSAGE_INVALID_EMAIL, EventSeverity.Error))
             {
                 e.CancelEdit = true;
-                this.listViewAddresses.Items[e.Item].Remove();
+                if (oldText == Resources.EMAIL_ADDRESS_NEW_SMTP)
+                {
+                    this.listViewAddresses.Items[e.Item].Remove();
+                }
+                else
+                {
+                    this.listViewAddresses.Items[e.Item].Text = oldText;
+                }
+
                 this.buttonAdd.Enabled = true;
 
                 if (this.listViewAddresses.SelectedItems.Count > 0
@@ -649,7 +659,14 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             {
                 this._ui.ShowMessage(null, Resources.MESSAGE_ADDRESS_EXISTS, EventSeverity.Error);
                 e.CancelEdit = true;
-                this.listViewAddresses.Items[e.Item].Remove();
+                if (oldText == Resources.EMAIL_ADDRESS_NEW_SMTP)
+                {
+                    this.listViewAddresses.Items[e.Item].Remove();
+                }
+                else
+                {
+                    this.listViewAddresses.Items[e.Item].Text = oldText;
+                }
             }
 
             this.buttonAdd.Enabled = true;
