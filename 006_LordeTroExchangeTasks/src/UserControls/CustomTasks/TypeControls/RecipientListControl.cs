@@ -66,7 +66,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
                     return;
                 }
 
-                foreach (var searchResult in from idValue in values where !string.IsNullOrEmpty(idValue) let searchResult = _exchangeConnection.GetObjectByName(idValue.Trim('\'')) select searchResult)
+                foreach (var searchResult in from idValue in values where !string.IsNullOrEmpty(idValue) let searchResult = _exchangeConnection.GetObjectByName(idValue.Trim('\'')) where searchResult != null select searchResult)
                 {
                     _list.Add(searchResult);
                 }
