@@ -162,8 +162,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 			    return NotifyResult.Invalid;
 			}
 
-			// The flag is cleared before the cmdlet runs, so a failed run does not leave the page
-			// marked as changed.
+			// The flag is cleared before the cmdlet runs; a failed run sets it again, so another
+			// apply retries.
 			_isChanged = false;
 
             var runningCmdlet = new CmdletCommand(_exSheetObject.Id, "Delivery Options",
@@ -202,6 +202,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 
 			    if (_exchangeConnection.GetErrors() != null)
 			    {
+			        _isChanged = true;
 			        return NotifyResult.Invalid;
 			    }
             }
@@ -218,6 +219,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 
                 if (_exchangeConnection.GetErrors() != null)
                 {
+                    _isChanged = true;
                     return NotifyResult.Invalid;
                 }
             }
