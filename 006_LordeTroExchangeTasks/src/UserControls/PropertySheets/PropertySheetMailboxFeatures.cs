@@ -189,8 +189,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             {
                 return NotifyResult.NoError;
             }
-            // The flag is cleared before the command runs. A failed apply is not sent again unless
-            // the user changes something else.
+            // The flag is cleared before the command runs. A failed apply sets it again, so
+            // another apply retries.
             _isChanged = false;
             var cmdlet = new CmdletCommand(_exSheetObject.Id, "Mailbox Features", "Set-CASMailBox",
                                            _exSheetObject.ServerVersion);
@@ -293,6 +293,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                         // Errors reported by the connection after the run turn into Invalid, so
                         // the caller can keep the page open. PowershellExecutor_OnDataReady has
                         // already shown the messages.
+                        _isChanged = true;
                         return NotifyResult.Invalid;
                     }
                 }
