@@ -148,8 +148,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 return NotifyResult.Invalid;
             }
 
-            // The dirty flag is cleared before the cmdlet runs. A second Apply does nothing unless
-            // the user edits again, even if this run reports errors.
+            // The dirty flag is cleared before the cmdlet runs. If this run reports errors, it is
+            // set again so a second Apply retries.
             _isChanged = false;
 
             var runningCmdlet = new CmdletCommand(_exSheetObject.Id, "Storage Quotas", "Set-MailBox", _exSheetObject.ServerVersion);
@@ -261,7 +261,10 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 // Errors from the run turn the apply into Invalid. RunCmdlet has already shown
                 // them to the user.
                 if (_exchangeConnection.GetErrors(null) != null)
+                {
+                    _isChanged = true;
                     return NotifyResult.Invalid;
+                }
             }
             return NotifyResult.NoError;
         }
