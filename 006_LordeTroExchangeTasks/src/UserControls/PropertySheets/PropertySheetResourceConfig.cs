@@ -95,8 +95,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             if (string.IsNullOrEmpty(_exSheetObject.Id) || string.IsNullOrEmpty(_exSheetObject.RecipientDisplayType.ToRecipientTypeString()))
                 return NotifyResult.NoError;      //if object name or type is null or empty then do nothing.
 
-            // The flag is cleared before the command runs, so a failed save is not retried on the
-            // next apply unless the text changes again.
+            // The flag is cleared before the command runs. A failed save sets it again and is
+            // reported as Invalid, so the next apply retries.
             _isChanged = false;
             var setCapacityCmdlet = new CmdletCommand(_exSheetObject.Id, "Set Capacity", "Set-MailBox",
                 _exSheetObject.ServerVersion);
@@ -109,6 +109,11 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 setCapacityCmdlet.CmdletParameters["ResourceCapacity"].CmdletParameterValue = 
                     string.IsNullOrEmpty(maskedTextBoxCapacity.Text) ? (object)null : maskedTextBoxCapacity.Text;
                 RunCmdlet(setCapacityCmdlet);
+                if (_exchangeConnection.GetErrors() != null)
+                {
+                    _isChanged = true;
+                    return NotifyResult.Invalid;
+                }
             }
 
             return  NotifyResult.NoError;
