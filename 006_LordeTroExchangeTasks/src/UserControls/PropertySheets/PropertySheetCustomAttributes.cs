@@ -186,8 +186,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 }
             }
 
-            // Cleared before the cmdlet runs. If the cmdlet then fails, another apply does nothing
-            // until a check box changes again.
+            // Cleared before the cmdlet runs. If the cmdlet then fails, it is set again so another
+            // apply retries.
             _isChanged = false;
 
             CmdletCommand runningCmdlet = null;
@@ -270,9 +270,14 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 if (checkBoxCustomAttribute15.Checked == true)
                     runningCmdlet.CmdletParameters["CustomAttribute15"].CmdletParameterValue = textBoxCustomAttribute15.Text;
 
-                // This runs synchronously. Errors are reported inside RunCmdlet, and this method
-                // still returns NoError afterwards.
+                // This runs synchronously. Errors are reported inside RunCmdlet; here they make the
+                // result Invalid and keep the check boxes as they are.
                 RunCmdlet(runningCmdlet);
+                if (_exchangeConnection.GetErrors() != null)
+                {
+                    _isChanged = true;
+                    return NotifyResult.Invalid;
+                }
             }
 
             // Unchecking every box also disables its text box through
