@@ -175,8 +175,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 runningCmdletSetMailtip.CmdletParameters["MailTip"].CmdletParameterValue = textBoxObjectMailtip.Text;
             }
             _exchangeConnection.RunCmdlet(runningCmdletSetMailtip);
-            // Errors are only shown; the method returns NoError either way, so a failed apply does
-            // not keep the sheet open.
+            // Errors are shown and make the result Invalid, so a failed apply keeps the sheet
+            // open.
             if (_exchangeConnection.GetErrors() != null)
             {
                 var errorTxt = "";
@@ -186,6 +186,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 }
                 _ui.ShowMessage(null,Resources.PROPERTY_SHEET_FAILED_APPLY + errorTxt,
                     EventSeverity.Error);
+                return NotifyResult.Invalid;
             }
             return NotifyResult.NoError;
         }
