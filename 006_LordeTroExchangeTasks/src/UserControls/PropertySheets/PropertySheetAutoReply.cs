@@ -139,6 +139,9 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             if (!isDirty) return NotifyResult.NoError;
 
             SetObjectMailboxAutoReply();
+            // SetObjectMailboxAutoReply has already shown the errors of a failed run.
+            if (_exchangeConnection.GetErrors() != null)
+                return NotifyResult.Invalid;
 
             return NotifyResult.NoError;
         }
