@@ -133,7 +133,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
 		/// <returns>
 		/// The raw pieces, quotes included.
 		/// </returns>
-		private static string[] SplitOutsideQuotes(string text)
+		internal static string[] SplitOutsideQuotes(string text)
 		{
 			var parts = new List<string>();
 			var inQuotes = false;

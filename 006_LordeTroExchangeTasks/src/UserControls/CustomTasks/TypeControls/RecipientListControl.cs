@@ -58,9 +58,10 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
                 }
 
                 _list.Clear();
-                // The "@(", ")" wrapper is stripped and the rest is split on commas. "@('a','b')"
-                // gives a and b, whose quotes are then trimmed before each is looked up by name.
-                var values = value.TrimStart(Convert.ToChar("@")).TrimStart('(').TrimEnd(')').Split(Convert.ToChar(","));
+                // The "@(", ")" wrapper is stripped and the rest is split on commas outside quotes.
+                // "@('a','b')" gives a and b, whose quotes are then trimmed before each is looked
+                // up by name.
+                var values = MultiValueStringControl.SplitOutsideQuotes(value.TrimStart(Convert.ToChar("@")).TrimStart('(').TrimEnd(')'));
                 if (values.Length < 1)
                 {
                     return;
