@@ -63,6 +63,27 @@ namespace ExchangeTasks.Tests
         }
 
         [Fact]
+        public void EmailAddressesPage_OfARoomMailbox_AppliesThroughSetMailbox()
+        {
+            Ui.Run(() =>
+            {
+                var connection = new StoreConnection();
+                var host = new TestHost();
+                var page = new PropertySheetEmailAddresses();
+                Assert.True(page.Initialize(new[] { connection.Read("contoso.local/Users/Board Room") }, new TestPage(), host, connection));
+                using (Ui.Host(page))
+                {
+                    page.RefreshData();
+                    var policy = Ui.Find<CheckBox>(page, "checkBoxPolicyUpdate");
+                    policy.Checked = !policy.Checked;
+                    Assert.Equal(NotifyResult.NoError, page.ApplyChanges());
+                    Assert.Empty(host.Recorded.Shown);
+                    Assert.Equal(policy.Checked.ToString(), connection.Read("contoso.local/Users/Board Room").GetProperty("EmailAddressPolicyEnabled"));
+                }
+            });
+        }
+
+        [Fact]
         public void GeneralPage_WithoutAValidLicence_IsNotOffered()
         {
             Ui.Run(() =>
