@@ -84,6 +84,34 @@ namespace ExchangeTasks.Tests
         }
 
         [Fact]
+        public void EmailAddressesPage_AddWithNothingSelected_AppliesTheTypedAddress()
+        {
+            Ui.Run(() =>
+            {
+                var connection = new StoreConnection();
+                var host = new TestHost();
+                var page = new PropertySheetEmailAddresses();
+                Assert.True(page.Initialize(new[] { connection.Read("contoso.local/Sales/Sales Desk") }, new TestPage(), host, connection));
+                using (Ui.Host(page))
+                {
+                    page.RefreshData();
+                    var list = Ui.Find<ListView>(page, "listViewAddresses");
+                    list.SelectedItems.Clear();
+                    Ui.Find<Button>(page, "buttonAdd").PerformClick();
+                    var added = list.Items.Cast<ListViewItem>().Last();
+                    // The list ends the label edit as it does on Enter.
+                    typeof(ListView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(list, new object[] { new LabelEditEventArgs(added.Index, "desk@contoso.com") });
+                    Assert.Equal(NotifyResult.NoError, page.ApplyChanges());
+                }
+
+                Assert.Empty(host.Recorded.Shown);
+                var addresses = connection.Read("contoso.local/Sales/Sales Desk").GetProperty("EmailAddresses").Split('|');
+                Assert.Equal(new[] { "SMTP:sales@contoso.com", "smtp:desk@contoso.com" }, addresses);
+            });
+        }
+
+        [Fact]
         public void GeneralPage_WithoutAValidLicence_IsNotOffered()
         {
             Ui.Run(() =>
