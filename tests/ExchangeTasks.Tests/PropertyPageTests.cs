@@ -112,6 +112,31 @@ namespace ExchangeTasks.Tests
         }
 
         [Fact]
+        public void EmailAddressesPage_EditingTheReplyAddressToAnInvalidOneAndDeclining_KeepsTheAddress()
+        {
+            Ui.Run(() =>
+            {
+                var connection = new StoreConnection();
+                var host = new TestHost();
+                var page = new PropertySheetEmailAddresses();
+                Assert.True(page.Initialize(new[] { connection.Read("contoso.local/Users/Eva Consultant") }, new TestPage(), host, connection));
+                using (Ui.Host(page))
+                {
+                    page.RefreshData();
+                    var list = Ui.Find<ListView>(page, "listViewAddresses");
+                    var reply = list.Items.Cast<ListViewItem>().Single(i => i.Text == "eva.consultant@contoso.com");
+                    reply.Selected = true;
+                    reply.Focused = true;
+                    // The user types an invalid address and answers no to the warning.
+                    typeof(ListView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(list, new object[] { new LabelEditEventArgs(reply.Index, "eva consultant") });
+                    Assert.Single(host.Recorded.Shown);
+                    Assert.Contains(list.Items.Cast<ListViewItem>(), i => i.Text == "eva.consultant@contoso.com");
+                }
+            });
+        }
+
+        [Fact]
         public void GeneralPage_WithoutAValidLicence_IsNotOffered()
         {
             Ui.Run(() =>
