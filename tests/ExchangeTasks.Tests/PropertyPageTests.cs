@@ -137,6 +137,17 @@ namespace ExchangeTasks.Tests
         }
 
         [Fact]
+        public void PermissionsPage_OfAUserMailbox_IsOfferedWhenNoPolicyHidesIt()
+        {
+            Ui.Run(() =>
+            {
+                var connection = new StoreConnection();
+                var page = new PropertySheetPermissions();
+                Assert.True(page.Initialize(new[] { connection.Read("contoso.local/Users/John Smith") }, new TestPage(), new TestHost(), connection));
+            });
+        }
+
+        [Fact]
         public void GeneralPage_WithoutAValidLicence_IsNotOffered()
         {
             Ui.Run(() =>
