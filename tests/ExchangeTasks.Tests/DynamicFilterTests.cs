@@ -20,6 +20,18 @@ namespace ExchangeTasks.Tests
         }
 
         [Fact]
+        public void RuleWizard_ALikeValueBeforeAnEqualsValueOfTheSameAttribute_IsKept()
+        {
+            const string filter = "(Department -eq 'Sales') -and ((Company -like 'Fab*') -or (Company -eq 'Contoso'))";
+            Ui.Run(() =>
+            {
+                var wizard = new RuleWizardControl(null, new RecordingUi());
+                wizard.Initialize(filter);
+                Assert.Equal(filter, wizard.Value);
+            });
+        }
+
+        [Fact]
         public void IncludeRecipientsFilter_KeepsTheGroupClauseOnlyWhenAllFourGroupTypesAreThere()
         {
             const string groups = "(RecipientType -eq 'MailUniversalDistributionGroup') -or (RecipientType -eq 'MailUniversalSecurityGroup') -or (RecipientType -eq 'MailNonUniversalGroup') -or (RecipientType -eq 'DynamicDistributionGroup')";
