@@ -41,12 +41,9 @@ namespace LordeTro.XtraBanner.Common.Models.Rules
         public new List<Campaign> Campaigns {
             get { return _campaigns; }
             set {
-                // With more than one campaign, only the first is kept, and it goes into the
-                // existing list.
+                // With more than one campaign, only the first is kept, in a new list.
                 if (value != null && value.Count > 1) {
-                    // _campaigns must already be non-null here or this throws.
-                    _campaigns.Clear();
-                    _campaigns.Add(value[0]);
+                    _campaigns = new List<Campaign>(1) { value[0] };
                 }
                 else {
                     _campaigns = value;
