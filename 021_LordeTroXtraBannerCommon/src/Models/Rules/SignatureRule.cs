@@ -25,8 +25,8 @@ namespace LordeTro.XtraBanner.Common.Models.Rules
         private List<Campaign> _campaigns;
 
         /// <summary>
-        /// Hides Rule.Campaigns, so code holding this object as a Rule reads the base list, not
-        /// this one.
+        /// Hides Rule.Campaigns; the setter hands the same list to the base, so code holding this
+        /// object as a Rule reads this one too.
         /// </summary>
         [DataMember]
         public new List<Campaign> Campaigns 
@@ -47,6 +47,7 @@ namespace LordeTro.XtraBanner.Common.Models.Rules
                 {
                     this._campaigns = value;
                 }
+                base.Campaigns = this._campaigns;
             }
         }
     }
