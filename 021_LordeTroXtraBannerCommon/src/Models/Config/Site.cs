@@ -23,7 +23,7 @@ namespace LordeTro.XtraBanner.Common.Models.Config
             {
                 Id = DefaultSiteId;
                 Name = "Default";
-                IsDefault = false;
+                IsDefault = true;
             }
 
             SenderDomains = new List<SmtpDomain>();
