@@ -47,6 +47,8 @@ namespace LordeTro.XtraBanner.Common.Models.Config
 
             if (!Rules.Any()) return;
 
+            DirectoryConfig.Mode = siteConfig.DirectoryConfig.Mode;
+
             var doNotEnrichRecipents =
                 siteConfig.ExcludedRecipients
                     .Where(r => r.IsExcluded);
@@ -73,8 +75,6 @@ namespace LordeTro.XtraBanner.Common.Models.Config
             };
 
             Rules.Insert(0, doNotEnrichRule);
-
-            DirectoryConfig.Mode = siteConfig.DirectoryConfig.Mode;
         }
 
         [DataMember] public string SiteId { get; set; }
