@@ -263,5 +263,18 @@ namespace XtraBanner.Tests
             Assert.Equal("f.png", Assert.IsType<ImageBanner>(campaign.Banners[1]).FileName);
             Assert.Equal("[ext]", Assert.Single(Assert.IsType<RemovableSubjectKeywordCondition>(Assert.Single(copy.Rules[0].ConditionsAndExceptions)).Keywords));
         }
+
+        [Fact]
+        public void AgentSiteData_WithRulesButNoExcludedRecipients_KeepsTheSiteDirectoryMode()
+        {
+            var config = new SiteConfig(true);
+            config.Rules.Add(NewRule(RuleType.BannerRule, "catch-all"));
+            config.DirectoryConfig.Mode = DirectoryType.ActiveDirectory;
+
+            var data = new AgentSiteData("0001", config);
+
+            Assert.Equal(new[] { "catch-all" }, data.Rules.Select(r => r.Name));
+            Assert.Equal(DirectoryType.ActiveDirectory, data.DirectoryConfig.Mode);
+        }
     }
 }
