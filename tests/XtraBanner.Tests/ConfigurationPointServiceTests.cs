@@ -391,5 +391,36 @@ namespace XtraBanner.Tests
             Assert.True(client.TestState());
             Close(client);
         }
+
+        [Fact]
+        public void Rules_MovePastRulesOfAnotherType()
+        {
+            var store = NewSiteStore("rule-types");
+            store.AddRule(new Rule { Name = "A", RuleType = RuleType.BannerRule });
+            store.AddRule(new Rule { Name = "S", RuleType = RuleType.SignatureRule });
+            store.AddRule(new Rule { Name = "B", RuleType = RuleType.BannerRule });
+            var a = store.GetRules().Single(r => r.Name == "A");
+
+            store.ChangeRulesPriority(new[] { a.RuleId }, true);
+
+            Assert.Equal(new[] { "B", "A" }, store.GetRules().Where(r => r.RuleType == RuleType.BannerRule).Select(r => r.Name));
+        }
+
+        [Fact]
+        public void Rules_AddedToTheSiteStore_KeepTheirId()
+        {
+            var store = NewSiteStore("rule-ids");
+            var rule = new Rule { Name = "Autumn", RuleType = RuleType.BannerRule };
+            store.AddRule(rule);
+
+            Assert.Equal("Autumn", store.GetRule(rule.RuleId)?.Name);
+        }
+
+        [Fact]
+        public void Stats_AreSavedByAnotherStoreOfAnAlreadyMigratedSite()
+        {
+            // the service made the default site's store first, so this one skips the migration
+            Assert.Equal(new[] { 3, 2, 5, 1, 3, 2, 5 }, _cp.Host.SaveAndReadStats(DefaultSite, Guid.NewGuid(), Guid.NewGuid()));
+        }
     }
 }
