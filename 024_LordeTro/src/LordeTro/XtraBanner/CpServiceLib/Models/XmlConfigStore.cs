@@ -403,9 +403,9 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             {
                 if (increasePriorityValue)
                 {
-                    // When the selection already holds the last rule, nothing moves, so the
-                    // relative order of the block is kept.
-                    if (_configData.Rules.Count > 0 && ruleGuids.Contains(_configData.Rules.Last().RuleId))
+                    // When the selection already holds the last rule of its RuleType, nothing
+                    // moves, so the relative order of the block is kept.
+                    if (_configData.Rules.GroupBy(r => r.RuleType).Any(g => ruleGuids.Contains(g.Last().RuleId)))
                     {
                         return;
                     }
@@ -418,9 +418,9 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 }
                 else
                 {
-                    // Same guard at the top: a selection that includes the first rule is left
-                    // unchanged.
-                    if (_configData.Rules.Count > 0 && ruleGuids.Contains(_configData.Rules.First().RuleId))
+                    // Same guard at the top: a selection that includes the first rule of its
+                    // RuleType is left unchanged.
+                    if (_configData.Rules.GroupBy(r => r.RuleType).Any(g => ruleGuids.Contains(g.First().RuleId)))
                     {
                         return;
                     }
