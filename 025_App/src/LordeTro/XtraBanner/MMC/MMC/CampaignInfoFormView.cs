@@ -80,8 +80,9 @@ namespace LordeTro.XtraBanner.MMC.MMC
 				this.SelectionData.DisplayName = "Campaign rules";
 
 				var rules = ConfigurationPointProxy.ClientProxy.GetBannerRules(this.campaignKey);
-				// An empty rule list may end the load with a warning, and then no rows are added.
-				if (!rules.Any())
+				// A failed fetch (null) or an empty rule list may end the load with a warning, and
+				// then no rows are added.
+				if (rules == null || !rules.Any())
 				{
 					if (!ConfigurationPointProxy.ClientProxy.Equals(MMCResource.msgDialogLoadFailedFromService))
 					{
