@@ -444,5 +444,48 @@ namespace XtraBanner.Tests
                 File.Delete(image);
             }
         }
+
+        [Fact]
+        public void SiteSummary_ShowsTheErrorWhenTheServiceIsUnreachable()
+        {
+            SnapInConsole.Run(() =>
+            {
+                var site = ExpandedRoot().Children.First(n => n.LanguageIndependentName == DefaultSite);
+                System.Windows.Forms.Timer answerer = null;
+                using (var other = new ConfigurationPointFixture())
+                {
+                    try
+                    {
+                        // the console's configuration point stops after the sites were listed
+                        Assert.Null(ConfigurationPointProxy.OpenTransportRulesService(other.Address, null, null));
+                        other.Host.Close();
+                        var shown = new System.Collections.Generic.List<string>();
+                        answerer = new System.Windows.Forms.Timer { Interval = 100 };
+                        answerer.Tick += (s, e) =>
+                        {
+                            foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.Visible && SnapInConsole.MessageBoxCaptioned("XtraBanner")(f)).ToList())
+                            {
+                                shown.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
+                                box.Close();
+                            }
+                        };
+                        answerer.Start();
+
+                        // the call times out, and when the view is shown again the next one fails on the dead
+                        // connection: each time the console says that no rules could be loaded
+                        var view = SnapInConsole.ShowFormView(site);
+                        typeof(View).GetMethod("DoShow", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, null);
+
+                        Assert.Equal(Enumerable.Repeat("No rules could be loaded from the configuration point.", 2), shown);
+                        Assert.Empty(((CampaignInfoFormControl)view.Control).CampaignList.Items);
+                    }
+                    finally
+                    {
+                        answerer?.Dispose();
+                        ConfigurationPointProxy.OpenTransportRulesService(BannerTransportHelper.EndPointAddress, null, null);
+                    }
+                }
+            });
+        }
     }
 }
