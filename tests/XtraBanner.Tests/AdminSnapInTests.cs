@@ -487,5 +487,26 @@ namespace XtraBanner.Tests
                 }
             });
         }
+
+        [Fact]
+        public void Connect_ExpandsAgainAfterAMalformedAddress()
+        {
+            var address = BannerTransportHelper.EndPointAddress;
+            SnapInConsole.Run(() =>
+            {
+                try
+                {
+                    // a host name typed with a space: the address can't be made
+                    BannerTransportHelper.EndPointAddress = string.Format(BannerTransportHelper.EndPointAddressFormat, "net.tcp", "local host", 8523);
+                    Assert.Empty(ExpandedRoot().Children);
+                }
+                finally
+                {
+                    BannerTransportHelper.EndPointAddress = address;
+                }
+
+                Assert.Contains(ExpandedRoot().Children, n => n.LanguageIndependentName == DefaultSite);
+            });
+        }
     }
 }
