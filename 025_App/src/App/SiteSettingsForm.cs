@@ -46,6 +46,8 @@ namespace App
 				_okButton.Enabled = false;
 				_addButton.Enabled = false;
 				_deleteButton.Enabled = false;
+				_deflatedMarginNumericUpDown.Enabled = false;
+				_pooledTimeSpanNumericUpDown.Enabled = false;
 			}
 		}
 
