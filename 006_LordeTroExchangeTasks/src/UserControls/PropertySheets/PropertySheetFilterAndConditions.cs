@@ -703,7 +703,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                     recipientTypes.Add(
                         "(RecipientType -eq 'MailUniversalDistributionGroup') -or (RecipientType -eq 'MailUniversalSecurityGroup') -or (RecipientType -eq 'MailNonUniversalGroup') -or (RecipientType -eq 'DynamicDistributionGroup')");
                 if (checkBoxResources.Checked)
-                    recipientTypes.Add("(RecipientType -eq 'UserMailbox') -and (ResourceMetaData -like 'ResourceType:*')");
+                    recipientTypes.Add("((RecipientType -eq 'UserMailbox') -and (ResourceMetaData -like 'ResourceType:*'))");
                 if (checkBoxUsersEmails.Checked)
                     recipientTypes.Add("(RecipientType -eq 'MailUser')");
                 if (checkBoxUsersMailboxes.Checked)
