@@ -322,7 +322,7 @@ namespace XtraBanner.Tests
             Close(client);
 
             // total, unique and clicks for the campaign, then for the rule holding it
-            // (a site of its own: the site's first store instance is the one that writes)
+            // (a site of its own)
             Assert.Equal(new[] { 3, 2, 5, 1, 3, 2, 5 }, _cp.Host.SaveAndReadStats("0099", Guid.NewGuid(), Guid.NewGuid()));
         }
 
