@@ -188,6 +188,7 @@ namespace LordeTro.Signatures.Common.Classes
                 {
                     // Reset parser
                     parser.Reset(html);
+                    var rewrittenImageUris = new HashSet<string>();
 
                     // Now parse and get relevant images.
                     while (parser.ParseNext(imageHtmlTag, out imgtag, skipComments: skipComments))
@@ -198,7 +199,7 @@ namespace LordeTro.Signatures.Common.Classes
                         // Check if performing operation is required.
                         if ((imgtag != null) && imgtag.Attributes.TryGetValue("src", out oldImageUri))
                         {
-                            if ((!string.IsNullOrEmpty(oldImageUri)))
+                            if ((!string.IsNullOrEmpty(oldImageUri)) && rewrittenImageUris.Add(oldImageUri))
                             {
                                 if ((!oldImageUri.StartsWith("http://", StringComparison.InvariantCultureIgnoreCase)) &&
                                     (!oldImageUri.StartsWith("https://", StringComparison.InvariantCultureIgnoreCase)))
@@ -645,13 +646,14 @@ namespace LordeTro.Signatures.Common.Classes
                 var attributesValueStrBuilder = new StringBuilder();
                 foreach (KeyValuePair<string, PlaceHolderDictionaryValue> kvp in userAttributes)
                 {
-                    // Same joining and trimming as above, applied to the default values.
+                    // Same joining as above, applied to the default values; only the last comma is
+                    // cut, so an empty first or last value keeps its place.
                     attributesValueStrBuilder.Append(string.Format("{0},", kvp.Value.PlaceHolderDefaultValue));
                 }
 
                 attributesValueString = attributesValueStrBuilder.ToString();
                 
-                return attributesValueString.Trim(new char[] { ',' });
+                return attributesValueString.Substring(0, attributesValueString.Length - 1);
             }
             catch (Exception ex)
             {

@@ -148,10 +148,13 @@ namespace LordeTro.Signatures.Common.Classes
                 this.ProviderCredentials.UserName = userName;
                 this.ProviderCredentials.Password = password;
 
-                // If the shared session is already connected nothing more is done and
-                // ProviderConnected is left unchanged, so a second instance reusing another's
-                // session still reports false.
-                if (this._powerShellExecutor.IsExchangeConnected) return;
+                // If the shared session is already connected it is reused and this instance
+                // reports itself connected.
+                if (this._powerShellExecutor.IsExchangeConnected)
+                {
+                    this.ProviderConnected = true;
+                    return;
+                }
 
                 this._powerShellExecutor.ConnectExchangeOnline(userName, password);
                 if (this.ConnectMsol)
@@ -538,10 +541,8 @@ namespace LordeTro.Signatures.Common.Classes
                         dataSourceUserAttributes.Add(baseObj.Key, baseObj.Value);
                     }
 
-                    // The duplicate check uses the key as returned, but the key is stored
-                    // lowercased, so two users whose keys differ only by case make Add throw; e.g.
-                    // "Ann@x" stored as "ann@x", then "ann@x" arrives.
-                    if (!returnData.ContainsKey(user.Properties[primaryKeyName].Value.ToString()))
+                    // The key is stored lowercased, so the duplicate check looks it up lowercased too.
+                    if (!returnData.ContainsKey(user.Properties[primaryKeyName].Value.ToString().ToLower()))
                     {
                         if (containsMissingMandatoryFields)
                         {

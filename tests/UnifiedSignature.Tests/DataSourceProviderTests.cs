@@ -110,6 +110,13 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void DirectoryProvider_IsMemberOf_UnknownUserIsNoMember()
+        {
+            // No account has this name, so the lookup goes on to the GUID and SID forms.
+            Assert.False(Connect().IsMemberOf("nobody", "Sales"));
+        }
+
+        [Fact]
         public void DirectoryProvider_GetAllUsers_KeysByPrimaryAndSkipsIncompleteUsers()
         {
             // Administrator has no mail (no key) and Bob no title (a mandatory field).
@@ -197,6 +204,55 @@ namespace UnifiedSignature.Tests
                 Assert.Equal(new[] { "ann@lordetro.local" }, provider.GetAllUsers().Keys);
                 provider.Disconnect();
                 Assert.False(provider.ProviderConnected);
+            }
+        }
+
+        [Fact]
+        public void DatabaseProvider_GetAllUsers_ReadsNumericColumns()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "Users" + Guid.NewGuid().ToString("N") + ".sqlite");
+            using (var connection = DbProviderFactories.GetFactory("Mono.Data.Sqlite").CreateConnection())
+            {
+                connection.ConnectionString = "Data Source=" + file;
+                connection.Open();
+                Execute(connection, "create table Users (UserName text, Mail text, Extension integer)");
+                Execute(connection, "insert into Users values (@p0, @p1, @p2)", "ann", "ann@lordetro.local", 2041);
+            }
+
+            using (var sqlServer = new SqlServerStandIn(file))
+            {
+                var provider = new DatabaseDataSourceProvider(sqlServer.ConnectionString, "select * from Users where UserName = '{0}'", null, null, null,
+                    "select * from Users where UserName = '{0}'",
+                    new DataSourceUserAttributes
+                    {
+                        { "Email", Placeholders.Attribute(1, "Mail", primary: true) },
+                        { "Extension", Placeholders.Attribute(2, "Extension") }
+                    });
+                provider.Connect("reader", "");
+
+                Assert.Equal("2041", provider.GetAllUsers()["ann@lordetro.local"]["Extension"].PlaceHolderDefaultValue);
+                provider.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void MicrosoftOnlineProvider_SecondProviderUsesTheConnectedSession()
+        {
+            var attributes = new DataSourceUserAttributes { { "Name", Placeholders.Attribute(1, "DisplayName", primary: true) } };
+            var first = new MicrosoftOnlineDataSourceProvider(false, attributes);
+            first.Connect("admin@contoso.com", "P@ssw0rd");
+            try
+            {
+                // As the service does, a new provider for the next request, on the same shared session.
+                var second = new MicrosoftOnlineDataSourceProvider(false, attributes);
+                second.Connect("admin@contoso.com", "P@ssw0rd");
+
+                Assert.True(second.ProviderConnected);
+                Assert.Equal("John Smith", second.GetUserProperty("jsmith", "DisplayName"));
+            }
+            finally
+            {
+                first.Disconnect();
             }
         }
 

@@ -374,6 +374,36 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void UpdateEmailSignature_FailingAfterTheDelete_KeepsTheStoredSignature()
+        {
+            var other = _fixture.StoreSignature("HoldsTheFile", Html);
+            var signature = _fixture.StoreSignature("KeptOnFailure", Html);
+            // A file record that the other signature holds: the new record can't be saved.
+            signature.EMailSignatureFiles.Add(other.EMailSignatureFiles.Single());
+            Assert.Equal(UnifiedSignatureServiceOperationStatus.Failure, Portal.UpdateEmailSignature(PortalId, signature).UnifiedSignatureServiceOperationResponseOperationStatus);
+
+            var stored = Portal.GetEmailSignature(PortalId, signature.EMailSignatureItemId);
+            Assert.NotNull(stored);
+            Assert.Equal("KeptOnFailure.htm", stored.EMailSignatureFiles.Single().EMailSignatureFileName);
+        }
+
+        [Fact]
+        public void UpdateEmailSignature_NotifiesEveryConnectedClient()
+        {
+            var first = new ServiceConnection(_fixture.ServicePort, "AddIn " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn);
+            var second = new ServiceConnection(_fixture.ServicePort, "AddIn " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn);
+
+            var signature = _fixture.StoreSignature("Broadcast", Html);
+
+            foreach (var client in new[] { first, second })
+            {
+                var notification = client.Callback.Next();
+                Assert.Equal(UnifiedSignatureServiceNotificationType.EmailSignatureConfigurationChanged, notification.Item1);
+                Assert.Equal(signature.EMailSignatureItemId, notification.Item2.EMailSignatureItemId);
+            }
+        }
+
+        [Fact]
         public void EditDesignedSignatureAddImage_NormalizeFileNamesRunsThroughTheFilesTheServiceReturns()
         {
             // A designed signature (its .htm at the root of its folder) as the portal's edit page
@@ -477,7 +507,8 @@ namespace UnifiedSignature.Tests
         public void SignatureOnClient_UnconfigureAndRedownloadReachTheClientConfigureStaysBehindTheLicence()
         {
             var signature = _fixture.StoreSignature("OnClient", Html);
-            var addIn = _fixture.AddIn;
+            // Connected after the store, whose broadcast reaches every connected client.
+            var addIn = new ServiceConnection(_fixture.ServicePort, "AddIn " + Guid.NewGuid().ToString("N"), UnifiedSignatureServiceClientType.UnifiedSignatureMicrosoftOutlookAddIn);
 
             var configure = Portal.ConfigureEmailSignatureOnClient(PortalId, addIn.Id, signature);
             Assert.Equal(UnifiedSignatureServiceOperationStatus.Failure, configure.UnifiedSignatureServiceOperationResponseOperationStatus);

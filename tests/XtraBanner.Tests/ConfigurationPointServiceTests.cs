@@ -322,7 +322,7 @@ namespace XtraBanner.Tests
             Close(client);
 
             // total, unique and clicks for the campaign, then for the rule holding it
-            // (a site of its own: the site's first store instance is the one that writes)
+            // (a site of its own)
             Assert.Equal(new[] { 3, 2, 5, 1, 3, 2, 5 }, _cp.Host.SaveAndReadStats("0099", Guid.NewGuid(), Guid.NewGuid()));
         }
 
@@ -390,6 +390,37 @@ namespace XtraBanner.Tests
             Assert.ThrowsAny<FaultException>(() => client.GetSiteConfig(false, false, true, "no-such-site"));
             Assert.True(client.TestState());
             Close(client);
+        }
+
+        [Fact]
+        public void Rules_MovePastRulesOfAnotherType()
+        {
+            var store = NewSiteStore("rule-types");
+            store.AddRule(new Rule { Name = "A", RuleType = RuleType.BannerRule });
+            store.AddRule(new Rule { Name = "S", RuleType = RuleType.SignatureRule });
+            store.AddRule(new Rule { Name = "B", RuleType = RuleType.BannerRule });
+            var a = store.GetRules().Single(r => r.Name == "A");
+
+            store.ChangeRulesPriority(new[] { a.RuleId }, true);
+
+            Assert.Equal(new[] { "B", "A" }, store.GetRules().Where(r => r.RuleType == RuleType.BannerRule).Select(r => r.Name));
+        }
+
+        [Fact]
+        public void Rules_AddedToTheSiteStore_KeepTheirId()
+        {
+            var store = NewSiteStore("rule-ids");
+            var rule = new Rule { Name = "Autumn", RuleType = RuleType.BannerRule };
+            store.AddRule(rule);
+
+            Assert.Equal("Autumn", store.GetRule(rule.RuleId)?.Name);
+        }
+
+        [Fact]
+        public void Stats_AreSavedByAnotherStoreOfAnAlreadyMigratedSite()
+        {
+            // the service made the default site's store first, so this one skips the migration
+            Assert.Equal(new[] { 3, 2, 5, 1, 3, 2, 5 }, _cp.Host.SaveAndReadStats(DefaultSite, Guid.NewGuid(), Guid.NewGuid()));
         }
     }
 }

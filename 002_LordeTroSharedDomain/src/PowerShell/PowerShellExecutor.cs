@@ -99,10 +99,9 @@ namespace LordeTro.Shared.Domain.PowerShell
         {
             get 
             {
-                // The Initialized state makes this false, so it reports true only when the snapin
-                // flag is set but the state never reached Initialized.
+                // Reports true only when the snapin flag is set and the state reached Initialized.
                 return ((_connectionTypes & ConnectionTypes.Exchange2007Snapin) == ConnectionTypes.Exchange2007Snapin
-                    && !(_isExchange2007SnapinLoaded == ExchangeCompatibilitySnapinState.Initialized));
+                    && _isExchange2007SnapinLoaded == ExchangeCompatibilitySnapinState.Initialized);
             }
         }
 
@@ -302,13 +301,15 @@ namespace LordeTro.Shared.Domain.PowerShell
                 cmdlet.CmdletParameters["Credential"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
 
                 RunCmdletCommand(cmdlet, false);
-                // The Exchange flag is added even if the cmdlet wrote errors, because Errors is
-                // not checked on this path.
+                // The Exchange flag is added only when the cmdlet wrote no errors.
+                if (Errors != null && Errors.Count > 0)
+                    throw new ApplicationException(Errors[0].ToString());
                 _connectionTypes |= ConnectionTypes.Exchange;
             }
             catch (Exception e)
             {
                 Logger.Instance.WriteException(e, "ConnectExchangeOnPremise", EventSeverity.Warning);
+                throw;
             }
         }
 
@@ -394,9 +395,10 @@ namespace LordeTro.Shared.Domain.PowerShell
             }
             catch (Exception e)
             {
-                // Other exceptions are logged and swallowed, so the caller sees a normal return
-                // with no connection flag set.
+                // Other exceptions are logged and passed on too, so the caller knows the connect
+                // failed.
                 Logger.Instance.WriteException(e, "ConnectExchangeOnPremise", EventSeverity.Error);
+                throw;
             }
         }
 
@@ -449,9 +451,8 @@ namespace LordeTro.Shared.Domain.PowerShell
             // If connected and same user name, no need 
             if (IsMsonlineConnected && _psCredential != null)
             {
-                // Skips reconnecting only when the stored credential matches the last user; the
-                // userName passed in is not compared here.
-                if (_lastConnectedMsolUser == _psCredential.UserName)
+                // Skips reconnecting only when the userName passed in matches the last user.
+                if (_lastConnectedMsolUser == userName)
                     return;
             }
 
@@ -490,14 +491,18 @@ namespace LordeTro.Shared.Domain.PowerShell
                 // A different user or a dropped connection forces a new connect. The static
                 // last-user field is shared by every executor instance.
                 Logger.Instance.WriteToLogFile("Connect Msol Service " + _psCredential.UserName);
-                // The last user is recorded before the cmdlet runs, so a failed connect still
-                // blocks a retry with the same user unless the flag is clear.
-                _lastConnectedMsolUser = _psCredential.UserName;
 
                 CmdletCommand cmdlet = new CmdletCommand(string.Empty, "ConnectMsolService", "ConnectMsolService", ExchangeVersions.ExchangeServer2010Sp1);
                 cmdlet.CmdletParameters["Credential"].CmdletParameterValue = _psCredential;
 
                 RunCmdletCommand(cmdlet, checkConnection);
+                if (Errors != null && Errors.Count > 0)
+                {
+                    _connectionTypes &= ~ConnectionTypes.MsOnline;
+                    throw new ApplicationException(Errors[0].ToString());
+                }
+                // The last user is recorded only once connected, so a refused user is tried again.
+                _lastConnectedMsolUser = _psCredential.UserName;
                 _connectionTypes |= ConnectionTypes.MsOnline;
             }
         }
@@ -565,8 +570,15 @@ namespace LordeTro.Shared.Domain.PowerShell
         /// <returns>A string</returns>
         public string RunExchangeCommandString(string commandText)
         {
-            // Returns the collection's type name, not the objects' text.
-            return RunExchangeCommand(commandText).ToString();
+            // Returns the text of every output object, one per line.
+            string text = string.Empty;
+            foreach (PSObject obj in RunExchangeCommand(commandText))
+            {
+                if (text.Length > 0)
+                    text += Environment.NewLine;
+                text += obj == null ? string.Empty : obj.ToString();
+            }
+            return text;
         }
 
         /// <summary>

@@ -50,6 +50,7 @@ namespace LordeTro.Forms.Forms
                 if (toShow)
                 {
                     lblActivity.Text = activity;
+                    lblStatus.Text = status;
                     // The status label and the progress bar take turns: exactly one is visible.
                     lblStatus.Visible = showProgress == false;
                     // Percent must stay within the bar's Minimum..Maximum (0..100 by default), or
@@ -80,6 +81,7 @@ namespace LordeTro.Forms.Forms
             if (toShow)
             {
                 lblActivity.Text = activity;
+                lblStatus.Text = status;
                 lblStatus.Visible = showProgress == false;
                 progressBar1.Value = percentComplete;
                 progressBar1.Visible = showProgress;
@@ -136,6 +138,7 @@ namespace LordeTro.Forms.Forms
             // 
             // lblStatus
             // 
+            lblStatus.AutoSize = true;
             lblStatus.Location = new Point(151, 40);
             lblStatus.Name = "lblStatus";
             lblStatus.Size = new Size(39, 13);
@@ -153,6 +156,7 @@ namespace LordeTro.Forms.Forms
             panelForMarquee.Location = new Point(10, 116);
             panelForMarquee.Name = "panelForMarquee";
             panelForMarquee.Size = new Size(322, 32);
+            panelForMarquee.Dock = DockStyle.Fill;
             panelForMarquee.TabIndex = 49;
             // 
             // progressBar1

@@ -263,7 +263,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                          || this._exSheetObject.RecipientTypeDetails == RecipientTypeDetails.SchedulingMailbox)
                 {
                     runningCmdlet = new CmdletCommand(
-                        this._exSheetObject.Id, "Email Addresses", "Set-RemoteMailbox", this._exSheetObject.ServerVersion);
+                        this._exSheetObject.Id, "Email Addresses", "Set-MailBox", this._exSheetObject.ServerVersion);
                 }
                 else if (this._exSheetObject.RecipientTypeDetails == RecipientTypeDetails.MailUser)
                 {
@@ -608,15 +608,25 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 return;
             }
 
+            var oldText = this.listViewAddresses.Items[e.Item].Text;
             this.listViewAddresses.Items[e.Item].Text = address;
 
             // Addresses that fail validation in the SMTP group can still be kept if the user
-            // answers yes. Answering no drops the item.
-            if (this.listViewAddresses.FocusedItem.Group.Header == "SMTP" && !General.ValidateEmail(address)
+            // answers yes. Answering no drops a new item and gives an existing one back its
+            // previous text.
+            if (this.listViewAddresses.Items[e.Item].Group.Header == "SMTP" && !General.ValidateEmail(address)
                 && !this._ui.GetYesNo(null, Resources.MESSAGE_INVALID_EMAIL, EventSeverity.Error))
             {
                 e.CancelEdit = true;
-                this.listViewAddresses.Items[e.Item].Remove();
+                if (oldText == Resources.EMAIL_ADDRESS_NEW_SMTP)
+                {
+                    this.listViewAddresses.Items[e.Item].Remove();
+                }
+                else
+                {
+                    this.listViewAddresses.Items[e.Item].Text = oldText;
+                }
+
                 this.buttonAdd.Enabled = true;
 
                 if (this.listViewAddresses.SelectedItems.Count > 0
@@ -637,8 +647,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 // When the edited address is the one marked external, its copy in the external
                 // group is renamed too, keeping the two in step. Only one external entry is
                 // assumed, at position 0.
-                if (this.listViewAddresses.SelectedItems[0].Tag.ToString() == Resources.EXTERNAL_ADDRESS
-                    || this.listViewAddresses.SelectedItems[0].Tag.ToString() == Resources.EXTERNAL_REPLY_ADDRESS)
+                if (this.listViewAddresses.Items[e.Item].Tag.ToString() == Resources.EXTERNAL_ADDRESS
+                    || this.listViewAddresses.Items[e.Item].Tag.ToString() == Resources.EXTERNAL_REPLY_ADDRESS)
                 {
                     this.listViewAddresses.Groups[1].Items[0].Text = address;
                 }
@@ -649,7 +659,14 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             {
                 this._ui.ShowMessage(null, Resources.MESSAGE_ADDRESS_EXISTS, EventSeverity.Error);
                 e.CancelEdit = true;
-                this.listViewAddresses.Items[e.Item].Remove();
+                if (oldText == Resources.EMAIL_ADDRESS_NEW_SMTP)
+                {
+                    this.listViewAddresses.Items[e.Item].Remove();
+                }
+                else
+                {
+                    this.listViewAddresses.Items[e.Item].Text = oldText;
+                }
             }
 
             this.buttonAdd.Enabled = true;
@@ -1000,11 +1017,11 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 }
                 else if (item.Group == this.listViewAddresses.Groups[0])
                 {
-                    // The primary is found by comparing this running count with the item's
-                    // position in the whole list. For example, with items [smtp a, SMTP b(bold)]
-                    // the primary index is 1, and b is reached when the count is 1, so it gets the
+                    // The primary is found by comparing the item's position in the whole list
+                    // with the primary index. For example, with items [smtp a, SMTP b(bold)]
+                    // the primary index is 1, and b is at position 1, so it gets the
                     // primary prefix.
-                    if (index == primaryAddress)
+                    if (item.Index == primaryAddress)
                     {
                         retVal[index] = Resources.SMTP_PRIMARY_PREFIX + item.Text;
                         index++;

@@ -25,8 +25,8 @@ namespace LordeTro.XtraBanner.Common.Models.Rules
         private List<Campaign> _campaigns;
 
         /// <summary>
-        /// Hides Rule.Campaigns, so code holding this object as a Rule reads the base list, not
-        /// this one.
+        /// Hides Rule.Campaigns; the setter hands the same list to the base, so code holding this
+        /// object as a Rule reads this one too.
         /// </summary>
         [DataMember]
         public new List<Campaign> Campaigns 
@@ -41,13 +41,13 @@ namespace LordeTro.XtraBanner.Common.Models.Rules
                 // dropped.
                 if (value != null && value.Count > 1)
                 {
-                    this._campaigns.Clear();
-                    this._campaigns.Add(value[0]);
+                    this._campaigns = new List<Campaign>(1) { value[0] };
                 }
                 else
                 {
                     this._campaigns = value;
                 }
+                base.Campaigns = this._campaigns;
             }
         }
     }

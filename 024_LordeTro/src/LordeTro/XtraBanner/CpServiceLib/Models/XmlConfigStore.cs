@@ -253,6 +253,10 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             {
                 return null;
             }
+            catch (InvalidOperationException)
+            {
+                return null;
+            }
             finally
             {
                 fs.Close();
@@ -303,10 +307,10 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 if (_configData.Rules.FirstOrDefault(r => r.RuleId == bannerRule.RuleId) != null)
                     throw new InvalidConstraintException(Resources.MESSAGE_DUPLICATE_GUID);
 
-                // Only these properties are copied; RuleId is not set here, so the stored rule
-                // gets whatever Rule's constructor assigns, not bannerRule.RuleId.
+                // Only these properties are copied, including bannerRule.RuleId.
                 Rule rule = new Rule
                 {
+                    RuleId = bannerRule.RuleId,
                     Name = bannerRule.Name,
                     StartDate = bannerRule.StartDate,
                     EndDate = bannerRule.EndDate,
@@ -399,9 +403,9 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             {
                 if (increasePriorityValue)
                 {
-                    // When the selection already holds the last rule, nothing moves, so the
-                    // relative order of the block is kept.
-                    if (_configData.Rules.Count > 0 && ruleGuids.Contains(_configData.Rules.Last().RuleId))
+                    // When the selection already holds the last rule of its RuleType, nothing
+                    // moves, so the relative order of the block is kept.
+                    if (_configData.Rules.GroupBy(r => r.RuleType).Any(g => ruleGuids.Contains(g.Last().RuleId)))
                     {
                         return;
                     }
@@ -414,9 +418,9 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 }
                 else
                 {
-                    // Same guard at the top: a selection that includes the first rule is left
-                    // unchanged.
-                    if (_configData.Rules.Count > 0 && ruleGuids.Contains(_configData.Rules.First().RuleId))
+                    // Same guard at the top: a selection that includes the first rule of its
+                    // RuleType is left unchanged.
+                    if (_configData.Rules.GroupBy(r => r.RuleType).Any(g => ruleGuids.Contains(g.First().RuleId)))
                     {
                         return;
                     }
@@ -544,6 +548,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         /// <param name="securityConfig">Security Config object containing the new configuration</param>
         public void SetConfiguration(SiteConfig siteConfig, SiteSecurityConfiguration securityConfig)
         {
+            lock (_syncRoot)
+            {
             // A null argument leaves its section unchanged; the file is saved either way.
             if (siteConfig != null)
             {
@@ -557,10 +563,13 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 _configData.Security = securityConfig;
 
             SaveConfigurationDataToFile(_configData);
+            }
         }
 
         public void AddOrUpdateExcludedRecipient(ExcludedAddress address)
         {
+            lock (_syncRoot)
+            {
             // Addresses are matched case-insensitively and new ones stored lowercased, so case
             // variants collapse into one entry.
             ExcludedAddress existingAddress = _configData.ExcludedRecipients.FirstOrDefault(r => string.Equals(r.EmailAddress, address.EmailAddress, StringComparison.OrdinalIgnoreCase));
@@ -581,6 +590,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 // History is appended, not replaced; a null History on either side throws.
                 existingAddress.History.AddRange(address.History);
                 SaveConfigurationDataToFile(_configData);
+            }
             }
         }
         #endregion

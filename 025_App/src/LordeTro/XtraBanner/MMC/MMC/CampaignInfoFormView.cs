@@ -80,8 +80,9 @@ namespace LordeTro.XtraBanner.MMC.MMC
 				this.SelectionData.DisplayName = "Campaign rules";
 
 				var rules = ConfigurationPointProxy.ClientProxy.GetBannerRules(this.campaignKey);
-				// An empty rule list may end the load with a warning, and then no rows are added.
-				if (!rules.Any())
+				// A failed fetch (null) or an empty rule list may end the load with a warning, and
+				// then no rows are added.
+				if (rules == null || !rules.Any())
 				{
 					if (!ConfigurationPointProxy.ClientProxy.Equals(MMCResource.msgDialogLoadFailedFromService))
 					{
@@ -106,6 +107,12 @@ namespace LordeTro.XtraBanner.MMC.MMC
 					listViewItem.SubItems.Add((item.SelectMany(r => r.Campaigns).Count()).ToString(MMCResource.strCountPattern));
 					this.campaignInfoForm.CampaignList.Items.Add(listViewItem);
 				}
+			}
+			catch (CommunicationException comEx)
+			{
+				Logger.Instance.WriteException(comEx, MMCResource.msgManagementCenterSiteNotAccessible, EventSeverity.Error);
+
+				ShowMessageForm(comEx.Message, MessageBoxIcon.Warning);
 			}
 			catch (Exception ex)
 			{
