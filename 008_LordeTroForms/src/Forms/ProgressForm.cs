@@ -10,7 +10,7 @@ namespace LordeTro.Forms.Forms
         private IWin32Window _owner;
         private bool _cancel;
         private IContainer components;
-        private PictureBox curricumVeltaTor;
+        private PictureBox picLogo;
         private Label lblActivity;
         private Label lblStatus;
         private Panel panelForMarquee;
@@ -108,24 +108,24 @@ namespace LordeTro.Forms.Forms
         private void InitializeComponent()
         {
             var controlResources = new ComponentResourceManager(typeof (ProgressForm));
-            curricumVeltaTor = new PictureBox();
+            picLogo = new PictureBox();
             lblActivity = new Label();
             lblStatus = new Label();
             panelForMarquee = new Panel();
             progressBar1 = new ProgressBar();
-            ((ISupportInitialize)(curricumVeltaTor)).BeginInit();
+            ((ISupportInitialize)(picLogo)).BeginInit();
             panelForMarquee.SuspendLayout();
             SuspendLayout();
             // 
-            // curricumVeltaTor
+            // picLogo
             // 
-            curricumVeltaTor.BackgroundImage = Properties.Resources.UBLogoAnimation;
-            curricumVeltaTor.Location = new Point(19, 13);
-            curricumVeltaTor.Name = "curricumVeltaTor";
-            curricumVeltaTor.Size = new Size(128, 54);
-            curricumVeltaTor.SizeMode = PictureBoxSizeMode.StretchImage;
-            curricumVeltaTor.TabIndex = 0;
-            curricumVeltaTor.TabStop = false;
+            picLogo.BackgroundImage = Properties.Resources.UBLogoAnimation;
+            picLogo.Location = new Point(19, 13);
+            picLogo.Name = "picLogo";
+            picLogo.Size = new Size(128, 54);
+            picLogo.SizeMode = PictureBoxSizeMode.StretchImage;
+            picLogo.TabIndex = 0;
+            picLogo.TabStop = false;
             // 
             // lblActivity
             // 
@@ -150,7 +150,7 @@ namespace LordeTro.Forms.Forms
             // 
             panelForMarquee.Anchor = AnchorStyles.Left | AnchorStyles.Right;
             panelForMarquee.Controls.Add(progressBar1);
-            panelForMarquee.Controls.Add(curricumVeltaTor);
+            panelForMarquee.Controls.Add(picLogo);
             panelForMarquee.Controls.Add(lblStatus);
             panelForMarquee.Controls.Add(lblActivity);
             panelForMarquee.Location = new Point(10, 116);
@@ -182,7 +182,7 @@ namespace LordeTro.Forms.Forms
             SizeGripStyle = SizeGripStyle.Hide;
             StartPosition = FormStartPosition.CenterScreen;
             Text = "Form";
-            ((ISupportInitialize)(curricumVeltaTor)).EndInit();
+            ((ISupportInitialize)(picLogo)).EndInit();
             panelForMarquee.ResumeLayout(false);
             ResumeLayout(false);
         }
