@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 
-using Activation;
-
 namespace LordeTro.Forms.Models
 {
     /// <summary>
@@ -41,7 +39,7 @@ namespace LordeTro.Forms.Models
     }
 }
 
-namespace Activation
+namespace LordeTro.Forms.Models
 {
     /// <summary>
     /// Orders items by one property value; nulls sort before non-null values in ascending order.
