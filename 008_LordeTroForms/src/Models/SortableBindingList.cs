@@ -59,10 +59,10 @@ namespace LordeTro.Forms.Models
         {
             var valueX = sortProperty.GetValue(x);
             var valueY = sortProperty.GetValue(y);
-            return _Compare(valueX, valueY, sortDirection);
+            return CompareValues(valueX, valueY, sortDirection);
         }
 
-        private int _Compare(object valueX, object valueY, ListSortDirection sortDirection)
+        private int CompareValues(object valueX, object valueY, ListSortDirection sortDirection)
         {
             if (valueX == null)
             {
