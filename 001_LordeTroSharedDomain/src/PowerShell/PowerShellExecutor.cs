@@ -130,7 +130,7 @@ namespace LordeTro.Shared.Domain.PowerShell
                 command.CmdletParameters["Force"].CmdletParameterValue = true;
                 command.CmdletParameters["ErrorAction"].CmdletParameterValue = "SilentlyContinue";
 
-                Collection<PSObject> result = RunCmdletCommand(command, false);
+                RunCmdletCommand(command, false);
             }
             catch (Exception ex)
             {
@@ -294,7 +294,7 @@ namespace LordeTro.Shared.Domain.PowerShell
             //  at least one test in a PS session with snap-in loaded failed with DCOM connection access denied
             //  so we try this anyway first 
 
-            bool connectionToExchange2007 = ConnectExchange2007();
+            ConnectExchange2007();
 
             //  connect using Exchange 2010 PS cmdlet
             try
@@ -341,7 +341,7 @@ namespace LordeTro.Shared.Domain.PowerShell
             //  at least one test in a PS session with snap-in loaded failed with DCOM connection access denied
             //  so we try this anyway first 
             //  Exchange 2007 has to be connected as full credential
-            bool connectionToExchange2007 = ConnectExchange2007();
+            ConnectExchange2007();
 
             //  connect using Exchange 2010 PS cmdlet
             try
@@ -419,7 +419,7 @@ namespace LordeTro.Shared.Domain.PowerShell
                 var command = new CmdletCommand("", "ConnectExchangeOnline", "ConnectExchangeOnline", ExchangeVersions.ExchangeServer2010Sp1);
                 command.CmdletParameters["Credential"].CmdletParameterValue = cred;
 
-                Collection<PSObject> result = RunCmdletCommand(command, false);
+                RunCmdletCommand(command, false);
 
                 if (Errors != null)
                 {
@@ -513,7 +513,7 @@ namespace LordeTro.Shared.Domain.PowerShell
                 // With checkConnection true, this throws unless some Exchange connection flag is
                 // already set. This is why the directory connection normally follows an Exchange
                 // connection.
-                Collection<PSObject> result = RunCmdletCommand(command, checkConnection);
+                RunCmdletCommand(command, checkConnection);
 
                 if (Errors != null && Errors.Count > 0)
                 {
@@ -998,7 +998,7 @@ namespace LordeTro.Shared.Domain.PowerShell
 
                 // Add the Exchange 2007 Snapin
                 PSSnapInException warning;
-                PSSnapInInfo info = _runSpaceConfig.AddPSSnapIn(PowershellSnapinExchange2007, out warning);
+                _runSpaceConfig.AddPSSnapIn(PowershellSnapinExchange2007, out warning);
                 // The snap-in is part of the configuration fixed when a runspace is created. The
                 // old runspace must therefore be thrown away so that InitRunspace builds a new one
                 // from _runSpaceConfig.
