@@ -53,7 +53,7 @@ namespace LordeTro.Shared.Infrastructure.Helpers
             try
             {
                 // True is returned even when Start reports that no new process was started.
-                var result = process.Start();
+                process.Start();
                 return true;
             }
             catch (SystemException ex)
