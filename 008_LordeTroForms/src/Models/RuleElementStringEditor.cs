@@ -36,7 +36,7 @@ namespace LordeTro.Forms.Models
             form.Controls.Add(ok);
             form.Controls.Add(textBox);
 
-            var dialogResult = form.ShowDialog();
+            form.ShowDialog();
             // Empty text comes back as null, whatever button closed the dialog.
             return !string.IsNullOrEmpty(textBox.Text) ? textBox.Text : null;
         }

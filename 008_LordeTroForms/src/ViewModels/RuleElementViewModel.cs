@@ -103,7 +103,7 @@ namespace LordeTro.Forms.ViewModels
                 {
                     if (Editor == null)
                     {
-                        var result = MessageBox.Show(DataElementName);
+                        MessageBox.Show(DataElementName);
                         return;
                     }
 
