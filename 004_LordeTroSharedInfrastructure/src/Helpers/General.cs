@@ -187,7 +187,7 @@ namespace LordeTro.Shared.Infrastructure.Helpers
                     {
                         // Read returns 0 only at the end of the data; a shorter count is not an
                         // end.
-                        count = stream.Read(buffer, 0, 4096);
+                        count = stream.Read(buffer, 0, buffer.Length);
                         if (count > 0)
                             memory.Write(buffer, 0, count);
                     } while (count > 0);
