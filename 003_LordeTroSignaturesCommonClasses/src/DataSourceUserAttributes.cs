@@ -74,8 +74,8 @@ namespace LordeTro.Signatures.Common.Classes
                         // process all the elements including the type for this dictionary
                         if (xmlReader.NodeType == XmlNodeType.Element)
                         {
-                            var sqlColumnName = xmlReader["PlaceHolder"];
-                            if (sqlColumnName == null)
+                            var placeHolder = xmlReader["PlaceHolder"];
+                            if (placeHolder == null)
                             {
                                 // A missing attribute aborts the whole read. Because Clear ran
                                 // first, the entries read so far are kept but incomplete.
@@ -90,18 +90,18 @@ namespace LordeTro.Signatures.Common.Classes
 
                             // These defaults apply when the Value string has fewer than twelve
                             // fields. At least the order and the value are required.
-                            var ps = 0;
-                            var pv = string.Empty;
-                            var pvtd = 1;
-                            var psp = string.Empty;
-                            var pspt = 1;
-                            var pse = string.Empty;
-                            var pset = 1;
-                            var pr = false;
-                            var pdv = string.Empty;
-                            var pt = 0;
-                            var pm = false;
-                            var pp = false;
+                            var order = 0;
+                            var value = string.Empty;
+                            var valueDirection = 1;
+                            var prefix = string.Empty;
+                            var prefixDirection = 1;
+                            var separator = string.Empty;
+                            var separatorDirection = 1;
+                            var isReadOnly = false;
+                            var defaultValue = string.Empty;
+                            var type = 0;
+                            var isMandatory = false;
+                            var isPrimary = false;
 
                             //This regular expression will split the string by comma, if the comma is in a quoted string
                             //it will not split, so it gives you the tokenized string you're looking for (tokenizes it).
@@ -121,50 +121,50 @@ namespace LordeTro.Signatures.Common.Classes
                                         // Fields are positional and must match the order written
                                         // by WriteXml. A bad number or boolean throws
                                         // FormatException.
-                                        ps = int.Parse(tokens[i]);
+                                        order = int.Parse(tokens[i]);
                                         break;
                                     case 1:
-                                        pv = tokens[i];
+                                        value = tokens[i];
                                         break;
                                     case 2:
-                                        pvtd = int.Parse(tokens[i]);
+                                        valueDirection = int.Parse(tokens[i]);
                                         break;
                                     case 3:
-                                        pr = bool.Parse(tokens[i]);
+                                        isReadOnly = bool.Parse(tokens[i]);
                                         break;
                                     case 4:
-                                        psp = tokens[i];
+                                        prefix = tokens[i];
                                         break;
                                     case 5:
-                                        pspt = int.Parse(tokens[i]);
+                                        prefixDirection = int.Parse(tokens[i]);
                                         break;
                                     case 6:
-                                        pse = tokens[i];
+                                        separator = tokens[i];
                                         break;
                                     case 7:
-                                        pset = int.Parse(tokens[i]);
+                                        separatorDirection = int.Parse(tokens[i]);
                                         break;
                                     case 8:
-                                        pdv = tokens[i];
+                                        defaultValue = tokens[i];
                                         break;
                                     case 9:
                                         // Fields 9 to 11 follow ", " in the written string.
                                         // int.Parse and bool.Parse accept the leading space.
-                                        pt = int.Parse(tokens[i]);
+                                        type = int.Parse(tokens[i]);
                                         break;
                                     case 10:
-                                        pm = bool.Parse(tokens[i]);
+                                        isMandatory = bool.Parse(tokens[i]);
                                         break;
                                     case 11:
-                                        pp = bool.Parse(tokens[i]);
+                                        isPrimary = bool.Parse(tokens[i]);
                                         break;
                                 }
                             }
 
-                            var placeHolderDictionaryValue = new PlaceHolderDictionaryValue(ps, pv, (TextDirection)pvtd, pr, psp, (TextDirection)pspt, pse, (TextDirection)pset, pdv, (PlaceHolderType)pt, pm, pp);                            
+                            var placeHolderDictionaryValue = new PlaceHolderDictionaryValue(order, value, (TextDirection)valueDirection, isReadOnly, prefix, (TextDirection)prefixDirection, separator, (TextDirection)separatorDirection, defaultValue, (PlaceHolderType)type, isMandatory, isPrimary);                            
                             // The indexer replaces duplicates, so a repeated PlaceHolder keeps its
                             // last value. Keys are compared ignoring case.
-                            this[sqlColumnName] = placeHolderDictionaryValue;
+                            this[placeHolder] = placeHolderDictionaryValue;
                         }
                     }
                 }
