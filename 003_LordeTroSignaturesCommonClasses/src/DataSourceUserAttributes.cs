@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using LordeTro.Signatures.Common.Models;
 using DataSourceUserAttributesClass = LordeTro.Signatures.Common.Classes.DataSourceUserAttributes;
 using PlaceHolderDictionaryValueClass = LordeTro.Signatures.Common.Models.PlaceHolderDictionaryValue;
-using UBT = LordeTro.Shared;
 using Logger = LordeTro.Shared.Infrastructure.Logger;
 
 namespace LordeTro.Signatures.Common.Classes

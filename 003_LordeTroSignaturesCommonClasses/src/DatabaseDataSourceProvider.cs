@@ -11,7 +11,6 @@ using DataSourceUserAttributesClass = LordeTro.Signatures.Common.Classes.DataSou
 using IDataSourceProviderInterface = LordeTro.Signatures.Common.Interfaces.IDataSourceProvider;
 using PlaceHolderDictionaryValueClass = LordeTro.Signatures.Common.Models.PlaceHolderDictionaryValue;
 using SqlDataSourceProviderClass = LordeTro.Signatures.Common.Classes.DatabaseDataSourceProvider;
-using UBT = LordeTro.Shared;
 using Logger = LordeTro.Shared.Infrastructure.Logger;
 
 namespace LordeTro.Signatures.Common.Classes
