@@ -197,14 +197,14 @@ namespace LordeTro.Signatures.Common.Classes
                 modifiedSignature = signatureBodyToModify;
 
                 var prevStringFormat = string.Empty;
-                var prevStringSeperator = string.Empty;
+                var prevStringSeparator = string.Empty;
 
                 // This is a deferred query that is enumerated again by ElementAtOrDefault below.
                 // Index i must track the same position in this ordering.
-                var phdv = ConfiguredPlaceHolders.OrderBy(pho => pho.Value.PlaceHolderOrder);
+                var orderedPlaceHolders = ConfiguredPlaceHolders.OrderBy(pho => pho.Value.PlaceHolderOrder);
 
                 var i = 0;
-                foreach (var ph in phdv)
+                foreach (var ph in orderedPlaceHolders)
                 {
                     var phvalue = DataSourceProvider.GetUserProperty(userIdentifier, ConfiguredPlaceHolders[ph.Key].PlaceHolderValue);
                     // A missing or whitespace-only value removes the token entirely.
@@ -216,30 +216,30 @@ namespace LordeTro.Signatures.Common.Classes
                         // empty, the separator trailing the previous rendered value is stripped
                         // from the body and the tracking is reset. Example: "Name<sep>" becomes
                         // "Name".
-                        if (!string.IsNullOrEmpty(prevStringFormat) && !string.IsNullOrEmpty(prevStringSeperator))
+                        if (!string.IsNullOrEmpty(prevStringFormat) && !string.IsNullOrEmpty(prevStringSeparator))
                         {
-                            modifiedSignature = modifiedSignature.Replace(prevStringFormat, prevStringFormat.Substring(0, prevStringFormat.Length - prevStringSeperator.Length));
-                            prevStringSeperator = string.Empty;
+                            modifiedSignature = modifiedSignature.Replace(prevStringFormat, prevStringFormat.Substring(0, prevStringFormat.Length - prevStringSeparator.Length));
+                            prevStringSeparator = string.Empty;
                             prevStringFormat = string.Empty;
                         }
                         // i advances on both branches so it stays aligned with the position in
-                        // phdv.
+                        // orderedPlaceHolders.
                         i++;
                     }
                     else
                     {
-                        string phvp = string.Empty;
-                        string phv = string.Empty;
-                        string phvs = string.Empty;
+                        string renderedPrefix = string.Empty;
+                        string renderedValue = string.Empty;
+                        string renderedSeparator = string.Empty;
 
                         if (!string.IsNullOrEmpty(ConfiguredPlaceHolders[ph.Key].PlaceHolderPrefix))
                         {
                             if (ConfiguredPlaceHolders[ph.Key].PlaceHolderPrefixTextDirection == TextDirection.Rtl)
-                                phvp = string.Format("<span dir='rtl'>{0}</span>", ConfiguredPlaceHolders[ph.Key].PlaceHolderPrefix);
+                                renderedPrefix = string.Format("<span dir='rtl'>{0}</span>", ConfiguredPlaceHolders[ph.Key].PlaceHolderPrefix);
                             else if (ConfiguredPlaceHolders[ph.Key].PlaceHolderPrefixTextDirection == TextDirection.Ltr)
-                                phvp = string.Format("<span dir='ltr'>{0}</span>", ConfiguredPlaceHolders[ph.Key].PlaceHolderPrefix);
+                                renderedPrefix = string.Format("<span dir='ltr'>{0}</span>", ConfiguredPlaceHolders[ph.Key].PlaceHolderPrefix);
                             else if (ConfiguredPlaceHolders[ph.Key].PlaceHolderPrefixTextDirection == TextDirection.NoDirection)
-                                phvp = string.Format("{0}", ConfiguredPlaceHolders[ph.Key].PlaceHolderPrefix);
+                                renderedPrefix = string.Format("{0}", ConfiguredPlaceHolders[ph.Key].PlaceHolderPrefix);
                         }
 
                         // A value starting with "|" asks to be joined to the previous placeholder.
@@ -249,53 +249,53 @@ namespace LordeTro.Signatures.Common.Classes
                         // previous entry exists.
                         if (phvalue.StartsWith("|") && string.IsNullOrEmpty(prevStringFormat) && i - 1 >= 0)
                         {
-                            var previousdictionaryvalue = phdv.ElementAtOrDefault(i - 1).Value;
-                            if (!string.IsNullOrEmpty(previousdictionaryvalue.PlaceHolderSeparator))
+                            var previousPlaceHolder = orderedPlaceHolders.ElementAtOrDefault(i - 1).Value;
+                            if (!string.IsNullOrEmpty(previousPlaceHolder.PlaceHolderSeparator))
                             {
                                 // Every "|" in the value is removed, not only the leading one.
                                 phvalue = phvalue.Replace("|", string.Empty);
-                                if (previousdictionaryvalue.PlaceHolderSeparatorTextDirection == TextDirection.Rtl)
-                                    phvalue = string.Format("<span dir='rtl'>{0}</span>{1}", previousdictionaryvalue.PlaceHolderSeparator, phvalue);
-                                else if (previousdictionaryvalue.PlaceHolderSeparatorTextDirection == TextDirection.Ltr)
-                                    phvalue = string.Format("<span dir='ltr'>{0}</span>{1}", previousdictionaryvalue.PlaceHolderSeparator, phvalue);
-                                else if (previousdictionaryvalue.PlaceHolderSeparatorTextDirection == TextDirection.NoDirection)
-                                    phvalue = string.Format("{0}{1}", previousdictionaryvalue.PlaceHolderSeparator, phvalue);
+                                if (previousPlaceHolder.PlaceHolderSeparatorTextDirection == TextDirection.Rtl)
+                                    phvalue = string.Format("<span dir='rtl'>{0}</span>{1}", previousPlaceHolder.PlaceHolderSeparator, phvalue);
+                                else if (previousPlaceHolder.PlaceHolderSeparatorTextDirection == TextDirection.Ltr)
+                                    phvalue = string.Format("<span dir='ltr'>{0}</span>{1}", previousPlaceHolder.PlaceHolderSeparator, phvalue);
+                                else if (previousPlaceHolder.PlaceHolderSeparatorTextDirection == TextDirection.NoDirection)
+                                    phvalue = string.Format("{0}{1}", previousPlaceHolder.PlaceHolderSeparator, phvalue);
                             }
                         }
         
-                        // If the direction matches none of these cases, phv stays empty and the
+                        // If the direction matches none of these cases, renderedValue stays empty and the
                         // value is dropped from the output. The prefix and separator blocks behave
                         // the same way.
                         if (ConfiguredPlaceHolders[ph.Key].PlaceHolderValueTextDirection == TextDirection.Rtl)
-                            phv = string.Format("<span dir='rtl'>{0}</span>", phvalue);
+                            renderedValue = string.Format("<span dir='rtl'>{0}</span>", phvalue);
                         else if (ConfiguredPlaceHolders[ph.Key].PlaceHolderValueTextDirection == TextDirection.Ltr)
-                            phv = string.Format("<span dir='ltr'>{0}</span>", phvalue);
+                            renderedValue = string.Format("<span dir='ltr'>{0}</span>", phvalue);
                         else if (ConfiguredPlaceHolders[ph.Key].PlaceHolderValueTextDirection == TextDirection.NoDirection)
-                            phv = string.Format("{0}", phvalue);
+                            renderedValue = string.Format("{0}", phvalue);
 
                         if (!string.IsNullOrEmpty(ConfiguredPlaceHolders[ph.Key].PlaceHolderSeparator))
                         {
                             if (ConfiguredPlaceHolders[ph.Key].PlaceHolderSeparatorTextDirection == TextDirection.Rtl)
-                                phvs = string.Format("<span dir='rtl'>{0}</span>", ConfiguredPlaceHolders[ph.Key].PlaceHolderSeparator);
+                                renderedSeparator = string.Format("<span dir='rtl'>{0}</span>", ConfiguredPlaceHolders[ph.Key].PlaceHolderSeparator);
                             else if (ConfiguredPlaceHolders[ph.Key].PlaceHolderSeparatorTextDirection == TextDirection.Ltr)
-                                phvs = string.Format("<span dir='ltr'>{0}</span>", ConfiguredPlaceHolders[ph.Key].PlaceHolderSeparator);
+                                renderedSeparator = string.Format("<span dir='ltr'>{0}</span>", ConfiguredPlaceHolders[ph.Key].PlaceHolderSeparator);
                             else if (ConfiguredPlaceHolders[ph.Key].PlaceHolderSeparatorTextDirection == TextDirection.NoDirection)
-                                phvs = string.Format("{0}", ConfiguredPlaceHolders[ph.Key].PlaceHolderSeparator);
+                                renderedSeparator = string.Format("{0}", ConfiguredPlaceHolders[ph.Key].PlaceHolderSeparator);
                             // The rendered separator is kept so the next placeholder can strip it
                             // if it turns out empty.
-                            prevStringSeperator = phvs;
+                            prevStringSeparator = renderedSeparator;
                         }
                         else
                         {
-                            prevStringSeperator = string.Empty;
+                            prevStringSeparator = string.Empty;
                         }
 
-                        var phr = string.Format("{0}{1}{2}", phvp, phv, phvs);
+                        var renderedPlaceHolder = string.Format("{0}{1}{2}", renderedPrefix, renderedValue, renderedSeparator);
                         // The full rendered text is remembered so the exact substring can be found
                         // again and rewritten. If the same text also appears elsewhere in the
                         // body, that copy is rewritten too.
-                        prevStringFormat = phr;
-                        modifiedSignature = modifiedSignature.Replace(string.Format("[[{0}]]", ph.Key), phr);
+                        prevStringFormat = renderedPlaceHolder;
+                        modifiedSignature = modifiedSignature.Replace(string.Format("[[{0}]]", ph.Key), renderedPlaceHolder);
                         i++;
                     }
                 }
