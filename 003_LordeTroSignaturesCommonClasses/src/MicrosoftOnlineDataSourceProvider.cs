@@ -24,9 +24,9 @@ namespace LordeTro.Signatures.Common.Classes
     public class MicrosoftOnlineDataSourceProvider: IDataSourceProvider
     {
         /// <summary>
-        /// The disabled Porperty
+        /// The disabled property
         /// </summary>
-        private const string DisabledPorperty = "BlockCredential";
+        private const string DisabledProperty = "BlockCredential";
 
         /// <summary>
         /// The ps instance name
@@ -265,9 +265,9 @@ namespace LordeTro.Signatures.Common.Classes
                 }
 
                 var command = $"{"Get-MsolUser"} -{"UserPrincipalName"} {QuotePowerShellArgument(userIdentifier)}";
-                var resut = this._powerShellExecutor.RunCommand(command);
+                var result = this._powerShellExecutor.RunCommand(command);
 
-                if (resut.Count() == 0)
+                if (result.Count() == 0)
                 {
                     Logger.Instance.WriteToLogFile($"{"IsUserDisabled: "} User was not found.", EventSeverity.Warning);
                     return false;
@@ -281,7 +281,7 @@ namespace LordeTro.Signatures.Common.Classes
 
                 // Reads the BlockCredential field of the first returned user; the cast throws if
                 // the field is missing or not a boolean.
-                return (bool)resut[0].Members[DisabledPorperty].Value;
+                return (bool)result[0].Members[DisabledProperty].Value;
             }
             catch (Exception ex)
             {
