@@ -223,13 +223,13 @@ namespace LordeTro.Signatures.Common.Classes
                     throw new DataSourceProviderNotConnectedException();
                 }
 
-                var command = $"{"Get-MsolUser"} -{"UserPrincipalName"} {QuotePowerShellArgument(userIdentifier)}";
+                var command = $"Get-MsolUser -UserPrincipalName {QuotePowerShellArgument(userIdentifier)}";
 
                 // An empty result means the user was not found; otherwise any recorded error makes
                 // the answer false even though output came back.
                 if (this._powerShellExecutor.RunCommand(command).Count() == 0)
                 {
-                    Logger.Instance.WriteToLogFile($"{"UserExists: "} User {userIdentifier} was not found.", EventSeverity.Warning);
+                    Logger.Instance.WriteToLogFile($"UserExists:  User {userIdentifier} was not found.", EventSeverity.Warning);
                     return false;
                 }
 
@@ -264,12 +264,12 @@ namespace LordeTro.Signatures.Common.Classes
                     throw new DataSourceProviderNotConnectedException();
                 }
 
-                var command = $"{"Get-MsolUser"} -{"UserPrincipalName"} {QuotePowerShellArgument(userIdentifier)}";
+                var command = $"Get-MsolUser -UserPrincipalName {QuotePowerShellArgument(userIdentifier)}";
                 var result = this._powerShellExecutor.RunCommand(command);
 
                 if (result.Count() == 0)
                 {
-                    Logger.Instance.WriteToLogFile($"{"IsUserDisabled: "} User was not found.", EventSeverity.Warning);
+                    Logger.Instance.WriteToLogFile("IsUserDisabled:  User was not found.", EventSeverity.Warning);
                     return false;
                 }
 
@@ -397,7 +397,7 @@ namespace LordeTro.Signatures.Common.Classes
 
                 // Get-User reads Exchange user fields, and the identifier is quoted so it is
                 // passed as one literal argument.
-                var command = $"{"Get-User"} -{"Identity"} {QuotePowerShellArgument(userIdentifier)}";
+                var command = $"Get-User -Identity {QuotePowerShellArgument(userIdentifier)}";
 
                 var result = this._powerShellExecutor.RunCommand(command);
                 // Any error from the command yields null after logging only the first error.
@@ -410,7 +410,7 @@ namespace LordeTro.Signatures.Common.Classes
                 // A missing property or null value returns null instead of throwing.
                 if (result.Count() == 0 || result.First().Properties[propertyName]?.Value == null)
                 {
-                    Logger.Instance.WriteToLogFile($"{"GetUserProperty: "} User was not found, property did not exist or did not contain a valid value.", EventSeverity.Warning);
+                    Logger.Instance.WriteToLogFile("GetUserProperty:  User was not found, property did not exist or did not contain a valid value.", EventSeverity.Warning);
                     return null;
                 }
                 var temp = result.First().Properties[propertyName].Value.ToString();
@@ -534,7 +534,7 @@ namespace LordeTro.Signatures.Common.Classes
                         // missing, so every missing field is logged before the user is dropped.
                         if (baseObj.Value.PlaceHolderIsMandatory && string.IsNullOrEmpty(baseObj.Value.PlaceHolderDefaultValue))
                         {
-                            Logger.Instance.WriteToLogFile($"{"GetAllUsers"} The user {user.Properties[primaryKeyName].Value} has missing mandatory field: {userAttribute.Key}", EventSeverity.Warning);
+                            Logger.Instance.WriteToLogFile($"GetAllUsers The user {user.Properties[primaryKeyName].Value} has missing mandatory field: {userAttribute.Key}", EventSeverity.Warning);
                             containsMissingMandatoryFields = true;
                         }
 
@@ -546,7 +546,7 @@ namespace LordeTro.Signatures.Common.Classes
                     {
                         if (containsMissingMandatoryFields)
                         {
-                            Logger.Instance.WriteToLogFile($"{"GetAllUsers"} The user {user.Properties[primaryKeyName].Value } has missing mandatory field(s). Skipping", EventSeverity.Warning);
+                            Logger.Instance.WriteToLogFile($"GetAllUsers The user {user.Properties[primaryKeyName].Value } has missing mandatory field(s). Skipping", EventSeverity.Warning);
                         }
                         else
                         {
