@@ -88,7 +88,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 					// Explicit change detection makes sure the download flag is saved even if
 					// automatic change detection is turned off on this context.
 					context.ChangeTracker.DetectChanges();
-					int i = context.SaveChanges();
+					context.SaveChanges();
 
 
 					return new UnifiedSignatureServiceOperationResponse(
@@ -183,7 +183,7 @@ namespace LordeTro.UnifiedSignature.Client.Classes
 					// Explicit change detection makes sure the flag edits are saved even if
 					// automatic change detection is turned off on this context.
 					context.ChangeTracker.DetectChanges();
-					var c = context.SaveChanges();
+					context.SaveChanges();
 
 					// The row was saved with IsEmailSignatureDownloaded false just above, so a
 					// failed download leaves it so. This call opens its own context, re-reads the
