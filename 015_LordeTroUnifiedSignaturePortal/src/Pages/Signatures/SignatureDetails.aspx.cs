@@ -298,7 +298,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
             // TryParse leaves Guid.Empty when it fails, and that is caught by the check below.
             var signatureId = Guid.Empty;
             // Session["SignatureId"] must be set, or ToString throws before any check runs.
-            var r = Guid.TryParse(Session["SignatureId"].ToString(), out signatureId);
+            Guid.TryParse(Session["SignatureId"].ToString(), out signatureId);
 
             if (signatureId == Guid.Empty)
                 throw new Exception("SignatureId is empty");
@@ -337,7 +337,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                 return;
 
             var signatureId = Guid.Empty;
-            var r = Guid.TryParse(Session["SignatureId"].ToString(), out signatureId);
+            Guid.TryParse(Session["SignatureId"].ToString(), out signatureId);
             if (signatureId == Guid.Empty)
                 throw new Exception("SignatureID is empty");
 
@@ -378,7 +378,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                 return;
 
             var signatureId = Guid.Empty;
-            var r = Guid.TryParse(Session["SignatureId"].ToString(), out signatureId);
+            Guid.TryParse(Session["SignatureId"].ToString(), out signatureId);
 
             if (signatureId == Guid.Empty)
                 throw new Exception("SignatureID is empty");
