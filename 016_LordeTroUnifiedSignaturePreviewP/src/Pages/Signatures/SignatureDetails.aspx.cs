@@ -199,8 +199,8 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                         // Same gathering of values as in PreviewSignatureOnClick. A change to how
                         // values are read or defaulted must be made in both places, or the
                         // installed signature will differ from the preview.
-                        foreach (var strPlaceHolder in ((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance
-                            .UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes).Keys)
+                        foreach (var strPlaceHolder in UnifiedSignatureServicePreviewPortal.Instance
+                            .UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes.Keys)
                         {
                             var attributeKey = strPlaceHolder;
 
@@ -223,14 +223,14 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                         // in place of the user's entries.
                         if (
                             blankEntriesCounter ==
-                            ((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes).Count)
+                            UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes.Count)
                         {
                             // Use the Default Values of the Custom PlaceHolders.
                             customDictionary.Clear();
 
                             // Iterate over the Data Source User Atttibutes, and create a Dictionary collection with the corresponding Keys (Attribute Name) and Default Values (Attribute Default-Value).
-                            foreach (var strPlaceHolder in ((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance
-                                .UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes).Keys)
+                            foreach (var strPlaceHolder in UnifiedSignatureServicePreviewPortal.Instance
+                                .UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes.Keys)
                             {
                                 var attributeKey = strPlaceHolder;
 
@@ -372,8 +372,8 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
 
                         // Iterate over the Data Source User Atttibutes, and create a Dictionary collection with the corresponding Keys (Attribute Name) and OLD Values (Attribute Value).
                         var blankEntriesCounter = 0;
-                        foreach (var strPlaceHolder in ((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance
-                            .UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes).Keys)
+                        foreach (var strPlaceHolder in UnifiedSignatureServicePreviewPortal.Instance
+                            .UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes.Keys)
                         {
                             var attributeKey = strPlaceHolder;
 
@@ -400,14 +400,14 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
 
                         if (
                             blankEntriesCounter ==
-                            ((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes).Count)
+                            UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes.Count)
                         {
                             // Use the Default Values of the Custom PlaceHolders.
                             customDictionary.Clear();
 
                             // Iterate over the Data Source User Atttibutes, and create a Dictionary collection with the corresponding Keys (Attribute Name) and Default Values (Attribute Default-Value).
-                            foreach (var strPlaceHolder in ((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance
-                                .UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes).Keys)
+                            foreach (var strPlaceHolder in UnifiedSignatureServicePreviewPortal.Instance
+                                .UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes.Keys)
                             {
                                 var attributeKey = strPlaceHolder;
 
@@ -615,7 +615,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                         // The indexer throws KeyNotFoundException when a preloaded key has no
                         // matching user attribute. The catch block then hides the preview frame
                         // and shows the message.
-                        var preLoadedValue = ((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes)[strPlaceHolder].PlaceHolderDefaultValue;
+                        var preLoadedValue = UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes[strPlaceHolder].PlaceHolderDefaultValue;
 
                         // Precedence: the group value first, then the attribute default, then only
                         // a grey hint through the HTML placeholder attribute. Whitespace-only
@@ -630,7 +630,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                         }
                         else
                         {
-                            replaceableValue.Attributes.Add(@"placeholder", ((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes)[strPlaceHolder].PlaceHolderValue);
+                            replaceableValue.Attributes.Add(@"placeholder", UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes[strPlaceHolder].PlaceHolderValue);
                         }
 
                         // Read-only is taken from the group value here, while the Dictionary
@@ -652,12 +652,12 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                 }
                 else
                 {
-                    if ((null == UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes) || (0 == ((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes).Count))
+                    if ((null == UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes) || (0 == UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes.Count))
                     {
                         return;
                     }
 
-                    foreach (var strPlaceHolder in ((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes).Keys)
+                    foreach (var strPlaceHolder in UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes.Keys)
                     {
                         var attributeKey = new TableCell {Text = strPlaceHolder, HorizontalAlign = HorizontalAlign.Center};
 
@@ -665,19 +665,19 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
 
                         var replaceableValue = new TextBox {ID = strPlaceHolder};
 
-                        var preLoadedValue = ((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes)[strPlaceHolder].PlaceHolderDefaultValue;
+                        var preLoadedValue = UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes[strPlaceHolder].PlaceHolderDefaultValue;
                         if (!string.IsNullOrEmpty(preLoadedValue) && !string.IsNullOrWhiteSpace(preLoadedValue))
                         {
                             replaceableValue.Text = preLoadedValue;
                         }
                         else
                         {
-                            replaceableValue.Attributes.Add(@"placeholder", ((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes)[strPlaceHolder].PlaceHolderValue);
+                            replaceableValue.Attributes.Add(@"placeholder", UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes[strPlaceHolder].PlaceHolderValue);
                         }
 
                         // Disabled boxes are skipped by ValidateUserInput, and their value is
                         // still sent to the service.
-                        replaceableValue.Enabled = !((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes)[strPlaceHolder].PlaceHolderIsReadOnly;
+                        replaceableValue.Enabled = !UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes[strPlaceHolder].PlaceHolderIsReadOnly;
 
                         Session[strPlaceHolder] = replaceableValue;
                         replaceableValueTextBox.Controls.Add(replaceableValue);
@@ -901,7 +901,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
             {
                 if (null != UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes)
                 {
-                    foreach (var strPlaceHolder in ((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes).Keys)
+                    foreach (var strPlaceHolder in UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes.Keys)
                     {
                         var tbTextBox = Session[strPlaceHolder] as TextBox;
                         if (null == tbTextBox)
@@ -921,7 +921,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                             continue;
                         }
 
-                        if (((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes)[strPlaceHolder].PlaceHolderIsMandatory)
+                        if (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes[strPlaceHolder].PlaceHolderIsMandatory)
                         {
                             // The Custom PlaceHolder is mandatory.
                             if ( (string.IsNullOrEmpty(tbTextBox.Text)) || (string.IsNullOrWhiteSpace(tbTextBox.Text)) )
@@ -947,7 +947,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                         }
 
 
-                        switch (((Dictionary<string, PlaceHolderDictionaryValue>) UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes)[strPlaceHolder]
+                        switch (UnifiedSignatureServicePreviewPortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientDataSourceUserAttributes[strPlaceHolder]
                             .PlaceHolderType)
                         {
                             // Types not listed in this switch are accepted without a format check,
