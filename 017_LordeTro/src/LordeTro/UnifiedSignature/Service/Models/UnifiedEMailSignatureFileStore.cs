@@ -343,13 +343,13 @@ namespace LordeTro.UnifiedSignature.Service.Models
                             // fileLength 5000 and startAtByte 0 the buffer is 5000 bytes, and with
                             // fileLength 100000 it is 8192. A remaining length of zero gives an
                             // empty buffer, so Read returns 0 and nothing is written.
-                            var chunksPerBypeCount = Math.Min((int)(fileLength - startAtByte), 8192);
-                            var buffer = new byte[chunksPerBypeCount];
+                            var bufferLength = Math.Min((int)(fileLength - startAtByte), 8192);
+                            var buffer = new byte[bufferLength];
                             int bytesRead;
                             // The loop runs until the source stream reports end of stream. It does
                             // not stop at fileLength, so the stream content decides the final
                             // size.
-                            while ((bytesRead = contentStream.Read(buffer, 0, chunksPerBypeCount)) > 0)
+                            while ((bytesRead = contentStream.Read(buffer, 0, bufferLength)) > 0)
                             {
                                 Logger.Instance.WriteToLogFile($"{nameof(SaveEmailSignatureFile)}: " + $"Uploading file {fileInfo.Name}: {outStream.Length}/{fileLength}", EventSeverity.Debug);
 
