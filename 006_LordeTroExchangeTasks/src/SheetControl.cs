@@ -138,7 +138,7 @@ namespace LordeTro.ExchangeTasks
                 case WM.NOTIFY:
                     int pResult;
                     if (this.OnNotify(wParam, lParam, out pResult))
-                        SheetControl.SetWindowLong(this.hWin32Dlg, 0, pResult);
+                        SheetControl.SetWindowLong(this.hWin32Dlg, (int)DWL.MSGRESULT, pResult);
                     break;
                 case WM.PAINT:
                     return false;
@@ -173,29 +173,28 @@ namespace LordeTro.ExchangeTasks
                 case PSN.KILLACTIVE:
                     pResult = 0;
                     return true;
-                case PSN.FIRST:
+                case PSN.SETACTIVE:
                     pResult = 0;
                     return true;
                 case PSN.QUERYINITIALFOCUS:
                     pResult = 0;
                     return true;
                 case PSN.TRANSLATEACCELERATOR:
-                    // Tracks the Shift key (virtual key 16) as it goes down (256) and up (257), so
-                    // that Tab (9) can move focus backwards. Result 3 tells the sheet the key was
-                    // handled.
+                    // Tracks the Shift key as it goes down and up, so that Tab can move focus
+                    // backwards. MESSAGEHANDLED tells the sheet the key was handled.
                     MSG keyMessage = (MSG)Marshal.PtrToStructure(((PSHNOTIFY)Marshal.PtrToStructure(lParam, typeof(PSHNOTIFY))).lParam, typeof(MSG));
                     pResult = 0;
-                    if (keyMessage.wParam.ToInt64() == 16)
+                    if (keyMessage.wParam.ToInt64() == (long)Keys.ShiftKey)
                     {
-                        if (keyMessage.message == 256U)
+                        if (keyMessage.message == (uint)WM.KEYDOWN)
                             this.shift = true;
-                        else if (keyMessage.message == 257U)
+                        else if (keyMessage.message == (uint)WM.KEYUP)
                             this.shift = false;
                     }
-                    if (keyMessage.wParam.ToInt64() == 9 && keyMessage.message == 256U)
+                    if (keyMessage.wParam.ToInt64() == (long)Keys.Tab && keyMessage.message == (uint)WM.KEYDOWN)
                     {
                         this.ProcessTabKey(!this.shift);
-                        pResult = 3;
+                        pResult = (int)PSNRET.MESSAGEHANDLED;
                     }
                     return true;
                 case PSN.QUERYCANCEL:
