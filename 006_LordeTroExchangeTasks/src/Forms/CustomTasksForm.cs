@@ -44,7 +44,7 @@ namespace LordeTro.ExchangeTasks.Forms
         private TaskAnalyzeControl _taskAnalyzeControl;
         private IExchangeConnection _exchangeConnection;
         private IExchangeTasksHost _appHost;
-        private int _splitterDistanct;
+        private int _splitterDistance;
         private string _selectedTaskName;
         private bool _isGpoLicensed;
 
@@ -57,7 +57,7 @@ namespace LordeTro.ExchangeTasks.Forms
         private DataGridViewTextBoxColumn NameColumn;
         private DataGridViewTextBoxColumn TypeColumn;
 
-        public CustomTasksForm(TaskScope scope, string category, IEnumerable<IExchangeObject> exObjects, IExchangeConnection exchangeConnection, IExchangeTasksHost appHost, string taskFilesPath, bool needGetRecipients = false, GetExpandedObjectDelegate expandObjectsDelagate = null)
+        public CustomTasksForm(TaskScope scope, string category, IEnumerable<IExchangeObject> exObjects, IExchangeConnection exchangeConnection, IExchangeTasksHost appHost, string taskFilesPath, bool needGetRecipients = false, GetExpandedObjectDelegate expandObjectsDelegate = null)
         {
             _scope = scope;
             _category = category;
@@ -69,7 +69,7 @@ namespace LordeTro.ExchangeTasks.Forms
             _isGpoLicensed = appHost.LicenseManager.ValidateLicense("GPO", false);
             _taskFilesPath = taskFilesPath;
             _needGetRecipients = needGetRecipients;
-            _expandObjectsDelegate = expandObjectsDelagate;
+            _expandObjectsDelegate = expandObjectsDelegate;
             InitializeComponent();
             Icon = Resources.LordeTroIcon;
             listRecipients.AutoGenerateColumns = false;
@@ -124,10 +124,10 @@ namespace LordeTro.ExchangeTasks.Forms
 
             // Zero means no earlier layout to restore, as in organization scope, where the list
             // stays hidden.
-            if (_splitterDistanct != 0)
+            if (_splitterDistance != 0)
             {
                 listRecipients.Visible = true;
-                splitContainer.SplitterDistance = _splitterDistanct;
+                splitContainer.SplitterDistance = _splitterDistance;
                 splitContainer.IsSplitterFixed = false;
             }
 
@@ -148,10 +148,10 @@ namespace LordeTro.ExchangeTasks.Forms
             splitContainer.Panel2.Controls.Clear();
             splitContainer.Panel2.Controls.Add(_taskSelectionCustomMessage);
 
-            if (_splitterDistanct != 0)
+            if (_splitterDistance != 0)
             {
                 listRecipients.Visible = false;
-                splitContainer.SplitterDistance = _splitterDistanct;
+                splitContainer.SplitterDistance = _splitterDistance;
                 splitContainer.IsSplitterFixed = false;
                 // It's important to SetFocus to close button
                 // otherwise Task selection control will display this text at side banner
@@ -171,7 +171,7 @@ namespace LordeTro.ExchangeTasks.Forms
                 _summaryControl = new TaskSummaryControl(_taskResults, _selectedTaskName, SummaryBack, ButtonFinishClick);
                 // The splitter position is saved before collapsing, so returning to task selection
                 // can restore it; a saved 0 leaves the organization layout collapsed.
-                _splitterDistanct = splitContainer.SplitterDistance;
+                _splitterDistance = splitContainer.SplitterDistance;
                 listRecipients.Visible = false;
                 splitContainer.SplitterDistance = 0;
                 splitContainer.IsSplitterFixed = true;
