@@ -205,14 +205,14 @@ namespace LordeTro.ExchangeTasks
                     // A * or ? wildcard switches the operator from the equals resource to the like
                     // resource.
                     var isLikeParam = conditionValue.Contains("*") || conditionValue.Contains("?");
-                    var seperator = string.IsNullOrEmpty(paramRule) ? "" : " -or ";
+                    var separator = string.IsNullOrEmpty(paramRule) ? "" : " -or ";
                     // Single quotes are doubled so that a value such as O'Neil stays inside its
                     // quoted literal.
                     var escapedValue = conditionValue.Replace("'", "''");
 
                     // The operator resource must end with an opening quote, because only the
                     // closing quote and bracket are added here.
-                    paramRule += string.Format("{0}({1}{2}{3}')", seperator, conditionName, isLikeParam ? Resources.DYNAMIC_CONDITION_LIKE : Resources.DYNAMIC_CONDITION_EQUALS, escapedValue);
+                    paramRule += string.Format("{0}({1}{2}{3}')", separator, conditionName, isLikeParam ? Resources.DYNAMIC_CONDITION_LIKE : Resources.DYNAMIC_CONDITION_EQUALS, escapedValue);
                 }
                 break;
             }
@@ -322,9 +322,9 @@ namespace LordeTro.ExchangeTasks
         /// <summary>
         /// The last part of a path-like object name, as AdFunctions.GetShortObjectName gives it.
         /// </summary>
-        public static string GetShortObjectName(this string longName, char seperator)
+        public static string GetShortObjectName(this string longName, char separator)
         {
-            return AdFunctions.GetShortObjectName(longName, seperator);
+            return AdFunctions.GetShortObjectName(longName, separator);
         }
     }
 }
