@@ -153,9 +153,9 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
 			// Mono's WCF cannot carry a duplex NetNamedPipeBinding, so the same contract goes over TCP on
 			// localhost, on a port taken from the process id as the pipe name was.
 			int processId = System.Diagnostics.Process.GetCurrentProcess().Id;
-			Uri nampedPipeUri = new Uri(string.Format("net.tcp://localhost:{0}/ub{1}", 49152 + (processId % 16384), processId));
+			Uri serviceUri = new Uri(string.Format("net.tcp://localhost:{0}/ub{1}", 49152 + (processId % 16384), processId));
 			// Hosting an existing instance sends every call to this one service object.
-			_host = new ServiceHost(_exchangeTasksService, nampedPipeUri);
+			_host = new ServiceHost(_exchangeTasksService, serviceUri);
 			// Size quotas are raised to the maximum so large command results are not rejected. The
 			// unlimited receive timeout keeps idle sessions open.
 			var binding = new NetTcpBinding
