@@ -94,14 +94,14 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
             var connectionDlg = new ConnectionForm(false, new FormsUserInteraction("Exchange Tasks 2013", false), Connection);
             if (SnapIn.Console.ShowDialog(connectionDlg) == DialogResult.OK)
             {
-                var ids = connectionDlg.GetSettings();
-                if (ids != null)
+                var settings = connectionDlg.GetSettings();
+                if (settings != null)
                 {
                     // A Hybrid connection cannot be switched to a non-Hybrid type while the
                     // collection already holds an on-premises connection. The settings are then
                     // left unchanged, with only a warning.
                     if (Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.Hybrid
-                        && ids.ConnectionType != ExchangeTasks.ConnectionType.Hybrid
+                        && settings.ConnectionType != ExchangeTasks.ConnectionType.Hybrid
                         && _connectionCollection.ContainsOnPremiseConnection)
                     {
                         _ui.ShowMessage(null, Resources.MESSAGE_ONPREM_CONNECTION_EXISTS, EventSeverity.Warning, false);                        
@@ -110,10 +110,10 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                     {
                         // The schema check runs before the collection and the node take the new
                         // settings.
-                        _scopeNode.CheckExchangeExtendedSchema(ids);
-                        _connectionCollection.UpdateConnection(ids);
-                        Connection = ids;
-                        _scopeNode.DisplayName = ids.Name;
+                        _scopeNode.CheckExchangeExtendedSchema(settings);
+                        _connectionCollection.UpdateConnection(settings);
+                        Connection = settings;
+                        _scopeNode.DisplayName = settings.Name;
                     }
                 }
                 // True is returned whenever the dialog ends with OK, even if the settings were

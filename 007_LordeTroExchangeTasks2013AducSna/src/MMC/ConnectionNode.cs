@@ -206,10 +206,10 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                         // children.
                         this.ConnectionCollection.RemoveConnection(this.Connection.Id.ToString());
 
-                        var ldapFilterNode = this.Parent as ExchangeTasksNode;
-                        if (ldapFilterNode != null)
+                        var exchangeTasksNode = this.Parent as ExchangeTasksNode;
+                        if (exchangeTasksNode != null)
                         {
-                            ldapFilterNode.RemoveConnectionNode(this.Connection.Id);
+                            exchangeTasksNode.RemoveConnectionNode(this.Connection.Id);
                         }
                     }
                 }

@@ -103,14 +103,14 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
 
                     if (action.Tag.ToString() == "About")
                     {
-                        var discovery = new AboutForm(this._appHost.ProductInfo, this._appHost.Ui);
-                        this.SnapIn.Console.ShowDialog(discovery);
+                        var aboutForm = new AboutForm(this._appHost.ProductInfo, this._appHost.Ui);
+                        this.SnapIn.Console.ShowDialog(aboutForm);
                     }
 
                     if (action.Tag.ToString() == "Licensing")
                     {
-                        var discovery = new LicensingForm(this._appHost.LicenseManager, this._appHost.ProductInfo, this._appHost.Ui, false);
-                        this.SnapIn.Console.ShowDialog(discovery);
+                        var licensingForm = new LicensingForm(this._appHost.LicenseManager, this._appHost.ProductInfo, this._appHost.Ui, false);
+                        this.SnapIn.Console.ShowDialog(licensingForm);
                     }
                 }
             }
