@@ -238,16 +238,16 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks
             IEnumerable<PsObj> resultList = _exchangeConnection.RunCommand(psScript, null);
             if (resultList != null)
             {
-                foreach (BaseField task in this.Fields)
+                foreach (BaseField field in this.Fields)
                 {
                     // Set Default value for Boolean fields
-                    if (task.Type == FieldType.Boolean)
+                    if (field.Type == FieldType.Boolean)
                     {
-                        task.Value = "$false";
+                        field.Value = "$false";
                     }
                     else
                     {
-                        task.Value = null;
+                        field.Value = null;
                     }
                 }
 
@@ -255,25 +255,25 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks
                 {
                     if (row != null)
                     {
-                        foreach (BaseField task in this.Fields)
+                        foreach (BaseField field in this.Fields)
                         {
-                            if (row[task.Name] != null)
+                            if (row[field.Name] != null)
                             {
-                                if (task.Type == FieldType.DateTime)
+                                if (field.Type == FieldType.DateTime)
                                 {
-                                    task.Value = null;
+                                    field.Value = null;
 
                                     DateTime dt = new DateTime();
-                                    DateTime.TryParse(row[task.Name], out dt);
-                                    task.Value = dt.Ticks.ToString();
+                                    DateTime.TryParse(row[field.Name], out dt);
+                                    field.Value = dt.Ticks.ToString();
                                 }
-                                else if (task.Type == FieldType.RecipientList)
+                                else if (field.Type == FieldType.RecipientList)
                                 {
-                                    task.Value = GetRecipientListValue(row[task.Name]);
+                                    field.Value = GetRecipientListValue(row[field.Name]);
                                 }
                                 else
                                 {
-                                    task.Value = row[task.Name] ?? string.Empty;
+                                    field.Value = row[field.Name] ?? string.Empty;
                                 }
                             }
                         }
@@ -389,12 +389,12 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks
             }
 
             string psScript = this.GetCommonParameters(scriptBlock, exObj);
-            foreach (BaseField task in this.Fields)
+            foreach (BaseField field in this.Fields)
             {
-                if (task.SetParameter && task.Type != FieldType.Label)
+                if (field.SetParameter && field.Type != FieldType.Label)
                 {
-                    string fieldParameter = task.Value;
-                    switch (task.Type)
+                    string fieldParameter = field.Value;
+                    switch (field.Type)
                     {
                         case FieldType.String:
                         case FieldType.List:
@@ -403,33 +403,33 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks
                         case FieldType.SizeBytes:
                         case FieldType.ServerAndDatabaseSelection:
                         case FieldType.Picture:
-                            fieldParameter = string.IsNullOrEmpty(task.Value) ? "$null" : string.Format("'{0}'", PsHelpers.PowerShellEscape(task.Value));
+                            fieldParameter = string.IsNullOrEmpty(field.Value) ? "$null" : string.Format("'{0}'", PsHelpers.PowerShellEscape(field.Value));
                             break;
                         case FieldType.RecipientList:
-                            fieldParameter = string.IsNullOrEmpty(task.Value) ? "$null" : task.Value;
+                            fieldParameter = string.IsNullOrEmpty(field.Value) ? "$null" : field.Value;
                             break;
                         case FieldType.MultiValueString:
                         case FieldType.EmailAddresses:
                         case FieldType.UserLicense:
-                            fieldParameter = string.IsNullOrEmpty(task.Value) ? "$null" : task.Value;
+                            fieldParameter = string.IsNullOrEmpty(field.Value) ? "$null" : field.Value;
                             break;
                         case FieldType.RuleWizard:
-                            fieldParameter = string.IsNullOrEmpty(task.Value) ? "$null" : string.Format("\"{0}\"", task.Value);
+                            fieldParameter = string.IsNullOrEmpty(field.Value) ? "$null" : string.Format("\"{0}\"", field.Value);
                             break;
                         case FieldType.Boolean:
                         case FieldType.RadioButton:
-                            if (string.IsNullOrEmpty(task.Value))
+                            if (string.IsNullOrEmpty(field.Value))
                             {
                                 fieldParameter = "$null";
                             }
                             else
                             {
-                                if (task.Value.ToLower() == "false")
+                                if (field.Value.ToLower() == "false")
                                 {
                                     fieldParameter = "$false";
                                 }
 
-                                if (task.Value.ToLower() == "true")
+                                if (field.Value.ToLower() == "true")
                                 {
                                     fieldParameter = "$true";
                                 }
@@ -437,18 +437,18 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks
 
                             break;
                         case FieldType.DateTime:
-                            fieldParameter = string.IsNullOrEmpty(task.Value) ? "$null" : string.Format("[DateTime]{0}", task.Value);
+                            fieldParameter = string.IsNullOrEmpty(field.Value) ? "$null" : string.Format("[DateTime]{0}", field.Value);
                             break;
                         case FieldType.FileFolderSelection:
-                            if (string.IsNullOrEmpty(task.Value))
+                            if (string.IsNullOrEmpty(field.Value))
                             {
                                 fieldParameter = "$null";
                             }
                             else
                             {
-                                string fieldValue = task.Value;
+                                string fieldValue = field.Value;
 
-                                if (task is FileFolderSelectionField && (task as FileFolderSelectionField).IsFolderSelected)
+                                if (field is FileFolderSelectionField && (field as FileFolderSelectionField).IsFolderSelected)
                                 {
                                     // Use the Mailbox DisplayName plus pst file extension as a concatenation to path selected
                                     fieldValue = Path.Combine(fieldValue, exObj.DisplayName + ".pst");
@@ -459,11 +459,11 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks
 
                             break;
                         default:
-                            fieldParameter = string.IsNullOrEmpty(task.Value) ? "$null" : string.Format("'{0}'", PsHelpers.PowerShellEscape(task.Value));
+                            fieldParameter = string.IsNullOrEmpty(field.Value) ? "$null" : string.Format("'{0}'", PsHelpers.PowerShellEscape(field.Value));
                             break;
                     }
 
-                    psScript += PropertyPrefix + task.Name + "=" + fieldParameter + "; " + Environment.NewLine;
+                    psScript += PropertyPrefix + field.Name + "=" + fieldParameter + "; " + Environment.NewLine;
                 }
             }
 
@@ -473,22 +473,22 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks
         private string BuildScriptToRun(string scriptToRun)
         {
             string psScript = scriptToRun;
-            foreach (BaseField task in this.Fields)
+            foreach (BaseField field in this.Fields)
             {
-                if (!task.ReadOnly)
+                if (!field.ReadOnly)
                 {
-                    string autoPropertyField = string.Format(AutoPropertyFormat, task.Name);
+                    string autoPropertyField = string.Format(AutoPropertyFormat, field.Name);
                     if (psScript.Contains(autoPropertyField))
                     {
-                        if (task.SetParameter)
+                        if (field.SetParameter)
                         {
-                            string taskScriptLine = string.Format("-{0}:{1}{0}", task.Name, PropertyPrefix);
-                            if ((task is BooleanField && (task as BooleanField).SwitchParameter) || (task is RadioButtonField && (task as RadioButtonField).SwitchParameter))
+                            string fieldScriptLine = string.Format("-{0}:{1}{0}", field.Name, PropertyPrefix);
+                            if ((field is BooleanField && (field as BooleanField).SwitchParameter) || (field is RadioButtonField && (field as RadioButtonField).SwitchParameter))
                             {
-                                taskScriptLine = task.Value == "$true" ? string.Format("-{0}", task.Name) : string.Empty;
+                                fieldScriptLine = field.Value == "$true" ? string.Format("-{0}", field.Name) : string.Empty;
                             }
 
-                            psScript = psScript.Replace(autoPropertyField, taskScriptLine);
+                            psScript = psScript.Replace(autoPropertyField, fieldScriptLine);
                         }
                         else
                         {

@@ -52,59 +52,59 @@ namespace LordeTro.ExchangeTasks.Models.CustomTasks
 
         public object Clone()
         {
-            FieldCollection clonedTasks = new FieldCollection();
-            foreach (BaseField task in this.Items)
+            FieldCollection clonedFields = new FieldCollection();
+            foreach (BaseField field in this.Items)
             {
-                BaseField newTask;
-                if (task is StringField)
+                BaseField newField;
+                if (field is StringField)
                 {
-                    newTask = new StringField(task as StringField);
+                    newField = new StringField(field as StringField);
                 }
-                else if (task is NumericField)
+                else if (field is NumericField)
                 {
-                    newTask = new NumericField(task as NumericField);
+                    newField = new NumericField(field as NumericField);
                 }
-                else if (task is BooleanField)
+                else if (field is BooleanField)
                 {
-                    newTask = new BooleanField(task as BooleanField);
+                    newField = new BooleanField(field as BooleanField);
                 }
-                else if (task is DateTimeField)
+                else if (field is DateTimeField)
                 {
-                    newTask = new DateTimeField(task as DateTimeField);
+                    newField = new DateTimeField(field as DateTimeField);
                 }
-                else if (task is ListField)
+                else if (field is ListField)
                 {
-                    newTask = new ListField(task as ListField);
+                    newField = new ListField(field as ListField);
                 }
-                else if (task is ObjectSelectionField)
+                else if (field is ObjectSelectionField)
                 {
-                    newTask = new ObjectSelectionField(task as ObjectSelectionField);
+                    newField = new ObjectSelectionField(field as ObjectSelectionField);
                 }
-                else if (task is RecipientField)
+                else if (field is RecipientField)
                 {
-                    newTask = new RecipientField(task as RecipientField);
+                    newField = new RecipientField(field as RecipientField);
                 }
-                else if (task is RecipientListField)
+                else if (field is RecipientListField)
                 {
-                    newTask = new RecipientListField(task as RecipientListField);
+                    newField = new RecipientListField(field as RecipientListField);
                 }
-                else if (task is RadioButtonField)
+                else if (field is RadioButtonField)
                 {
-                    newTask = new RadioButtonField(task as RadioButtonField);
+                    newField = new RadioButtonField(field as RadioButtonField);
                 }
-                else if (task is MobileDevicesListField)
+                else if (field is MobileDevicesListField)
                 {
-                    newTask = new MobileDevicesListField(task as MobileDevicesListField);
+                    newField = new MobileDevicesListField(field as MobileDevicesListField);
                 }
                 else
                 {
-                    newTask = task;
+                    newField = field;
                 }
 
-                clonedTasks.Items.Add(newTask);
+                clonedFields.Items.Add(newField);
             }
 
-            return clonedTasks;
+            return clonedFields;
         }
     }
 }

@@ -166,16 +166,16 @@ namespace LordeTro.ExchangeTasks.ViewModels.CustomTasks
                 //if custom width for inner text is set then our button uses this text
                 string yes = "Yes";
                 string no = "No";
-                var @field = _field as BooleanField;
-                if (@field != null)
+                var booleanField = _field as BooleanField;
+                if (booleanField != null)
                 {
                     // Empty custom strings fall back to the defaults, so a field may override only
                     // one side.
-                    if (!string.IsNullOrEmpty(@field.StringForTrue))
-                        yes = @field.StringForTrue;
+                    if (!string.IsNullOrEmpty(booleanField.StringForTrue))
+                        yes = booleanField.StringForTrue;
 
-                    if (!string.IsNullOrEmpty(@field.StringForFalse))
-                        no = @field.StringForFalse;
+                    if (!string.IsNullOrEmpty(booleanField.StringForFalse))
+                        no = booleanField.StringForFalse;
                 }
 
                 return value ? yes : no;
