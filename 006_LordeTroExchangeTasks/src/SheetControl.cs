@@ -110,17 +110,17 @@ namespace LordeTro.ExchangeTasks
         {
             if (this.dlgTemplate != IntPtr.Zero)
                 return this.dlgTemplate;
-            DLGTEMPLATE structure = new DLGTEMPLATE();
-            structure.cx = cX;
-            structure.cy = cY;
-            structure.style = DS.SETFONT;
-            structure.fontPointSize = 8;
-            byte[] byteArray = SheetControl.StringToByteArray("MS Shell Dlg");
-            int num = Marshal.SizeOf(typeof(DLGTEMPLATE));
-            this.dlgTemplate = Marshal.AllocHGlobal(num + byteArray.Length);
-            Marshal.StructureToPtr(structure, this.dlgTemplate, false);
-            // The font name is copied straight after the structure, at offset num.
-            Marshal.Copy(byteArray, 0, new IntPtr(this.dlgTemplate.ToInt64() + num), byteArray.Length);
+            DLGTEMPLATE template = new DLGTEMPLATE();
+            template.cx = cX;
+            template.cy = cY;
+            template.style = DS.SETFONT;
+            template.fontPointSize = 8;
+            byte[] fontName = SheetControl.StringToByteArray("MS Shell Dlg");
+            int templateSize = Marshal.SizeOf(typeof(DLGTEMPLATE));
+            this.dlgTemplate = Marshal.AllocHGlobal(templateSize + fontName.Length);
+            Marshal.StructureToPtr(template, this.dlgTemplate, false);
+            // The font name is copied straight after the template, at offset templateSize.
+            Marshal.Copy(fontName, 0, new IntPtr(this.dlgTemplate.ToInt64() + templateSize), fontName.Length);
             return this.dlgTemplate;
         }
 
@@ -236,17 +236,17 @@ namespace LordeTro.ExchangeTasks
         public static byte[] StringToByteArray(string input)
         {
             int length = input.Length;
-            byte[] numArray = new byte[(length + 1) * 2];
-            char[] chArray = input.ToCharArray();
-            int index1 = 0;
-            for (int index2 = 0; index2 < length; ++index2)
+            byte[] bytes = new byte[(length + 1) * 2];
+            char[] chars = input.ToCharArray();
+            int byteIndex = 0;
+            for (int charIndex = 0; charIndex < length; ++charIndex)
             {
-                numArray[index1++] = (byte)chArray[index2];
-                numArray[index1++] = 0;
+                bytes[byteIndex++] = (byte)chars[charIndex];
+                bytes[byteIndex++] = 0;
             }
-            numArray[index1++] = 0;
-            numArray[index1] = 0;
-            return numArray;
+            bytes[byteIndex++] = 0;
+            bytes[byteIndex] = 0;
+            return bytes;
         }
 
         public void KeepAlive()
