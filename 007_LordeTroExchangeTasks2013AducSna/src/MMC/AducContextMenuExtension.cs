@@ -239,8 +239,8 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                         o.DisplayName = o.Id;
                         selectedObjectsList.Add(o);
                     }
-                    CustomTasksForm f1 = new CustomTasksForm(isGroupOrUser ? TaskScope.Recipient : TaskScope.New, "", selectedObjectsList, _exchangeConnection, _appHost, "", isGroupOrUser);
-                    f1.ShowDialog();
+                    CustomTasksForm tasksForm = new CustomTasksForm(isGroupOrUser ? TaskScope.Recipient : TaskScope.New, "", selectedObjectsList, _exchangeConnection, _appHost, "", isGroupOrUser);
+                    tasksForm.ShowDialog();
                     break;
                 case ContextMenuCommands.ChildObjects:
                     // Ids are kept as received here. GetExpandedObject strips the path itself for
@@ -252,8 +252,8 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                         o.DisplayName = o.Id;
                         selectedObjectsList.Add(o);
                     }
-                    CustomTasksForm f2 = new CustomTasksForm(TaskScope.Recipient, "", selectedObjectsList, _exchangeConnection, _appHost, "", true, new GetExpandedObjectDelegate(GetExpandedObject));
-                    f2.ShowDialog();
+                    CustomTasksForm childObjectsForm = new CustomTasksForm(TaskScope.Recipient, "", selectedObjectsList, _exchangeConnection, _appHost, "", true, new GetExpandedObjectDelegate(GetExpandedObject));
+                    childObjectsForm.ShowDialog();
                     break;
                 case ContextMenuCommands.NewObjects:
                     foreach (AducObject o in selectedObjects.Objects)
@@ -267,8 +267,8 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                         o.DisplayName = o.Id;
                         selectedObjectsList.Add(o);
                     }
-                    CustomTasksForm f = new CustomTasksForm(TaskScope.New, "New", selectedObjectsList, _exchangeConnection, _appHost, "");
-                    f.ShowDialog();
+                    CustomTasksForm newObjectsForm = new CustomTasksForm(TaskScope.New, "New", selectedObjectsList, _exchangeConnection, _appHost, "");
+                    newObjectsForm.ShowDialog();
                     break;
                 case ContextMenuCommands.Reports:
                     foreach (AducObject o in selectedObjects.Objects)
@@ -282,8 +282,8 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                         o.DisplayName = o.Id;
                         selectedObjectsList.Add(o);
                     }
-                    LordeTro.ExchangeTasks.Reports.ReportForm rf = new LordeTro.ExchangeTasks.Reports.ReportForm(selectedObjectsList, _exchangeConnection, _appHost, false);
-                    rf.ShowDialog();
+                    LordeTro.ExchangeTasks.Reports.ReportForm reportForm = new LordeTro.ExchangeTasks.Reports.ReportForm(selectedObjectsList, _exchangeConnection, _appHost, false);
+                    reportForm.ShowDialog();
                     break;
                 default:
                     break;
