@@ -64,7 +64,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                 // raised on every contract operation before the channel is created.
                 foreach (var op in factory.Endpoint.Contract.Operations)
                 {
-                    var dataContractBehavior = op.Behaviors.Find<System.ServiceModel.Description.DataContractSerializerOperationBehavior>() as System.ServiceModel.Description.DataContractSerializerOperationBehavior;
+                    var dataContractBehavior = op.Behaviors.Find<System.ServiceModel.Description.DataContractSerializerOperationBehavior>();
 
                     if (dataContractBehavior != null)
                     {
