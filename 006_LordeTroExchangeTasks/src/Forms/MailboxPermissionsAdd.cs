@@ -274,13 +274,13 @@ namespace LordeTro.ExchangeTasks.Forms
       /// </summary>
       private bool CheckCmdletParams()
       {
-         var reslt = true;
+         var result = true;
 
          if (!checkBoxFullAccess.Checked && !checkBoxReadPermission.Checked && !checkBoxDeleteItem.Checked 
              && !checkBoxChangePermission.Checked && !checkBoxChangeOwner.Checked)
          {
             pictureBoxPermissions.Visible = true;
-            reslt = false;
+            result = false;
          }
          else
          {
@@ -290,14 +290,14 @@ namespace LordeTro.ExchangeTasks.Forms
          if (listViewUsers.Items.Count == 0)
          {
             pictureBoxTargetAccount.Visible = true;
-            reslt = false;
+            result = false;
          }
          else
          {
             pictureBoxTargetAccount.Visible = false;
          }
 
-         return reslt;
+         return result;
          }
 
       private void ButtonOkClick(object sender, EventArgs e)
