@@ -176,7 +176,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 || (_exSheetObject.RecipientDisplayType == RecipientType.DynamicDistributionGroup)
                 || (string.IsNullOrEmpty(_exSheetObject.RecipientDisplayType.ToRecipientTypeString()))))
             {
-                if ((int)_exSheetObject.ServerVersion < (int)ExchangeVersions.ExchangeServer2007)
+                if (_exSheetObject.ServerVersion < ExchangeVersions.ExchangeServer2007)
                 {
                     string message = string.Format(Resources.MESSAGE_FORCE_UPGRADE, _exSheetObject.ExObjectName);
                     if (_ui.GetYesNo(null, message, EventSeverity.Warning))

@@ -220,7 +220,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             {
                 Logger.Instance.WriteToLogFile("ForceUpgrade " + this._exSheetObject.RecipientDisplayType + " " + this._exSheetObject.ServerVersion);
 
-                // Groups on a server version below 5 need an upgrade before they can be changed.
+                // Groups on a server older than Exchange 2010 need an upgrade before they can be changed.
                 // The user must agree; declining aborts the apply with Invalid and nothing is
                 // sent.
                 if (!this._exSheetObject.ForceUpgrade)
@@ -229,7 +229,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                         || this._exSheetObject.RecipientDisplayType == RecipientType.MailUniversalSecurityGroup
                         || string.IsNullOrEmpty(this._exSheetObject.RecipientDisplayType.ToRecipientTypeString()))
                     {
-                        if ((int)this._exSheetObject.ServerVersion < 5)
+                        if (this._exSheetObject.ServerVersion < ExchangeVersions.ExchangeServer2010)
                         {
                             string message = string.Format(Resources.MESSAGE_FORCE_UPGRADE, this._exSheetObject.ExObjectName);
                             if (this._ui.GetYesNo(null, message, EventSeverity.Error))

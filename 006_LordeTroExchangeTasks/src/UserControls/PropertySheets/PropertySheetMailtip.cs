@@ -85,9 +85,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             if (userDn == string.Empty)
                 return false;
 
-            // ServerVersion is compared by its underlying number; any value below 5 hides the
-            // page.
-            if ((int)selectedObjects.First().ServerVersion < 5)
+            // Servers older than Exchange 2010 hide the page.
+            if (selectedObjects.First().ServerVersion < ExchangeVersions.ExchangeServer2010)
             {
                 return false;
             }
