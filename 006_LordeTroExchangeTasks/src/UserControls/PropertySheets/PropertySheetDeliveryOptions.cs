@@ -266,7 +266,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 		        return;
 		    }
 
-		    string[] entities = delegatesString.Split(Convert.ToChar("|"));
+		    string[] entities = delegatesString.Split('|');
 		    foreach (string entity in entities)
 		    {
 		        if (string.IsNullOrEmpty(entity))

@@ -601,7 +601,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             if (string.IsNullOrEmpty(attributevalues))
                 return;
 
-            var values = attributevalues.Split(Convert.ToChar("|"));
+            var values = attributevalues.Split('|');
             if (values.Length < 1)
                 return;
 
@@ -625,7 +625,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             if (string.IsNullOrEmpty(attributevalues))
                 return;
 
-            var values = attributevalues.Split(Convert.ToChar("|"));
+            var values = attributevalues.Split('|');
             if (values.Length < 1)
                 return;
 
@@ -653,7 +653,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             if (string.IsNullOrEmpty(attributevalues))
                 return;
 
-            var values = attributevalues.Split(Convert.ToChar("|"));
+            var values = attributevalues.Split('|');
             if (values.Length < 1)
                 return;
 
@@ -675,7 +675,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             if (string.IsNullOrEmpty(attributevalues))
                 return;
 
-            var values = attributevalues.Split(Convert.ToChar("|"));
+            var values = attributevalues.Split('|');
             if (values.Length < 1)
                 return;
 

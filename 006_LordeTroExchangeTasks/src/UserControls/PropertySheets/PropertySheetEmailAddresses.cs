@@ -438,7 +438,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 
             if (!string.IsNullOrEmpty(emailAddress))
             {
-                string[] addresses = emailAddress.Split(Convert.ToChar("|"));
+                string[] addresses = emailAddress.Split('|');
 
                 if (addresses.Length > 0)
                 {
@@ -502,7 +502,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 }
             }
 
-            string[] externalAddresses = externalAddress.Split(Convert.ToChar("|"));
+            string[] externalAddresses = externalAddress.Split('|');
             foreach (string address in externalAddresses)
             {
                 // Only entries longer than the five-character smtp prefix are listed in the

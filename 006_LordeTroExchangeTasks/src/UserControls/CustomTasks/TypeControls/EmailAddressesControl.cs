@@ -307,7 +307,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
             if (!string.IsNullOrEmpty(messagingAddressesCollection))
             {
                 //Get SMTP addresses
-                var listAdress = messagingAddressesCollection.Split(Convert.ToChar("|"));
+                var listAdress = messagingAddressesCollection.Split('|');
                 if (listAdress.Length > 0)
                     foreach (var address in listAdress)
                     {
@@ -347,7 +347,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
                     }
             }
 
-            var listAdresses = externalAddress.Split(Convert.ToChar("|"));
+            var listAdresses = externalAddress.Split('|');
 
             foreach (var bis in listAdresses)
             {

@@ -109,7 +109,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
 			}
 			else
 			{
-				var arrValues = value.Split(Convert.ToChar("|"));
+				var arrValues = value.Split('|');
 				foreach (var argValue in arrValues)
 				{
 					var item = new ListViewItem();

@@ -61,7 +61,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
                 // The "@(", ")" wrapper is stripped and the rest is split on commas outside quotes.
                 // "@('a','b')" gives a and b, whose quotes are then trimmed before each is looked
                 // up by name.
-                var values = MultiValueStringControl.SplitOutsideQuotes(value.TrimStart(Convert.ToChar("@")).TrimStart('(').TrimEnd(')'));
+                var values = MultiValueStringControl.SplitOutsideQuotes(value.TrimStart('@').TrimStart('(').TrimEnd(')'));
                 if (values.Length < 1)
                 {
                     return;
