@@ -307,67 +307,67 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
             if (!string.IsNullOrEmpty(messagingAddressesCollection))
             {
                 //Get SMTP addresses
-                var listAdress = messagingAddressesCollection.Split('|');
-                if (listAdress.Length > 0)
-                    foreach (var address in listAdress)
+                var addresses = messagingAddressesCollection.Split('|');
+                if (addresses.Length > 0)
+                    foreach (var address in addresses)
                     {
                         // Each '|'-separated entry must contain ':'. Without one, IndexOf returns
                         // -1 and Substring throws, and the catch in RefreshObjectData then reports
                         // the error.
-                        var strType = address.Substring(0, address.IndexOf(":"));
-                        var i = new ListViewItem();
+                        var addressType = address.Substring(0, address.IndexOf(":"));
+                        var item = new ListViewItem();
 
-                        if (address.Length >= 5 && strType.ToLower() == Resources.SMTP_SECONDARY)
+                        if (address.Length >= 5 && addressType.ToLower() == Resources.SMTP_SECONDARY)
                         {
-                            i.Tag = address.ToLower() != externalAddress.ToLower() ? Resources.INTERNAL_ADDRESS : Resources.EXTERNAL_ADDRESS;
+                            item.Tag = address.ToLower() != externalAddress.ToLower() ? Resources.INTERNAL_ADDRESS : Resources.EXTERNAL_ADDRESS;
                             // An entry is shown bold as the reply address when its type matches
                             // SMTP_PRIMARY exactly, or when it is the only entry.
-                            if (strType == Resources.SMTP_PRIMARY || listAdress.Length == 1)
+                            if (addressType == Resources.SMTP_PRIMARY || addresses.Length == 1)
                             {
-                                i.Font = new System.Drawing.Font(listViewAddresses.Font, System.Drawing.FontStyle.Bold);
-                                i.Tag = address.ToLower() != externalAddress.ToLower() ? Resources.INTERNAL_REPLY_ADDRESS : Resources.EXTERNAL_REPLY_ADDRESS;
+                                item.Font = new System.Drawing.Font(listViewAddresses.Font, System.Drawing.FontStyle.Bold);
+                                item.Tag = address.ToLower() != externalAddress.ToLower() ? Resources.INTERNAL_REPLY_ADDRESS : Resources.EXTERNAL_REPLY_ADDRESS;
                             }
-                            i.Group = listViewAddresses.Groups[0];
+                            item.Group = listViewAddresses.Groups[0];
                         }
                         else
-                            i.Tag = strType;
+                            item.Tag = addressType;
 
                         // Every type other than the secondary SMTP type goes into its own group,
                         // which is created once per type name.
-                        if (strType.ToLower() != Resources.SMTP_SECONDARY)
+                        if (addressType.ToLower() != Resources.SMTP_SECONDARY)
                         {
-                            var group = new ListViewGroup(strType.ToUpper(), strType.ToUpper());
-                            if (listViewAddresses.IsGroupUnique(strType)) listViewAddresses.Groups.Add(group);
-                            i.Group = listViewAddresses.Groups[strType.ToUpper()];
+                            var group = new ListViewGroup(addressType.ToUpper(), addressType.ToUpper());
+                            if (listViewAddresses.IsGroupUnique(addressType)) listViewAddresses.Groups.Add(group);
+                            item.Group = listViewAddresses.Groups[addressType.ToUpper()];
                         }
 
-                        i.Text = address.Substring(address.IndexOf(':') + 1);
-                        i.ImageIndex = 0;
-                        listViewAddresses.Items.Add(i);
+                        item.Text = address.Substring(address.IndexOf(':') + 1);
+                        item.ImageIndex = 0;
+                        listViewAddresses.Items.Add(item);
                     }
             }
 
-            var listAdresses = externalAddress.Split('|');
+            var externalAddresses = externalAddress.Split('|');
 
-            foreach (var bis in listAdresses)
+            foreach (var address in externalAddresses)
             {
                 // Only external entries longer than five characters that start with the secondary
                 // SMTP prefix are listed. The first five characters are then dropped from the
                 // displayed text.
-                if (bis.Length > 5 && bis.Substring(0, 5).ToLower() == Resources.SMTP_SECONDARY_PREFIX)
+                if (address.Length > 5 && address.Substring(0, 5).ToLower() == Resources.SMTP_SECONDARY_PREFIX)
                 {
-                    var i = new ListViewItem
+                    var item = new ListViewItem
                         {
-                            Text = bis.Substring(5),
+                            Text = address.Substring(5),
                             Tag = Resources.EXTERNAL_ADDRESS
                         };
-                    if (bis.IndexOf(Resources.SMTP_PRIMARY_PREFIX) >= 0 || listAdresses.Length == 1)
+                    if (address.IndexOf(Resources.SMTP_PRIMARY_PREFIX) >= 0 || externalAddresses.Length == 1)
                     {
-                        i.Font = new System.Drawing.Font(listViewAddresses.Font, System.Drawing.FontStyle.Bold);
+                        item.Font = new System.Drawing.Font(listViewAddresses.Font, System.Drawing.FontStyle.Bold);
                     }
-                    i.ImageIndex = 0;
-                    i.Group = listViewAddresses.Groups[1];
-                    listViewAddresses.Items.Add(i);
+                    item.ImageIndex = 0;
+                    item.Group = listViewAddresses.Groups[1];
+                    listViewAddresses.Items.Add(item);
                 }
             }
 
