@@ -837,22 +837,22 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             var recipientFilter = _exSheetObject.GetProperty("RecipientFilter");
             // A match is the attribute name followed directly by the equals or the like marker
             // text; the value runs from there to the next single quote.
-            var conf = conditionName + Resources.DYNAMIC_CONDITION_EQUALS;
-            var conf2 = conditionName + Resources.DYNAMIC_CONDITION_LIKE;
+            var equalsForm = conditionName + Resources.DYNAMIC_CONDITION_EQUALS;
+            var likeForm = conditionName + Resources.DYNAMIC_CONDITION_LIKE;
             var resultValue = String.Empty;
 
             for (int pos = 0; pos < recipientFilter.Length; pos++)
             {
                 // Whichever of the equals and like forms comes first after pos is taken.
-                int indexHasValue = recipientFilter.IndexOf(conf, pos);
-                int indexLike = recipientFilter.IndexOf(conf2, pos);
+                int indexHasValue = recipientFilter.IndexOf(equalsForm, pos);
+                int indexLike = recipientFilter.IndexOf(likeForm, pos);
                 if (indexHasValue > -1 && (indexLike < 0 || indexHasValue < indexLike))
-                    indexHasValue += conf.Length;
+                    indexHasValue += equalsForm.Length;
                 else
                 {
                     indexHasValue = indexLike;
                     if (indexHasValue > -1)
-                        indexHasValue += conf2.Length;
+                        indexHasValue += likeForm.Length;
                     else
                         break;
                 }
