@@ -364,21 +364,21 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
         {
             // Index 1 means accepted users and contacts, 4 accepted groups, 3 rejected users and
             // contacts, and 5 rejected groups. Any other index returns an empty list.
-            var TempArray = new ArrayList();
+            var parameterValues = new ArrayList();
             switch (parameterIndex)
             {
                 case 1:
                     {
                         foreach (var o in _acceptList)
                             if (o.Type == ObjectClasses.User || o.Type == ObjectClasses.Contact)
-                                TempArray.Add((o).Id);
+                                parameterValues.Add(o.Id);
                         break;
                     }
                 case 4:
                     {
                         foreach (var o in _acceptList)
                             if (o.Type == ObjectClasses.Group)
-                                TempArray.Add((o).Id);
+                                parameterValues.Add(o.Id);
                         break;
                     }
                 case 3:
@@ -388,18 +388,18 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                         // display text, is what gets sent to the cmdlet.
                         foreach (ListViewItem o in listViewReject.Items)
                             if (o.ImageIndex == (int)ObjectClasses.User || o.ImageIndex == (int)ObjectClasses.Contact)
-                                TempArray.Add(listViewReject.Items[o.Index].Tag.ToString());
+                                parameterValues.Add(o.Tag.ToString());
                         break;
                     }
                 case 5:
                     {
                         foreach (ListViewItem o in listViewReject.Items)
                             if (o.ImageIndex == (int)ObjectClasses.Group)
-                                TempArray.Add(listViewReject.Items[o.Index].Tag.ToString());
+                                parameterValues.Add(o.Tag.ToString());
                         break;
                     }
             }
-            return TempArray;
+            return parameterValues;
         }
 
         /// <summary>
