@@ -19,7 +19,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
 		private readonly FieldViewModel _field;
 		private string _selectedExportFolder;
 		private string _selectedExportFile;
-		private readonly bool _isUniqeField;
+		private readonly bool _isUniqueField;
 
 		#endregion
 
@@ -51,11 +51,11 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
 		/// Initializes a new instance of the <see cref="FileFolderSelectionControl"/> class.
 		/// </summary>
 		/// <param name="field">The field.</param>
-		/// <param name="isUniqeField">if set to <c>true</c> [is uniqe field].</param>
-		public FileFolderSelectionControl(FieldViewModel field, bool isUniqeField)
+		/// <param name="isUniqueField">if set to <c>true</c> [is unique field].</param>
+		public FileFolderSelectionControl(FieldViewModel field, bool isUniqueField)
 		{
 			_field = field;
-			_isUniqeField = isUniqeField;
+			_isUniqueField = isUniqueField;
 			InitializeComponent();
 		}
 
