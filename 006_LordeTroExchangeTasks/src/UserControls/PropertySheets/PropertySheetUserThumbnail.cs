@@ -234,9 +234,9 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 
 		private void buttonChange_Click(object sender, EventArgs e)
 		{
-            var openFileDialog1 = new OpenFileDialog{ Filter = DIALOG_FILTER, Title = DIALOG_TITLE};
-			if ((openFileDialog1.ShowDialog() == DialogResult.OK)) {
-				this.selectedFilePath = openFileDialog1.FileName;
+            var openFileDialog = new OpenFileDialog{ Filter = DIALOG_FILTER, Title = DIALOG_TITLE};
+			if ((openFileDialog.ShowDialog() == DialogResult.OK)) {
+				this.selectedFilePath = openFileDialog.FileName;
 				isPhotoExist = true;
 				// The page becomes dirty only if the preview loaded and the file is within the
 				// size limit.
