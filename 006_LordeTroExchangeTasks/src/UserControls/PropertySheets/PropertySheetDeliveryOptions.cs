@@ -464,9 +464,9 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 
 			// Remove() is called while enumerating SelectedItems, which changes that collection as
 			// it is iterated.
-			foreach (var item in listViewSendOnBehalf.SelectedItems)
+			foreach (ListViewItem item in listViewSendOnBehalf.SelectedItems)
 			{
-				((ListViewItem)item).Remove();
+				item.Remove();
 			}
 
 			listViewSendOnBehalf.Refresh();
