@@ -485,7 +485,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
             get
             {
                 var emailAddresses = "";
-                var externalAdress = "";
+                var externalAssignment = "";
 
 
                 if (listViewAddresses.Items.Count > 0)
@@ -496,7 +496,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
                     // The external assignment is emitted only when FindExternalAddress finds an
                     // item. Its text is escaped and prefixed with SMTP_PRIMARY_PREFIX.
                     if (Helpers.FindExternalAddress(listViewAddresses) > -1)
-                        externalAdress = string.Format(" $UB_{0} = '{1}'",
+                        externalAssignment = string.Format(" $UB_{0} = '{1}'",
                                                        "ExternalEmailAddress",
                                                        Resources.SMTP_PRIMARY_PREFIX + PsHelpers.PowerShellEscape(listViewAddresses.Items[Helpers.FindExternalAddress(listViewAddresses)].Text));
                 }
@@ -510,7 +510,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
                 // All three parts are always joined with "; ", even when some are empty. With an
                 // empty list and the box checked, the result is ";  ;
                 // $UB_EmailAddressPolicyEnabled = $true ".
-                return string.Format("{0}; {1}; {2}", emailAddresses, externalAdress, policyUpdateBool);
+                return string.Format("{0}; {1}; {2}", emailAddresses, externalAssignment, policyUpdateBool);
             }
 
             set
