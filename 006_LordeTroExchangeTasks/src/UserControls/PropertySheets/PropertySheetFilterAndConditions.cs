@@ -912,10 +912,10 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
 
             // The object is reloaded so the preview uses the RecipientFilter the server now holds;
             // the old object is kept if nothing is returned.
-            var aux = _parent.RefreshObjectProperties();
-            if (aux != null)
+            var refreshedObject = _parent.RefreshObjectProperties();
+            if (refreshedObject != null)
             {
-                _exSheetObject = aux;
+                _exSheetObject = refreshedObject;
             }
 
             var runningCmdlet = new CmdletCommand(_exSheetObject.Id, "Get-Recipient", "Get-Recipient", _exSheetObject.ServerVersion);
