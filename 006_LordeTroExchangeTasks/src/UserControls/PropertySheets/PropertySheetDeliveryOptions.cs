@@ -211,9 +211,9 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 runningCmdlet.CmdletParameters["GrantSendOnBehalfTo"].CmdletParameterValue = listViewSendOnBehalf.Items.Count > 0 ? GetCmdletParam() : new string[] { };
                 // Remote mailboxes send only GrantSendOnBehalfTo; the other three parameters get
                 // this marker string instead of a setting.
-                runningCmdlet.CmdletParameters["ForwardingAddress"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                runningCmdlet.CmdletParameters["DeliverToMailboxAndForward"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                runningCmdlet.CmdletParameters["RecipientLimits"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
+                runningCmdlet.CmdletParameters["ForwardingAddress"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                runningCmdlet.CmdletParameters["DeliverToMailboxAndForward"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                runningCmdlet.CmdletParameters["RecipientLimits"].CmdletParameterValue = CmdletCommand.RemoveParameter;
 
                 RunCmdlet(runningCmdlet);
 

@@ -499,8 +499,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             buttonAcceptAdd.Enabled = false;
 
             var cmdlet = new CmdletCommand(_exSheetObject.Id, "Get-Recipient", "Get-Recipient", _exSheetObject.ServerVersion);
-            cmdlet.CmdletParameters["RecipientPreviewFilter"].CmdletParameterValue = (object)"RemoveParameterFromParametersCollection";
-            cmdlet.CmdletParameters["OrganizationalUnit"].CmdletParameterValue = (object)"RemoveParameterFromParametersCollection";
+            cmdlet.CmdletParameters["RecipientPreviewFilter"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+            cmdlet.CmdletParameters["OrganizationalUnit"].CmdletParameterValue = CmdletCommand.RemoveParameter;
 
             var searcher = _exchangeConnection.GetSearcherExchangeObjects();
 
@@ -533,8 +533,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             buttonRejectAdd.Enabled = false;
 
             var cmdlet = new CmdletCommand(_exSheetObject.Id, "Get-Recipient", "Get-Recipient", _exSheetObject.ServerVersion);
-            cmdlet.CmdletParameters["RecipientPreviewFilter"].CmdletParameterValue = (object)"RemoveParameterFromParametersCollection";
-            cmdlet.CmdletParameters["OrganizationalUnit"].CmdletParameterValue = (object)"RemoveParameterFromParametersCollection";
+            cmdlet.CmdletParameters["RecipientPreviewFilter"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+            cmdlet.CmdletParameters["OrganizationalUnit"].CmdletParameterValue = CmdletCommand.RemoveParameter;
 
             var searcher = _exchangeConnection.GetSearcherExchangeObjects();
 

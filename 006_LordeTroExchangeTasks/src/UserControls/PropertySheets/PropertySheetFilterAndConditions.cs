@@ -402,27 +402,27 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                         customFilter + recipientTypeFilter;
 
                     // clear the Dynamic conditions
-                    runningCmdlet.CmdletParameters["ConditionalStateOrProvince"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
+                    runningCmdlet.CmdletParameters["ConditionalStateOrProvince"].CmdletParameterValue = CmdletCommand.RemoveParameter;
                     // The remaining conditional parameters and IncludedRecipients get the same
                     // marker value, so only RecipientFilter describes membership in this mode.
-                    runningCmdlet.CmdletParameters["ConditionalDepartment"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCompany"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute1"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute2"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute3"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute4"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute5"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute6"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute7"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute8"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute9"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute10"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute11"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute12"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute13"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute14"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute15"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["IncludedRecipients"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
+                    runningCmdlet.CmdletParameters["ConditionalDepartment"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCompany"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute1"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute2"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute3"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute4"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute5"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute6"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute7"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute8"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute9"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute10"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute11"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute12"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute13"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute14"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ConditionalCustomAttribute15"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["IncludedRecipients"].CmdletParameterValue = CmdletCommand.RemoveParameter;
                 }
                 // all others cases
                 if (labelFilterContainerSelection.Tag != null)
@@ -923,7 +923,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             runningCmdlet.CmdletParameters["OrganizationalUnit"].CmdletParameterValue =
                         labelFilterContainerSelection.Text;
             // This marker value keeps PropertySet out of the preview cmdlet.
-            runningCmdlet.CmdletParameters["PropertySet"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
+            runningCmdlet.CmdletParameters["PropertySet"].CmdletParameterValue = CmdletCommand.RemoveParameter;
 
             IObjectSearcher searcher = _exchangeConnection.GetSearcherByCmdletCommand(runningCmdlet);
             ObjectSearchForm.GetObject(this, searcher, true, null);

@@ -227,8 +227,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                     // On DirSync connections the alias and address-list checkboxes are hidden in
                     // Initialize. This sentinel value drops the parameters from the command so
                     // those attributes are left untouched.
-                    cmdlet.CmdletParameters["HiddenFromAddressListsEnabled"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    cmdlet.CmdletParameters["Alias"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
+                    cmdlet.CmdletParameters["HiddenFromAddressListsEnabled"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    cmdlet.CmdletParameters["Alias"].CmdletParameterValue = CmdletCommand.RemoveParameter;
                 }
                 else
                 {

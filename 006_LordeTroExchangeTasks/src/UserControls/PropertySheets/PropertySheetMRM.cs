@@ -151,14 +151,14 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                     // dates.
                     var runningRetentionHold = new CmdletCommand(_exSheetObject.Id, "Messaging Records Management", "Set-MailBox", _exSheetObject.ServerVersion);
                     runningRetentionHold.CmdletParameters["RetentionHoldEnabled"].CmdletParameterValue = checkBoxRetentionHoldEnabled.Checked;
-                    // The string "RemoveParameterFromParametersCollection" is a marker value. Any
+                    // CmdletCommand.RemoveParameter is a marker value. Any
                     // parameter set to it is left out of the command, which is different from
                     // null, because null is sent as an explicit clear.
-                    runningRetentionHold.CmdletParameters["StartDateForRetentionHold"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningRetentionHold.CmdletParameters["EndDateForRetentionHold"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningRetentionHold.CmdletParameters["RetentionPolicy"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningRetentionHold.CmdletParameters["ManagedFolderMailboxPolicy"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningRetentionHold.CmdletParameters["ManagedFolderMailboxPolicyAllowed"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
+                    runningRetentionHold.CmdletParameters["StartDateForRetentionHold"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningRetentionHold.CmdletParameters["EndDateForRetentionHold"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningRetentionHold.CmdletParameters["RetentionPolicy"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningRetentionHold.CmdletParameters["ManagedFolderMailboxPolicy"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningRetentionHold.CmdletParameters["ManagedFolderMailboxPolicyAllowed"].CmdletParameterValue = CmdletCommand.RemoveParameter;
                     RunCmdlet(runningRetentionHold);
                 }
 
@@ -198,8 +198,8 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 // ManagedFolderMailboxPolicy is therefore overwritten here.
                 if (_onlineConnection)
                 {
-                    runningCmdlet.CmdletParameters["ManagedFolderMailboxPolicyAllowed"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
-                    runningCmdlet.CmdletParameters["ManagedFolderMailboxPolicy"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
+                    runningCmdlet.CmdletParameters["ManagedFolderMailboxPolicyAllowed"].CmdletParameterValue = CmdletCommand.RemoveParameter;
+                    runningCmdlet.CmdletParameters["ManagedFolderMailboxPolicy"].CmdletParameterValue = CmdletCommand.RemoveParameter;
                 }
 
                 // RetentionHoldEnabled is always sent. When hold is off, both dates are also sent

@@ -281,9 +281,9 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                         // mailboxes, whose ActiveSync controls are disabled in
                         // GetFeaturesSettings.
                         cmdlet.CmdletParameters["ActiveSyncEnabled"].CmdletParameterValue =
-                            "RemoveParameterFromParametersCollection";
+                            CmdletCommand.RemoveParameter;
                         cmdlet.CmdletParameters["ActiveSyncMailboxPolicy"].CmdletParameterValue =
-                            "RemoveParameterFromParametersCollection";
+                            CmdletCommand.RemoveParameter;
                     }
 
                     RunCmdlet(cmdlet);

@@ -104,7 +104,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             var runningCmdlet = new CmdletCommand("*", "Get-Group", "Get-Group", _exSheetObject.ServerVersion);
             // This marker value keeps Identity from being sent, so groups are chosen only by the
             // Filter below.
-            runningCmdlet.CmdletParameters["Identity"].CmdletParameterValue = "RemoveParameterFromParametersCollection";
+            runningCmdlet.CmdletParameters["Identity"].CmdletParameterValue = CmdletCommand.RemoveParameter;
             
 
             // The identity is escaped once for a double-quoted PowerShell string before it goes
