@@ -261,8 +261,8 @@ namespace LordeTro.XtraBanner.Agent
                         "no recipients in this message, quit processing");
                     return;
                 }
-                var site1 = GetSiteBySenderDomain(e.MailItem.Sender().DomainPart);
-                if (site1 == null)
+                var senderSite = GetSiteBySenderDomain(e.MailItem.Sender().DomainPart);
+                if (senderSite == null)
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         $"cannot identify site for sender '{e.MailItem.Sender()}', quit processing", EventSeverity.Warning);
@@ -270,16 +270,16 @@ namespace LordeTro.XtraBanner.Agent
                 }
 
                 GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
-                    $"message from '{e.MailItem.Sender()}' correlates with site '{site1.Id}'.");
+                    $"message from '{e.MailItem.Sender()}' correlates with site '{senderSite.Id}'.");
 
-                if (site1.Status == SiteStatus.Ignore)
+                if (senderSite.Status == SiteStatus.Ignore)
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         "Site status set to 'Ignore', skipping.");
-                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.SitePolicy);
+                    AddMessageRecords(senderSite.Id, e.MailItem, SkipReason.SitePolicy);
                     return;
                 }
-                if (site1.Status == SiteStatus.DropSilently)
+                if (senderSite.Status == SiteStatus.DropSilently)
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         "Site status set to 'DropSilently', dropping all recipients.");
@@ -288,11 +288,11 @@ namespace LordeTro.XtraBanner.Agent
                         e.MailItem.Recipients.Remove(recipient);
                     }
                     
-                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.SitePolicy);
+                    AddMessageRecords(senderSite.Id, e.MailItem, SkipReason.SitePolicy);
 
                     return;
                 }
-                if (site1.Status == SiteStatus.DenyWithNDR)
+                if (senderSite.Status == SiteStatus.DenyWithNDR)
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         "Site status set to 'DenyWithNDR', denying all recipients with NDR.");
@@ -308,7 +308,7 @@ namespace LordeTro.XtraBanner.Agent
                         }
                     }
 
-                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.SitePolicy);
+                    AddMessageRecords(senderSite.Id, e.MailItem, SkipReason.SitePolicy);
 
                     return;
                 }
@@ -317,7 +317,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         "message was of an unhandled type, it will not be changed.");
-                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.UnhandledType);
+                    AddMessageRecords(senderSite.Id, e.MailItem, SkipReason.UnhandledType);
                     return;
                 }
 
@@ -328,11 +328,11 @@ namespace LordeTro.XtraBanner.Agent
                     return;
                 }
 
-                var siteConfig = AgentConfig.Instance.GetSiteData(site1.Id);
+                var siteConfig = AgentConfig.Instance.GetSiteData(senderSite.Id);
                 if (siteConfig == null)
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
-                        $"Invalid configuration for site '{site1.Id}', skipping message.");
+                        $"Invalid configuration for site '{senderSite.Id}', skipping message.");
                     return;
                 }
 
@@ -340,7 +340,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         $"No enabled rules were found for this site, skip processing.");
-                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.NoRules);
+                    AddMessageRecords(senderSite.Id, e.MailItem, SkipReason.NoRules);
                     return;
                 }
                 if (siteConfig.SignatureServiceEnabled)
@@ -351,7 +351,7 @@ namespace LordeTro.XtraBanner.Agent
                         var ThreadStart = new ThreadStart(
                             () =>
                             {
-                                ConfigurationPointProxy.Instance.GetDataSourceContents(site1.Id);
+                                ConfigurationPointProxy.Instance.GetDataSourceContents(senderSite.Id);
                             });
                         new Thread(ThreadStart).Start();
                     }
@@ -362,7 +362,7 @@ namespace LordeTro.XtraBanner.Agent
                             {
                                 if(!PatternDetectionRuleHandler.Instance.IsDataLoaded)
                                 {
-                                    PatternDetectionRuleHandler.Instance.LoadActiveRules(site1.Id);
+                                    PatternDetectionRuleHandler.Instance.LoadActiveRules(senderSite.Id);
                                 }
                             });
                 new Thread(ThreadStartForPatternDetection).Start();
@@ -454,7 +454,7 @@ namespace LordeTro.XtraBanner.Agent
                     }
                     firstHeader = messageHeaders.LastChild;
                     messageHeaders.InsertBefore(new TextHeader(CustomHeaderRuleToApply, $"{signatureRule.RuleId}"), firstHeader);
-                    messageHeaders.InsertBefore(new TextHeader(CustomHeaderSiteId, site1.Id), firstHeader);
+                    messageHeaders.InsertBefore(new TextHeader(CustomHeaderSiteId, senderSite.Id), firstHeader);
                     messageForked = true;
                 }
 
@@ -463,7 +463,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         "message is not in HTML format, skip processing.");
-                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.NotHtmlFormat);
+                    AddMessageRecords(senderSite.Id, e.MailItem, SkipReason.NotHtmlFormat);
                     return;
                 }
 
@@ -535,7 +535,7 @@ namespace LordeTro.XtraBanner.Agent
                     }
                     firstHeader = messageHeaders.LastChild;
                     messageHeaders.InsertBefore(new TextHeader(CustomHeaderRuleToApply, $"{bannerRule.RuleId}"), firstHeader);
-                    messageHeaders.InsertBefore(new TextHeader(CustomHeaderSiteId, site1.Id), firstHeader);
+                    messageHeaders.InsertBefore(new TextHeader(CustomHeaderSiteId, senderSite.Id), firstHeader);
                     messageForked = true;
                     break;
                 }
@@ -543,7 +543,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         "message does not match any signature or banner rules.");
-                    AddMessageRecords(site1.Id, e.MailItem, SkipReason.NoRuleMatch);
+                    AddMessageRecords(senderSite.Id, e.MailItem, SkipReason.NoRuleMatch);
                 }
             }
             catch (Exception ex) when (!Debugger.IsAttached)
