@@ -1524,15 +1524,15 @@ namespace LordeTro.XtraBanner.Agent
             var sumOfWeights = campaignsWithWeight.Sum(c => c.RotationWeight);
 
             var r = new Random(((int)DateTime.UtcNow.Ticks) & 0x0000FFFF);
-            var rndFation = r.NextDouble() * sumOfWeights;
+            var randomWeight = r.NextDouble() * sumOfWeights;
 
             foreach (var campaign in campaignsWithWeight)
             {
-                if (rndFation < campaign.RotationWeight)
+                if (randomWeight < campaign.RotationWeight)
                 {
                     return campaign;
                 }
-                rndFation -= campaign.RotationWeight;
+                randomWeight -= campaign.RotationWeight;
             }
             return campaignsWithWeight.First();
         }
