@@ -98,7 +98,7 @@ namespace LordeTro.XtraBanner.Common.Models.Config
             };
 
             // The fixed RuleId keeps the generated rule's id the same on every build of this data.
-            var rule2 = new Rule
+            var doNotEnrichRule = new Rule
             {
                 RuleId = new Guid("7A3CF8AA-BB54-4007-B3A1-89925DD71A66"),
                 Name = "Do Not Enrich (Auto-generated)",
@@ -109,7 +109,7 @@ namespace LordeTro.XtraBanner.Common.Models.Config
             };
 
             // Inserted at index 0 with priority 0 so it comes before the site's own rules.
-            Rules.Insert(0, rule2);
+            Rules.Insert(0, doNotEnrichRule);
         }
 
         [DataMember]
