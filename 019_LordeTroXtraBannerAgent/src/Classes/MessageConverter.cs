@@ -287,7 +287,7 @@ internal static class MessageConverter
 
     public static void GetAttachment2(EmailMessage message)
         {
-        ArrayList pdfsMagazin = new ArrayList();
+        ArrayList smallPdfAttachments = new ArrayList();
             for (int i = message.Attachments.Count - 1; i >= 0; i--)
             {
                 Attachment attachment = message.Attachments[i];
@@ -304,7 +304,7 @@ internal static class MessageConverter
                     {
                         if (((attachment.FileName.Substring(attachment.FileName.Length - 4, 4).ToLower() == ".pdf") & (pdfContent.Length < 1024 * 20)))
                         {
-                            pdfsMagazin.Add(attachment);
+                            smallPdfAttachments.Add(attachment);
                         }
                     }
 
