@@ -120,7 +120,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                         // A legacy import is copied into the folder for site id "0000". The
                         // default site created below gets its own id from Site(true), and
                         // ProvisionSite uses only the folder that matches that id.
-                        string destinationPath = GetSiteFolderPath("0000");
+                        string destinationPath = GetSiteFolderPath(Site.DefaultSiteId);
                         string destinationLegacyConfigFile = Path.Combine(destinationPath, Resources.CONFIGURATION_SITE_LEGACY_XML_FILE);
 
                         if (!Directory.Exists(destinationPath))
