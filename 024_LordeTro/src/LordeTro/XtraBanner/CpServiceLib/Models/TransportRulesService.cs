@@ -1218,7 +1218,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             {
                 var currentCallback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
                 var subscriber =
-                    Subscribers.Find(delegate(ClientInfo subscriber1) { return subscriber1.Callback == currentCallback; });
+                    Subscribers.Find(delegate(ClientInfo s) { return s.Callback == currentCallback; });
                 if (subscriber != null)
                 {
                     Subscribers.Remove(subscriber);
@@ -1808,7 +1808,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             var authorizedUsers = MultiSiteStore.Instance
                 .Configs[siteId].GetSecurityConfiguration()
                 .Groups.Where(g => g.Permissions.Contains(permission))
-                .SelectMany(g1 => g1.Members);
+                .SelectMany(g => g.Members);
 
             var authorized = false;
             foreach (var su in authorizedUsers)
@@ -1854,7 +1854,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             }
 
             var currentCallback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
-            var subscriber = Subscribers.Find(subscriber1 => (subscriber1.Callback == currentCallback));
+            var subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
             if (subscriber == null)
             {
                 var msg =
@@ -1908,7 +1908,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 return true;
             }
             if (!sec.Groups.Where(g => g.Permissions.Contains(permission))
-                    .SelectMany(g1 => g1.Members)
+                    .SelectMany(g => g.Members)
                     .Any(member => IsCurrentUserMemberOf(member)))
             {
                 // not authorized, return false
@@ -1942,7 +1942,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             }
 
             var currentCallback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
-            var subscriber = Subscribers.Find(subscriber1 => (subscriber1.Callback == currentCallback));
+            var subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
             if (subscriber == null)
             {
                 var msg =
@@ -2005,7 +2005,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             var permittedUsers = MultiSiteStore.Instance
                 .Configs[siteId].GetSecurityConfiguration()
                 .RuleGroups.Where(g => ruleIds.Contains(g.RuleId) && g.Permissions.Contains(permission))
-                .SelectMany(g1 => g1.Members);
+                .SelectMany(g => g.Members);
 
             var authorized = false;
             foreach (var su in permittedUsers)
@@ -2051,7 +2051,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             }
 
             var currentCallback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
-            var subscriber = Subscribers.Find(subscriber1 => (subscriber1.Callback == currentCallback));
+            var subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
             if (subscriber == null)
             {
                 var msg =
@@ -2089,14 +2089,14 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 return true;
 
             var callback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
-            var subscriber1 =
+            var subscriber =
                 Subscribers.FirstOrDefault(
                     s => s.Callback == callback);
-            if (subscriber1?.Version == null)
+            if (subscriber?.Version == null)
             {
                 return false;
             }
-            var subscriberVersion = subscriber1.Version; // we need to have the subscriber info
+            var subscriberVersion = subscriber.Version; // we need to have the subscriber info
 
             // older clients can't handle rules with wildcard domains
             var minVersion = new Version(3, 1, 0, 0);
