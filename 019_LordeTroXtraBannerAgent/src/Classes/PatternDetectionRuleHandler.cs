@@ -186,8 +186,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
                 "Match", mailItem.Message.Subject,
                 string.Format("Detecting for patterns: {0}", string.Join(",", rules.Select(x => x.Pattern).ToArray())));
             // With no relevant rules, the result is the empty capture.
-            capture = Match(body, rules);
-            return capture;
+            return Match(body, rules);
         }
 
         /// <summary>
