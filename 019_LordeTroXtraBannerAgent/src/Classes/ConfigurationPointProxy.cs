@@ -349,7 +349,7 @@ namespace LordeTro.XtraBanner.Agent.Classes
                     // closed only on the success path, not if writing throws.
                     var bytes = new byte[65000];
                     int bytesRead;
-                    while ((bytesRead = remoteStreamData.Read(bytes, 0, 65000)) > 0)
+                    while ((bytesRead = remoteStreamData.Read(bytes, 0, bytes.Length)) > 0)
                     {
                         fileStream.Write(bytes, 0, bytesRead);
                     }

@@ -506,7 +506,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                     // cannot reuse it.
                     byte[] buffer = new byte[65000];
                     int bytesRead = 0;
-                    while ((bytesRead = fileStream.Read(buffer, 0, 65000)) > 0)
+                    while ((bytesRead = fileStream.Read(buffer, 0, buffer.Length)) > 0)
                         outStream.Write(buffer, 0, bytesRead);
                     outStream.Close();
                     fileStream.Close();
