@@ -33,8 +33,7 @@ namespace LordeTro.XtraBanner.MMC.MMC
 		{
 			base.OnInitialize(status);
 
-			// Casting through object lets the hosted control be cast to the concrete form type.
-			this.campaignInfoForm = (CampaignInfoFormControl)(object)Control;
+			this.campaignInfoForm = (CampaignInfoFormControl)Control;
 			// The scope node's language-independent name is used as the campaign key for the
 			// service call.
 			this.campaignKey = ScopeNode.LanguageIndependentName;
@@ -65,7 +64,7 @@ namespace LordeTro.XtraBanner.MMC.MMC
 			messageBoxParam.Buttons = MessageBoxButtons.OK;
 			messageBoxParam.Icon = messageBoxIcon;
 			messageBoxParam.DefaultButton = MessageBoxDefaultButton.Button1;
-			var dialogResult = this.SnapIn.Console.ShowDialog(messageBoxParam);
+			this.SnapIn.Console.ShowDialog(messageBoxParam);
 		}
 
 		private void ReloadData()
@@ -100,8 +99,8 @@ namespace LordeTro.XtraBanner.MMC.MMC
 					listViewItem.Tag = item;
 					listViewItem.Text = item.First().RuleType.GetEnumDescription();
 					
-					listViewItem.SubItems.Add((item.Select(m => m).Count()).ToString(MMCResource.strCountPattern));
-					listViewItem.SubItems.Add((item.Select(m => m).Count(r => r.Enabled)).ToString(MMCResource.strCountPattern));
+					listViewItem.SubItems.Add(item.Count().ToString(MMCResource.strCountPattern));
+					listViewItem.SubItems.Add(item.Count(r => r.Enabled).ToString(MMCResource.strCountPattern));
 					// Counts every campaign reference across the group's rules, so a campaign
 					// reached by two rules of this type adds two.
 					listViewItem.SubItems.Add((item.SelectMany(r => r.Campaigns).Count()).ToString(MMCResource.strCountPattern));
