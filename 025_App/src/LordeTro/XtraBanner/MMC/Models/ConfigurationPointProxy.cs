@@ -40,7 +40,7 @@ namespace LordeTro.XtraBanner.MMC.Models
         internal static event UpdateEventHandler UpdateEvent;
         private static ConfigurationPointProxy _clientProxy;
         private bool _isConnected;
-        private TransportRulesServiceClient _pipeProxy;
+        private TransportRulesServiceClient _serviceClient;
 
         internal static ConfigurationPointProxy ClientProxy
         {
@@ -55,7 +55,7 @@ namespace LordeTro.XtraBanner.MMC.Models
         /// </summary>
         public void Dispose()
         {
-            _pipeProxy.Unsubscribe();
+            _serviceClient.Unsubscribe();
             GC.SuppressFinalize(this);
         }
 
@@ -116,18 +116,18 @@ namespace LordeTro.XtraBanner.MMC.Models
                     bindings.ReliableSession.InactivityTimeout = TimeSpan.FromMinutes(1);
                 }
 
-                _clientProxy._pipeProxy = new TransportRulesServiceClient(context, bindings, new EndpointAddress(endPointAddress));
+                _clientProxy._serviceClient = new TransportRulesServiceClient(context, bindings, new EndpointAddress(endPointAddress));
 
                 // Explicit Windows credentials are only set when a user name is given. Otherwise
                 // the console's own logged-on identity is used.
-                if (_clientProxy._pipeProxy.ClientCredentials != null && !String.IsNullOrEmpty(userName))
+                if (_clientProxy._serviceClient.ClientCredentials != null && !String.IsNullOrEmpty(userName))
                 {
-                    _clientProxy._pipeProxy.ClientCredentials.Windows.ClientCredential = new NetworkCredential(userName, password);
+                    _clientProxy._serviceClient.ClientCredentials.Windows.ClientCredential = new NetworkCredential(userName, password);
                 }
 
                 // Subscribing registers this console for change notices. The reported version
                 // comes from this assembly, not from the service.
-                _clientProxy._pipeProxy.Subscribe(new ClientInfo
+                _clientProxy._serviceClient.Subscribe(new ClientInfo
                 {
                     HostName = Environment.MachineName,
                     ClientType = ClientType.Mmc,
@@ -136,10 +136,10 @@ namespace LordeTro.XtraBanner.MMC.Models
 
                 // A call that must succeed before the connection counts as open. Any failure here
                 // or in the permission fetch leaves _isConnected false.
-                _clientProxy._pipeProxy.TestState();
+                _clientProxy._serviceClient.TestState();
 
                 // Global permissions are cached once per connect and refreshed only on reconnect.
-                _clientProxy.GlobalPermissions = _clientProxy._pipeProxy.GetCurrentUserGlobalPermissions();
+                _clientProxy.GlobalPermissions = _clientProxy._serviceClient.GetCurrentUserGlobalPermissions();
 
                 _clientProxy._isConnected = true;
                 return null;
@@ -170,7 +170,7 @@ namespace LordeTro.XtraBanner.MMC.Models
             {
                 // A faulted WCF channel cannot be reused, so it is aborted rather than closed.
                 // Close would throw on a faulted channel.
-                _pipeProxy.Abort();
+                _serviceClient.Abort();
                 _isConnected = false;
                 var context = new InstanceContext(new ConfigurationPointProxy());
                 // This binding sets no timeouts or inactivity timeout, so the rebuilt channel uses
@@ -184,29 +184,29 @@ namespace LordeTro.XtraBanner.MMC.Models
                     bindings.ReliableSession.Enabled = true;
                 // The address is read from the old client after Abort. Endpoint data stays
                 // readable after abort.
-                var address = _pipeProxy.Endpoint.Address;
-                var credential = _pipeProxy.ClientCredentials != null ? _pipeProxy.ClientCredentials.Windows.ClientCredential : null;
+                var address = _serviceClient.Endpoint.Address;
+                var credential = _serviceClient.ClientCredentials != null ? _serviceClient.ClientCredentials.Windows.ClientCredential : null;
                 // Alternate credentials given at first open are copied across, so the new channel
                 // connects as the same account.
-                _pipeProxy = new TransportRulesServiceClient(context, bindings, address);
+                _serviceClient = new TransportRulesServiceClient(context, bindings, address);
 
-                if (_pipeProxy.ClientCredentials != null && credential != null && !String.IsNullOrEmpty(credential.UserName))
+                if (_serviceClient.ClientCredentials != null && credential != null && !String.IsNullOrEmpty(credential.UserName))
                 {
-                    _pipeProxy.ClientCredentials.Windows.ClientCredential = credential;
+                    _serviceClient.ClientCredentials.Windows.ClientCredential = credential;
                 }
 
-                _pipeProxy.Subscribe(new ClientInfo
+                _serviceClient.Subscribe(new ClientInfo
                 {
                     HostName = Environment.MachineName,
                     ClientType = ClientType.Mmc,
                     Version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version
                 });
 
-                _pipeProxy.TestState();
+                _serviceClient.TestState();
 
                 // The same object as this for the normal singleton use, because reopen is only
                 // reached through ClientProxy or its own methods.
-                _clientProxy.GlobalPermissions = _clientProxy._pipeProxy.GetCurrentUserGlobalPermissions();
+                _clientProxy.GlobalPermissions = _clientProxy._serviceClient.GetCurrentUserGlobalPermissions();
 
                 _isConnected = true;
             }
@@ -235,7 +235,7 @@ namespace LordeTro.XtraBanner.MMC.Models
                 return false;
             }
 
-            if (ClientProxy._pipeProxy != null && ClientProxy._pipeProxy.State == CommunicationState.Faulted)
+            if (ClientProxy._serviceClient != null && ClientProxy._serviceClient.State == CommunicationState.Faulted)
             {
                 ClientProxy.ReopenTransportRulesService();
             }
@@ -259,15 +259,15 @@ namespace LordeTro.XtraBanner.MMC.Models
             {
                 _isConnected = false;
 
-                var res = _pipeProxy.GetRules(siteId);
+                var res = _serviceClient.GetRules(siteId);
 
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return res;
             }
             catch (FaultException ex)
             {
                 Logger.Instance.WriteException(ex, "GetBannerRules Fault", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 // Fault and communication errors are rethrown for the caller to show. Any other
                 // exception is logged and turns into a null result.
                 throw;
@@ -275,7 +275,7 @@ namespace LordeTro.XtraBanner.MMC.Models
             catch (CommunicationException ex)
             {
                 Logger.Instance.WriteException(ex, "GetBannerRules", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 throw;
             }
             catch (Exception ex)
@@ -300,20 +300,20 @@ namespace LordeTro.XtraBanner.MMC.Models
                 // rule's identity is carried inside bannerRule.
                 if (isEdit)
                 {
-                    _pipeProxy.UpdateRule(bannerRule, siteId);
+                    _serviceClient.UpdateRule(bannerRule, siteId);
                 }
                 else
                 {
-                    _pipeProxy.CreateRule(bannerRule, siteId);
+                    _serviceClient.CreateRule(bannerRule, siteId);
                 }
 
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return String.Empty;
             }
             catch (FaultException ex)
             {
                 Logger.Instance.WriteException(ex, "SaveBannerRule Fault", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return ex.Message;
             }
             catch (CommunicationException ex)
@@ -339,14 +339,14 @@ namespace LordeTro.XtraBanner.MMC.Models
             try
             {
                 _isConnected = false;
-                _pipeProxy.RemoveRules(ruleIdList, siteId);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _serviceClient.RemoveRules(ruleIdList, siteId);
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return String.Empty;
             }
             catch (FaultException ex)
             {
                 Logger.Instance.WriteException(ex, "DeleteBannerRules Fault", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return ex.Message;
             }
             catch (CommunicationException ex)
@@ -369,14 +369,14 @@ namespace LordeTro.XtraBanner.MMC.Models
             try
             {
                 _isConnected = false;
-                _pipeProxy.ChangeRulesState(ruleIdList, ruleState, siteId);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _serviceClient.ChangeRulesState(ruleIdList, ruleState, siteId);
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return String.Empty;
             }
             catch (FaultException ex)
             {
                 Logger.Instance.WriteException(ex, "ChangeRulesState Fault", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return ex.Message;
             }
             catch (CommunicationException ex)
@@ -400,14 +400,14 @@ namespace LordeTro.XtraBanner.MMC.Models
             try
             {
                 _isConnected = false;
-                _pipeProxy.ChangeRulesPriority(ruleIdList, increasePriority, siteId);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _serviceClient.ChangeRulesPriority(ruleIdList, increasePriority, siteId);
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return String.Empty;
             }
             catch (FaultException ex)
             {
                 Logger.Instance.WriteException(ex, "ChangeRulesPriority Fault", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return ex.Message;
             }
             catch (CommunicationException ex)
@@ -448,7 +448,7 @@ namespace LordeTro.XtraBanner.MMC.Models
                 // the call, so it must stay open until then.
                 using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
-                    _pipeProxy.UploadFile(ref errorMessage, remoteFileParameters, siteId, stream);
+                    _serviceClient.UploadFile(ref errorMessage, remoteFileParameters, siteId, stream);
                 }
 
                 if (!String.IsNullOrEmpty(errorMessage))
@@ -456,7 +456,7 @@ namespace LordeTro.XtraBanner.MMC.Models
                     Logger.Instance.WriteToLogFile("UploadFile: " + errorMessage, EventSeverity.Information);
                 }
 
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return errorMessage;
             }
             catch (CommunicationException ex)
@@ -499,7 +499,7 @@ namespace LordeTro.XtraBanner.MMC.Models
                 RemoteFileParameters remoteFileParameters;
                 // siteId goes by ref and the service may rewrite it. remoteFileParameters is
                 // received but not used.
-                var retVal = _pipeProxy.DownloadFile(md5Name, position, ref siteId, out remoteFileParameters, out stream);
+                var retVal = _serviceClient.DownloadFile(md5Name, position, ref siteId, out remoteFileParameters, out stream);
 
                 if (String.IsNullOrEmpty(retVal))
                 {
@@ -536,7 +536,7 @@ namespace LordeTro.XtraBanner.MMC.Models
                     Logger.Instance.WriteToLogFile("DownloadFile: " + retVal, EventSeverity.Information);
                 }
 
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return retVal;
             }
             catch (CommunicationException ex)
@@ -563,7 +563,7 @@ namespace LordeTro.XtraBanner.MMC.Models
             {
                 try
                 {
-                    result = _pipeProxy.GetCampaignStatsWithClicks(campaignIds == null ? null : campaignIds.ToList(), siteId);
+                    result = _serviceClient.GetCampaignStatsWithClicks(campaignIds == null ? null : campaignIds.ToList(), siteId);
                     // Success sets the flag to true directly rather than reading the channel
                     // state.
                     _isConnected = true;
@@ -572,8 +572,8 @@ namespace LordeTro.XtraBanner.MMC.Models
                 {
                     // The flag is read before any reopen. A successful reopen sets it back to true
                     // through ReopenTransportRulesService.
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -592,13 +592,13 @@ namespace LordeTro.XtraBanner.MMC.Models
             {
                 try
                 {
-                    result = _pipeProxy.GetRuleStatsWithClicks(siteId);
+                    result = _serviceClient.GetRuleStatsWithClicks(siteId);
                     _isConnected = true;
                 }
                 catch (Exception ex)
                 {
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -622,15 +622,15 @@ namespace LordeTro.XtraBanner.MMC.Models
                 try
                 {
                     _isConnected = false;
-                    clients = _pipeProxy.GetConnectedAgents(siteId);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    clients = _serviceClient.GetConnectedAgents(siteId);
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
 
                     return clients;
                 }
                 catch (FaultException ex)
                 {
                     Logger.Instance.WriteException(ex, "GetConnectedAgents Fault", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     // A service fault comes back as a single entry with ClientType.Error and the
                     // message in UserName, so callers must check the first item's type before
                     // treating the list as agents.
@@ -639,7 +639,7 @@ namespace LordeTro.XtraBanner.MMC.Models
                 catch (Exception ex)
                 {
                     Logger.Instance.WriteException(ex, "GetConnectedAgents");
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                 }
             }
 
@@ -659,14 +659,14 @@ namespace LordeTro.XtraBanner.MMC.Models
                 try
                 {
                     _isConnected = false;
-                    licenseInformation = _pipeProxy.GetLicenseInfo(moduleName);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    licenseInformation = _serviceClient.GetLicenseInfo(moduleName);
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     Logger.Instance.WriteToLogFile(String.Format("PipeProxy.State == CommunicationState.Opened: {0}", _isConnected), EventSeverity.Information);
                 }
                 catch (Exception ex)
                 {
                     Logger.Instance.WriteToLogFile(String.Format("Error While Retrieving License Info For Module: {0}", moduleName), EventSeverity.Error);
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -689,15 +689,15 @@ namespace LordeTro.XtraBanner.MMC.Models
                 try
                 {
                     _isConnected = false;
-                    licenseInformation = _pipeProxy.GetAllLicensesInfo();
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    licenseInformation = _serviceClient.GetAllLicensesInfo();
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     // Returning inside the try means later changes to the failure path do not
                     // touch the success result.
                     return licenseInformation;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -720,8 +720,8 @@ namespace LordeTro.XtraBanner.MMC.Models
                 try
                 {
                     _isConnected = false;
-                    var retval = _pipeProxy.RemoveLicense(moduleName);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    var retval = _serviceClient.RemoveLicense(moduleName);
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     // A false return from the service becomes a fixed English message. Faults pass
                     // on the service's own message.
                     ret = retval ? String.Empty : "Failed removing existing license";
@@ -729,19 +729,19 @@ namespace LordeTro.XtraBanner.MMC.Models
                 catch (FaultException ex)
                 {
                     Logger.Instance.WriteException(ex, "RemoveLicense Fault", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     ret = ex.Message;
                 }
                 catch (CommunicationException ex)
                 {
                     Logger.Instance.WriteException(ex, "RemoveLicense Communication", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     ret = ex.Message;
                 }
                 catch (Exception ex)
                 {
                     Logger.Instance.WriteException(ex, "RemoveLicense");
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -769,12 +769,12 @@ namespace LordeTro.XtraBanner.MMC.Models
                 try
                 {
                     _isConnected = false;
-                    machineCode = _pipeProxy.GetMachineCode();
+                    machineCode = _serviceClient.GetMachineCode();
                     _isConnected = true;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -797,12 +797,12 @@ namespace LordeTro.XtraBanner.MMC.Models
                 try
                 {
                     _isConnected = false;
-                    isValidated = _pipeProxy.IsLicenseValidated(moduleName);
+                    isValidated = _serviceClient.IsLicenseValidated(moduleName);
                     _isConnected = true;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -826,19 +826,19 @@ namespace LordeTro.XtraBanner.MMC.Models
                 try
                 {
                     _isConnected = false;
-                    result = _pipeProxy.ReplaceLicenseV2(newLicense);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    result = _serviceClient.ReplaceLicenseV2(newLicense);
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                 }
                 catch (FaultException ex)
                 {
                     Logger.Instance.WriteException(ex, "ReplaceLicense Fault", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     result = new LicenseInfo {UserData = ex.Message};
                     return result;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -864,18 +864,18 @@ namespace LordeTro.XtraBanner.MMC.Models
                     _isConnected = false;
                     // The three flags select what the service includes. Here only the second is
                     // set, and only the Security part of the result is kept.
-                    result = _pipeProxy.GetSiteConfig(false, true, false, siteId).Security;
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    result = _serviceClient.GetSiteConfig(false, true, false, siteId).Security;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                 }
                 catch (FaultException ex)
                 {
                     Logger.Instance.WriteException(ex, "GetSiteSecurity Fault", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return ex.Message;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -893,19 +893,19 @@ namespace LordeTro.XtraBanner.MMC.Models
                 try
                 {
                     _isConnected = false;
-                    _pipeProxy.SetSiteSecurity(securityConfiguration, siteId);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _serviceClient.SetSiteSecurity(securityConfiguration, siteId);
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return String.Empty;
                 }
                 catch (FaultException ex)
                 {
                     Logger.Instance.WriteException(ex, "SetSiteSecurity Fault", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return ex.Message;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -933,19 +933,19 @@ namespace LordeTro.XtraBanner.MMC.Models
                 {
                     _isConnected = false;
 #pragma warning disable 618
-                    result = _pipeProxy.GetSiteConfig(false, false, basicOnly, siteId);
+                    result = _serviceClient.GetSiteConfig(false, false, basicOnly, siteId);
 #pragma warning restore 618
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                 }
                 catch (FaultException ex)
                 {
                     Logger.Instance.WriteException(ex, "GetSiteConfig Fault", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return ex.Message;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -964,20 +964,20 @@ namespace LordeTro.XtraBanner.MMC.Models
                 {
                     _isConnected = false;
 #pragma warning disable 618
-                    _pipeProxy.SetSiteConfig(config, siteId);
+                    _serviceClient.SetSiteConfig(config, siteId);
 #pragma warning restore 618
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return String.Empty;
                 }
                 catch (FaultException ex)
                 {
                     Logger.Instance.WriteException(ex, "SetSiteConfig Fault", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return ex.Message;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -998,21 +998,21 @@ namespace LordeTro.XtraBanner.MMC.Models
             try
             {
                 _isConnected = false;
-                var retVal = _pipeProxy.GetObjectSearchResultsV2(uniqueIdFormat, recipientTypes.ToList(), filter, maxResults, siteId, isSecurity, selectedScope);
+                var retVal = _serviceClient.GetObjectSearchResultsV2(uniqueIdFormat, recipientTypes.ToList(), filter, maxResults, siteId, isSecurity, selectedScope);
 
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return retVal;
             }
             catch (FaultException ex)
             {
                 Logger.Instance.WriteException(ex, "GetObjectSearchResults Fault", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 throw;
             }
             catch (CommunicationException ex)
             {
                 Logger.Instance.WriteException(ex, "GetObjectSearchResults", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 throw;
             }
             catch (Exception ex)
@@ -1035,18 +1035,18 @@ namespace LordeTro.XtraBanner.MMC.Models
                 try
                 {
                     _isConnected = false;
-                    result = _pipeProxy.GetSites();
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    result = _serviceClient.GetSites();
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                 }
                 catch (FaultException ex)
                 {
                     Logger.Instance.WriteException(ex, "GetSites Fault", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return ex.Message;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -1070,18 +1070,18 @@ namespace LordeTro.XtraBanner.MMC.Models
                 try
                 {
                     _isConnected = false;
-                    result = _pipeProxy.GetGlobalConfig(includeSecurity);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    result = _serviceClient.GetGlobalConfig(includeSecurity);
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                 }
                 catch (FaultException ex)
                 {
                     Logger.Instance.WriteException(ex, "GetGlobalConfig Fault", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return ex.Message;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -1100,20 +1100,20 @@ namespace LordeTro.XtraBanner.MMC.Models
                 {
                     _isConnected = false;
 #pragma warning disable 618
-                    _pipeProxy.SetGlobalConfig(config);
+                    _serviceClient.SetGlobalConfig(config);
 #pragma warning restore 618
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return String.Empty;
                 }
                 catch (FaultException ex)
                 {
                     Logger.Instance.WriteException(ex, "SetGlobalConfig Fault", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return ex.Message;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -1133,20 +1133,20 @@ namespace LordeTro.XtraBanner.MMC.Models
                 {
                     _isConnected = false;
 #pragma warning disable 618
-                    _pipeProxy.SetGlobalSecurity(config);
+                    _serviceClient.SetGlobalSecurity(config);
 #pragma warning restore 618
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return String.Empty;
                 }
                 catch (FaultException ex)
                 {
                     Logger.Instance.WriteException(ex, "SetGlobalSecurity Fault", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return ex.Message;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -1171,18 +1171,18 @@ namespace LordeTro.XtraBanner.MMC.Models
                 try
                 {
                     _isConnected = false;
-                    result = _pipeProxy.GetCurrentUserPermissions(siteId);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    result = _serviceClient.GetCurrentUserPermissions(siteId);
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                 }
                 catch (FaultException ex)
                 {
                     Logger.Instance.WriteException(ex, "GetCurrentUserPermissions Fault", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return ex.Message;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -1205,18 +1205,18 @@ namespace LordeTro.XtraBanner.MMC.Models
                 try
                 {
                     _isConnected = false;
-                    userType = _pipeProxy.GetUserType(emailAddress, siteId);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    userType = _serviceClient.GetUserType(emailAddress, siteId);
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                 }
                 catch (FaultException ex)
                 {
                     Logger.Instance.WriteException(ex, "GetUserType Fault", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return userType;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -1239,18 +1239,18 @@ namespace LordeTro.XtraBanner.MMC.Models
                 try
                 {
                     _isConnected = false;
-                    scopes = _pipeProxy.GetSearchScopes(siteId);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    scopes = _serviceClient.GetSearchScopes(siteId);
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                 }
                 catch (FaultException ex)
                 {
                     Logger.Instance.WriteException(ex, "GetSearchScopes Fault", EventSeverity.Warning);
-                    _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                    _isConnected = _serviceClient.State == CommunicationState.Opened;
                     return scopes;
                 }
                 catch (Exception ex)
                 {
-                    if (_pipeProxy.State == CommunicationState.Faulted)
+                    if (_serviceClient.State == CommunicationState.Faulted)
                     {
                         ReopenTransportRulesService();
                     }
@@ -1271,21 +1271,21 @@ namespace LordeTro.XtraBanner.MMC.Models
             {
                 _isConnected = false;
 
-                var res = _pipeProxy.GetDirectoryStatus(siteId);
+                var res = _serviceClient.GetDirectoryStatus(siteId);
 
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return res;
             }
             catch (FaultException ex)
             {
                 Logger.Instance.WriteException(ex, "GetDirectoryStatus Fault", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 throw;
             }
             catch (CommunicationException ex)
             {
                 Logger.Instance.WriteException(ex, "GetDirectoryStatus", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 throw;
             }
             catch (Exception ex)
@@ -1306,21 +1306,21 @@ namespace LordeTro.XtraBanner.MMC.Models
             {
                 _isConnected = false;
 
-                var res = _pipeProxy.GetSignatureDataSourceAndStatus(siteId, includeData);
+                var res = _serviceClient.GetSignatureDataSourceAndStatus(siteId, includeData);
 
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return res;
             }
             catch (FaultException ex)
             {
                 Logger.Instance.WriteException(ex, "GetSignatureDataSourceAndStatus Fault", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 throw;
             }
             catch (CommunicationException ex)
             {
                 Logger.Instance.WriteException(ex, "GetSignatureDataSourceAndStatus", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 throw;
             }
             catch (Exception ex)
@@ -1341,27 +1341,27 @@ namespace LordeTro.XtraBanner.MMC.Models
             {
                 _isConnected = false;
 #pragma warning disable 618
-                _pipeProxy.FetchDataSourceContents(siteId);
-                _pipeProxy.FetchEmailSignatures(siteId);
+                _serviceClient.FetchDataSourceContents(siteId);
+                _serviceClient.FetchEmailSignatures(siteId);
 #pragma warning restore 618
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
             }
             catch (FaultException<LordeTroFaultException> ex)
             {
                 Logger.Instance.WriteException(ex, "ForceDataSourceAndEmailSignaturesUpdate LordeTroFaultException", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 throw;
             }
             catch (FaultException ex)
             {
                 Logger.Instance.WriteException(ex, "ForceDataSourceAndEmailSignaturesUpdate Fault", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 throw;
             }
             catch (CommunicationException ex)
             {
                 Logger.Instance.WriteException(ex, "ForceOneSignDataRefresh", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 throw;
             }
             catch (Exception ex)
@@ -1377,20 +1377,20 @@ namespace LordeTro.XtraBanner.MMC.Models
             {
                 _isConnected = false;
 #pragma warning disable 618
-                _pipeProxy.FetchPatternDetectionRules(siteId);
+                _serviceClient.FetchPatternDetectionRules(siteId);
 #pragma warning restore 618
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
             }
             catch (FaultException ex)
             {
                 Logger.Instance.WriteException(ex, "ForceOneSignPatternDetectionRulesRefresh Fault", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 throw;
             }
             catch (CommunicationException ex)
             {
                 Logger.Instance.WriteException(ex, "ForceOneSignPatternDetectionRulesRefresh", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 throw;
             }
             catch (Exception ex)
@@ -1409,21 +1409,21 @@ namespace LordeTro.XtraBanner.MMC.Models
             {
                 _isConnected = false;
 #pragma warning disable 618
-                var signatures = _pipeProxy.GetEmailSignaturesForSite(siteId);
+                var signatures = _serviceClient.GetEmailSignaturesForSite(siteId);
 #pragma warning restore 618
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 return signatures;
             }
             catch (FaultException ex)
             {
                 Logger.Instance.WriteException(ex, "GetSignatureDataSourceAndStatus Fault", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 throw;
             }
             catch (CommunicationException ex)
             {
                 Logger.Instance.WriteException(ex, "GetSignatureDataSourceAndStatus", EventSeverity.Warning);
-                _isConnected = _pipeProxy.State == CommunicationState.Opened;
+                _isConnected = _serviceClient.State == CommunicationState.Opened;
                 throw;
             }
             catch (Exception ex)
