@@ -511,12 +511,12 @@ namespace LordeTro.XtraBanner.MMC.Models
                         {
                             // Copies in chunks of at most 65000 bytes so the whole file never sits in
                             // memory. Read returning 0 marks the end of the stream.
-                            var buffy = new byte[65000];
+                            var buffer = new byte[65000];
                             int n;
 
-                            while ((n = stream.Read(buffy, 0, 65000)) > 0)
+                            while ((n = stream.Read(buffer, 0, buffer.Length)) > 0)
                             {
-                                writeStream.Write(buffy, 0, n);
+                                writeStream.Write(buffer, 0, n);
                             }
 
                             writeStream.Close();
