@@ -24,7 +24,7 @@ namespace App
 {
     sealed class LicenseScopeNode : ScopeNode
     {
-        private readonly object _action = new object();
+        private readonly object _loadLock = new object();
         private readonly ProductInfo _productInfo;
 
         internal LicenseScopeNode()
@@ -195,15 +195,14 @@ namespace App
                 // leaves it attached, so a later load adds it again.
                 ConfigurationPointProxy.UpdateEvent += ConfigurationPointProxy_OnUpdateEvent;
 
-                var obj = _action;
                 var acquiredLock = false;
                 try
                 {
-                    // Serialises loads on _action so that an expand, a refresh and a server
+                    // Serialises loads on _loadLock so that an expand, a refresh and a server
                     // notification marshalled to the UI thread never rebuild Children at the same
                     // time; Monitor.Enter with the ref flag lets the finally release only a lock
                     // actually taken.
-                    Monitor.Enter(obj, ref acquiredLock);
+                    Monitor.Enter(_loadLock, ref acquiredLock);
                     if (status != null)
                     {
                         status.ReportProgress(1, 4, Resources.ConnectingToWebServices);
@@ -319,7 +318,7 @@ namespace App
                 }
                 finally
                 {
-                    if (acquiredLock) Monitor.Exit(obj);
+                    if (acquiredLock) Monitor.Exit(_loadLock);
                 }
                 ConfigurationPointProxy.UpdateEvent -= ConfigurationPointProxy_OnUpdateEvent;
             }
