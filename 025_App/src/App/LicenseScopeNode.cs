@@ -362,15 +362,15 @@ namespace App
 
         void ShowInConsole(string message, MessageBoxIcon icon)
         {
-            var mesageBox = new MessageBoxParameters();
+            var messageBox = new MessageBoxParameters();
             // An empty or null message is replaced by a generic error text so the dialog is never
             // blank.
-            mesageBox.Text = !string.IsNullOrEmpty(message) ? message : Resources.UnknownError;
-            mesageBox.Caption = LocalizedResources.PRODUCT_NAME;
-            mesageBox.Buttons = MessageBoxButtons.OK;
-            mesageBox.Icon = icon;
-            mesageBox.DefaultButton = MessageBoxDefaultButton.Button1;
-            var result = SnapIn.Console.ShowDialog(mesageBox);
+            messageBox.Text = !string.IsNullOrEmpty(message) ? message : Resources.UnknownError;
+            messageBox.Caption = LocalizedResources.PRODUCT_NAME;
+            messageBox.Buttons = MessageBoxButtons.OK;
+            messageBox.Icon = icon;
+            messageBox.DefaultButton = MessageBoxDefaultButton.Button1;
+            SnapIn.Console.ShowDialog(messageBox);
         }
 
         internal void ShowLicenseError()
