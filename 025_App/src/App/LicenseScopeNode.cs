@@ -110,7 +110,7 @@ namespace App
                 }
                 else if (actionTag.Equals(ActionTags.ClientInformation))
                 {
-                    SpliteConnect("");
+                    ShowClientInformation("");
                 }
                 else if (actionTag.Equals(ActionTags.License))
                 {
@@ -480,7 +480,7 @@ namespace App
             }
         }
 
-        void SpliteConnect(string filter = "")
+        void ShowClientInformation(string filter = "")
         {
             if (!ConfigurationPointProxy.ClientProxy.IsLicenseValidated(Resources.XTBLicenseAdvancedCampaign))
             {
@@ -506,7 +506,7 @@ namespace App
             if (sites != null)
             {
                 var clientInfoForm = HiddenTableForms.Create("ClientInfoForm");
-                var result = SnapIn.Console.ShowDialog(clientInfoForm);
+                SnapIn.Console.ShowDialog(clientInfoForm);
             }
         }
 
