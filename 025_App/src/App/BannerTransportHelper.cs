@@ -86,19 +86,19 @@ namespace App
                 {
                     BannerTransportHelper.EndPointAddress = string.Format(EndPointAddressFormat, "net.tcp", Settings.Default.CpHost, Settings.Default.CpPort);
                 }
-                string serverName = string.Empty;
-                // A failed ServerName lookup is swallowed, leaving serverName empty rather than
+                string password = string.Empty;
+                // A failed password lookup is swallowed, leaving password empty rather than
                 // aborting initialization.
                 try
                 {
-                    serverName = CredManUtils.ReadCred(Settings.Default.CpHost);
+                    password = CredManUtils.ReadCred(Settings.Default.CpHost);
                 }
                 catch
                 {
                 }
-                // Returns true only when SignHelper returns null; any non-null result counts as
-                // failure. Without UseCredentials the machine and server names are passed as null.
-                return (Settings.Default.CpUseAltCred ? ConfigurationPointProxy.OpenTransportRulesService(BannerTransportHelper.EndPointAddress, Settings.Default.CpUser, serverName) : ConfigurationPointProxy.OpenTransportRulesService(BannerTransportHelper.EndPointAddress, null, null)) == null;
+                // Returns true only when OpenTransportRulesService returns null; any non-null result
+                // counts as failure. Without CpUseAltCred the user name and password are passed as null.
+                return (Settings.Default.CpUseAltCred ? ConfigurationPointProxy.OpenTransportRulesService(BannerTransportHelper.EndPointAddress, Settings.Default.CpUser, password) : ConfigurationPointProxy.OpenTransportRulesService(BannerTransportHelper.EndPointAddress, null, null)) == null;
             }
             catch (Exception ex)
             {
@@ -115,12 +115,12 @@ namespace App
             }
         }
 
-        internal static string ProcessRequest(string hashStr, string machineName, string serverName)
+        internal static string ProcessRequest(string endPointAddress, string userName, string password)
         {
             try
             {
-                Logger.Instance.WriteToLogFile(hashStr);
-                return ConfigurationPointProxy.OpenTransportRulesService(hashStr, machineName, serverName);
+                Logger.Instance.WriteToLogFile(endPointAddress);
+                return ConfigurationPointProxy.OpenTransportRulesService(endPointAddress, userName, password);
             }
             catch (Exception ex)
             {
@@ -133,8 +133,8 @@ namespace App
                 array[4] = "  ";
                 array[5] = ex.Source;
                 logger.WriteToLogFile(string.Concat(array), EventSeverity.Error);
-                // On failure the stack trace is returned in place of the SignHelper result, so
-                // callers cannot tell the two apart by type.
+                // On failure the stack trace is returned in place of OpenTransportRulesService's
+                // error message, so callers cannot tell the two apart by type.
                 return ex.StackTrace;
             }
         }
