@@ -66,7 +66,7 @@ namespace App
         private void dgvGroups_SelectionChanged(object sender, EventArgs e)
         {
             // Detach the handler while the list is refilled. Adding items with a checked state
-            // would otherwise raise ItemCheck and write back into the group's Permits.
+            // would otherwise raise ItemCheck and write back into the group's Permissions.
             this.clbPermissions.ItemCheck -= this.clbPermissions_ItemCheck;
 
             clbPermissions.Items.Clear();
@@ -87,8 +87,8 @@ namespace App
 
         /// <summary>
         /// ItemCheck fires before the box changes, so e.NewValue is the state being applied. Calls
-        /// to PermitSubs re-enter this handler for each dependent permission, which keeps Permits
-        /// and the boxes in step.
+        /// to SetPermissionChecked re-enter this handler for each dependent permission, which keeps
+        /// Permissions and the boxes in step.
         /// </summary>
         private void clbPermissions_ItemCheck(object sender, ItemCheckEventArgs e)
         {
@@ -124,10 +124,10 @@ namespace App
                     permit == SitePermission.DeleteRule)
                 {
                     if (!group.Permissions.Contains(SitePermission.ShowRulesList))
-                        PermitSubs(SitePermission.ShowRulesList, true);
+                        SetPermissionChecked(SitePermission.ShowRulesList, true);
 
                     if (!group.Permissions.Contains(SitePermission.ShowSignatureRules))
-                        PermitSubs(SitePermission.ShowSignatureRules, true);
+                        SetPermissionChecked(SitePermission.ShowSignatureRules, true);
                 }
                 // Modifying the configuration or the security also needs ShowSiteConfig. For
                 // example, ticking ModifySiteConfig ticks the two rule lists first, then ShowSiteConfig.
@@ -136,7 +136,7 @@ namespace App
                 {
                     if (!group.Permissions.Contains(SitePermission.ShowSiteConfig))
                     {
-                        PermitSubs(SitePermission.ShowSiteConfig, true);
+                        SetPermissionChecked(SitePermission.ShowSiteConfig, true);
                         return;
                     }
                 }
@@ -149,33 +149,33 @@ namespace App
                 }
 
                 // Unticking either browse permission unticks everything that depends on it. Each
-                // PermitSubs call re-enters the handler, so the cascades below run again for every
-                // item.
+                // SetPermissionChecked call re-enters the handler, so the cascades below run again for
+                // every item.
                 if (permit == SitePermission.ShowRulesList ||
                     permit == SitePermission.ShowSignatureRules)
                 {
-                    PermitSubs(SitePermission.ShowSiteConfig, false);
-                    PermitSubs(SitePermission.ModifySiteConfig, false);
-                    PermitSubs(SitePermission.ModifyPermissions, false);
-                    PermitSubs(SitePermission.ShowConnections, false);
-                    PermitSubs(SitePermission.ModifyRule, false);
-                    PermitSubs(SitePermission.DeleteRule, false);
+                    SetPermissionChecked(SitePermission.ShowSiteConfig, false);
+                    SetPermissionChecked(SitePermission.ModifySiteConfig, false);
+                    SetPermissionChecked(SitePermission.ModifyPermissions, false);
+                    SetPermissionChecked(SitePermission.ShowConnections, false);
+                    SetPermissionChecked(SitePermission.ModifyRule, false);
+                    SetPermissionChecked(SitePermission.DeleteRule, false);
                 }
                 // Removing delete drops read and commit, the reverse of the rule above.
                 if (permit == SitePermission.ShowSiteConfig)
                 {
-                    PermitSubs(SitePermission.ModifySiteConfig, false);
-                    PermitSubs(SitePermission.ModifyPermissions, false);
+                    SetPermissionChecked(SitePermission.ModifySiteConfig, false);
+                    SetPermissionChecked(SitePermission.ModifyPermissions, false);
                 }
             }
         }
 
         /// <summary>
-        /// Sets the box for one permission, and through ItemCheck its entry in the group's Permits.
+        /// Sets the box for one permission, and through ItemCheck its entry in the group's Permissions.
         /// An item already in the wanted state is left alone, which ends the recursion. A
         /// permission with no item is ignored.
         /// </summary>
-        private void PermitSubs(SitePermission permission, bool isChecked)
+        private void SetPermissionChecked(SitePermission permission, bool isChecked)
         {
             var idx = 0;
             while (idx < clbPermissions.Items.Count)
@@ -291,7 +291,7 @@ namespace App
             {
                 Logger.Instance.WriteException(ex, StringResources.Sites_SitePermissions_CommittingWPacks,
                     EventSeverity.Error);
-                DialogResult dr = MessageBox.Show(ex.Message, StringResources.Sites_SitePermissions_CommittingWPacks,
+                MessageBox.Show(ex.Message, StringResources.Sites_SitePermissions_CommittingWPacks,
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
