@@ -161,7 +161,7 @@ namespace App
                     SetPermissionChecked(SitePermission.ModifyRule, false);
                     SetPermissionChecked(SitePermission.DeleteRule, false);
                 }
-                // Removing delete drops read and commit, the reverse of the rule above.
+                // Unticking ShowSiteConfig unticks the two that need it, the reverse of the rule above.
                 if (permit == SitePermission.ShowSiteConfig)
                 {
                     SetPermissionChecked(SitePermission.ModifySiteConfig, false);
