@@ -51,11 +51,11 @@ namespace App
 			this._modifyButton = new System.Windows.Forms.Button();
 			this._addButton = new System.Windows.Forms.Button();
 			this._advancedTabPage = new System.Windows.Forms.TabPage();
-			this._commanderGroupBox = new System.Windows.Forms.GroupBox();
-			this._pooledTimeSpanNumericUpDown = new System.Windows.Forms.NumericUpDown();
-			this._deflatedMarginNumericUpDown = new System.Windows.Forms.NumericUpDown();
-			this._pooledTimeSpanLabel = new System.Windows.Forms.Label();
-			this._deflatedMarginLabel = new System.Windows.Forms.Label();
+			this._analyticsGroupBox = new System.Windows.Forms.GroupBox();
+			this._fetchIntervalNumericUpDown = new System.Windows.Forms.NumericUpDown();
+			this._daysBackNumericUpDown = new System.Windows.Forms.NumericUpDown();
+			this._fetchIntervalLabel = new System.Windows.Forms.Label();
+			this._daysBackLabel = new System.Windows.Forms.Label();
 			this._toolTip = new System.Windows.Forms.ToolTip(this.components);
 			this._configsColumn = new System.Windows.Forms.DataGridViewImageColumn();
 			this._applicationIdColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
@@ -78,9 +78,9 @@ namespace App
 			((System.ComponentModel.ISupportInitialize)(this._bindingSource)).BeginInit();
 			this._buttonPanel.SuspendLayout();
 			this._advancedTabPage.SuspendLayout();
-			this._commanderGroupBox.SuspendLayout();
-			((System.ComponentModel.ISupportInitialize)(this._pooledTimeSpanNumericUpDown)).BeginInit();
-			((System.ComponentModel.ISupportInitialize)(this._deflatedMarginNumericUpDown)).BeginInit();
+			this._analyticsGroupBox.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this._fetchIntervalNumericUpDown)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this._daysBackNumericUpDown)).BeginInit();
 			this.SuspendLayout();
 			// 
 			// _bottomPanel
@@ -251,7 +251,7 @@ namespace App
 			// 
 			// _advancedTabPage
 			// 
-			this._advancedTabPage.Controls.Add(this._commanderGroupBox);
+			this._advancedTabPage.Controls.Add(this._analyticsGroupBox);
 			this._advancedTabPage.Location = new System.Drawing.Point(4, 22);
 			this._advancedTabPage.Name = "_advancedTabPage";
 			this._advancedTabPage.Padding = new System.Windows.Forms.Padding(3, 3, 3, 3);
@@ -260,87 +260,87 @@ namespace App
 			this._advancedTabPage.Text = "其他设置";
 			this._advancedTabPage.UseVisualStyleBackColor = true;
 			// 
-			// _commanderGroupBox
+			// _analyticsGroupBox
 			// 
-			this._commanderGroupBox.Controls.Add(this._pooledTimeSpanNumericUpDown);
-			this._commanderGroupBox.Controls.Add(this._deflatedMarginNumericUpDown);
-			this._commanderGroupBox.Controls.Add(this._pooledTimeSpanLabel);
-			this._commanderGroupBox.Controls.Add(this._deflatedMarginLabel);
-			this._commanderGroupBox.Dock = System.Windows.Forms.DockStyle.Top;
-			this._commanderGroupBox.Location = new System.Drawing.Point(3, 3);
-			this._commanderGroupBox.Name = "_commanderGroupBox";
-			this._commanderGroupBox.Size = new System.Drawing.Size(763, 80);
-			this._commanderGroupBox.TabIndex = 0;
-			this._commanderGroupBox.TabStop = false;
-			this._commanderGroupBox.Text = "同步与聚合";
+			this._analyticsGroupBox.Controls.Add(this._fetchIntervalNumericUpDown);
+			this._analyticsGroupBox.Controls.Add(this._daysBackNumericUpDown);
+			this._analyticsGroupBox.Controls.Add(this._fetchIntervalLabel);
+			this._analyticsGroupBox.Controls.Add(this._daysBackLabel);
+			this._analyticsGroupBox.Dock = System.Windows.Forms.DockStyle.Top;
+			this._analyticsGroupBox.Location = new System.Drawing.Point(3, 3);
+			this._analyticsGroupBox.Name = "_analyticsGroupBox";
+			this._analyticsGroupBox.Size = new System.Drawing.Size(763, 80);
+			this._analyticsGroupBox.TabIndex = 0;
+			this._analyticsGroupBox.TabStop = false;
+			this._analyticsGroupBox.Text = "同步与聚合";
 			// 
-			// _pooledTimeSpanNumericUpDown
+			// _fetchIntervalNumericUpDown
 			// 
-			this._pooledTimeSpanNumericUpDown.Anchor = System.Windows.Forms.AnchorStyles.Left;
-			this._pooledTimeSpanNumericUpDown.Location = new System.Drawing.Point(99, 20);
-			this._pooledTimeSpanNumericUpDown.Maximum = new decimal(new int[] {
+			this._fetchIntervalNumericUpDown.Anchor = System.Windows.Forms.AnchorStyles.Left;
+			this._fetchIntervalNumericUpDown.Location = new System.Drawing.Point(99, 20);
+			this._fetchIntervalNumericUpDown.Maximum = new decimal(new int[] {
             3600,
             0,
             0,
             0});
-			this._pooledTimeSpanNumericUpDown.Minimum = new decimal(new int[] {
+			this._fetchIntervalNumericUpDown.Minimum = new decimal(new int[] {
             1,
             0,
             0,
             0});
-			this._pooledTimeSpanNumericUpDown.Name = "_pooledTimeSpanNumericUpDown";
-			this._pooledTimeSpanNumericUpDown.Size = new System.Drawing.Size(62, 21);
-			this._pooledTimeSpanNumericUpDown.TabIndex = 0;
-			this._pooledTimeSpanNumericUpDown.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-			this._pooledTimeSpanNumericUpDown.ThousandsSeparator = true;
-			this._pooledTimeSpanNumericUpDown.Value = new decimal(new int[] {
+			this._fetchIntervalNumericUpDown.Name = "_fetchIntervalNumericUpDown";
+			this._fetchIntervalNumericUpDown.Size = new System.Drawing.Size(62, 21);
+			this._fetchIntervalNumericUpDown.TabIndex = 0;
+			this._fetchIntervalNumericUpDown.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+			this._fetchIntervalNumericUpDown.ThousandsSeparator = true;
+			this._fetchIntervalNumericUpDown.Value = new decimal(new int[] {
             60,
             0,
             0,
             0});
 			// 
-			// _deflatedMarginNumericUpDown
+			// _daysBackNumericUpDown
 			// 
-			this._deflatedMarginNumericUpDown.Anchor = System.Windows.Forms.AnchorStyles.Left;
-			this._deflatedMarginNumericUpDown.Location = new System.Drawing.Point(99, 47);
-			this._deflatedMarginNumericUpDown.Maximum = new decimal(new int[] {
+			this._daysBackNumericUpDown.Anchor = System.Windows.Forms.AnchorStyles.Left;
+			this._daysBackNumericUpDown.Location = new System.Drawing.Point(99, 47);
+			this._daysBackNumericUpDown.Maximum = new decimal(new int[] {
             1000,
             0,
             0,
             0});
-			this._deflatedMarginNumericUpDown.Minimum = new decimal(new int[] {
+			this._daysBackNumericUpDown.Minimum = new decimal(new int[] {
             1,
             0,
             0,
             0});
-			this._deflatedMarginNumericUpDown.Name = "_deflatedMarginNumericUpDown";
-			this._deflatedMarginNumericUpDown.Size = new System.Drawing.Size(62, 21);
-			this._deflatedMarginNumericUpDown.TabIndex = 1;
-			this._deflatedMarginNumericUpDown.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-			this._deflatedMarginNumericUpDown.ThousandsSeparator = true;
-			this._deflatedMarginNumericUpDown.Value = new decimal(new int[] {
+			this._daysBackNumericUpDown.Name = "_daysBackNumericUpDown";
+			this._daysBackNumericUpDown.Size = new System.Drawing.Size(62, 21);
+			this._daysBackNumericUpDown.TabIndex = 1;
+			this._daysBackNumericUpDown.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+			this._daysBackNumericUpDown.ThousandsSeparator = true;
+			this._daysBackNumericUpDown.Value = new decimal(new int[] {
             10,
             0,
             0,
             0});
 			// 
-			// _pooledTimeSpanLabel
+			// _fetchIntervalLabel
 			// 
-			this._pooledTimeSpanLabel.AutoSize = true;
-			this._pooledTimeSpanLabel.Location = new System.Drawing.Point(15, 22);
-			this._pooledTimeSpanLabel.Name = "_pooledTimeSpanLabel";
-			this._pooledTimeSpanLabel.Size = new System.Drawing.Size(65, 12);
-			this._pooledTimeSpanLabel.TabIndex = 2;
-			this._pooledTimeSpanLabel.Text = "池化时次(s)";
+			this._fetchIntervalLabel.AutoSize = true;
+			this._fetchIntervalLabel.Location = new System.Drawing.Point(15, 22);
+			this._fetchIntervalLabel.Name = "_fetchIntervalLabel";
+			this._fetchIntervalLabel.Size = new System.Drawing.Size(65, 12);
+			this._fetchIntervalLabel.TabIndex = 2;
+			this._fetchIntervalLabel.Text = "池化时次(s)";
 			// 
-			// _deflatedMarginLabel
+			// _daysBackLabel
 			// 
-			this._deflatedMarginLabel.AutoSize = true;
-			this._deflatedMarginLabel.Location = new System.Drawing.Point(15, 49);
-			this._deflatedMarginLabel.Name = "_deflatedMarginLabel";
-			this._deflatedMarginLabel.Size = new System.Drawing.Size(77, 12);
-			this._deflatedMarginLabel.TabIndex = 3;
-			this._deflatedMarginLabel.Text = "丢弃最大余量";
+			this._daysBackLabel.AutoSize = true;
+			this._daysBackLabel.Location = new System.Drawing.Point(15, 49);
+			this._daysBackLabel.Name = "_daysBackLabel";
+			this._daysBackLabel.Size = new System.Drawing.Size(77, 12);
+			this._daysBackLabel.TabIndex = 3;
+			this._daysBackLabel.Text = "丢弃最大余量";
 			// 
 			// _configsColumn
 			// 
@@ -505,10 +505,10 @@ namespace App
 			((System.ComponentModel.ISupportInitialize)(this._bindingSource)).EndInit();
 			this._buttonPanel.ResumeLayout(false);
 			this._advancedTabPage.ResumeLayout(false);
-			this._commanderGroupBox.ResumeLayout(false);
-			this._commanderGroupBox.PerformLayout();
-			((System.ComponentModel.ISupportInitialize)(this._pooledTimeSpanNumericUpDown)).EndInit();
-			((System.ComponentModel.ISupportInitialize)(this._deflatedMarginNumericUpDown)).EndInit();
+			this._analyticsGroupBox.ResumeLayout(false);
+			this._analyticsGroupBox.PerformLayout();
+			((System.ComponentModel.ISupportInitialize)(this._fetchIntervalNumericUpDown)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this._daysBackNumericUpDown)).EndInit();
 			this.ResumeLayout(false);
 			this.PerformLayout();
 
@@ -530,11 +530,11 @@ namespace App
 		private System.Windows.Forms.TabControl _tabControl;
 		private System.Windows.Forms.TabPage _siteTableTabPage;
 		private System.Windows.Forms.TabPage _advancedTabPage;
-		private System.Windows.Forms.GroupBox _commanderGroupBox;
-		private System.Windows.Forms.NumericUpDown _pooledTimeSpanNumericUpDown;
-		private System.Windows.Forms.NumericUpDown _deflatedMarginNumericUpDown;
-		private System.Windows.Forms.Label _pooledTimeSpanLabel;
-		private System.Windows.Forms.Label _deflatedMarginLabel;
+		private System.Windows.Forms.GroupBox _analyticsGroupBox;
+		private System.Windows.Forms.NumericUpDown _fetchIntervalNumericUpDown;
+		private System.Windows.Forms.NumericUpDown _daysBackNumericUpDown;
+		private System.Windows.Forms.Label _fetchIntervalLabel;
+		private System.Windows.Forms.Label _daysBackLabel;
 		private System.Windows.Forms.DataGridView _siteDataGridView;
 		private System.Windows.Forms.PictureBox _siteUnloadedImage;
 		private System.Windows.Forms.DataGridViewImageColumn _configsColumn;

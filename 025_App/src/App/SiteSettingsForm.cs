@@ -34,10 +34,10 @@ namespace App
 			_bindingSource.DataSource = ConfigData;
 			RebindGrid();
 
-			_deflatedMarginNumericUpDown.DataBindings.Clear();
-			_deflatedMarginNumericUpDown.DataBindings.Add("Value", configData.Analytics, "DaysBack");
-			_pooledTimeSpanNumericUpDown.DataBindings.Clear();
-			_pooledTimeSpanNumericUpDown.DataBindings.Add("Value", configData.Analytics, "FetchInterval");
+			_daysBackNumericUpDown.DataBindings.Clear();
+			_daysBackNumericUpDown.DataBindings.Add("Value", configData.Analytics, "DaysBack");
+			_fetchIntervalNumericUpDown.DataBindings.Clear();
+			_fetchIntervalNumericUpDown.DataBindings.Add("Value", configData.Analytics, "FetchInterval");
 
 			_readOnly = readOnly;
 
@@ -46,8 +46,8 @@ namespace App
 				_okButton.Enabled = false;
 				_addButton.Enabled = false;
 				_deleteButton.Enabled = false;
-				_deflatedMarginNumericUpDown.Enabled = false;
-				_pooledTimeSpanNumericUpDown.Enabled = false;
+				_daysBackNumericUpDown.Enabled = false;
+				_fetchIntervalNumericUpDown.Enabled = false;
 			}
 		}
 
