@@ -69,11 +69,11 @@ namespace LordeTro.Shared.Infrastructure.Helpers
         /// </summary>
         /// <param name="fileSize">Size in bytes</param>
         /// <returns>String value formatted to show as file size.</returns>
-        public static string CovertFileSize(double fileSize)
+        public static string ConvertFileSize(double fileSize)
         {
             string[] sizes = { "bytes", "KB", "MB", "GB", "TB", "PB", "EB", "ZB", "YB" };
             // A negative size is formatted as its absolute value with a leading minus.
-            if (fileSize < 0) return "-" + CovertFileSize(-fileSize);
+            if (fileSize < 0) return "-" + ConvertFileSize(-fileSize);
             if (fileSize == 0) return "0.0 bytes";
             // The unit index is the whole number of 1024 steps. For example, 1536 gives log1024 ≈
             // 1.06, so i = 1.

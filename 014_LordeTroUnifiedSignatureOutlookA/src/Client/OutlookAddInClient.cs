@@ -1173,7 +1173,7 @@ namespace LordeTro.UnifiedSignature.OutlookAddIn.Client
                         adxRibbonButtonPreview.Enabled = true;
                         adxRibbonLabelEMailSignatureLanguageCurrent.Caption = _eMailSignatures[selectedIndex].EMailSignatureLanguage.EMailSignatueLanguageName;
                         // The total length is shown in a readable size unit.
-                        adxRibbonLabelEMailSignatureSizeCurrent.Caption = FileIo.CovertFileSize(_eMailSignatures[selectedIndex].EMailSignatureTotalLength);
+                        adxRibbonLabelEMailSignatureSizeCurrent.Caption = FileIo.ConvertFileSize(_eMailSignatures[selectedIndex].EMailSignatureTotalLength);
                         // A signature with no client-side record is shown as N/A with
                         // configuration disabled.
                         _selectedUnifiedSignatureClientEMailSignature = _unifiedSignatureClientEMailSignatures.FirstOrDefault(uscems => uscems.EMailSignatureItemId == _eMailSignatures[selectedIndex].EMailSignatureItemId);

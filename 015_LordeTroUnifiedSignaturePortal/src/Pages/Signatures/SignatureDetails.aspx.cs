@@ -248,7 +248,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
             {
                 // The DataTable column order must match the BoundField DataField names added in
                 // ShowSignatureFilesGridView.
-                var row = items.Rows.Add(f.EMailSignatureName, (f.EMailSignatureIsSubFolder) ? "Sub-Folder" : "Root", FileIo.CovertFileSize((double)f.EMailSignatureFileLength), f.EMailSignatureFileName);
+                var row = items.Rows.Add(f.EMailSignatureName, (f.EMailSignatureIsSubFolder) ? "Sub-Folder" : "Root", FileIo.ConvertFileSize((double)f.EMailSignatureFileLength), f.EMailSignatureFileName);
             }
 
             gvSignatureFiles.DataSource = items;

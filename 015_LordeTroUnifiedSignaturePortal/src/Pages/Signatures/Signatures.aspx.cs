@@ -174,7 +174,7 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
 
             foreach (EMailSignature d in _eMailSignatures)
             {
-                var row = items.Rows.Add(d.EMailSignatureName, d.EMailSignatureLanguage, d.EMailSignatureIsPublished, FileIo.CovertFileSize((double)d.EMailSignatureTotalLength), d.EMailSignatureItemId);
+                var row = items.Rows.Add(d.EMailSignatureName, d.EMailSignatureLanguage, d.EMailSignatureIsPublished, FileIo.ConvertFileSize((double)d.EMailSignatureTotalLength), d.EMailSignatureItemId);
             }
 
             gvSignatures.DataSource = items;

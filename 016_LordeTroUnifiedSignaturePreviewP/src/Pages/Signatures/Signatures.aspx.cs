@@ -188,7 +188,7 @@ namespace LordeTro.UnifiedSignature.PreviewPortal.Pages.Signatures
                     // Every entry must be an EMailSignatureItem. If one is not, the cast throws
                     // and the catch leaves the grid unbound for the whole request.
                     table.Rows.Add(email.EMailSignatureName, email.EMailSignatureLanguage, email.EMailSignatureIsPublished,
-                        FileIo.CovertFileSize(email.EMailSignatureTotalLength), ((EMailSignatureItem)email).EMailSignatureItemId);
+                        FileIo.ConvertFileSize(email.EMailSignatureTotalLength), ((EMailSignatureItem)email).EMailSignatureItemId);
                 }
 
                 gvSignatures.DataSource = table;
