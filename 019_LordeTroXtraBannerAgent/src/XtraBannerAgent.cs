@@ -408,7 +408,7 @@ namespace LordeTro.XtraBanner.Agent
                             "signature rule is not enabled");
                         continue;
                     }
-                    if (!signatureRule.IsDateVaildNow())
+                    if (!signatureRule.IsDateValidNow())
                     {
                         GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                             "signature rule dates do not apply");
@@ -489,7 +489,7 @@ namespace LordeTro.XtraBanner.Agent
                             "banner rule is not enabled");
                         continue;
                     }
-                    if (!bannerRule.IsDateVaildNow())
+                    if (!bannerRule.IsDateValidNow())
                     {
                         GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                             "banner rule dates do not apply");

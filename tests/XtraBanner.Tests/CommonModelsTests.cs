@@ -94,10 +94,10 @@ namespace XtraBanner.Tests
         public void Rule_DateValidity()
         {
             var now = DateTime.Now;
-            Assert.True(new Rule().IsDateVaildNow());
-            Assert.True(new Rule { StartDate = now.AddDays(-1), EndDate = now.AddDays(1) }.IsDateVaildNow());
-            Assert.False(new Rule { StartDate = now.AddDays(1) }.IsDateVaildNow());
-            Assert.False(new Rule { StartDate = now.AddDays(-2), EndDate = now.AddDays(-1) }.IsDateVaildNow());
+            Assert.True(new Rule().IsDateValidNow());
+            Assert.True(new Rule { StartDate = now.AddDays(-1), EndDate = now.AddDays(1) }.IsDateValidNow());
+            Assert.False(new Rule { StartDate = now.AddDays(1) }.IsDateValidNow());
+            Assert.False(new Rule { StartDate = now.AddDays(-2), EndDate = now.AddDays(-1) }.IsDateValidNow());
         }
 
         [Fact]

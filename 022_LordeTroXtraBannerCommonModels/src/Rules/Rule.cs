@@ -64,7 +64,7 @@ namespace LordeTro.XtraBanner.Common.Models.Rules
         /// <summary>
         /// An unset StartDate is also year 1, so it never blocks the rule.
         /// </summary>
-        public bool IsDateVaildNow()
+        public bool IsDateValidNow()
         {
             // A rule is active from StartDate through EndDate inclusive, using local time.
             if (DateTime.Now.CompareTo(StartDate) >= 0 && DateTime.Now.CompareTo(EndDate) <= 0)

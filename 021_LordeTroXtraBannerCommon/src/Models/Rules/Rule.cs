@@ -87,7 +87,7 @@ namespace LordeTro.XtraBanner.Common.Models.Rules
         /// still year 1, meaning no end date. For example, a start date of 1 March with EndDate
         /// left unset stays valid from 1 March on.
         /// </summary>
-        public bool IsDateVaildNow()
+        public bool IsDateValidNow()
         {
             // Both bounds are inclusive and compare against local time.
             return (DateTime.Now.CompareTo(StartDate) >= 0 && DateTime.Now.CompareTo(EndDate) <= 0
