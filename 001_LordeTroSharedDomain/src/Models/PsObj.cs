@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Management.Automation;
 using System.Runtime.Serialization;
 
@@ -97,12 +98,8 @@ namespace LordeTro.Shared.Domain.Models
                     // For example the bytes {1, 2, 3} are stored as "AQID".
                     if (allBytes)
                         this[member.Name] = Convert.ToBase64String(bytesArray);
-                    else {
-                        var list = String.Empty;
-                        foreach (var obj in memberAsArray)
-                            list += obj + "|";
-                        this[member.Name] = list.TrimEnd(new[] {'|'});
-                    }
+                    else
+                        this[member.Name] = string.Join("|", memberAsArray.Cast<object>()).TrimEnd('|');
                 } else
                     this[member.Name] = member.Value.ToString();
             }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Collections;
 using System.Management.Automation;
 using System.Runtime.Serialization;
@@ -81,14 +82,7 @@ namespace LordeTro.Shared.Domain.Models
                     if (allBytes)
                         this[member.Name] = System.Convert.ToBase64String(tmpArray);
                     else
-                    {
-                        string sVal = string.Empty;
-                        foreach (var s in mVal)
-                        {
-                            sVal += s + "|";
-                        }
-                        this[member.Name] = sVal.TrimEnd('|');
-                    }
+                        this[member.Name] = string.Join("|", mVal.Cast<object>()).TrimEnd('|');
                 }
                 else
                     this[member.Name] = member.Value.ToString();
