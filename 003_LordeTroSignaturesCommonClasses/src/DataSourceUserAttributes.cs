@@ -38,7 +38,7 @@ namespace LordeTro.Signatures.Common.Classes
             /// This string array contains the characters that will be quoted when we get
             /// the tokens from the string passed and verify that it escapes correctly.
             /// </summary>
-            private static readonly char[] CHARACTERS_THAT_MUST_BE_QUOTED = { ',' };
+            private static readonly char[] CHARACTERS_THAT_MUST_BE_QUOTED = { ',', '"' };
 
             /// <summary>
             /// Get schema method -> not implemented.
@@ -229,7 +229,7 @@ namespace LordeTro.Signatures.Common.Classes
 
                 // Only values containing a comma or a quote are wrapped. For example, a,b becomes "a,b",
                 // while ab is left unchanged.
-                if (s.Contains(QUOTE) || s.IndexOfAny(CHARACTERS_THAT_MUST_BE_QUOTED) > -1)
+                if (s.IndexOfAny(CHARACTERS_THAT_MUST_BE_QUOTED) > -1)
                     s = QUOTE + s + QUOTE;
 
                 return s;
