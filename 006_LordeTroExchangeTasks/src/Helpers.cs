@@ -311,6 +311,18 @@ namespace LordeTro.ExchangeTasks
         }
 
         /// <summary>
+        /// Takes back a refused address edit: a new address (still showing its placeholder text)
+        /// is removed, an existing one gets its previous text back.
+        /// </summary>
+        public static void RevertAddressEdit(this ListViewItem item, string previousText)
+        {
+            if (previousText == Resources.EMAIL_ADDRESS_NEW_SMTP)
+                item.Remove();
+            else
+                item.Text = previousText;
+        }
+
+        /// <summary>
         /// "True"/"False" (any case) as a bool; anything else, null included, as null.
         /// </summary>
         public static bool? ToNullableBool(this string value)

@@ -618,14 +618,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
                 && !this._ui.GetYesNo(null, Resources.MESSAGE_INVALID_EMAIL, EventSeverity.Error))
             {
                 e.CancelEdit = true;
-                if (oldText == Resources.EMAIL_ADDRESS_NEW_SMTP)
-                {
-                    this.listViewAddresses.Items[e.Item].Remove();
-                }
-                else
-                {
-                    this.listViewAddresses.Items[e.Item].Text = oldText;
-                }
+                this.listViewAddresses.Items[e.Item].RevertAddressEdit(oldText);
 
                 this.buttonAdd.Enabled = true;
 
@@ -659,14 +652,7 @@ namespace LordeTro.ExchangeTasks.UserControls.PropertySheets
             {
                 this._ui.ShowMessage(null, Resources.MESSAGE_ADDRESS_EXISTS, EventSeverity.Error);
                 e.CancelEdit = true;
-                if (oldText == Resources.EMAIL_ADDRESS_NEW_SMTP)
-                {
-                    this.listViewAddresses.Items[e.Item].Remove();
-                }
-                else
-                {
-                    this.listViewAddresses.Items[e.Item].Text = oldText;
-                }
+                this.listViewAddresses.Items[e.Item].RevertAddressEdit(oldText);
             }
 
             this.buttonAdd.Enabled = true;

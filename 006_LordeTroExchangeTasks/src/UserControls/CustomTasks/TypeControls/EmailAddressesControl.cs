@@ -242,10 +242,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
             if (!General.ValidateEmail(newLabel) && !_ui.GetYesNo(null, Resources.MESSAGE_INVALID_EMAIL, EventSeverity.Warning))
             {
                 e.CancelEdit = true;
-                if (oldText == Resources.EMAIL_ADDRESS_NEW_SMTP)
-                    listViewAddresses.Items[e.Item].Remove();
-                else
-                    listViewAddresses.Items[e.Item].Text = oldText;
+                listViewAddresses.Items[e.Item].RevertAddressEdit(oldText);
                 buttonAdd.Enabled = true;
 
                 if (listViewAddresses.SelectedItems.Count > 0 && listViewAddresses.SelectedItems[0].Tag.ToString() != Resources.EXTERNAL_ADDRESS && listViewAddresses.SelectedItems[0].Tag.ToString() != Resources.INTERNAL_REPLY_ADDRESS && listViewAddresses.SelectedItems[0].Tag.ToString() != Resources.EXTERNAL_REPLY_ADDRESS && listViewAddresses.SelectedItems[0].Group == listViewAddresses.Groups[0])
@@ -266,10 +263,7 @@ namespace LordeTro.ExchangeTasks.UserControls.CustomTasks.TypeControls
                 {
                     _ui.ShowMessage(null, Resources.MESSAGE_ADDRESS_EXISTS, EventSeverity.Warning, false);
                     e.CancelEdit = true;
-                    if (oldText == Resources.EMAIL_ADDRESS_NEW_SMTP)
-                        listViewAddresses.Items[e.Item].Remove();
-                    else
-                        listViewAddresses.Items[e.Item].Text = oldText;
+                    listViewAddresses.Items[e.Item].RevertAddressEdit(oldText);
                 }
                 
                 buttonAdd.Enabled = true;
