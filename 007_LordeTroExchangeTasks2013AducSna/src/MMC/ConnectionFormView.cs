@@ -169,10 +169,8 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                 else
                 {
                     DisplayErrors();
-                    _scopeNode.DisplayName = Connection.Name;
+                    _scopeNode.ShowDisconnected(Connection);
                     ActionsPaneItems.Insert(0, new SyncAction("Connect", "Connect to Exchange", 13, "Connect"));
-                    _scopeNode.ImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
-                    _scopeNode.SelectedImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
                 }
 
                 // Refresh must run on the thread that owns the control. Invoke moves the call
@@ -199,10 +197,8 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                 // would end the console process. Its message replaces the error text.
                 Logger.Instance.WriteException(e, "Connect Thread");
                 Errors = e.Message;
-                _scopeNode.DisplayName = Connection.Name;
+                _scopeNode.ShowDisconnected(Connection);
                 ActionsPaneItems.Insert(0, new SyncAction("Connect", "Connect to Exchange", 13, "Connect"));
-                _scopeNode.ImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
-                _scopeNode.SelectedImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
             }
         }
 
@@ -231,11 +227,8 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                 // place after the session is closed.
                 ActionsPaneItems.Remove(ActionsPaneItems[0]);
                 _remotePowerShellService.Disconnect(Connection);
-                _scopeNode.DisplayName = Connection.Name;
+                _scopeNode.ShowDisconnected(Connection);
                 ActionsPaneItems.Insert(0, new SyncAction("Connect", "Connect to Exchange", 13, "Connect"));
-
-                _scopeNode.ImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
-                _scopeNode.SelectedImageIndex = Connection.ConnectionType == LordeTro.ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
 
                 _scopeNode.IsConnected = false;
             }

@@ -164,9 +164,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
 		            }			
 					
 
-					this.DisplayName = Connection.Name;
-		            this.ImageIndex = Connection.ConnectionType == ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
-		            this.SelectedImageIndex = Connection.ConnectionType == ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;	
+					this.ShowDisconnected(Connection);
 	            }
 
 	            this.IsConnected = connected;
@@ -177,9 +175,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
 	            // On an exception IsConnected is left unchanged, the message is kept in Errors and
 	            // the node shows the disconnected name and icons again.
 	            this.Errors = ex.Message;
-	            this.DisplayName = Connection.Name;
-	            this.ImageIndex = Connection.ConnectionType == ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
-	            this.SelectedImageIndex = Connection.ConnectionType == ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
+	            this.ShowDisconnected(Connection);
             }
         }
 
@@ -254,12 +250,20 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.MMC
                     Logger.Instance.WriteToLogFile(this.Errors, EventSeverity.Warning);
                 }
 
-                this.DisplayName = Connection.Name;
-                this.ImageIndex = Connection.ConnectionType == ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
-                this.SelectedImageIndex = Connection.ConnectionType == ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
+                this.ShowDisconnected(Connection);
             }
 
             this.IsConnected = false;
+        }
+
+        /// <summary>
+        /// Shows the connection's name and the disconnected icons of its kind.
+        /// </summary>
+        internal void ShowDisconnected(ConnectionSettings connection)
+        {
+            this.DisplayName = connection.Name;
+            this.ImageIndex = connection.ConnectionType == ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
+            this.SelectedImageIndex = connection.ConnectionType == ExchangeTasks.ConnectionType.OnPremise ? 10 : 4;
         }
 
         public void CheckExchangeExtendedSchema(ConnectionSettings connection)
