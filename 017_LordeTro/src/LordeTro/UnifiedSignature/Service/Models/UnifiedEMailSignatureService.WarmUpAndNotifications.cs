@@ -124,7 +124,6 @@ namespace LordeTro.UnifiedSignature.Service.Models
                     Logger.Instance.WriteToLogFile(String.Format("BroadcastNotification: {0} sent to {1} {2}.", unifiedSignatureServiceNotificationType, callbackClientInformation.UnifiedSignatureServiceClientInformationClientType, callbackClientInformation.UnifiedSignatureServiceClientInformationId), EventSeverity.Information);
                     // The loop goes on after a qualifying client, so clients later in
                     // ClientInformations are also reached in this call.
-                    continue;
                 }
             }
         }
