@@ -249,6 +249,15 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.SqlStatsCountStore
             _siteId = siteId;
             Exception cachedException = null;
             var loggingPrefix = string.Format("DB migration ({0}): ", siteId);
+            string providerName = System.Configuration.ConfigurationManager.ConnectionStrings["SqlStatsContext"].ProviderName;
+            _dbFactory = DbProviderFactories.GetFactory(providerName);
+            using (var context = new SqlStatsCountContext(_siteId))
+            {
+                // The configured connection string holds a "{0}" placeholder, which becomes the
+                // site id. That gives each site its own database, and raw ADO.NET commands use
+                // this resolved string.
+                _dbConnString = context.Database.Connection.ConnectionString.Replace("{0}", _siteId);
+            }
             // Checks again inside the lock so only one thread migrates a given site. The first
             // check avoids taking the lock once a site is done.
             if (!_migratedSiteIds.Contains(siteId))
@@ -260,13 +269,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.SqlStatsCountStore
                         // Registers the migrate-to-latest initializer, so contexts opened later in
                         // this process also bring the schema up to date.
                         Database.SetInitializer(new MigrateDatabaseToLatestVersion<SqlStatsCountContext, Configuration>());
-                        string providerName = System.Configuration.ConfigurationManager.ConnectionStrings["SqlStatsContext"].ProviderName;
                         using (var context = new SqlStatsCountContext(_siteId))
                         {
-                            // The configured connection string holds a "{0}" placeholder, which
-                            // becomes the site id. That gives each site its own database, and raw
-                            // ADO.NET commands use this resolved string.
-                            _dbConnString = context.Database.Connection.ConnectionString.Replace("{0}", _siteId);
                             // create new database if it does not exist
                             if (!context.Database.Exists())
                             {
@@ -309,22 +313,11 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models.SqlStatsCountStore
                                 }
                             }
                         }
-                        // Set here for the instance that migrates; an instance built for a site
-                        // that is already migrated sets both this and _dbConnString below.
-                        _dbFactory = DbProviderFactories.GetFactory(providerName);
                         // The site is marked migrated even if creation or migration failed, so
                         // later instances skip migration and the retry. Only the instance that hit
                         // the error throws.
                         _migratedSiteIds.Add(siteId);                        
                     }
-                }
-            }
-            if (_dbFactory == null)
-            {
-                _dbFactory = DbProviderFactories.GetFactory(System.Configuration.ConfigurationManager.ConnectionStrings["SqlStatsContext"].ProviderName);
-                using (var context = new SqlStatsCountContext(_siteId))
-                {
-                    _dbConnString = context.Database.Connection.ConnectionString.Replace("{0}", _siteId);
                 }
             }
             if (cachedException != null)
