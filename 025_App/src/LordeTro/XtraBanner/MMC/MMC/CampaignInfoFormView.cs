@@ -38,20 +38,8 @@ namespace LordeTro.XtraBanner.MMC.MMC
 			// service call.
 			this.campaignKey = ScopeNode.LanguageIndependentName;
 			
-			try
-			{
-				ReloadData();
-			}
-			catch (CommunicationException comEx)
-			{
-				Logger.Instance.WriteException(comEx, MMCResource.msgManagementCenterSiteNotAccessible, EventSeverity.Error);
-
-				ShowMessageForm(comEx.Message, MessageBoxIcon.Warning);
-			}
-			catch (Exception ex)
-			{
-				Logger.Instance.WriteException(ex, MMCResource.msgManagementCenterSiteNotAccessible);
-			}
+			// ReloadData handles its own errors, a communication error with a message.
+			ReloadData();
 		}
 
 		private void ShowMessageForm(string message, MessageBoxIcon messageBoxIcon)
