@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using LordeTro.ExchangeTasks;
 using LordeTro.ExchangeTasks.Forms;
+using LordeTro.ExchangeTasks.ViewModels;
 using Xunit;
 
 namespace ExchangeTasks.Tests
@@ -91,6 +94,35 @@ namespace ExchangeTasks.Tests
                     Assert.Null(thrown);
                     Assert.Equal("admin@contoso.local", form.GetSettings().UserName);
                 }
+            });
+        }
+
+        /// <summary>
+        /// OK with the inheritance left at its preselected All gives each added permission that
+        /// inheritance.
+        /// </summary>
+        [Fact]
+        public void MailboxPermissionsDialog_OkWithThePreselectedInheritance_AddsThePermissionWithAll()
+        {
+            Ui.Run(() =>
+            {
+                var permissions = new List<PermissionViewModel>();
+                using (var user = new Timer { Interval = 200 })
+                {
+                    user.Tick += (s, e) =>
+                    {
+                        var form = Application.OpenForms.OfType<MailboxPermissionsAdd>().FirstOrDefault(f => f.Visible);
+                        if (form == null) return;
+                        user.Stop();
+                        Ui.Find<ListView>(form, "listViewUsers").Items.Add(new ListViewItem("John Smith") { Tag = "contoso.local/Users/John Smith" });
+                        Ui.Find<CheckBox>(form, "checkBoxFullAccess").Checked = true;
+                        Ui.Find<Button>(form, "buttonOK").PerformClick();
+                    };
+                    user.Start();
+
+                    Assert.Equal(DialogResult.OK, MailboxPermissionsAdd.GetMailboxPermissionsAdd(null, permissions, null, new RecordingUi()));
+                }
+                Assert.Equal("All", permissions.Single().Inheritance);
             });
         }
 

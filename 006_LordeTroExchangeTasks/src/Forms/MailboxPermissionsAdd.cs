@@ -52,7 +52,8 @@ namespace LordeTro.ExchangeTasks.Forms
       private PictureBox pictureBoxPermissions;
       private Label labelADPermission;
 
-      private string _mailboxInheritance = string.Empty;
+      // radioButtonAll starts checked before its handler is attached, so its value is set here.
+      private string _mailboxInheritance = "All";
       /// <summary>
       /// Mirrors the ticked right checkboxes, in the order they were ticked. The CheckedChanged
       /// handler adds on tick and removes on untick, so each right appears at most once.
