@@ -372,7 +372,7 @@ namespace LordeTro.ExchangeTasks2013.AducSnapin.Models
                     }
                     Logger.Instance.WriteToLogFile(string.Format("GetRecipientProperties 2: {0}", userName));
                 }
-                else if (exObject.Type == ObjectClasses.OrganizationUnit)
+                else if (exObject.Type == ObjectClasses.Contact)
                 {
                     // Contacts and groups skip the Msol lookup and use the guid string as the
                     // identity.
