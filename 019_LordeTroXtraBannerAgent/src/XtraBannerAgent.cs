@@ -52,6 +52,7 @@ namespace LordeTro.XtraBanner.Agent
 
         internal static Dictionary<string, string> ImagePaths = new Dictionary<string, string>();
         internal static DataSourceCache DataSourceCache;
+        private static readonly object PlaceHolderModiferLock = new object();
         /// <summary>
         /// Constructor
         /// </summary>
@@ -1435,13 +1436,17 @@ namespace LordeTro.XtraBanner.Agent
             var emailAddress = senderAddress.ToLower();
             if (!string.IsNullOrEmpty(emailAddress) && XtraBannerAgent.DataSourceCache.DataSource.ContainsKey(emailAddress))
             {
-                LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.ConfiguredPlaceHolders = XtraBannerAgent.DataSourceCache.DataSource[emailAddress];
-                LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.DataSourceProvider = XtraBannerAgent.DataSourceCache.InMemoryDataSourceProvider;
-                LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.ConnectToDataSource(emailAddress, emailAddress);
-
-                if (LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.IsDataSourceConnected)
+                // The modifier is one instance for all transport threads: its placeholders are set and used under one lock.
+                lock (PlaceHolderModiferLock)
                 {
-                    html = LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.ModifySignatureBody(emailAddress, html);
+                    LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.ConfiguredPlaceHolders = XtraBannerAgent.DataSourceCache.DataSource[emailAddress];
+                    LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.DataSourceProvider = XtraBannerAgent.DataSourceCache.InMemoryDataSourceProvider;
+                    LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.ConnectToDataSource(emailAddress, emailAddress);
+
+                    if (LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.IsDataSourceConnected)
+                    {
+                        html = LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.ModifySignatureBody(emailAddress, html);
+                    }
                 }
             }
             return html;

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
 using LordeTro.Signatures.Common.Classes;
 using LordeTro.Signatures.Common.Models;
 using LordeTro.XtraBanner.Agent;
@@ -78,6 +80,11 @@ namespace XtraBanner.Tests
             {
                 ["DisplayName"] = new PlaceHolderDictionaryValue { PlaceHolderOrder = 1, PlaceHolderValue = "displayName", PlaceHolderDefaultValue = "Alice Adams" }
             };
+            cache.DataSource["bert@contoso.example"] = new DataSourceUserAttributes
+            {
+                ["DisplayName"] = new PlaceHolderDictionaryValue { PlaceHolderOrder = 1, PlaceHolderValue = "displayName", PlaceHolderDefaultValue = "Bert Brown" },
+                ["Title"] = new PlaceHolderDictionaryValue { PlaceHolderOrder = 2, PlaceHolderValue = "title", PlaceHolderDefaultValue = "Buyer" }
+            };
             cache.InMemoryDataSourceProvider = new InMemoryDataSourceProvider(cache.DataSource);
             typeof(XtraBannerAgent).GetField("DataSourceCache", Hidden).SetValue(null, cache);
             // As PatternDetectionRuleHandler.LoadActiveRules stores the site's pattern rules.
@@ -125,6 +132,25 @@ namespace XtraBanner.Tests
             Assert.Contains("Shall we have lunch?", text);
             Assert.Contains("Alice Adams, Contoso Ltd.", text);
             Assert.DoesNotContain("Spring sale", text);
+        }
+
+        [Fact]
+        public void Signature_ConcurrentSendersEachGetTheirOwnPlaceholders()
+        {
+            var construct = typeof(XtraBannerAgent).GetMethod("ConstructSignatureCampaign", Hidden);
+            Func<string, string> sign = sender => (string)construct.Invoke(null, new object[] { "<p>[[DisplayName]] [[Title]]</p>", sender });
+            var expected = new[] { "alice@contoso.example", "bert@contoso.example" }.ToDictionary(s => s, sign);
+
+            var results = new ConcurrentBag<bool>();
+            Parallel.For(0, 2000, new ParallelOptions { MaxDegreeOfParallelism = 8 }, i =>
+            {
+                var sender = i % 2 == 0 ? "alice@contoso.example" : "bert@contoso.example";
+                try { results.Add(sign(sender) == expected[sender]); }
+                catch (TargetInvocationException) { results.Add(false); }
+            });
+
+            Assert.Contains("Bert Brown", expected["bert@contoso.example"]);
+            Assert.DoesNotContain(false, results);
         }
 
         [Fact]
