@@ -179,7 +179,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             {
                 if (!_isBaseLicenseValidated) return;
                 // remove rule if some of the current user's security groups have been granted a "RemoveRule"
-                var rules = GetRules(siteId).Where(x => listGuids.ToList().Contains(x.RuleId));
+                CheckVersionCompatibility(siteId);
+                var rules = MultiSiteStore.Instance.Configs[siteId].GetRules().Where(x => listGuids.ToList().Contains(x.RuleId));
                 if (rules.Any(x => x.RuleType == RuleType.BannerRule))
                     if (!CheckSiteAuthorization(SitePermission.DeleteRule, siteId, false))
                         CheckRuleAuthorization(RulePermission.RemoveRule, siteId, listGuids);
@@ -235,7 +236,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             try
             {
                 if (!_isBaseLicenseValidated) return;
-                var rules = GetRules(siteId).Where(x => listRuleIds.ToList().Contains(x.RuleId));
+                CheckVersionCompatibility(siteId);
+                var rules = MultiSiteStore.Instance.Configs[siteId].GetRules().Where(x => listRuleIds.ToList().Contains(x.RuleId));
 
                 if (rules.Any(x => x.RuleType == RuleType.BannerRule))
                     if (!CheckSiteAuthorization(SitePermission.ModifyRule, siteId, false))
@@ -260,7 +262,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             try
             {
                 if (!_isBaseLicenseValidated) return;
-                var rules = GetRules(siteId).Where(x => ruleIdList.ToList().Contains(x.RuleId));
+                CheckVersionCompatibility(siteId);
+                var rules = MultiSiteStore.Instance.Configs[siteId].GetRules().Where(x => ruleIdList.ToList().Contains(x.RuleId));
 
                 if (rules.Any(x => x.RuleType == RuleType.BannerRule))
                     if (!CheckSiteAuthorization(SitePermission.ModifyRule, siteId, false))
