@@ -208,7 +208,7 @@ namespace LordeTro.XtraBanner.Agent
                     }
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         $"message with empty sender. Sender.SmtpAddress='{e.MailItem.Message.Sender.SmtpAddress}', MapiMessageClass='{e.MailItem.Message.MapiMessageClass}', OriginalAuthenticator='{e.MailItem.OriginalAuthenticator}', OriginatingDomain='{e.MailItem.OriginatingDomain}', IsSystem='{e.MailItem.Message.IsSystemMessage}'");
-                    foreach (var recipient in e.MailItem.Recipients)
+                    foreach (var recipient in e.MailItem.Recipients.ToList())
                     {
                         var site = GetSiteBySenderDomain(recipient.Address.DomainPart);
                         if (site == null || site.Status == SiteStatus.DenyWithNDR || site.Status == SiteStatus.DropSilently)
@@ -240,7 +240,7 @@ namespace LordeTro.XtraBanner.Agent
                             GlobalFunctions.WriteToLogFileDebug($"{nameof(OnSubmittedMessage)}",
                                 e.MailItem.Message.Subject,
                                 $"Default site '{defaultSite.Id}' status set to '{defaultSite.Status}', dropping all recipients {(dsn ? "with NDR" : "silently")}.");
-                            foreach (var recipient in e.MailItem.Recipients)
+                            foreach (var recipient in e.MailItem.Recipients.ToList())
                             {
                                 if (dsn)
                                 {
@@ -284,7 +284,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         "Site status set to 'DropSilently', dropping all recipients.");
-                    foreach (var recipient in e.MailItem.Recipients)
+                    foreach (var recipient in e.MailItem.Recipients.ToList())
                     {
                         e.MailItem.Recipients.Remove(recipient);
                     }
@@ -297,7 +297,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         "Site status set to 'DenyWithNDR', denying all recipients with NDR.");
-                    foreach (var recipient in e.MailItem.Recipients)
+                    foreach (var recipient in e.MailItem.Recipients.ToList())
                     {
                         if (e.MailItem.Message.IsSystemMessage)
                         {
