@@ -166,7 +166,9 @@ namespace LordeTro.XtraBanner.Agent
 						var fileNameBeforeConversion = attachment.FileName;
 						var encodedValue = Encoding.Default.GetBytes(attachment.FileName);
 						var decodedValue = Encoding.UTF8.GetString(encodedValue);
-						if (string.CompareOrdinal(decodedValue, fileNameBeforeConversion) != 0)
+						// Only a name whose bytes are UTF-8 read as the default code page is converted: a name decoded right does not come back from its UTF-8 form.
+						if (string.CompareOrdinal(decodedValue, fileNameBeforeConversion) != 0
+							&& string.CompareOrdinal(Encoding.Default.GetString(Encoding.UTF8.GetBytes(decodedValue)), fileNameBeforeConversion) == 0)
 						{
 							GlobalFunctions.WriteToLogFileDebug(nameof(OnResolvedMessage), eMailItem.Message.Subject,
 								"File name before UTF-8 conversion '" + fileNameBeforeConversion + "'");

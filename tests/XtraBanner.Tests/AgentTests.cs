@@ -259,6 +259,17 @@ namespace XtraBanner.Tests
         }
 
         [Fact]
+        public void StatisticsDomainSender_KeepsAnAccentedAttachmentName()
+        {
+            var item = Send("carol@vendor.example", "bob@fabrikam.example", "Menu", "multipart/mixed; boundary=\"b1\"",
+                "--b1\r\nContent-Type: text/html; charset=utf-8\r\n\r\n<html><body><p>Menu</p></body></html>\r\n" +
+                "--b1\r\nContent-Type: application/pdf\r\nContent-Disposition: attachment; filename*=utf-8''Men%C3%BC.pdf\r\n\r\nx\r\n--b1--").Single();
+
+            Assert.Equal("ROUTEBYSENDER", item.Recipients.Single().RoutingOverride?.Domain);
+            Assert.Equal("Men\u00fc.pdf", item.Message.Attachments.Single().FileName);
+        }
+
+        [Fact]
         public void MessageWithoutBody_LeavesUnchanged()
         {
             var item = Send("alice@contoso.example", "bob@fabrikam.example", "(no text)", "multipart/mixed; boundary=\"b1\"",
