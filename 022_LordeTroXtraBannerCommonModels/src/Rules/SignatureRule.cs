@@ -34,8 +34,8 @@ namespace LordeTro.XtraBanner.Common.Models.Rules
         #region Properties
 
         /// <summary>
-        /// This hides Rule.Campaigns, so code holding the object as a Rule reads and writes the
-        /// base list instead.
+        /// This hides Rule.Campaigns; the setter hands the same list to the base, so code holding
+        /// the object as a Rule reads this one too.
         /// </summary>
         [DataMember]
         public new List<Campaign> Campaigns {
