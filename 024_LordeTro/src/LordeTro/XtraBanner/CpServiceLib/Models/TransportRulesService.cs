@@ -136,9 +136,9 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
 
                 rule = MultiSiteStore.Instance.Configs[siteId].GetRule(ruleId);
 
-                if (rule.RuleType == RuleType.BannerRule)
+                if (rule?.RuleType == RuleType.BannerRule)
                     CheckSiteAuthorization(SitePermission.ShowRulesList, siteId);
-                else if (rule.RuleType == RuleType.SignatureRule)
+                else if (rule?.RuleType == RuleType.SignatureRule)
                     CheckSiteAuthorization(SitePermission.ShowSignatureRules, siteId);
 
                 if (rule == null)
