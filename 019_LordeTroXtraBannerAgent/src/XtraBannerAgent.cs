@@ -52,6 +52,7 @@ namespace LordeTro.XtraBanner.Agent
 
         internal static Dictionary<string, string> ImagePaths = new Dictionary<string, string>();
         internal static DataSourceCache DataSourceCache;
+        private static readonly object PlaceHolderModiferLock = new object();
         /// <summary>
         /// Constructor
         /// </summary>
@@ -165,7 +166,9 @@ namespace LordeTro.XtraBanner.Agent
 						var fileNameBeforeConversion = attachment.FileName;
 						var encodedValue = Encoding.Default.GetBytes(attachment.FileName);
 						var decodedValue = Encoding.UTF8.GetString(encodedValue);
-						if (string.CompareOrdinal(decodedValue, fileNameBeforeConversion) != 0)
+						// Only a name whose bytes are UTF-8 read as the default code page is converted: a name decoded right does not come back from its UTF-8 form.
+						if (string.CompareOrdinal(decodedValue, fileNameBeforeConversion) != 0
+							&& string.CompareOrdinal(Encoding.Default.GetString(Encoding.UTF8.GetBytes(decodedValue)), fileNameBeforeConversion) == 0)
 						{
 							GlobalFunctions.WriteToLogFileDebug(nameof(OnResolvedMessage), eMailItem.Message.Subject,
 								"File name before UTF-8 conversion '" + fileNameBeforeConversion + "'");
@@ -207,7 +210,7 @@ namespace LordeTro.XtraBanner.Agent
                     }
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         $"message with empty sender. Sender.SmtpAddress='{e.MailItem.Message.Sender.SmtpAddress}', MapiMessageClass='{e.MailItem.Message.MapiMessageClass}', OriginalAuthenticator='{e.MailItem.OriginalAuthenticator}', OriginatingDomain='{e.MailItem.OriginatingDomain}', IsSystem='{e.MailItem.Message.IsSystemMessage}'");
-                    foreach (var recipient in e.MailItem.Recipients)
+                    foreach (var recipient in e.MailItem.Recipients.ToList())
                     {
                         var site = GetSiteBySenderDomain(recipient.Address.DomainPart);
                         if (site == null || site.Status == SiteStatus.DenyWithNDR || site.Status == SiteStatus.DropSilently)
@@ -239,7 +242,7 @@ namespace LordeTro.XtraBanner.Agent
                             GlobalFunctions.WriteToLogFileDebug($"{nameof(OnSubmittedMessage)}",
                                 e.MailItem.Message.Subject,
                                 $"Default site '{defaultSite.Id}' status set to '{defaultSite.Status}', dropping all recipients {(dsn ? "with NDR" : "silently")}.");
-                            foreach (var recipient in e.MailItem.Recipients)
+                            foreach (var recipient in e.MailItem.Recipients.ToList())
                             {
                                 if (dsn)
                                 {
@@ -283,7 +286,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         "Site status set to 'DropSilently', dropping all recipients.");
-                    foreach (var recipient in e.MailItem.Recipients)
+                    foreach (var recipient in e.MailItem.Recipients.ToList())
                     {
                         e.MailItem.Recipients.Remove(recipient);
                     }
@@ -296,7 +299,7 @@ namespace LordeTro.XtraBanner.Agent
                 {
                     GlobalFunctions.WriteToLogFileDebug(nameof(OnSubmittedMessage), e.MailItem.Message.Subject,
                         "Site status set to 'DenyWithNDR', denying all recipients with NDR.");
-                    foreach (var recipient in e.MailItem.Recipients)
+                    foreach (var recipient in e.MailItem.Recipients.ToList())
                     {
                         if (e.MailItem.Message.IsSystemMessage)
                         {
@@ -1435,13 +1438,17 @@ namespace LordeTro.XtraBanner.Agent
             var emailAddress = senderAddress.ToLower();
             if (!string.IsNullOrEmpty(emailAddress) && XtraBannerAgent.DataSourceCache.DataSource.ContainsKey(emailAddress))
             {
-                LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.ConfiguredPlaceHolders = XtraBannerAgent.DataSourceCache.DataSource[emailAddress];
-                LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.DataSourceProvider = XtraBannerAgent.DataSourceCache.InMemoryDataSourceProvider;
-                LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.ConnectToDataSource(emailAddress, emailAddress);
-
-                if (LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.IsDataSourceConnected)
+                // The modifier is one instance for all transport threads: its placeholders are set and used under one lock.
+                lock (PlaceHolderModiferLock)
                 {
-                    html = LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.ModifySignatureBody(emailAddress, html);
+                    LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.ConfiguredPlaceHolders = XtraBannerAgent.DataSourceCache.DataSource[emailAddress];
+                    LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.DataSourceProvider = XtraBannerAgent.DataSourceCache.InMemoryDataSourceProvider;
+                    LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.ConnectToDataSource(emailAddress, emailAddress);
+
+                    if (LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.IsDataSourceConnected)
+                    {
+                        html = LordeTro.Signatures.Common.Classes.PlaceHolderModifer.Instance.ModifySignatureBody(emailAddress, html);
+                    }
                 }
             }
             return html;
