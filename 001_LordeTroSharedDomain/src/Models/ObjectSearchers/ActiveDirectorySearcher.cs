@@ -412,7 +412,7 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                                 objectSearchResult.Id = searchResult.Properties["sAMAccountName"][0].ToString();
                                 break;
                             case UniqueIdFormat.ObjectGuid:
-                                objectSearchResult.Id = searchResult.Properties["objectGUID"][0].ToString();
+                                objectSearchResult.Id = new Guid((byte[])searchResult.Properties["objectGUID"][0]).ToString();
                                 break;
                             case UniqueIdFormat.SmtpAddress:
                                 // The mail attribute wins; then the primary SMTP address

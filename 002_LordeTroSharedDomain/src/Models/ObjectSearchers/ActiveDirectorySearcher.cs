@@ -299,7 +299,7 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                                 result.Id = adresult.Properties["sAMAccountName"][0].ToString();
                                 break;
                             case UniqueIdFormat.ObjectGuid:
-                                result.Id = adresult.Properties["objectGUID"][0].ToString();
+                                result.Id = new Guid((byte[]) adresult.Properties["objectGUID"][0]).ToString();
                                 break;
                             case UniqueIdFormat.SmtpAddress:
                                 // Uses mail first, then the primary SMTP: proxy address, then any
