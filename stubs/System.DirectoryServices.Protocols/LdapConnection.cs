@@ -103,6 +103,8 @@ namespace System.DirectoryServices.Protocols
             if (attributes != null)
                 searchRequest.Attributes.CopyTo(attributes, 0);
             var constraints = new Nv.LdapSearchConstraints { MaxResults = searchRequest.SizeLimit, BatchSize = 0 };
+            if (searchRequest.Controls.Count > 0)
+                constraints.setControls(searchRequest.Controls.ConvertAll(control => new Nv.LdapControl(control.Type, control.IsCritical, (sbyte[])(Array)control.GetValue())).ToArray());
             var scope = searchRequest.Scope == SearchScope.Base ? Nv.LdapConnection.SCOPE_BASE
                 : searchRequest.Scope == SearchScope.OneLevel ? Nv.LdapConnection.SCOPE_ONE
                 : Nv.LdapConnection.SCOPE_SUB;
@@ -128,6 +130,10 @@ namespace System.DirectoryServices.Protocols
                     }
                     response.Entries.Add(resultEntry);
                 }
+                var controls = results.ResponseControls ?? new Nv.LdapControl[0];
+                response.Controls = Array.ConvertAll(controls, control => control.ID == PageResultRequestControl.Oid
+                    ? new PageResultResponseControl((byte[])(Array)control.getValue(), control.Critical)
+                    : new DirectoryControl(control.ID, (byte[])(Array)control.getValue(), control.Critical, true));
             }
             catch (Nv.LdapException ex)
             {
@@ -135,9 +141,12 @@ namespace System.DirectoryServices.Protocols
             }
             finally
             {
-                // One connection per request: a Novell connection left open when the server goes away
-                // can crash the process from its reader thread under Mono. The next request binds again.
-                Dispose();
+                // One connection per request, or per paged search (the server keeps its paging state
+                // per connection): a Novell connection left open when the server goes away can crash
+                // the process from its reader thread under Mono. The next request binds again.
+                var page = Array.Find(response.Controls, control => control is PageResultResponseControl) as PageResultResponseControl;
+                if (page == null || page.Cookie.Length == 0)
+                    Dispose();
             }
             return response;
         }

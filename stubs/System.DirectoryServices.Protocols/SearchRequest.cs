@@ -1,9 +1,11 @@
 // Stand-in for the search request and response types of System.DirectoryServices.Protocols:
-// SearchRequest, SearchResponse, SearchResultEntry and DirectoryAttribute.
+// SearchRequest, SearchResponse, SearchResultEntry and DirectoryAttribute, and the directory controls they
+// carry, of which only the paged-results control is built from its value.
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Text;
+using Asn1 = Novell.Directory.Ldap.Asn1;
 
 namespace System.DirectoryServices.Protocols
 {
@@ -16,10 +18,68 @@ namespace System.DirectoryServices.Protocols
 
     public abstract class DirectoryRequest
     {
+        public DirectoryControlCollection Controls { get; } = new DirectoryControlCollection();
     }
 
     public abstract class DirectoryResponse
     {
+        public DirectoryControl[] Controls { get; internal set; } = new DirectoryControl[0];
+    }
+
+    public class DirectoryControlCollection : List<DirectoryControl>
+    {
+    }
+
+    public class DirectoryControl
+    {
+        private readonly byte[] _value;
+
+        public DirectoryControl(string type, byte[] value, bool isCritical, bool serverSide)
+        {
+            Type = type;
+            _value = value;
+            IsCritical = isCritical;
+        }
+
+        public string Type { get; private set; }
+
+        public bool IsCritical { get; private set; }
+
+        public virtual byte[] GetValue() => _value;
+    }
+
+    /// <summary>Asks for one page of a search (the paged-results control; value: SEQUENCE { size, cookie }).</summary>
+    public class PageResultRequestControl : DirectoryControl
+    {
+        internal const string Oid = "1.2.840.113556.1.4.319";
+        private readonly int _pageSize;
+
+        public PageResultRequestControl(int pageSize) : base(Oid, null, true, true)
+        {
+            _pageSize = pageSize;
+        }
+
+        public byte[] Cookie { get; set; } = new byte[0];
+
+        public override byte[] GetValue()
+        {
+            var value = new Asn1.Asn1Sequence();
+            value.add(new Asn1.Asn1Integer(_pageSize));
+            value.add(new Asn1.Asn1OctetString((sbyte[])(Array)Cookie));
+            return (byte[])(Array)value.getEncoding(new Asn1.LBEREncoder());
+        }
+    }
+
+    /// <summary>The server's answer to a page: the cookie that asks for the next one, empty after the last.</summary>
+    public class PageResultResponseControl : DirectoryControl
+    {
+        internal PageResultResponseControl(byte[] value, bool isCritical) : base(PageResultRequestControl.Oid, value, isCritical, true)
+        {
+            var sequence = (Asn1.Asn1Sequence)new Asn1.LBERDecoder().decode((sbyte[])(Array)value);
+            Cookie = (byte[])(Array)((Asn1.Asn1OctetString)sequence.get_Renamed(1)).byteValue();
+        }
+
+        public byte[] Cookie { get; private set; }
     }
 
     public class SearchRequest : DirectoryRequest
