@@ -800,7 +800,7 @@ namespace LordeTro.Signatures.Common.Classes
         #endregion
         #endregion
         #endregion
-        private SearchResultEntryCollection GetDsResult(string userIdentifier, string[] attributesToLoad, string queryToRun = "")
+        private List<SearchResultEntry> GetDsResult(string userIdentifier, string[] attributesToLoad, string queryToRun = "")
         {
             LdapConnection ldapConnection;
             PrincipalContext ldapContext;
@@ -928,6 +928,7 @@ namespace LordeTro.Signatures.Common.Classes
                         searchRequest.DistinguishedName = DomainDn;
                     }
                     var userPrincipalName = string.Empty;
+                    var pageRequest = new PageResultRequestControl(1000);
 
                     searchRequest.Scope = SearchScope.Subtree;
                     try
@@ -961,9 +962,9 @@ namespace LordeTro.Signatures.Common.Classes
                             // could throw FormatException.
                             searchRequest.Filter = string.Format(GetAllUsersCommand, queryToRun);
                             // The size limit is raised so that the bulk load is not cut to one
-                            // entry. The server can still apply its own limit on top of this
-                            // value.
+                            // entry. The server's own limit is kept off by reading in pages.
                             searchRequest.SizeLimit = Int32.MaxValue;
+                            searchRequest.Controls.Add(pageRequest);
                         }
                         // attributes to be loaded from ad
                         if (attributesToLoad != null)
@@ -972,17 +973,24 @@ namespace LordeTro.Signatures.Common.Classes
                         }
                         // send the request and get the response
                         //Microsoft example: http://msdn.microsoft.com/en-us/library/bb332056.aspx sending the search last
-                        var response = ldapConnection.SendRequest(searchRequest);
-                        if (response == null)
+                        // A paged search is sent again with each page's cookie until the server returns an empty one.
+                        var entries = new List<SearchResultEntry>();
+                        do
                         {
-                            return null;
-                        }
-                        var searchResponse = response as SearchResponse;
-                        if (searchResponse != null && searchResponse.Entries != null)
-                        {
-                            return searchResponse.Entries;
-                        }
-                        return null;
+                            var response = ldapConnection.SendRequest(searchRequest);
+                            if (response == null)
+                            {
+                                return null;
+                            }
+                            var searchResponse = response as SearchResponse;
+                            if (searchResponse == null || searchResponse.Entries == null)
+                            {
+                                return null;
+                            }
+                            entries.AddRange(searchResponse.Entries.Cast<SearchResultEntry>());
+                            pageRequest.Cookie = searchResponse.Controls.OfType<PageResultResponseControl>().Select(c => c.Cookie).FirstOrDefault() ?? new byte[0];
+                        } while (pageRequest.Cookie.Length > 0);
+                        return entries;
                     }
                     catch (Exception ex)
                     {

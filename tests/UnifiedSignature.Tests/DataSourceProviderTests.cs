@@ -127,6 +127,20 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void DirectoryProvider_GetAllUsers_ReadsPastTheServerSizeLimit()
+        {
+            // Five users, three entries a search: a limit slapd puts on every account but its administrator.
+            using (var directory = new SlapdDirectory("size=3 size.prtotal=unlimited"))
+            {
+                var provider = new ActiveDirectoryDataSourceProvider(directory.Host + ":" + directory.Port, SlapdDirectory.DomainDn, directory.Host,
+                    directory.Port, false, new DataSourceUserAttributes { { "Email", Placeholders.Attribute(1, "mail", primary: true) } });
+                provider.Connect("ann.smith", SlapdDirectory.Password);
+
+                Assert.Equal(4, provider.GetAllUsers().Count);
+            }
+        }
+
+        [Fact]
         public void ShowGroupMembers_ListsTheMembersOfADirectoryGroup()
         {
             // As the portal's group search finds a group (objectClass top, group, ...) and its members.

@@ -14,7 +14,7 @@ namespace UnifiedSignature.Tests
         public const string AdminName = "administrator";
         public const string Password = "P@ssw0rd";
 
-        private readonly string _pid;
+        private string _pid;
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "slapd" + Guid.NewGuid().ToString("N"));
 
         public SlapdDirectory()
@@ -45,17 +45,33 @@ namespace UnifiedSignature.Tests
             }
         }
 
+        /// <summary>The directory with slapd.conf's size limit set as given, e.g. "size=3 size.prtotal=unlimited".</summary>
+        internal SlapdDirectory(string sizeLimit) : this()
+        {
+            Stop();
+            var conf = Path.Combine(_folder, "slapd.conf");
+            File.WriteAllText(conf, File.ReadAllText(conf).Replace("sizelimit unlimited", "sizelimit " + sizeLimit));
+            using (var slapd = Process.Start(new ProcessStartInfo("slapd", "-f \"" + conf + "\" -h ldap://" + Host + ":" + Port + "/") { UseShellExecute = false }))
+                slapd.WaitForExit();
+            _pid = File.ReadAllText(Path.Combine(_folder, "slapd.pid")).Trim();
+        }
+
         public string Host { get; private set; }
 
         public int Port { get; private set; }
 
         public void Dispose()
         {
+            Stop();
+            Directory.Delete(_folder, true);
+        }
+
+        private void Stop()
+        {
             using (var kill = Process.Start(new ProcessStartInfo("kill", _pid) { UseShellExecute = false }))
                 kill.WaitForExit();
             for (var wait = 0; wait < 50 && Directory.Exists("/proc/" + _pid); wait++)
                 System.Threading.Thread.Sleep(100);
-            Directory.Delete(_folder, true);
         }
     }
 }
