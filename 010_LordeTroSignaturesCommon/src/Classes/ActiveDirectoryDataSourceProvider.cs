@@ -556,7 +556,7 @@ namespace LordeTro.Signatures.Common.Classes
             }
         }
 
-        private SearchResultEntryCollection GetDsResult(string userIdentifier, string[] attributesToLoad, string queryToRun = "")
+        private List<SearchResultEntry> GetDsResult(string userIdentifier, string[] attributesToLoad, string queryToRun = "")
         {
             LdapConnection connection;
             PrincipalContext domain;
@@ -622,6 +622,7 @@ namespace LordeTro.Signatures.Common.Classes
                     var request = new SearchRequest { DistinguishedName = !string.IsNullOrEmpty(domain.Container) ? domain.Container : DomainDn };
 
                     var userPrincipalName = string.Empty;
+                    var pageRequest = new PageResultRequestControl(1000);
 
                     request.Scope = SearchScope.Subtree;
 
@@ -647,6 +648,8 @@ namespace LordeTro.Signatures.Common.Classes
                         {
                             request.Filter = string.Format(GetAllUsersCommand, queryToRun);
                             request.SizeLimit = int.MaxValue;
+                            // Read in pages, so that the server's own size limit does not cut the bulk load.
+                            request.Controls.Add(pageRequest);
                         }
 
                         if (attributesToLoad != null)
@@ -655,18 +658,21 @@ namespace LordeTro.Signatures.Common.Classes
                         }
 
                         // Entries stay readable after the connection is disposed, because the
-                        // response is fully materialized by SendRequest.
-                        var response = connection.SendRequest(request);
-                        if (response != null)
+                        // response is fully materialized by SendRequest. A paged search is sent
+                        // again with each page's cookie until the server returns an empty one.
+                        var entries = new List<SearchResultEntry>();
+                        do
                         {
-                            var ldapResponse = response as SearchResponse;
-                            if (ldapResponse?.Entries != null)
+                            var ldapResponse = connection.SendRequest(request) as SearchResponse;
+                            if (ldapResponse?.Entries == null)
                             {
-                                return ldapResponse.Entries;
+                                return null;
                             }
-                        }
+                            entries.AddRange(ldapResponse.Entries.Cast<SearchResultEntry>());
+                            pageRequest.Cookie = ldapResponse.Controls.OfType<PageResultResponseControl>().FirstOrDefault()?.Cookie ?? new byte[0];
+                        } while (pageRequest.Cookie.Length > 0);
 
-                        return null;
+                        return entries;
                     }
                     catch (Exception e)
                     {
