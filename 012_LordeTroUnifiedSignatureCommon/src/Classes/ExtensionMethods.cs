@@ -76,7 +76,7 @@ namespace LordeTro.UnifiedSignature.Common.Classes
 
                         newItem.EMailSignatureGroupObjectGuid = searchResults[index].Properties[Resources.AD_OBJECTGUID] != null &&
                                                   searchResults[index].Properties[Resources.AD_OBJECTGUID].Count == 1 ?
-                            searchResults[index].Properties[Resources.AD_OBJECTGUID][0].ToString() :
+                            (searchResults[index].Properties[Resources.AD_OBJECTGUID][0] is byte[] groupGuid ? new Guid(groupGuid).ToString() : searchResults[index].Properties[Resources.AD_OBJECTGUID][0].ToString()) :
                             string.Empty;
 
                         Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_ADGROUPOBJECTGUIDVALUE, methodName, newItem.EMailSignatureGroupObjectGuid), EventSeverity.Debug);
@@ -240,7 +240,7 @@ namespace LordeTro.UnifiedSignature.Common.Classes
                     Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_MEMBERGROUPDISTINGUISHEDNAMEVALUE, methodName, groupDistinguishedName, result.EMailSignatureGroupMemberParentDistinguishedName), EventSeverity.Debug);
 
                     result.EMailSignatureGroupMemberObjectGuid = directoryObject.Properties[Resources.AD_OBJECTGUID] != null && directoryObject.Properties[Resources.AD_OBJECTGUID].Count == 1 ?
-                        directoryObject.Properties[Resources.AD_OBJECTGUID][0].ToString() :
+                        (directoryObject.Properties[Resources.AD_OBJECTGUID][0] is byte[] memberGuid ? new Guid(memberGuid).ToString() : directoryObject.Properties[Resources.AD_OBJECTGUID][0].ToString()) :
                         string.Empty;
 
                     Logger.Instance.WriteToLogFile(string.Format(Resources.TRACEMESSAGE_MEMBEROBJECTGUIDVALUE, methodName, groupDistinguishedName, result.EMailSignatureGroupMemberObjectGuid), EventSeverity.Debug);
