@@ -49,6 +49,17 @@ namespace UnifiedSignature.Tests
             control.Dispose();
             return seen.ToArray();
         });
+
+        /// <summary>Asks the control, as the browser does before a page's script may call it, for safety for untrusted callers of IDispatch.</summary>
+        public int[] AskSafeForScripting() => OnUi(() =>
+        {
+            var control = new InternetExplorerActiveXClient();
+            var dispatch = new Guid("00020400-0000-0000-C000-000000000046");
+            control.GetInterfaceSafetyOptions(ref dispatch, out var supported, out var enabled);
+            var set = control.SetInterfaceSafetyOptions(ref dispatch, 1, 1);
+            control.Dispose();
+            return new[] { enabled, set };
+        });
     }
 
     /// <summary>
@@ -126,6 +137,19 @@ namespace UnifiedSignature.Tests
             RunPage("", _fixture.Standard.EMailSignatureItemId.ToString(), "displayName:Eve Example,title:Buyer: Europe,mail:eve@example.com");
 
             Assert.Contains("<b>Eve Example</b><br>Buyer: Europe<br>eve@example.com", File.ReadAllText(Directory.GetFiles(_fixture.SignaturesFolder, "Standard*.htm").Single()));
+        }
+
+        [Fact]
+        public void ObjectSafety_ControlIsNotDeclaredSafeForUntrustedCallers()
+        {
+            int[] answers;
+            using (var page = new OfficeClientDomain<ActiveXPageDriver>())
+            {
+                answers = page.Driver.AskSafeForScripting();
+            }
+
+            Assert.Equal(0, answers[0] & 1);
+            Assert.NotEqual(0, answers[1]);
         }
 
         [Fact]

@@ -59,6 +59,11 @@ namespace LordeTro.UnifiedSignature.InternetExplorerActiveX.Client
         private const int SOk = 0x00000000;
 
         /// <summary>
+        ///     The e fail
+        /// </summary>
+        private const int EFail = unchecked((int) 0x80004005);
+
+        /// <summary>
         ///     The forms user interaction
         /// </summary>
         private readonly FormsUserInteraction _formsUserInteraction = new FormsUserInteraction();
@@ -316,9 +321,9 @@ namespace LordeTro.UnifiedSignature.InternetExplorerActiveX.Client
         /// <returns>-</returns>
         public int GetInterfaceSafetyOptions(ref Guid riid, out int pdwSupportedOptions, out int pdwEnabledOptions)
         {
-            pdwSupportedOptions = (InterfacesafeForUntrustedCaller | InterfacesafeForUntrustedData);
-            pdwEnabledOptions = (InterfacesafeForUntrustedCaller | InterfacesafeForUntrustedData);
-            //Declared safe for all scripting
+            pdwSupportedOptions = InterfacesafeForUntrustedData;
+            pdwEnabledOptions = InterfacesafeForUntrustedData;
+            //Not declared safe for scripting by untrusted callers
             return SOk;
         }
 
@@ -331,7 +336,7 @@ namespace LordeTro.UnifiedSignature.InternetExplorerActiveX.Client
         /// <returns>-</returns>
         public int SetInterfaceSafetyOptions(ref Guid riid, int dwOptionSetMask, int dwEnabledOptions)
         {
-            return SOk;
+            return (dwOptionSetMask & dwEnabledOptions & InterfacesafeForUntrustedCaller) != 0 ? EFail : SOk;
         }
 
         /// <summary>
