@@ -374,6 +374,39 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void DownloadFile_StartedTogetherForTheLastFreeSlot_AdmitsOneOfThem()
+        {
+            // Requests of a client that has not subscribed yet take a slot and are refused without
+            // any file or database work.
+            var files = new UnifiedEMailSignatureFileTransfer();
+            var request = new EMailSignatureDownloadRequest { EMailSignatureDownloadRequestParameters = new EMailSignatureFileTransferParameters { DocumentFullName = "Lifecycle_en-US/logo.png" } };
+            var busy = UnifiedSignatureServiceOperationStatus.ServiceOverloaded.GetEnumDescription();
+            Func<bool> start = () => files.DownloadFile(request).EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseResult != busy;
+            var limit = 0;
+            while (start()) limit++;
+
+            var admitted = new List<int>();
+            for (var trial = 0; trial < 100; trial++)
+            {
+                files.DownloadCompleted();
+                var together = new System.Threading.Barrier(8);
+                var started = 0;
+                var clients = Enumerable.Range(0, 8).Select(_ => new System.Threading.Thread(() =>
+                {
+                    together.SignalAndWait();
+                    if (start()) System.Threading.Interlocked.Increment(ref started);
+                })).ToList();
+                clients.ForEach(c => c.Start());
+                clients.ForEach(c => c.Join());
+                admitted.Add(started);
+                for (var i = 1; i < started; i++) files.DownloadCompleted();
+            }
+            for (var i = 0; i < limit; i++) files.DownloadCompleted();
+
+            Assert.All(admitted, a => Assert.Equal(1, a));
+        }
+
+        [Fact]
         public void UpdateEmailSignature_FailingAfterTheDelete_KeepsTheStoredSignature()
         {
             var other = _fixture.StoreSignature("HoldsTheFile", Html);

@@ -17,6 +17,11 @@ namespace LordeTro.UnifiedSignature.Service.Models
         /// </summary>
         static Int32 count;
 
+        /// <summary>
+        /// Guards count, so that the busy check and the change of count are one step for every session.
+        /// </summary>
+        static readonly object countLock = new object();
+
         public UnifiedEMailSignatureFileTransfer() : base()
         {
 
@@ -125,16 +130,19 @@ namespace LordeTro.UnifiedSignature.Service.Models
                 // reply returns before count is raised, so a refused call takes no slot. The test
                 // is "greater or equal": with a limit of 10 and 10 downloads outstanding, the 11th
                 // caller gets ServerBusy.
-                if (count >= Properties.Settings.Default.MaxHighPerfomanceTestThreads)
+                lock (countLock)
                 {
-                    response.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseResult = Common.Classes.UnifiedSignatureServiceOperationStatus.ServiceOverloaded.GetEnumDescription();
+                    if (count >= Properties.Settings.Default.MaxHighPerfomanceTestThreads)
+                    {
+                        response.EMailSignatureRemoteFileInfoResponse.EMailSignatureFileTransferOperationResponseResult = Common.Classes.UnifiedSignatureServiceOperationStatus.ServiceOverloaded.GetEnumDescription();
 
-                    return response;
+                        return response;
+                    }
+
+                    // The slot is taken before validation, so a call that fails below still counts as
+                    // outstanding until the client calls DownloadCompleted.
+                    count += 1;
                 }
-                
-                // The slot is taken before validation, so a call that fails below still counts as
-                // outstanding until the client calls DownloadCompleted.
-                count += 1;
 
                 if (!request.HasEMailSignatureDownloadRequestIntegrity())
                 {
@@ -234,7 +242,8 @@ namespace LordeTro.UnifiedSignature.Service.Models
         {
             // This is the only place count is lowered, so each started download needs exactly one
             // matching call here from the client to free its slot.
-            count -= 1;
+            lock (countLock)
+                count -= 1;
         }
 
         [Classes.ServiceAccess(Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal)]
