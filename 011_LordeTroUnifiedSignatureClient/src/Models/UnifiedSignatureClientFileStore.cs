@@ -718,11 +718,11 @@ namespace LordeTro.UnifiedSignature.Client.Models
                         Logger.Instance.WriteToLogFile($"VerifyDownloadedEMailSignature: Email Signature {eMailSignature.EMailSignatureName} with GUID {eMailSignature.EMailSignatureItemId} was re-downloaded successfully.",
                             EventSeverity.Information);
 
+                        db.ClientEMailSignatures.Attach(eMailSignature);
+
                         // Set the signature length in the client data store.
                         eMailSignature.EMailSignatureTotalLength =
                             remoteEmailSignatureToVerify.EMailSignatureTotalLength;
-
-                        db.ClientEMailSignatures.Attach(eMailSignature);
 
                         // Mark the signature as verified.
                         eMailSignature.IsEmailSignatureDownloaded = true;
