@@ -261,8 +261,10 @@ namespace LordeTro.UnifiedSignature.InternetExplorerActiveX.Client
                         "No published Email Signature was found for the user.", EventSeverity.Warning);
                     return;
                 }
-                _unifiedSignatureClient.UnifiedSignatureClientActions.
+                var configureResponse = _unifiedSignatureClient.UnifiedSignatureClientActions.
                     ConfigureEMailSignature(cfgSignature);
+                if (configureResponse.UnifiedSignatureServiceOperationResponseOperationStatus != UnifiedSignatureServiceOperationStatus.Success)
+                    throw new Exception(configureResponse.UnifiedSignatureServiceOperationResponseOperationResult);
                 //
                 // Send state to Unified Signature Service Host
                 //
