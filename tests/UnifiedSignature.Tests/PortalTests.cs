@@ -128,6 +128,23 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void NewSignatureMenu_AfterEditingASignatureWithoutImages_OpensANewSignature()
+        {
+            using (var service = new SignatureServiceFixture())
+            using (var site = new PortalSite(service))
+            {
+                service.StoreSignature("Plain", SignatureServiceTests.Html);
+                // The signatures list's Details link, then the details page's Edit Signature button.
+                var list = site.Get("Signatures.aspx");
+                site.PostBack("Signatures.aspx", list, Regex.Match(list, "__doPostBack\\(&#39;([^&]+)&#39;").Groups[1].Value);
+                var edit = site.PostBack("SignatureDetails.aspx", site.Get("SignatureDetails.aspx"), "", "ctl00$BodyContentPlaceHolder$btnEditSignature", "Edit Signature");
+                Assert.Contains("lblSignatureName\">Plain<", edit);
+
+                Assert.DoesNotContain("lblSignatureName", site.Get("NewSignature.aspx"));
+            }
+        }
+
+        [Fact]
         public void PreviewPortalDetails_PreloadedValuesFillThePreview()
         {
             // The preview site (016) as the README starts it, from a copy of its folder pointed at the
@@ -191,6 +208,74 @@ namespace UnifiedSignature.Tests
             while (directory != null && !File.Exists(Path.Combine(directory.FullName, "LordeTro.slnx")))
                 directory = directory.Parent;
             return directory?.FullName ?? throw new DirectoryNotFoundException("LordeTro.slnx");
+        }
+    }
+
+    /// <summary>
+    /// The admin portal (015) as the README starts it, from a copy of its folder pointed at the service,
+    /// and a browser session on its signature pages.
+    /// </summary>
+    public sealed class PortalSite : WebClient
+    {
+        private readonly CookieContainer _cookies = new CookieContainer();
+        private readonly Process _xsp4;
+        private readonly int _port = SignatureServiceFixture.FreePort();
+
+        public PortalSite(SignatureServiceFixture service)
+        {
+            var site = Path.Combine(service.Root, "PortalSite");
+            var source = Path.Combine(PortalTests.RepositoryRoot(), "015_LordeTroUnifiedSignaturePortal", "src");
+            foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(file.Replace(source, site)));
+                File.Copy(file, file.Replace(source, site));
+            }
+            var webConfig = Path.Combine(site, "Web.config");
+            File.WriteAllText(webConfig, File.ReadAllText(webConfig).Replace("5791", service.ServicePort.ToString()).Replace("5792", service.FileTransferPort.ToString()));
+            _xsp4 = Process.Start(new ProcessStartInfo(Path.Combine(PortalTests.RepositoryRoot(), "stubs", "xsp4", "xsp4"),
+                string.Format("--port {0} --root \"{1}\" --nonstop", _port, site)) { UseShellExecute = false, RedirectStandardOutput = true });
+        }
+
+        /// <summary>A signature page, once the site answers.</summary>
+        public string Get(string page)
+        {
+            string html = null;
+            OfficeClientDriver.Eventually(() =>
+            {
+                try { html = DownloadString(Url(page)); }
+                catch (WebException) { }
+                return html != null;
+            }, "the portal does not answer");
+            return html;
+        }
+
+        /// <summary>Posts the page's form back, as its event target or the button named does, and returns where it leads.</summary>
+        public string PostBack(string page, string html, string eventTarget, string button = null, string buttonText = null)
+        {
+            var form = new System.Collections.Specialized.NameValueCollection { { "__EVENTTARGET", eventTarget }, { "__EVENTARGUMENT", "" } };
+            foreach (var field in new[] { "__VIEWSTATE", "__EVENTVALIDATION" })
+                form.Add(field, WebUtility.HtmlDecode(Regex.Match(html, "id=\"" + field + "\" value=\"([^\"]*)\"").Groups[1].Value));
+            if (button != null) form.Add(button, buttonText);
+            return Encoding.UTF8.GetString(UploadValues(Url(page), form));
+        }
+
+        private string Url(string page) => string.Format("http://localhost:{0}/Pages/Signatures/{1}", _port, page);
+
+        protected override WebRequest GetWebRequest(Uri address)
+        {
+            var request = (HttpWebRequest)base.GetWebRequest(address);
+            request.CookieContainer = _cookies;
+            return request;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && !_xsp4.HasExited)
+            {
+                _xsp4.Kill();
+                _xsp4.WaitForExit();
+            }
+            base.Dispose(disposing);
         }
     }
 

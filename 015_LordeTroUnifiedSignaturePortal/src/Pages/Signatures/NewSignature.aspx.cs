@@ -173,12 +173,11 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                                     ViewState["_imageHolder" + _currentImages] = imageObject;
                                     hfImages.Value = Convert.ToString(_currentImages);
                                     ShowImages(imageObject);
-                                    // Clearing the operation stops a later visit from reopening
-                                    // edit mode from a stale session value. This runs only when
-                                    // the signature has at least one image.
-                                    Session["operation"] = null;
                                 }
                             }
+                            // Clearing the operation stops a later visit from reopening edit
+                            // mode from a stale session value.
+                            Session["operation"] = null;
 
                             break;
                     }
