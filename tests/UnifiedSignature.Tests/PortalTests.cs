@@ -128,6 +128,31 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void AdminDashboard_CountsTheClientsBeforeAnySignatureExists()
+        {
+            var domain = AppDomain.CreateDomain("PortalClient" + Guid.NewGuid().ToString("N"), null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
+            try
+            {
+                using (var service = new SignatureServiceFixture())
+                {
+                    // A call of this process's own reaches the file transfer service first, as the upload does
+                    // in the test above: without one the driver's warm-up here waits on it for good.
+                    Assert.True(service.Files.TestState());
+                    var portal = (PortalClientDriver)domain.CreateInstanceAndUnwrap(typeof(PortalClientDriver).Assembly.FullName, typeof(PortalClientDriver).FullName);
+                    portal.Connect(service.ServicePort, service.FileTransferPort);
+                    var clients = service.Portal.Service.GetUnifiedSignatureServiceClients(service.Portal.Id).Count;
+                    Assert.NotEqual(0, clients);
+                    Assert.Equal(clients, portal.DashboardTotalClients());
+                }
+            }
+            finally
+            {
+                OfficeClientDisplay.DeleteSavedSettings(domain.FriendlyName);
+            }
+        }
+
+        [Fact]
         public void NewSignatureMenu_AfterEditingASignatureWithoutImages_OpensANewSignature()
         {
             using (var service = new SignatureServiceFixture())
@@ -287,12 +312,22 @@ namespace UnifiedSignature.Tests
     {
         public void Connect(int servicePort, int fileTransferPort)
         {
-            var client = LordeTro.UnifiedSignature.Client.Models.UnifiedSignatureClient.Instance;
+            // The portal's own instance first: its constructor points the client at the ports of its settings.
+            var client = UnifiedSignatureServicePortal.Instance.UnifiedSignatureClient;
             client.UnifiedSignatureClientType = LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceClientType.UnifiedSignatureManagementPortal;
             client.UnifiedSignatureClientName = "Portal Tests";
             client.UnifiedSignatureClientServicePort = servicePort;
             client.UnifiedSignatureClientFileTransferServicePort = fileTransferPort;
             client.Warmup();
+        }
+
+        /// <summary>As the admin area's dashboard (Admin/Home/Index): the number of clients its view is given.</summary>
+        public int DashboardTotalClients()
+        {
+            // Through reflection: the controller's base classes are in System.Web.Mvc, which this project does not reference.
+            var home = Activator.CreateInstance(typeof(UnifiedSignatureServicePortal).Assembly.GetType("LordeTro.UnifiedSignature.Portal.Areas.Admin.Controllers.HomeController"));
+            var view = home.GetType().GetMethod("Index").Invoke(home, null);
+            return ((LordeTro.UnifiedSignature.Portal.Areas.Admin.Models.SignatureStatsModel)view.GetType().GetProperty("Model").GetValue(view)).TotalClients;
         }
 
         /// <summary>As the details page: loads the signature, then reads its HTML file where the client keeps it (null if none).</summary>

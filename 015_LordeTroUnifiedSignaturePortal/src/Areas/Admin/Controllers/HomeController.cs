@@ -29,12 +29,11 @@ namespace LordeTro.UnifiedSignature.Portal.Areas.Admin.Controllers
                 var signatures =
                     UnifiedSignature.Portal.Models.UnifiedSignatureServicePortal.Instance.UnifiedSignatureClient.UnifiedSignatureClientActions.
                         GetEMailSignatures(false);
-                // With no signatures, TotalClients stays 0 even when clients exist.
+                stats.TotalClients = clients.Count();
                 if (signatures.Any())
                 {
                     stats.TotalSignatures = signatures.Count();
                     stats.UnpublishedSignatures = signatures.Count(x => !x.EMailSignatureIsPublished);
-                    stats.TotalClients = clients.Count();
 
                     stats.SignatureLanguages = new System.Collections.Generic.List<SignatureLanguage>();
                     // KnownColor names are used to give each language a distinct colour. Starting
