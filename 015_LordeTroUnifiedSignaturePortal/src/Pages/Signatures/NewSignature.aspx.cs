@@ -371,8 +371,8 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                     ImageObject imageObject = ViewState["_imageHolder" + i] as ImageObject;
                     if (imageObject != null)
                     {
-                        // ImageName holds a full local path for images loaded from the service,
-                        // but for fresh uploads the posted file name is used. FileInfo.Name takes
+                        // ImageName holds the stored file name for images loaded from the service
+                        // and the posted file name for fresh uploads. FileInfo.Name takes
                         // just the file name part in both cases.
                         FileInfo imageFileInfo = new FileInfo(imageObject.ImageName);
                         EMailSignatureFile imageFile = new EMailSignatureFile(imageFileInfo.Name, true,
