@@ -5,7 +5,6 @@ using System.DirectoryServices;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -190,39 +189,13 @@ namespace UnifiedSignature.Tests
                     ann.CommitChanges();
                 }
 
-                var site = Path.Combine(service.Root, "PreviewSite");
-                var source = Path.Combine(RepositoryRoot(), "016_LordeTroUnifiedSignaturePreviewP", "src");
-                foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                using (var site = new PortalSite(service, "016_LordeTroUnifiedSignaturePreviewP"))
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(file.Replace(source, site)));
-                    File.Copy(file, file.Replace(source, site));
-                }
-                var webConfig = Path.Combine(site, "Web.config");
-                File.WriteAllText(webConfig, File.ReadAllText(webConfig).Replace("5791", service.ServicePort.ToString()).Replace("5792", service.FileTransferPort.ToString()));
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-                var xsp4 = Process.Start(new ProcessStartInfo(Path.Combine(RepositoryRoot(), "stubs", "xsp4", "xsp4"),
-                    string.Format("--port {0} --root \"{1}\" --nonstop", port, site)) { UseShellExecute = false, RedirectStandardOutput = true });
-                try
-                {
-                    string page = null;
-                    OfficeClientDriver.Eventually(() =>
-                    {
-                        try { page = new WebClient().DownloadString(string.Format("http://localhost:{0}/Pages/Signatures/SignatureDetails.aspx?id={1}", port, signature.EMailSignatureItemId)); }
-                        catch (WebException) { }
-                        return page != null;
-                    }, "the preview site does not answer");
+                    var page = site.Get("SignatureDetails.aspx?id=" + signature.EMailSignatureItemId);
 
                     var frame = Regex.Match(page, "<iframe[^>]* src=\"/([^\"]+)\"");
                     Assert.True(frame.Success, page);
-                    Assert.Contains("<b>Ann Smith</b><br>Sales Manager<br>ann.smith@lordetro.local", File.ReadAllText(Path.Combine(site, frame.Groups[1].Value)));
-                }
-                finally
-                {
-                    xsp4.Kill();
-                    xsp4.WaitForExit();
+                    Assert.Contains("<b>Ann Smith</b><br>Sales Manager<br>ann.smith@lordetro.local", File.ReadAllText(Path.Combine(site.Folder, frame.Groups[1].Value)));
                 }
             }
         }
@@ -237,8 +210,8 @@ namespace UnifiedSignature.Tests
     }
 
     /// <summary>
-    /// The admin portal (015) as the README starts it, from a copy of its folder pointed at the service,
-    /// and a browser session on its signature pages.
+    /// A portal site (015 admin, or 016 preview) as the README starts it, from a copy of its folder pointed
+    /// at the service, and a browser session on its signature pages.
     /// </summary>
     public sealed class PortalSite : WebClient
     {
@@ -246,10 +219,10 @@ namespace UnifiedSignature.Tests
         private readonly Process _xsp4;
         private readonly int _port = SignatureServiceFixture.FreePort();
 
-        public PortalSite(SignatureServiceFixture service)
+        public PortalSite(SignatureServiceFixture service, string part = "015_LordeTroUnifiedSignaturePortal")
         {
-            var site = Path.Combine(service.Root, "PortalSite");
-            var source = Path.Combine(PortalTests.RepositoryRoot(), "015_LordeTroUnifiedSignaturePortal", "src");
+            var site = Folder = Path.Combine(service.Root, part);
+            var source = Path.Combine(PortalTests.RepositoryRoot(), part, "src");
             foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(file.Replace(source, site)));
@@ -260,6 +233,9 @@ namespace UnifiedSignature.Tests
             _xsp4 = Process.Start(new ProcessStartInfo(Path.Combine(PortalTests.RepositoryRoot(), "stubs", "xsp4", "xsp4"),
                 string.Format("--port {0} --root \"{1}\" --nonstop", _port, site)) { UseShellExecute = false, RedirectStandardOutput = true });
         }
+
+        /// <summary>The site's folder, the copy that xsp4 serves.</summary>
+        public string Folder { get; }
 
         /// <summary>A signature page, once the site answers.</summary>
         public string Get(string page)
