@@ -150,6 +150,17 @@ namespace Shared.Tests
         }
 
         [Fact]
+        public void RunCommandAsync_StopAsync_EndsRunWithStopReason()
+        {
+            var executor = ConnectedExecutor();
+            var ended = new ManualResetEventSlim();
+            // The first output stops the run before its second statement.
+            executor.RunCommandAsync("Write-Output 1; Write-Output 2", data => executor.StopAsync(), data => { if (data == null) ended.Set(); });
+            Assert.True(ended.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Contains("stopped", executor.Errors.Single().ToString());
+        }
+
+        [Fact]
         public void GroupPolicy_CheckPolicySetting_ReadsUserPolicyWhenLicensed()
         {
             GroupPolicy.GroupPolicyInit("SharedTests" + Guid.NewGuid().ToString("N"));

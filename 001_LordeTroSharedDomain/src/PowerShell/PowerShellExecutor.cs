@@ -834,9 +834,9 @@ namespace LordeTro.Shared.Domain.PowerShell
 
         private void PipelineStateChanged(object sender, PipelineStateEventArgs e)
         {
-            // On failure, the end handler always receives null, and the reason or the
-            // connection-failed message is placed in Errors for the handler to read.
-            if (e.PipelineStateInfo.State == PipelineState.Failed)
+            // On failure or a stop (StopAsync), the end handler always receives null, and the
+            // reason or the connection-failed message is placed in Errors for the handler to read.
+            if (e.PipelineStateInfo.State == PipelineState.Failed || e.PipelineStateInfo.State == PipelineState.Stopped)
             {
                 if (_pipeline.PipelineStateInfo.Reason.Message.Contains("Exception calling \"PromptForCredential\""))
                 {
@@ -853,7 +853,7 @@ namespace LordeTro.Shared.Domain.PowerShell
                 return;
             }
 
-            // Other intermediate states are ignored. Only Failed and Completed end the run.
+            // Other intermediate states are ignored. Only Failed, Stopped and Completed end the run.
             if (e.PipelineStateInfo.State != PipelineState.Completed) return;
 
             // In both branches the pipeline is disposed and the end handler gets null. The only

@@ -816,7 +816,8 @@ namespace LordeTro.Shared.Domain.PowerShell
 
         private void PipelineStateChanged(object sender, PipelineStateEventArgs e)
         {
-            if (e.PipelineStateInfo.State == PipelineState.Failed)
+            // A stop (StopAsync) ends the run as a failure does: the reason goes to Errors.
+            if (e.PipelineStateInfo.State == PipelineState.Failed || e.PipelineStateInfo.State == PipelineState.Stopped)
             {
                 // for bad users/pass the cmdlets return:
                 // No host context has been set. This remoting service only supports sessions running on threads that the Runspace owns 
