@@ -363,8 +363,8 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                     // Format fills each {0} in the filter; a filter with other braces would throw
                     // FormatException.
                     directorySearcher.Filter = string.Format(_ldapFilter, filter);
-                    // The size limit is applied by the server, and the loop below also stops after
-                    // MaxResults entries.
+                    // The size limit is applied by the server (zero: none), and the loop below
+                    // also stops after MaxResults entries.
                     directorySearcher.SizeLimit = MaxResults;
                     // Paging by 100 lets more results come back than the server's single-page
                     // limit.
@@ -398,8 +398,9 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
 
                         resultCount++;
                         // The counter is raised before the ID is chosen, so entries skipped for
-                        // having no address still count toward the limit.
-                        if (resultCount > MaxResults) break;
+                        // having no address still count toward the limit. A limit of zero means
+                        // no limit, as for the size limit above.
+                        if (MaxResults > 0 && resultCount > MaxResults) break;
 
                         var objectSearchResult = new ObjectSearchResult();
                         // Every entry is assumed to have a name; one without it throws and ends

@@ -281,8 +281,8 @@ namespace LordeTro.Shared.Domain.Models.ObjectSearchers
                             continue;
                         count++;
                         // Counting here enforces MaxResults even if the server returns more than
-                        // SizeLimit.
-                        if (count > MaxResults)
+                        // SizeLimit; zero means no limit, as for SizeLimit.
+                        if (MaxResults > 0 && count > MaxResults)
                         {
                             break;
                         }
