@@ -102,6 +102,27 @@ namespace Shared.Tests
         }
 
         [Fact]
+        public void FormsUserInteraction_ShowUrl_AsksWhetherToOpenTheAddress()
+        {
+            string question = null;
+            Button no = null;
+            Ui.Run(() =>
+            {
+                // Closed without a Yes, so nothing is opened.
+                Ui.When<CustomMessage>(f => true, form =>
+                {
+                    question = Ui.Find<Label>(form, "lblMessage").Text;
+                    no = Ui.Button(form, "No");
+                    form.Close();
+                });
+                new FormsUserInteraction("About").ShowUrl("http://localhost/");
+            });
+
+            Assert.Equal("Open the web page in your browser?", question);
+            Assert.NotNull(no);
+        }
+
+        [Fact]
         public void SortableBindingList_SortsByAnyPropertyBothWays_WithNullsFirstWhenAscending()
         {
             var list = new SortableBindingList<IObjectSearchResult>

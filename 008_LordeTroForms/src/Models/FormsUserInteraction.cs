@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.Windows.Forms;
 using LordeTro.Forms.Forms;
@@ -126,8 +127,8 @@ namespace LordeTro.Forms.Models
         public void ShowUrl(string url)
         {
             if (String.IsNullOrEmpty(url)) return;
-            bool isOk = ShowMessage(null, "FormsSR.OpenRed", EventSeverity.Information,
-                allowYesNo: true, neverShowAgainOption: false);
+            if (GetYesNo(null, FormsSR.OpenRed, EventSeverity.Information))
+                Process.Start(url);
         }
 
         public void ShowHelp(string htmlFileName)

@@ -18,6 +18,7 @@ namespace LordeTro.Forms
         public static string CancelOperation { get { return Properties.Resources.ResourceManager.GetString("CancelOperation"); } }
         public static string OccurredLogPart { get { return Properties.Resources.ResourceManager.GetString("OccurredLogPart"); } }
         public static string AnErrorOccurred { get { return Properties.Resources.ResourceManager.GetString("AnErrorOccurred"); } }
+        public static string OpenRed { get { return Properties.Resources.ResourceManager.GetString("OpenRed"); } }
     }
 }
 
