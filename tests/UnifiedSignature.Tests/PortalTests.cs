@@ -169,6 +169,24 @@ namespace UnifiedSignature.Tests
         }
 
         [Fact]
+        public void NewSignatureEdit_ShowsTheSignaturesImageAsAnImageDataUrl()
+        {
+            using (var service = new SignatureServiceFixture())
+            using (var site = new PortalSite(service))
+            {
+                var signature = service.StoreSignature("Logo", SignatureServiceTests.Html);
+                service.Upload(signature, "logo.png", LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.ImageFile, new string('x', 300));
+                Assert.Equal(LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceOperationStatus.Success,
+                    service.Portal.Service.UpdateEmailSignature(service.Portal.Id, signature).UnifiedSignatureServiceOperationResponseOperationStatus);
+                var list = site.Get("Signatures.aspx");
+                site.PostBack("Signatures.aspx", list, Regex.Match(list, "__doPostBack\\(&#39;([^&]+)&#39;").Groups[1].Value);
+                var edit = site.PostBack("SignatureDetails.aspx", site.Get("SignatureDetails.aspx"), "", "ctl00$BodyContentPlaceHolder$btnEditSignature", "Edit Signature");
+
+                Assert.Contains("src=\"data:image/png;base64,eHh4", edit);
+            }
+        }
+
+        [Fact]
         public void PreviewPortalDetails_PreloadedValuesFillThePreview()
         {
             // The preview site (016) as the README starts it, from a copy of its folder pointed at the

@@ -165,11 +165,11 @@ namespace LordeTro.UnifiedSignature.Portal.Pages.Signatures
                                     // ValidatePage requests that download before PopulatePage
                                     // runs.
                                     if (imageName == null) throw new Exception("Image does not exist");
-                                    string extension = Path.GetExtension(imageName);
+                                    string imageType = MimeMapping.GetMimeMapping(imageName);
                                     byte[] imageBytes = File.ReadAllBytes(imageName);
                                     imageName = imageName.Replace(@"\", @"\");
                                     ImageObject imageObject =
-                                        new ImageObject(emailSignatureFile.EMailSignatureFileName, extension, imageName, imageBytes);
+                                        new ImageObject(emailSignatureFile.EMailSignatureFileName, imageType, imageName, imageBytes);
                                     ViewState["_imageHolder" + _currentImages] = imageObject;
                                     hfImages.Value = Convert.ToString(_currentImages);
                                     ShowImages(imageObject);
