@@ -127,8 +127,16 @@ namespace LordeTro.Forms.Models
         public void ShowUrl(string url)
         {
             if (String.IsNullOrEmpty(url)) return;
-            if (GetYesNo(null, FormsSR.OpenRed, EventSeverity.Information))
+            if (!GetYesNo(null, FormsSR.OpenRed, EventSeverity.Information)) return;
+            // Opened with the program the system has for it; a failure (no such program) is shown.
+            try
+            {
                 Process.Start(url);
+            }
+            catch (Exception ex)
+            {
+                ShowException("FormsUserInteraction.ShowUrl", ex, EventSeverity.Warning);
+            }
         }
 
         public void ShowHelp(string htmlFileName)
