@@ -489,6 +489,26 @@ namespace XtraBanner.Tests
         }
 
         [Fact]
+        public void DataRefresh_FailsWhenTheServiceTimesOut()
+        {
+            using (var other = new ConfigurationPointFixture())
+            {
+                try
+                {
+                    Assert.Null(ConfigurationPointProxy.OpenTransportRulesService(other.Address, null, null));
+                    other.Host.Close();
+
+                    // the refresh call times out: the console is told, not shown a finished refresh
+                    Assert.Throws<TimeoutException>(() => ConfigurationPointProxy.ClientProxy.ForceOneSignDataRefresh(DefaultSite));
+                }
+                finally
+                {
+                    ConfigurationPointProxy.OpenTransportRulesService(BannerTransportHelper.EndPointAddress, null, null);
+                }
+            }
+        }
+
+        [Fact]
         public void Connect_ExpandsAgainAfterAMalformedAddress()
         {
             var address = BannerTransportHelper.EndPointAddress;

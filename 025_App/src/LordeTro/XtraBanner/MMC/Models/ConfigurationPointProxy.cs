@@ -1366,8 +1366,10 @@ namespace LordeTro.XtraBanner.MMC.Models
             }
             catch (Exception ex)
             {
-                // Non-WCF errors are swallowed here, so the caller sees the refresh as done.
+                // Other errors (a timeout among them) are rethrown too, so the caller sees the
+                // refresh fail.
                 Logger.Instance.WriteException(ex, "ForceOneSignDataRefresh");
+                throw;
             }
         }
 
@@ -1396,6 +1398,7 @@ namespace LordeTro.XtraBanner.MMC.Models
             catch (Exception ex)
             {
                 Logger.Instance.WriteException(ex, "ForceOneSignPatternDetectionRulesRefresh");
+                throw;
             }
         }
 
