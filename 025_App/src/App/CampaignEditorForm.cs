@@ -626,10 +626,13 @@ namespace App
                 int yFactor = int.Parse(rec.Height.ToString()) / EmbeddedBinaryReader.ReadInt32(10200) - int.Parse(rHeight.ToString()) / EmbeddedBinaryReader.ReadInt32(10204) - EmbeddedBinaryReader.ReadInt32(10208);
 
                 this.webBrowser.Navigate(saveFile);
-                // Document is only non-null once the embedded browser has a loaded page. On the
-                // first call the pop-up window may therefore not open.
-                if (this.webBrowser.Document != null)
+                // Document is only non-null once the embedded browser has a loaded page. Until
+                // then (the first preview, and every ShowEditor) the pop-up window opens when
+                // Navigate's page has loaded, through a handler that removes itself.
+                WebBrowserDocumentCompletedEventHandler openPreview = null;
+                openPreview = (s, args) =>
                 {
+                    this.webBrowser.DocumentCompleted -= openPreview;
                     if (this.webBrowser.Document.Window != null)
                     {
                         var htmlWindow = this.webBrowser.Document.Window;
@@ -645,6 +648,14 @@ namespace App
                             rWidth
                         }), EmbeddedBinaryReader.ReadInt32(10248) != 0);
                     }
+                };
+                if (this.webBrowser.Document != null)
+                {
+                    openPreview(this.webBrowser, null);
+                }
+                else
+                {
+                    this.webBrowser.DocumentCompleted += openPreview;
                 }
 
                 this.btnSave.Enabled = true;
