@@ -417,6 +417,23 @@ namespace XtraBanner.Tests
         }
 
         [Fact]
+        public void EmailSignatures_AreNoneWhileOnlyTheDataSourceWasFetched()
+        {
+            var client = _cp.Connect();
+            var site = client.GetSiteConfig(false, false, false, DefaultSite);
+            site.SignatureServiceConfig.SignatureServiceEnabled = true;
+            site.SignatureServiceConfig.SignatureServiceEndpoint.UnifiedSignatureServicePort = 0; // no service to reach
+            client.SetSiteConfig(site, DefaultSite);
+            client.FetchDataSourceContents(DefaultSite);
+
+            Assert.Empty(client.GetEmailSignaturesForSite(DefaultSite));
+
+            site.SignatureServiceConfig.SignatureServiceEnabled = false;
+            client.SetSiteConfig(site, DefaultSite);
+            Close(client);
+        }
+
+        [Fact]
         public void Stats_AreSavedByAnotherStoreOfAnAlreadyMigratedSite()
         {
             // the service made the default site's store first, so this one skips the migration

@@ -890,7 +890,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             
             Logger.Instance.WriteToLogFile($"{MethodBase.GetCurrentMethod().Name}: Starting to fetch email signatures from multi-site store for site {siteId}.");
 
-            if (!MultiSiteStore.Instance.DataSources.ContainsKey(siteId))
+            if (!MultiSiteStore.Instance.Signatures.ContainsKey(siteId))
                 return new List<XtraBannerSignature>();
 
             return MultiSiteStore.Instance.Signatures[siteId];
