@@ -686,6 +686,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 // make sure the client is ok
                 InitializeSignatureServiceClientForSite(siteId, signatureServiceConfig);
                 
+                var ctx = OperationContext.Current;
                 // start the fetch procedure in a worker thread
                 try
                 {
@@ -693,40 +694,47 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                                {
                                    _unifiedSignatureServiceFetchingEmailSignatures = true;
 
-                                   // data fetched separately from the XMl content
-                                   var signatures = MultiSiteStore.Instance.SignatureServiceConnections[siteId].GetXtraBannerSignatures();
-
-                                   if (signatures != null)
+                                   try
                                    {
-                                       MultiSiteStore.Instance.Signatures[siteId] = signatures;
+                                       // data fetched separately from the XMl content
+                                       var signatures = MultiSiteStore.Instance.SignatureServiceConnections[siteId].GetXtraBannerSignatures();
+
+                                       if (signatures != null)
+                                       {
+                                           MultiSiteStore.Instance.Signatures[siteId] = signatures;
+                                       }
+                                       Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Fetched {signatures?.Count} email signatures and saved to site {siteId} store.");
+
+                                       // download image files
+                                       foreach (var signature in MultiSiteStore.Instance.Signatures[siteId])
+                                       {
+                                           Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Downloading images for email signature {signature.XtraBannerSignatureName} with GUID {signature.XtraBannerSignatureId}");
+                                           signature.XtraBannerSignatureFileHashes = new List<string>();
+                                           foreach (var file in signature.XtraBannerSignatureFiles)
+                                           {
+                                               var hash = General.GetFileMd5Hash(file) + Path.GetExtension(file);
+                                               signature.XtraBannerSignatureFileHashes.Add(hash);
+                                               using (var fileStream = new FileStream(file, FileMode.Open, FileAccess.Read))
+                                                   MultiSiteStore.Instance.Configs[siteId].PutImage(hash, fileStream);
+                                           }
+                                           Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Finished downloading images for email signature {signature.XtraBannerSignatureName} with GUID {signature.XtraBannerSignatureId}");
+
+                                           var sig = signature;
+                                           // refresh signature rules if they had a Signature rule attached to them
+                                           foreach (var rule in MultiSiteStore.Instance.Configs[siteId].GetRules().Where(rule => rule.RuleType == RuleType.SignatureRule && ((SignatureBanner)rule.Campaigns[0].Banners[0]).SignatureBannerId == sig.XtraBannerSignatureId))
+                                           {
+                                               ((SignatureBanner)rule.Campaigns[0].Banners[0]).SignatureBannerHtmlContent = sig.XtraBannerSignatureHtmlContent;
+                                               Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Refreshing email signature HTML body for email signature {signature.XtraBannerSignatureName} with GUID {signature.XtraBannerSignatureId} in Signature Rule {rule.Name} with GUID {rule.RuleId}");
+                                           }
+                                       }
                                    }
-                                   Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Fetched {signatures?.Count} email signatures and saved to site {siteId} store.");
-
-                                   // download image files
-                                   foreach (var signature in MultiSiteStore.Instance.Signatures[siteId])
+                                   catch (Exception ex) when (!Debugger.IsAttached)
                                    {
-                                       Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Downloading images for email signature {signature.XtraBannerSignatureName} with GUID {signature.XtraBannerSignatureId}");
-                                       signature.XtraBannerSignatureFileHashes = new List<string>();
-                                       foreach (var file in signature.XtraBannerSignatureFiles)
-                                       {
-                                           var hash = General.GetFileMd5Hash(file) + Path.GetExtension(file);
-                                           signature.XtraBannerSignatureFileHashes.Add(hash);
-                                           using (var fileStream = new FileStream(file, FileMode.Open, FileAccess.Read))
-                                               MultiSiteStore.Instance.Configs[siteId].PutImage(hash, fileStream);
-                                       }
-                                       Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Finished downloading images for email signature {signature.XtraBannerSignatureName} with GUID {signature.XtraBannerSignatureId}");
-
-                                       var sig = signature;
-                                       // refresh signature rules if they had a Signature rule attached to them
-                                       foreach (var rule in MultiSiteStore.Instance.Configs[siteId].GetRules().Where(rule => rule.RuleType == RuleType.SignatureRule && ((SignatureBanner)rule.Campaigns[0].Banners[0]).SignatureBannerId == sig.XtraBannerSignatureId))
-                                       {
-                                           ((SignatureBanner)rule.Campaigns[0].Banners[0]).SignatureBannerHtmlContent = sig.XtraBannerSignatureHtmlContent;
-                                           Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Refreshing email signature HTML body for email signature {signature.XtraBannerSignatureName} with GUID {signature.XtraBannerSignatureId} in Signature Rule {rule.Name} with GUID {rule.RuleId}");
-                                       }
+                                       Logger.Instance.WriteException(ex, nameof(FetchEmailSignatures), EventSeverity.Error);
                                    }
 
                                    _unifiedSignatureServiceFetchingEmailSignatures = false;
-                                   NotifyAll(false, NotificationType.EmailSignatureUpdate, siteId);
+                                   NotifyAll(false, NotificationType.EmailSignatureUpdate, siteId, ctx);
                                    return;
                                }).Start();
                 }
@@ -775,27 +783,36 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                                {
                                    _unifiedSignatureServiceFetchingDataSourceContents = true;
 
-                                   // data fetched separately from the XMl content
-                                   var directory = MultiSiteStore.Instance.SignatureServiceConnections[siteId].GetDataSourceContents();
-
-                                   if (directory?.DataSource != null && directory.DataSource.Count > 0)
+                                   try
                                    {
-                                       Logger.Instance.WriteToLogFile($"{nameof(FetchDataSourceContents)}: Fetched data source contents with {directory?.DataSource?.Count} users.");
-                                       MultiSiteStore.Instance.DataSources[siteId] = directory;
+                                       // data fetched separately from the XMl content
+                                       var directory = MultiSiteStore.Instance.SignatureServiceConnections[siteId].GetDataSourceContents();
+
+                                       if (directory?.DataSource != null && directory.DataSource.Count > 0)
+                                       {
+                                           Logger.Instance.WriteToLogFile($"{nameof(FetchDataSourceContents)}: Fetched data source contents with {directory?.DataSource?.Count} users.");
+                                           MultiSiteStore.Instance.DataSources[siteId] = directory;
+                                       }
+                                       if (MultiSiteStore.Instance.DataSources[siteId] == null)
+                                           MultiSiteStore.Instance.DataSources[siteId] = new DataSourceCache()
+                                                                                         {
+                                                                                             DataSource =
+                                                                                                 new Dictionary
+                                                                                                     <string,
+                                                                                                         DataSourceUserAttributes
+                                                                                                     >(),
+                                                                                             LastResult =
+                                                                                                 "Error fetching data source contents from configured provider.",
+                                                                                             LastSuccessfulSync = DateTime.MinValue,
+                                                                                             LastSyncAttempt = DateTime.Now
+                                                                                         };
                                    }
-                                   if (MultiSiteStore.Instance.DataSources[siteId] == null)
-                                       MultiSiteStore.Instance.DataSources[siteId] = new DataSourceCache()
-                                                                                     {
-                                                                                         DataSource =
-                                                                                             new Dictionary
-                                                                                                 <string,
-                                                                                                     DataSourceUserAttributes
-                                                                                                 >(),
-                                                                                         LastResult =
-                                                                                             "Error fetching data source contents from configured provider.",
-                                                                                         LastSuccessfulSync = DateTime.MinValue,
-                                                                                         LastSyncAttempt = DateTime.Now
-                                                                                     };
+                                   catch (Exception ex)
+                                   {
+                                       MultiSiteStore.Instance.DataSources[siteId].LastResult = "Error fetching data source contents from configured provider: " + ex.Message;
+                                       MultiSiteStore.Instance.DataSources[siteId].LastSyncAttempt = DateTime.Now;
+                                       Logger.Instance.WriteException(ex, nameof(FetchDataSourceContents), EventSeverity.Error);
+                                   }
 
                                    _unifiedSignatureServiceFetchingDataSourceContents = false;
                                    NotifyAll(false, NotificationType.DataSourceUpdate, siteId, ctx);
