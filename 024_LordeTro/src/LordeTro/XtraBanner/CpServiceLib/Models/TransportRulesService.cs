@@ -1188,31 +1188,34 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
 
                 // remove client of the same type running on the same machine as the currently connecting client
                 // we don't want to keep multiple connections
-                var subscriber = Subscribers.FirstOrDefault(
-                    s =>
-                        s.HostName == clientInfo.HostName && s.UserName == clientInfo.UserName &&
-                        s.ClientType == clientInfo.ClientType);
-                if (subscriber == null)
+                lock (Subscribers)
                 {
-                    clientInfo.Callback = currentCallback;
-                    clientInfo.TimeConnected = DateTime.Now;
-                    clientInfo.SiteId = siteList;
-                    Subscribers.Add(clientInfo);
-                    Logger.Instance.WriteToLogFile(
-                        string.Format("Subscribe (new): client type = {0}, hostname = {1}, IP = {2}, sessionId = {3}",
-                            clientInfo.ClientType, clientInfo.HostName, clientInfo.IpAddress,
-                            OperationContext.Current.SessionId));
-                }
-                else
-                {
-                    subscriber.Callback = currentCallback;
-                    subscriber.IpAddress = clientInfo.IpAddress;
-                    subscriber.SiteId = siteList;
-                    Logger.Instance.WriteToLogFile(
-                        string.Format(
-                            "Subscribe (existing): client type = {0}, hostname = {1}, IP= {2}, sessionId = {3}",
-                            clientInfo.ClientType, clientInfo.HostName, clientInfo.IpAddress,
-                            OperationContext.Current.SessionId));
+                    var subscriber = Subscribers.FirstOrDefault(
+                        s =>
+                            s.HostName == clientInfo.HostName && s.UserName == clientInfo.UserName &&
+                            s.ClientType == clientInfo.ClientType);
+                    if (subscriber == null)
+                    {
+                        clientInfo.Callback = currentCallback;
+                        clientInfo.TimeConnected = DateTime.Now;
+                        clientInfo.SiteId = siteList;
+                        Subscribers.Add(clientInfo);
+                        Logger.Instance.WriteToLogFile(
+                            string.Format("Subscribe (new): client type = {0}, hostname = {1}, IP = {2}, sessionId = {3}",
+                                clientInfo.ClientType, clientInfo.HostName, clientInfo.IpAddress,
+                                OperationContext.Current.SessionId));
+                    }
+                    else
+                    {
+                        subscriber.Callback = currentCallback;
+                        subscriber.IpAddress = clientInfo.IpAddress;
+                        subscriber.SiteId = siteList;
+                        Logger.Instance.WriteToLogFile(
+                            string.Format(
+                                "Subscribe (existing): client type = {0}, hostname = {1}, IP= {2}, sessionId = {3}",
+                                clientInfo.ClientType, clientInfo.HostName, clientInfo.IpAddress,
+                                OperationContext.Current.SessionId));
+                    }
                 }
 
                 return true;
@@ -1237,14 +1240,17 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             try
             {
                 var currentCallback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
-                var subscriber =
-                    Subscribers.Find(delegate(ClientInfo s) { return s.Callback == currentCallback; });
-                if (subscriber != null)
+                lock (Subscribers)
                 {
-                    Subscribers.Remove(subscriber);
-                    Logger.Instance.WriteToLogFile(
-                        string.Format("Unsubscribe: client type = {0}, hostname = {1}, sessionId = {2}",
-                            subscriber.ClientType, subscriber.HostName, OperationContext.Current.SessionId));
+                    var subscriber =
+                        Subscribers.Find(delegate(ClientInfo s) { return s.Callback == currentCallback; });
+                    if (subscriber != null)
+                    {
+                        Subscribers.Remove(subscriber);
+                        Logger.Instance.WriteToLogFile(
+                            string.Format("Unsubscribe: client type = {0}, hostname = {1}, sessionId = {2}",
+                                subscriber.ClientType, subscriber.HostName, OperationContext.Current.SessionId));
+                    }
                 }
                 return true;
             }
@@ -1276,7 +1282,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 if (isGlobal) // get all connected agents
                 {
                     var allClients = new List<ClientInfo>();
-                    allClients.AddRange(Subscribers);
+                    lock (Subscribers) allClients.AddRange(Subscribers);
 
                     // generate the client info for the signature service
                     foreach (var client in MultiSiteStore.Instance.SignatureServiceConnections)
@@ -1326,8 +1332,9 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 var clients = new List<ClientInfo>();
 
                 // apply filters per site
-                foreach (var client in Subscribers)
-                    if (client.IsInSite(siteId)) clients.Add(client);
+                lock (Subscribers)
+                    foreach (var client in Subscribers)
+                        if (client.IsInSite(siteId)) clients.Add(client);
 
                 // generate the client info for the signature service
                 if (MultiSiteStore.Instance.Configs[siteId].GetSiteConfig().SignatureServiceConfig.SignatureServiceEnabled &&
@@ -1874,7 +1881,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             }
 
             var currentCallback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
-            var subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
+            ClientInfo subscriber;
+            lock (Subscribers) subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
             if (subscriber == null)
             {
                 var msg =
@@ -1962,7 +1970,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             }
 
             var currentCallback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
-            var subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
+            ClientInfo subscriber;
+            lock (Subscribers) subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
             if (subscriber == null)
             {
                 var msg =
@@ -2071,7 +2080,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             }
 
             var currentCallback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
-            var subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
+            ClientInfo subscriber;
+            lock (Subscribers) subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
             if (subscriber == null)
             {
                 var msg =
@@ -2109,8 +2119,9 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 return true;
 
             var callback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
-            var subscriber =
-                Subscribers.FirstOrDefault(
+            ClientInfo subscriber;
+            lock (Subscribers)
+                subscriber = Subscribers.FirstOrDefault(
                     s => s.Callback == callback);
             if (subscriber?.Version == null)
             {
@@ -2153,7 +2164,10 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             // remove closed connections first (if any)
             RemoveClosedConnections();
 
-            Subscribers.ForEach(delegate(ClientInfo clientInfo)
+            // the clients are called on a copy of the list, outside its lock
+            List<ClientInfo> subscribers;
+            lock (Subscribers) subscribers = Subscribers.ToList();
+            subscribers.ForEach(delegate(ClientInfo clientInfo)
                                 {
                                     var currentCallback = clientInfo.Callback;
                                     if (((ICommunicationObject)currentCallback).State != CommunicationState.Opened)
@@ -2191,19 +2205,22 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         /// </summary>
         private static void RemoveClosedConnections()
         {
-            var removeList = new List<ClientInfo>();
-            Subscribers.ForEach(delegate(ClientInfo clientInfo)
-                                {
-                                    if (((ICommunicationObject)clientInfo.Callback).State != CommunicationState.Opened)
+            lock (Subscribers)
+            {
+                var removeList = new List<ClientInfo>();
+                Subscribers.ForEach(delegate(ClientInfo clientInfo)
                                     {
-                                        removeList.Add(clientInfo);
-                                        Logger.Instance.WriteToLogFile("RemoveClosedConnections: removed stale subscriber " +
-                                                       clientInfo.ClientType + ":" + clientInfo.HostName);
-                                    }
-                                });
-            // now remove the closed connections
-            foreach (var c in removeList)
-                Subscribers.Remove(c);
+                                        if (((ICommunicationObject)clientInfo.Callback).State != CommunicationState.Opened)
+                                        {
+                                            removeList.Add(clientInfo);
+                                            Logger.Instance.WriteToLogFile("RemoveClosedConnections: removed stale subscriber " +
+                                                           clientInfo.ClientType + ":" + clientInfo.HostName);
+                                        }
+                                    });
+                // now remove the closed connections
+                foreach (var c in removeList)
+                    Subscribers.Remove(c);
+            }
         }
 
         /// <summary>
