@@ -1714,23 +1714,34 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             if (_countersUpdateInProgress) return;
             if (_countersLastUpdated.AddSeconds(_minimumCacheInterval) > DateTime.UtcNow) return;
             _countersUpdateInProgress = true;
+            var ctx = OperationContext.Current;
 
             ThreadPool.QueueUserWorkItem(a =>
                                         {
-                                            if (_cachedRuleStats == null)
-                                                _cachedRuleStats = new Dictionary<string, List<CampaignStats>>();
-                                            foreach (var site in MultiSiteStore.Instance.GetGlobalConfig().Sites)
+                                            try
                                             {
-                                                if (!_cachedRuleStats.ContainsKey(site.Id))
-                                                    _cachedRuleStats.Add(site.Id, null);
+                                                // built aside and swapped in whole: readers index the cached dictionary meanwhile
+                                                var cachedRuleStats = _cachedRuleStats == null
+                                                    ? new Dictionary<string, List<CampaignStats>>()
+                                                    : new Dictionary<string, List<CampaignStats>>(_cachedRuleStats);
+                                                foreach (var site in MultiSiteStore.Instance.GetGlobalConfig().Sites)
+                                                {
+                                                    if (!cachedRuleStats.ContainsKey(site.Id))
+                                                        cachedRuleStats.Add(site.Id, null);
 
-                                                _cachedRuleStats[site.Id] = MultiSiteStore.Instance.Stats[site.Id].GetRuleStatsWithClicks(
-                                                    MultiSiteStore.Instance.Configs[site.Id].GetRules().GetIdHierarchy()).ToList();
+                                                    cachedRuleStats[site.Id] = MultiSiteStore.Instance.Stats[site.Id].GetRuleStatsWithClicks(
+                                                        MultiSiteStore.Instance.Configs[site.Id].GetRules().GetIdHierarchy()).ToList();
+                                                }
+                                                _cachedRuleStats = cachedRuleStats;
+                                                _countersLastUpdated = DateTime.UtcNow;
                                             }
-                                            _countersLastUpdated = DateTime.UtcNow;
+                                            catch (Exception ex) when (!Debugger.IsAttached)
+                                            {
+                                                Logger.Instance.WriteException(ex, nameof(UpdateRuleStatsCache), EventSeverity.Error);
+                                            }
                                             _countersUpdateInProgress = false;
 
-                                            NotifyAll(true, NotificationType.StatisticsUpdate, "");
+                                            NotifyAll(true, NotificationType.StatisticsUpdate, "", ctx);
                                         });
         }
 
