@@ -417,19 +417,22 @@ namespace XtraBanner.Tests
         }
 
         [Fact]
-        public void EmailSignatures_AreNoneWhileOnlyTheDataSourceWasFetched()
+        public void SignatureServiceNotReached_GivesNoSignatures_AndIsTurnedOffAgain()
         {
             var client = _cp.Connect();
             var site = client.GetSiteConfig(false, false, false, DefaultSite);
             site.SignatureServiceConfig.SignatureServiceEnabled = true;
-            site.SignatureServiceConfig.SignatureServiceEndpoint.UnifiedSignatureServicePort = 0; // no service to reach
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            site.SignatureServiceConfig.SignatureServiceEndpoint.UnifiedSignatureServicePort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop(); // nothing listens there
             client.SetSiteConfig(site, DefaultSite);
             client.FetchDataSourceContents(DefaultSite);
 
             Assert.Empty(client.GetEmailSignaturesForSite(DefaultSite));
 
             site.SignatureServiceConfig.SignatureServiceEnabled = false;
-            client.SetSiteConfig(site, DefaultSite);
+            client.SetSiteConfig(site, DefaultSite); // disposes the client that never connected
             Close(client);
         }
 

@@ -114,9 +114,19 @@ namespace LordeTro.XtraBanner.CpServiceLib.Signatures
             return cache;
         }
 
+        /// <summary>
+        /// Unsubscribes the signature client; a failure (a service never reached or gone) is logged.
+        /// </summary>
         public void Dispose()
         {
-            UnifiedSignatureClient.Dispose();
+            try
+            {
+                UnifiedSignatureClient.Dispose();
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.WriteException(ex, $"XtraBannerSignatureClient.Dispose (site {SiteId})", EventSeverity.Error);
+            }
         }
     }
 }
