@@ -417,6 +417,26 @@ namespace XtraBanner.Tests
         }
 
         [Fact]
+        public void SignatureServiceNotReached_GivesNoSignatures_AndIsTurnedOffAgain()
+        {
+            var client = _cp.Connect();
+            var site = client.GetSiteConfig(false, false, false, DefaultSite);
+            site.SignatureServiceConfig.SignatureServiceEnabled = true;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            site.SignatureServiceConfig.SignatureServiceEndpoint.UnifiedSignatureServicePort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop(); // nothing listens there
+            client.SetSiteConfig(site, DefaultSite);
+            client.FetchDataSourceContents(DefaultSite);
+
+            Assert.Empty(client.GetEmailSignaturesForSite(DefaultSite));
+
+            site.SignatureServiceConfig.SignatureServiceEnabled = false;
+            client.SetSiteConfig(site, DefaultSite); // disposes the client that never connected
+            Close(client);
+        }
+
+        [Fact]
         public void Stats_AreSavedByAnotherStoreOfAnAlreadyMigratedSite()
         {
             // the service made the default site's store first, so this one skips the migration

@@ -686,6 +686,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 // make sure the client is ok
                 InitializeSignatureServiceClientForSite(siteId, signatureServiceConfig);
                 
+                var ctx = OperationContext.Current;
                 // start the fetch procedure in a worker thread
                 try
                 {
@@ -693,40 +694,47 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                                {
                                    _unifiedSignatureServiceFetchingEmailSignatures = true;
 
-                                   // data fetched separately from the XMl content
-                                   var signatures = MultiSiteStore.Instance.SignatureServiceConnections[siteId].GetXtraBannerSignatures();
-
-                                   if (signatures != null)
+                                   try
                                    {
-                                       MultiSiteStore.Instance.Signatures[siteId] = signatures;
+                                       // data fetched separately from the XMl content
+                                       var signatures = MultiSiteStore.Instance.SignatureServiceConnections[siteId].GetXtraBannerSignatures();
+
+                                       if (signatures != null)
+                                       {
+                                           MultiSiteStore.Instance.Signatures[siteId] = signatures;
+                                       }
+                                       Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Fetched {signatures?.Count} email signatures and saved to site {siteId} store.");
+
+                                       // download image files
+                                       foreach (var signature in MultiSiteStore.Instance.Signatures[siteId])
+                                       {
+                                           Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Downloading images for email signature {signature.XtraBannerSignatureName} with GUID {signature.XtraBannerSignatureId}");
+                                           signature.XtraBannerSignatureFileHashes = new List<string>();
+                                           foreach (var file in signature.XtraBannerSignatureFiles)
+                                           {
+                                               var hash = General.GetFileMd5Hash(file) + Path.GetExtension(file);
+                                               signature.XtraBannerSignatureFileHashes.Add(hash);
+                                               using (var fileStream = new FileStream(file, FileMode.Open, FileAccess.Read))
+                                                   MultiSiteStore.Instance.Configs[siteId].PutImage(hash, fileStream);
+                                           }
+                                           Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Finished downloading images for email signature {signature.XtraBannerSignatureName} with GUID {signature.XtraBannerSignatureId}");
+
+                                           var sig = signature;
+                                           // refresh signature rules if they had a Signature rule attached to them
+                                           foreach (var rule in MultiSiteStore.Instance.Configs[siteId].GetRules().Where(rule => rule.RuleType == RuleType.SignatureRule && ((SignatureBanner)rule.Campaigns[0].Banners[0]).SignatureBannerId == sig.XtraBannerSignatureId))
+                                           {
+                                               ((SignatureBanner)rule.Campaigns[0].Banners[0]).SignatureBannerHtmlContent = sig.XtraBannerSignatureHtmlContent;
+                                               Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Refreshing email signature HTML body for email signature {signature.XtraBannerSignatureName} with GUID {signature.XtraBannerSignatureId} in Signature Rule {rule.Name} with GUID {rule.RuleId}");
+                                           }
+                                       }
                                    }
-                                   Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Fetched {signatures?.Count} email signatures and saved to site {siteId} store.");
-
-                                   // download image files
-                                   foreach (var signature in MultiSiteStore.Instance.Signatures[siteId])
+                                   catch (Exception ex) when (!Debugger.IsAttached)
                                    {
-                                       Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Downloading images for email signature {signature.XtraBannerSignatureName} with GUID {signature.XtraBannerSignatureId}");
-                                       signature.XtraBannerSignatureFileHashes = new List<string>();
-                                       foreach (var file in signature.XtraBannerSignatureFiles)
-                                       {
-                                           var hash = General.GetFileMd5Hash(file) + Path.GetExtension(file);
-                                           signature.XtraBannerSignatureFileHashes.Add(hash);
-                                           using (var fileStream = new FileStream(file, FileMode.Open, FileAccess.Read))
-                                               MultiSiteStore.Instance.Configs[siteId].PutImage(hash, fileStream);
-                                       }
-                                       Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Finished downloading images for email signature {signature.XtraBannerSignatureName} with GUID {signature.XtraBannerSignatureId}");
-
-                                       var sig = signature;
-                                       // refresh signature rules if they had a Signature rule attached to them
-                                       foreach (var rule in MultiSiteStore.Instance.Configs[siteId].GetRules().Where(rule => rule.RuleType == RuleType.SignatureRule && ((SignatureBanner)rule.Campaigns[0].Banners[0]).SignatureBannerId == sig.XtraBannerSignatureId))
-                                       {
-                                           ((SignatureBanner)rule.Campaigns[0].Banners[0]).SignatureBannerHtmlContent = sig.XtraBannerSignatureHtmlContent;
-                                           Logger.Instance.WriteToLogFile($"{nameof(FetchEmailSignatures)}: Refreshing email signature HTML body for email signature {signature.XtraBannerSignatureName} with GUID {signature.XtraBannerSignatureId} in Signature Rule {rule.Name} with GUID {rule.RuleId}");
-                                       }
+                                       Logger.Instance.WriteException(ex, nameof(FetchEmailSignatures), EventSeverity.Error);
                                    }
 
                                    _unifiedSignatureServiceFetchingEmailSignatures = false;
-                                   NotifyAll(false, NotificationType.EmailSignatureUpdate, siteId);
+                                   NotifyAll(false, NotificationType.EmailSignatureUpdate, siteId, ctx);
                                    return;
                                }).Start();
                 }
@@ -775,27 +783,36 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                                {
                                    _unifiedSignatureServiceFetchingDataSourceContents = true;
 
-                                   // data fetched separately from the XMl content
-                                   var directory = MultiSiteStore.Instance.SignatureServiceConnections[siteId].GetDataSourceContents();
-
-                                   if (directory?.DataSource != null && directory.DataSource.Count > 0)
+                                   try
                                    {
-                                       Logger.Instance.WriteToLogFile($"{nameof(FetchDataSourceContents)}: Fetched data source contents with {directory?.DataSource?.Count} users.");
-                                       MultiSiteStore.Instance.DataSources[siteId] = directory;
+                                       // data fetched separately from the XMl content
+                                       var directory = MultiSiteStore.Instance.SignatureServiceConnections[siteId].GetDataSourceContents();
+
+                                       if (directory?.DataSource != null && directory.DataSource.Count > 0)
+                                       {
+                                           Logger.Instance.WriteToLogFile($"{nameof(FetchDataSourceContents)}: Fetched data source contents with {directory?.DataSource?.Count} users.");
+                                           MultiSiteStore.Instance.DataSources[siteId] = directory;
+                                       }
+                                       if (MultiSiteStore.Instance.DataSources[siteId] == null)
+                                           MultiSiteStore.Instance.DataSources[siteId] = new DataSourceCache()
+                                                                                         {
+                                                                                             DataSource =
+                                                                                                 new Dictionary
+                                                                                                     <string,
+                                                                                                         DataSourceUserAttributes
+                                                                                                     >(),
+                                                                                             LastResult =
+                                                                                                 "Error fetching data source contents from configured provider.",
+                                                                                             LastSuccessfulSync = DateTime.MinValue,
+                                                                                             LastSyncAttempt = DateTime.Now
+                                                                                         };
                                    }
-                                   if (MultiSiteStore.Instance.DataSources[siteId] == null)
-                                       MultiSiteStore.Instance.DataSources[siteId] = new DataSourceCache()
-                                                                                     {
-                                                                                         DataSource =
-                                                                                             new Dictionary
-                                                                                                 <string,
-                                                                                                     DataSourceUserAttributes
-                                                                                                 >(),
-                                                                                         LastResult =
-                                                                                             "Error fetching data source contents from configured provider.",
-                                                                                         LastSuccessfulSync = DateTime.MinValue,
-                                                                                         LastSyncAttempt = DateTime.Now
-                                                                                     };
+                                   catch (Exception ex)
+                                   {
+                                       MultiSiteStore.Instance.DataSources[siteId].LastResult = "Error fetching data source contents from configured provider: " + ex.Message;
+                                       MultiSiteStore.Instance.DataSources[siteId].LastSyncAttempt = DateTime.Now;
+                                       Logger.Instance.WriteException(ex, nameof(FetchDataSourceContents), EventSeverity.Error);
+                                   }
 
                                    _unifiedSignatureServiceFetchingDataSourceContents = false;
                                    NotifyAll(false, NotificationType.DataSourceUpdate, siteId, ctx);
@@ -890,7 +907,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             
             Logger.Instance.WriteToLogFile($"{MethodBase.GetCurrentMethod().Name}: Starting to fetch email signatures from multi-site store for site {siteId}.");
 
-            if (!MultiSiteStore.Instance.DataSources.ContainsKey(siteId))
+            if (!MultiSiteStore.Instance.Signatures.ContainsKey(siteId))
                 return new List<XtraBannerSignature>();
 
             return MultiSiteStore.Instance.Signatures[siteId];
@@ -1171,31 +1188,34 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
 
                 // remove client of the same type running on the same machine as the currently connecting client
                 // we don't want to keep multiple connections
-                var subscriber = Subscribers.FirstOrDefault(
-                    s =>
-                        s.HostName == clientInfo.HostName && s.UserName == clientInfo.UserName &&
-                        s.ClientType == clientInfo.ClientType);
-                if (subscriber == null)
+                lock (Subscribers)
                 {
-                    clientInfo.Callback = currentCallback;
-                    clientInfo.TimeConnected = DateTime.Now;
-                    clientInfo.SiteId = siteList;
-                    Subscribers.Add(clientInfo);
-                    Logger.Instance.WriteToLogFile(
-                        string.Format("Subscribe (new): client type = {0}, hostname = {1}, IP = {2}, sessionId = {3}",
-                            clientInfo.ClientType, clientInfo.HostName, clientInfo.IpAddress,
-                            OperationContext.Current.SessionId));
-                }
-                else
-                {
-                    subscriber.Callback = currentCallback;
-                    subscriber.IpAddress = clientInfo.IpAddress;
-                    subscriber.SiteId = siteList;
-                    Logger.Instance.WriteToLogFile(
-                        string.Format(
-                            "Subscribe (existing): client type = {0}, hostname = {1}, IP= {2}, sessionId = {3}",
-                            clientInfo.ClientType, clientInfo.HostName, clientInfo.IpAddress,
-                            OperationContext.Current.SessionId));
+                    var subscriber = Subscribers.FirstOrDefault(
+                        s =>
+                            s.HostName == clientInfo.HostName && s.UserName == clientInfo.UserName &&
+                            s.ClientType == clientInfo.ClientType);
+                    if (subscriber == null)
+                    {
+                        clientInfo.Callback = currentCallback;
+                        clientInfo.TimeConnected = DateTime.Now;
+                        clientInfo.SiteId = siteList;
+                        Subscribers.Add(clientInfo);
+                        Logger.Instance.WriteToLogFile(
+                            string.Format("Subscribe (new): client type = {0}, hostname = {1}, IP = {2}, sessionId = {3}",
+                                clientInfo.ClientType, clientInfo.HostName, clientInfo.IpAddress,
+                                OperationContext.Current.SessionId));
+                    }
+                    else
+                    {
+                        subscriber.Callback = currentCallback;
+                        subscriber.IpAddress = clientInfo.IpAddress;
+                        subscriber.SiteId = siteList;
+                        Logger.Instance.WriteToLogFile(
+                            string.Format(
+                                "Subscribe (existing): client type = {0}, hostname = {1}, IP= {2}, sessionId = {3}",
+                                clientInfo.ClientType, clientInfo.HostName, clientInfo.IpAddress,
+                                OperationContext.Current.SessionId));
+                    }
                 }
 
                 return true;
@@ -1220,14 +1240,17 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             try
             {
                 var currentCallback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
-                var subscriber =
-                    Subscribers.Find(delegate(ClientInfo s) { return s.Callback == currentCallback; });
-                if (subscriber != null)
+                lock (Subscribers)
                 {
-                    Subscribers.Remove(subscriber);
-                    Logger.Instance.WriteToLogFile(
-                        string.Format("Unsubscribe: client type = {0}, hostname = {1}, sessionId = {2}",
-                            subscriber.ClientType, subscriber.HostName, OperationContext.Current.SessionId));
+                    var subscriber =
+                        Subscribers.Find(delegate(ClientInfo s) { return s.Callback == currentCallback; });
+                    if (subscriber != null)
+                    {
+                        Subscribers.Remove(subscriber);
+                        Logger.Instance.WriteToLogFile(
+                            string.Format("Unsubscribe: client type = {0}, hostname = {1}, sessionId = {2}",
+                                subscriber.ClientType, subscriber.HostName, OperationContext.Current.SessionId));
+                    }
                 }
                 return true;
             }
@@ -1259,7 +1282,7 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 if (isGlobal) // get all connected agents
                 {
                     var allClients = new List<ClientInfo>();
-                    allClients.AddRange(Subscribers);
+                    lock (Subscribers) allClients.AddRange(Subscribers);
 
                     // generate the client info for the signature service
                     foreach (var client in MultiSiteStore.Instance.SignatureServiceConnections)
@@ -1309,8 +1332,9 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 var clients = new List<ClientInfo>();
 
                 // apply filters per site
-                foreach (var client in Subscribers)
-                    if (client.IsInSite(siteId)) clients.Add(client);
+                lock (Subscribers)
+                    foreach (var client in Subscribers)
+                        if (client.IsInSite(siteId)) clients.Add(client);
 
                 // generate the client info for the signature service
                 if (MultiSiteStore.Instance.Configs[siteId].GetSiteConfig().SignatureServiceConfig.SignatureServiceEnabled &&
@@ -1690,23 +1714,34 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             if (_countersUpdateInProgress) return;
             if (_countersLastUpdated.AddSeconds(_minimumCacheInterval) > DateTime.UtcNow) return;
             _countersUpdateInProgress = true;
+            var ctx = OperationContext.Current;
 
             ThreadPool.QueueUserWorkItem(a =>
                                         {
-                                            if (_cachedRuleStats == null)
-                                                _cachedRuleStats = new Dictionary<string, List<CampaignStats>>();
-                                            foreach (var site in MultiSiteStore.Instance.GetGlobalConfig().Sites)
+                                            try
                                             {
-                                                if (!_cachedRuleStats.ContainsKey(site.Id))
-                                                    _cachedRuleStats.Add(site.Id, null);
+                                                // built aside and swapped in whole: readers index the cached dictionary meanwhile
+                                                var cachedRuleStats = _cachedRuleStats == null
+                                                    ? new Dictionary<string, List<CampaignStats>>()
+                                                    : new Dictionary<string, List<CampaignStats>>(_cachedRuleStats);
+                                                foreach (var site in MultiSiteStore.Instance.GetGlobalConfig().Sites)
+                                                {
+                                                    if (!cachedRuleStats.ContainsKey(site.Id))
+                                                        cachedRuleStats.Add(site.Id, null);
 
-                                                _cachedRuleStats[site.Id] = MultiSiteStore.Instance.Stats[site.Id].GetRuleStatsWithClicks(
-                                                    MultiSiteStore.Instance.Configs[site.Id].GetRules().GetIdHierarchy()).ToList();
+                                                    cachedRuleStats[site.Id] = MultiSiteStore.Instance.Stats[site.Id].GetRuleStatsWithClicks(
+                                                        MultiSiteStore.Instance.Configs[site.Id].GetRules().GetIdHierarchy()).ToList();
+                                                }
+                                                _cachedRuleStats = cachedRuleStats;
+                                                _countersLastUpdated = DateTime.UtcNow;
                                             }
-                                            _countersLastUpdated = DateTime.UtcNow;
+                                            catch (Exception ex) when (!Debugger.IsAttached)
+                                            {
+                                                Logger.Instance.WriteException(ex, nameof(UpdateRuleStatsCache), EventSeverity.Error);
+                                            }
                                             _countersUpdateInProgress = false;
 
-                                            NotifyAll(true, NotificationType.StatisticsUpdate, "");
+                                            NotifyAll(true, NotificationType.StatisticsUpdate, "", ctx);
                                         });
         }
 
@@ -1857,7 +1892,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             }
 
             var currentCallback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
-            var subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
+            ClientInfo subscriber;
+            lock (Subscribers) subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
             if (subscriber == null)
             {
                 var msg =
@@ -1945,7 +1981,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             }
 
             var currentCallback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
-            var subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
+            ClientInfo subscriber;
+            lock (Subscribers) subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
             if (subscriber == null)
             {
                 var msg =
@@ -2054,7 +2091,8 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             }
 
             var currentCallback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
-            var subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
+            ClientInfo subscriber;
+            lock (Subscribers) subscriber = Subscribers.Find(s => (s.Callback == currentCallback));
             if (subscriber == null)
             {
                 var msg =
@@ -2092,8 +2130,9 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
                 return true;
 
             var callback = OperationContext.Current.GetCallbackChannel<ITransportRulesCallback>();
-            var subscriber =
-                Subscribers.FirstOrDefault(
+            ClientInfo subscriber;
+            lock (Subscribers)
+                subscriber = Subscribers.FirstOrDefault(
                     s => s.Callback == callback);
             if (subscriber?.Version == null)
             {
@@ -2136,7 +2175,10 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
             // remove closed connections first (if any)
             RemoveClosedConnections();
 
-            Subscribers.ForEach(delegate(ClientInfo clientInfo)
+            // the clients are called on a copy of the list, outside its lock
+            List<ClientInfo> subscribers;
+            lock (Subscribers) subscribers = Subscribers.ToList();
+            subscribers.ForEach(delegate(ClientInfo clientInfo)
                                 {
                                     var currentCallback = clientInfo.Callback;
                                     if (((ICommunicationObject)currentCallback).State != CommunicationState.Opened)
@@ -2174,19 +2216,22 @@ namespace LordeTro.XtraBanner.CpServiceLib.Models
         /// </summary>
         private static void RemoveClosedConnections()
         {
-            var removeList = new List<ClientInfo>();
-            Subscribers.ForEach(delegate(ClientInfo clientInfo)
-                                {
-                                    if (((ICommunicationObject)clientInfo.Callback).State != CommunicationState.Opened)
+            lock (Subscribers)
+            {
+                var removeList = new List<ClientInfo>();
+                Subscribers.ForEach(delegate(ClientInfo clientInfo)
                                     {
-                                        removeList.Add(clientInfo);
-                                        Logger.Instance.WriteToLogFile("RemoveClosedConnections: removed stale subscriber " +
-                                                       clientInfo.ClientType + ":" + clientInfo.HostName);
-                                    }
-                                });
-            // now remove the closed connections
-            foreach (var c in removeList)
-                Subscribers.Remove(c);
+                                        if (((ICommunicationObject)clientInfo.Callback).State != CommunicationState.Opened)
+                                        {
+                                            removeList.Add(clientInfo);
+                                            Logger.Instance.WriteToLogFile("RemoveClosedConnections: removed stale subscriber " +
+                                                           clientInfo.ClientType + ":" + clientInfo.HostName);
+                                        }
+                                    });
+                // now remove the closed connections
+                foreach (var c in removeList)
+                    Subscribers.Remove(c);
+            }
         }
 
         /// <summary>
