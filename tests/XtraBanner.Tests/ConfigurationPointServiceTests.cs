@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
 using System.ServiceModel.Description;
+using System.Threading.Tasks;
 using LordeTro.Shared.Domain;
 using LordeTro.Shared.Infrastructure.Models;
 using LordeTro.XtraBanner.Common;
@@ -94,7 +95,12 @@ namespace XtraBanner.Tests
                 {
                     // opened at once: Mono's listener reads the preamble of each new connection in
                     // turn, so a channel connected but left unused holds up every later client
-                    ((IClientChannel)client).Open();
+                    var opening = Task.Run(() => ((IClientChannel)client).Open());
+                    // Mono's listener now and then takes a new connection and never answers its
+                    // preamble: the open would wait forever, so it is given up and tried again
+                    if (Task.WhenAny(opening, Task.Delay(TimeSpan.FromSeconds(10))).Result != opening)
+                        throw new IOException("The service did not answer the new connection.");
+                    opening.GetAwaiter().GetResult();
                     if (subscribe)
                         Assert.True(client.Subscribe(new ClientInfo { HostName = hostName, ClientType = ClientType.Mmc, Version = new Version(3, 1, 0, 0) }));
                     return client;
