@@ -158,10 +158,7 @@ namespace UnifiedSignature.Tests
             using (var site = new PortalSite(service))
             {
                 service.StoreSignature("Plain", SignatureServiceTests.Html);
-                // The signatures list's Details link, then the details page's Edit Signature button.
-                var list = site.Get("Signatures.aspx");
-                site.PostBack("Signatures.aspx", list, Regex.Match(list, "__doPostBack\\(&#39;([^&]+)&#39;").Groups[1].Value);
-                var edit = site.PostBack("SignatureDetails.aspx", site.Get("SignatureDetails.aspx"), "", "ctl00$BodyContentPlaceHolder$btnEditSignature", "Edit Signature");
+                var edit = site.EditFirstSignature();
                 Assert.Contains("lblSignatureName\">Plain<", edit);
 
                 Assert.DoesNotContain("lblSignatureName", site.Get("NewSignature.aspx"));
@@ -178,9 +175,7 @@ namespace UnifiedSignature.Tests
                 service.Upload(signature, "logo.png", LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceEmailSignatureFileType.ImageFile, new string('x', 300));
                 Assert.Equal(LordeTro.UnifiedSignature.Common.Classes.UnifiedSignatureServiceOperationStatus.Success,
                     service.Portal.Service.UpdateEmailSignature(service.Portal.Id, signature).UnifiedSignatureServiceOperationResponseOperationStatus);
-                var list = site.Get("Signatures.aspx");
-                site.PostBack("Signatures.aspx", list, Regex.Match(list, "__doPostBack\\(&#39;([^&]+)&#39;").Groups[1].Value);
-                var edit = site.PostBack("SignatureDetails.aspx", site.Get("SignatureDetails.aspx"), "", "ctl00$BodyContentPlaceHolder$btnEditSignature", "Edit Signature");
+                var edit = site.EditFirstSignature();
 
                 Assert.Contains("src=\"data:image/png;base64,eHh4", edit);
             }
@@ -276,6 +271,14 @@ namespace UnifiedSignature.Tests
                 form.Add(field, WebUtility.HtmlDecode(Regex.Match(html, "id=\"" + field + "\" value=\"([^\"]*)\"").Groups[1].Value));
             if (button != null) form.Add(button, buttonText);
             return Encoding.UTF8.GetString(UploadValues(Url(page), form));
+        }
+
+        /// <summary>The signatures list's first Details link, then the details page's Edit Signature button.</summary>
+        public string EditFirstSignature()
+        {
+            var list = Get("Signatures.aspx");
+            PostBack("Signatures.aspx", list, Regex.Match(list, "__doPostBack\\(&#39;([^&]+)&#39;").Groups[1].Value);
+            return PostBack("SignatureDetails.aspx", Get("SignatureDetails.aspx"), "", "ctl00$BodyContentPlaceHolder$btnEditSignature", "Edit Signature");
         }
 
         private string Url(string page) => string.Format("http://localhost:{0}/Pages/Signatures/{1}", _port, page);
